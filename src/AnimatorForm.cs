@@ -21,6 +21,10 @@ using Drarevex.Core.Menus;
 using Drarevex.Core.Utilities;
 using System;
 using System.Collections.Generic;
+using Animator = DalraNia;
+using Common = Drarevex.Common;
+using Core = Drarevex.Core;
+using CustomValues = Drarevex.Common.CustomValues;
 
 
 namespace DalraNia {

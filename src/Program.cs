@@ -8,24 +8,12 @@ using System;
 using System.Windows.Forms;
 using Drarevex.Common;
 using Drarevex.Core;
-using Drarevex.Core.Controls;
-using Drarevex.Core.Extensions;
-using Drarevex.Core.Files;
-using Drarevex.Core.Files.Controls;
-using Drarevex.Core.Graphics.WinForms;
-using Drarevex.Core.Html;
 using Drarevex.Core.Languages;
-using Drarevex.Core.Logging;
-using Drarevex.Core.Network;
-using Drarevex.Core.Storage;
-using Drarevex.Core.Time;
 using Drarevex.Core.Utilities;
 using DalraNia.Forms;
 using Drarevex.Common.Animation;
 using DalraNia.Exporters;
 using Drarevex.Core.Debugging;
-using Drarevex.Core.Images;
-using Drarevex.Core.Threading;
 
 namespace DalraNia {
     internal static class Program {

@@ -6,8 +6,6 @@ using Drarevex.Core;
 using Drarevex.Core.Utilities;
 using Drarevex.Common.Controls;
 using Drarevex.Common;
-using Drarevex.Core.Images;
-using Drarevex.Core.Primitives;
 namespace DalraNia.Controls {
     internal delegate void VSprite(Sprite NewSprite);
 }

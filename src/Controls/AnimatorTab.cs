@@ -17,8 +17,6 @@ using Drarevex.Core;
 using Drarevex.Core.Languages;
 using Drarevex.Core.Menus;
 using Drarevex.Core.Utilities;
-using Drarevex.Core.Windows;
-using Drarevex.Core.Windows.Forms;
 using Drarevex.Common;
 using Drarevex.Common.Animation;
 using Drarevex.Common.CustomValues;
@@ -253,13 +251,13 @@ namespace DalraNia.Controls
 		}
 
 		/// <summary>
-		/// The movie being edited, exposed as an ISceneHolder.
+		/// The movie being edited; the movie tab's editor always holds a Movie.
 		/// </summary>
-		public Drarevex.Common.Animation.ISceneHolder Movie
+		public Drarevex.Common.Animation.Movie Movie
 		{
 			get
 			{
-				return MyMovie.Movie;
+				return (Drarevex.Common.Animation.Movie)MyMovie.Movie;
 			}
 		}
 

@@ -9,6 +9,8 @@
  */
 using System;
 using System.Text;
+using Common = Drarevex.Common;
+using Core = Drarevex.Core;
 
 namespace DalraNia.Controls
 {

@@ -6,15 +6,11 @@
  */
 using System;
 using System.Windows.Forms;
-using Drarevex.Common.Resources;
 using Drarevex.Common.Controls;
 using Drarevex.Common.Animation;
 using Drarevex.Common.CustomValues;
 using Drarevex.Core;
-using Drarevex.Core.Controls;
 using Drarevex.Core.Languages;
-using Drarevex.Core.Plugins;
-using Drarevex.Core.Resources;
 using Drarevex.Core.Utilities;
 using System.Drawing.Drawing2D;
 

@@ -17,6 +17,9 @@ using Drarevex.Common;
 using Drarevex.Common.Controls;
 
 using Drarevex.Common.Animation;
+using Animator = DalraNia;
+using Common = Drarevex.Common;
+using Core = Drarevex.Core;
 
 namespace DalraNia.Controls
 {

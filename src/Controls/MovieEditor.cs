@@ -10,7 +10,6 @@
 using System;
 
 using Drarevex.Core;
-using Drarevex.Core.Controls;
 using Drarevex.Core.Languages;
 using Drarevex.Core.Utilities;
 using Drarevex.Core.Menus;

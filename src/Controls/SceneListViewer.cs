@@ -15,6 +15,7 @@ using Drarevex.Common;
 using Drarevex.Common.CustomValues;
 using Drarevex.Core.Menus;
 using Drarevex.Core.Languages;
+using Core = Drarevex.Core;
 
 namespace DalraNia.Controls
 {

@@ -15,10 +15,8 @@ using Drarevex.Common.Animation;
 using Drarevex.Core.Utilities;
 using Drarevex.Common.CustomValues;
 using Drarevex.Common.Help;
-using Drarevex.Core.Areas;
 using Drarevex.Core.Xml;
 using Drarevex.Core.Languages;
-using Drarevex.Core.Web;
 
 namespace DalraNia.Controls
 {

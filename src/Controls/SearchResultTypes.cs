@@ -8,6 +8,7 @@ namespace DalraNia.Controls {
         , Layer
         , Timeline
         , Frame
+        , Frames
         , ScriptFrame
         , Item
         , Help

@@ -16,7 +16,6 @@ using Drarevex.Common.Animation;
 using Drarevex.Core;
 using Drarevex.Common;
 using System.Windows.Forms;
-using Drarevex.Common.Tools;
 using DalraNia.Controls;
 using System.Reflection;
 using Drarevex.Core.Utilities;

@@ -11,7 +11,6 @@ using Drarevex.Core.Utilities;
 using Drarevex.Core.Languages;
 using Drarevex.Common.Animation;
 using Drarevex.Common.CustomValues;
-using Drarevex.Common.Tools;
 using Drarevex.Common.Help;
 using Drarevex.Common;
 

@@ -11,7 +11,6 @@ using System;
 using Drarevex.Core;
 using Drarevex.Core.Languages;
 using Drarevex.Core.Utilities;
-using Drarevex.Core.Web;
 using Drarevex.Core.Xml;
 
 namespace DalraNia.Controls

@@ -13,6 +13,7 @@ using Drarevex.Common;
 using Drarevex.Common.CustomValues;
 using Drarevex.Common.Animation;
 using System.Windows.Forms;
+using Utilities = Drarevex.Core.Utilities;
 
 namespace DalraNia.Controls
 {

@@ -17,7 +17,6 @@ using Drarevex.Common.Animation;
 using Drarevex.Common.CustomValues;
 using Drarevex.Common.Controls;
 using Drarevex.Core;
-using Drarevex.Core.Controls;
 using Drarevex.Core.Languages;
 using Drarevex.Core.Menus;
 using Drarevex.Core.Utilities;

@@ -13,6 +13,7 @@ using Drarevex.Core;
 using Drarevex.Common.Animation;
 using Drarevex.Core.Menus;
 using Drarevex.Common;
+using Core = Drarevex.Core;
 
 
 namespace DalraNia.Controls

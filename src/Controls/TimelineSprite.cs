@@ -17,7 +17,6 @@ using Drarevex.Common;
 using Drarevex.Common.CustomValues;
 using Drarevex.Common.Animation;
 using Drarevex.Common.Controls;
-using Drarevex.Common.Injection;
 using DalraNia.Forms;
 using Drarevex.Core.Languages;
 

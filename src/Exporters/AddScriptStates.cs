@@ -8,15 +8,7 @@ using Drarevex.Core;
 using Drarevex.Core.Utilities;
 using Drarevex.Common.Controls;
 using Drarevex.Common.Utilities;
-using Drarevex.Core.Storage;
 using System.Drawing.Imaging;
-using Drarevex.Core.Graphics;
-using Drarevex.Core.Files;
-using Drarevex.Core.Compression;
-using Drarevex.Core.Texts;
-using Drarevex.Core.Graphics.WinForms;
-using Drarevex.Core.Images;
-using Drarevex.Core.Primitives;
 
 namespace DalraNia.Exporters {
     internal enum AddScriptStates {

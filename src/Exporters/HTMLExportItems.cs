@@ -8,7 +8,6 @@
  * entries are removed when a sound is disposed. Base64ToString shortens long runs of one character
  * with script expressions.
  */
-using Drarevex.Common.Content;
 using System;
 using Drarevex.Core;
 using Drarevex.Core.Utilities;

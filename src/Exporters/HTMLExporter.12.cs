@@ -11,10 +11,6 @@ using System.Linq;
 using Drarevex.Core;
 using Drarevex.Common;
 using Drarevex.Common.Animation;
-using Drarevex.Common.Mesh;
-using Drarevex.Common.IK1;
-using Drarevex.Common.IK2;
-using Drarevex.Common.Objects;
 
 namespace DalraNia.Exporters
 {

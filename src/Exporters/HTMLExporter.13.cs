@@ -20,7 +20,7 @@ namespace DalraNia.Exporters
 	/// <summary>
 	/// Implements an exporter for exporting an animation as HTML.
 	/// </summary>
-	internal class HTMLExporter
+	internal partial class HTMLExporter
 	{
 		#region Private Methods
 

@@ -15,11 +15,8 @@ using System.Drawing;
 
 using Drarevex.Core.Utilities;
 using Drarevex.Common.Animation;
-using DalraNia.Rendering.WinForms;
-using DalraNia.UI;
 using Drarevex.Core;
 using Drarevex.Core.Languages;
-using Drarevex.Common.Interop;
 using Drarevex.Common;
 
 namespace DalraNia.Exporters {

@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using Drarevex.Common.Animation;
 using Drarevex.Common.CustomValues;
-using DalraNia.Properties;
 using Drarevex.Common;
 using DalraNia;
 

@@ -129,7 +129,7 @@ namespace DalraNia.Exporters
             }
         }
 
-        private static string GetButtonFunction(string FunctionName, Script NewScript, bool StopBubble)
+        private static string GetButtonFunction(string FunctionName, Script NewScript, bool StopBubble = false)
         {
             return GetButtonFunction(FunctionName, NewScript, StopBubble, false);
         }
@@ -166,7 +166,7 @@ namespace DalraNia.Exporters
         /// Key handlers pass Key to the script function. When there is nothing to emit, the result
         /// is null rather than an empty string, so callers must handle null.
         /// </summary>
-        private static string GetKeyButtonFunction(string FunctionName, Script NewScript, bool StopBubble)
+        private static string GetKeyButtonFunction(string FunctionName, Script NewScript, bool StopBubble = false)
         {
             if (StopBubble)
             {
@@ -199,7 +199,7 @@ namespace DalraNia.Exporters
                 return GetFunctionName(FunctionName) + "(X,Y,MouseButton);";
         }
 
-        private static string GetIndexImageButtonFunction(string FunctionName, Script NewScript, bool StopBubble)
+        private static string GetIndexImageButtonFunction(string FunctionName, Script NewScript, bool StopBubble = false)
         {
             if (StopBubble)
             {

@@ -11,8 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Drawing;
-using Drarevex.Core.Drawing;
-using Drarevex.Core.Drawing.Text;
 using Drarevex.Core.Languages;
 using Drarevex.Core;
 using Drarevex.Common;

@@ -12,6 +12,8 @@ using System.Collections.Generic;
 using Drarevex.Core;
 using Drarevex.Common.Animation;
 using Drarevex.Common;
+using Languages = Drarevex.Core.Languages;
+using Utilities = Drarevex.Core.Utilities;
 
 namespace DalraNia.Exporters
 {

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using Drarevex.Core;
 using Drarevex.Common.Animation;
+using Languages = Drarevex.Core.Languages;
 
 namespace DalraNia.Exporters
 {

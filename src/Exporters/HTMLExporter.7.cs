@@ -9,6 +9,7 @@
  */
 using System;
 using Drarevex.Core;
+using Languages = Drarevex.Core.Languages;
 
 namespace DalraNia.Exporters
 {

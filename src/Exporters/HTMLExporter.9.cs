@@ -13,11 +13,9 @@ namespace DalraNia.Exporters
     using System.Collections.Generic;
 
     using Drarevex.Core;
-    using Drarevex.Core.Control;
     using Drarevex.Common.Animation;
 
     using Drarevex.Common.CustomValues;
-    using Drarevex.Common.DrarevexStyle;
     using Drarevex.Common;
 
     /// <summary>

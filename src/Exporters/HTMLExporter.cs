@@ -13,7 +13,6 @@ using System.Windows.Forms;
 using Drarevex.Common.Animation;
 using Drarevex.Core;
 using Drarevex.Core.Languages;
-using Drarevex.Common.Exchange;
 
 namespace DalraNia.Exporters
 {

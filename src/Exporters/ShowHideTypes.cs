@@ -4,22 +4,15 @@
  * so each combination is its own member and must be matched as a whole, not tested bit by bit.
  */
 using Drarevex.Core;
-using Drarevex.Core.Controls;
 using Drarevex.Common.Animation;
 using Drarevex.Common.Controls;
 using Drarevex.Core.Utilities;
-using Drarevex.Core.Files;
 using Drarevex.Common.Utilities;
 using System.Windows.Forms;
-using Drarevex.Core.Storage;
-using Drarevex.Common.Animation.Actions;
 using System.Drawing.Imaging;
-using Drarevex.Core.Graphics.WinForms;
 using DalraNia.Controls;
 using DalraNia.Exporters;
 using Drarevex.Core.Languages;
-using Drarevex.Core.Graphics;
-using Drarevex.Core.Images;
 
 namespace DalraNia.Exporters {
 internal enum ShowHideTypes {

@@ -9,13 +9,9 @@
 using System;
 using System.IO;
 using Drarevex.Common.Animation;
-using Drarevex.Common.FileIO;
-using Drarevex.Common.MP3;
-using Drarevex.Common.MP3.ACM;
 using Drarevex.Common.Utilities;
 using Drarevex.Common.ZipLib.Zip;
 using Drarevex.Core;
-using Drarevex.Core.Exceptions;
 using Drarevex.Core.Languages;
 using Drarevex.Core.Utilities;
 

@@ -9,36 +9,17 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Drarevex.Core.Primitives;
 using Drarevex.Core;
 using Drarevex.Core.Menus;
 using Drarevex.Common;
 using Drarevex.Core.Languages;
-using Drarevex.Core.Controls;
-using Drarevex.Core.Collections;
 using Drarevex.Core.Utilities;
 using Drarevex.Common.Controls;
 using Drarevex.Common.Animation;
-using Drarevex.Common.Scripts;
-using Drarevex.Core.Catalogues;
 using Drarevex.Common.AudioVideo;
-using Drarevex.Common.Scripts.Events;
-using Drarevex.Core.Storage;
 using Drarevex.Core.Debugging;
-using Drarevex.Common.Scripts.Commands;
-using Drarevex.Core.Files;
-using Drarevex.Core.Files.Controls;
-using Drarevex.Core.Html;
-using Drarevex.Core.Compression;
-using Drarevex.Common.Animation.Renderer;
-using Drarevex.Core.Texts;
-using Drarevex.Core.Web;
 using System.Diagnostics;
 using System.Drawing;
-using Drarevex.Core.Network;
-using Drarevex.Core.Threading;
-using Drarevex.Core.Graphics;
-using Drarevex.Core.Images;
 
 namespace DalraNia.Forms {
     internal class Player : HCForm {
@@ -85,7 +66,7 @@ namespace DalraNia.Forms {
             this.Rendering = false;
             this.Icon = ImageManager.GetIconFromImage("Play");
             this.CenterParent();
-            String Version = Tools.Version;
+            String Version = Tools.Version.ToString();
             this.Text = Drarevex.Core.Languages.Lang.Get("Player");
             // The nesting is DebugHolder, then MoviePlayerHolder, then MoviePlayer. The holder is
             // passed to the player's constructor and then given the player as its control, so both

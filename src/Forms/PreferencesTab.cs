@@ -14,6 +14,7 @@ using Drarevex.Common.Controls;
 using Drarevex.Core;
 using Drarevex.Core.Utilities;
 using Drarevex.Common.Utilities;
+using Common = Drarevex.Common;
 
 
 namespace DalraNia.Forms

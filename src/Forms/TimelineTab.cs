@@ -20,7 +20,6 @@ using Drarevex.Core.Languages;
 using Drarevex.Core.Utilities;
 using Drarevex.Common.Controls;
 using Drarevex.Core.Menus;
-using Drarevex.Core.Codes;
 using Drarevex.Common.CustomValues;
 
 namespace DalraNia.Forms
@@ -1376,7 +1375,7 @@ namespace DalraNia.Forms
                     // refreshed, and the folder is selected with a rename started.
                     case "AddFolder":
                         {
-                            ILibraryItem NewObject = MyParentMovie.Library.AddFolder();
+                            LibraryFolder NewObject = MyParentMovie.Library.AddFolder();
                             this.Rendering = false;
                             GlobalChange.ChangeItem("Library");
                             MyLibrary.Select(NewObject, true);
@@ -1872,14 +1871,14 @@ namespace DalraNia.Forms
 
         /// <summary>
         /// Script, CSS and XML files share one pattern. The library creates the item and returns
-        /// its generated name through the ref argument. The item is filed in the current folder,
+        /// its generated name through the out argument. The item is filed in the current folder,
         /// and the "Library" change refreshes the view. The item is then selected with a rename
         /// started and shown in the property editor.
         /// </summary>
         void AddScriptFile()
         {
             string NewName = null;
-            ScriptFile NewItem = MyParentMovie.Library.AddScriptFile(ref NewName);
+            ScriptFile NewItem = MyParentMovie.Library.AddScriptFile(out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -1891,7 +1890,7 @@ namespace DalraNia.Forms
         void AddCSSFile()
         {
             string NewName = null;
-            CSSFile NewItem = MyParentMovie.Library.AddCSSFile(ref NewName);
+            CSSFile NewItem = MyParentMovie.Library.AddCSSFile(out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -1903,7 +1902,7 @@ namespace DalraNia.Forms
         void AddXMLFile()
         {
             string NewName = null;
-            XMLFile NewItem = MyParentMovie.Library.AddXMLFile(ref NewName);
+            XMLFile NewItem = MyParentMovie.Library.AddXMLFile(out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -1924,7 +1923,7 @@ namespace DalraNia.Forms
         void AddText()
         {
             string NewName = null;
-            Drarevex.Common.Animation.Text NewItem = MyParentMovie.Library.AddText("Text", ref NewName);
+            Drarevex.Common.Animation.Text NewItem = MyParentMovie.Library.AddText("Text", out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -1937,7 +1936,7 @@ namespace DalraNia.Forms
         void AddTextBox()
         {
             string NewName = null;
-            Drarevex.Common.Animation.TextBox NewItem = MyParentMovie.Library.AddTextBox("Text", ref NewName);
+            Drarevex.Common.Animation.TextBox NewItem = MyParentMovie.Library.AddTextBox("Text", out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -1950,7 +1949,7 @@ namespace DalraNia.Forms
         void AddInputText()
         {
             string NewName = null;
-            Drarevex.Common.Animation.InputText NewItem = MyParentMovie.Library.AddInputText("", ref NewName);
+            Drarevex.Common.Animation.InputText NewItem = MyParentMovie.Library.AddInputText("", out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -1963,7 +1962,7 @@ namespace DalraNia.Forms
         void AddInputMultilineText()
         {
             string NewName = null;
-            Drarevex.Common.Animation.InputText NewItem = MyParentMovie.Library.AddInputMultilineText("", ref NewName);
+            Drarevex.Common.Animation.InputText NewItem = MyParentMovie.Library.AddInputMultilineText("", out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -1976,7 +1975,7 @@ namespace DalraNia.Forms
         void AddInputPassword()
         {
             string NewName = null;
-            Drarevex.Common.Animation.InputText NewItem = MyParentMovie.Library.AddInputPassword("", ref NewName);
+            Drarevex.Common.Animation.InputText NewItem = MyParentMovie.Library.AddInputPassword("", out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -1989,7 +1988,7 @@ namespace DalraNia.Forms
         void AddInputHidden()
         {
             string NewName = null;
-            Drarevex.Common.Animation.InputHidden NewItem = MyParentMovie.Library.AddInputHidden("",ref NewName);
+            Drarevex.Common.Animation.InputHidden NewItem = MyParentMovie.Library.AddInputHidden("",out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2002,7 +2001,7 @@ namespace DalraNia.Forms
         void AddLink()
         {
             string NewName = null;
-            Drarevex.Common.Animation.Link NewItem = MyParentMovie.Library.AddLink("Link", ref NewName);
+            Drarevex.Common.Animation.Link NewItem = MyParentMovie.Library.AddLink("Link", out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2019,7 +2018,7 @@ namespace DalraNia.Forms
         void AddBox()
         {
             string NewName = null;
-            Box NewItem = MyParentMovie.Library.AddBox(ref NewName);
+            Box NewItem = MyParentMovie.Library.AddBox(out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2032,7 +2031,7 @@ namespace DalraNia.Forms
         void AddRoundBox()
         {
             string NewName = null;
-            RoundBox NewItem = MyParentMovie.Library.AddRoundBox(ref NewName);
+            RoundBox NewItem = MyParentMovie.Library.AddRoundBox(out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2044,7 +2043,7 @@ namespace DalraNia.Forms
         void AddLine()
         {
             string NewName = null;
-            Line NewItem = MyParentMovie.Library.AddLine(ref NewName);
+            Line NewItem = MyParentMovie.Library.AddLine(out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2061,7 +2060,7 @@ namespace DalraNia.Forms
         void AddShape(Shape NewShape)
         {
             string NewName = null;
-            Shape NewItem = MyParentMovie.Library.AddShape(NewShape, ref NewName);
+            Shape NewItem = MyParentMovie.Library.AddShape(NewShape, out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2094,7 +2093,7 @@ namespace DalraNia.Forms
         void AddTimeline()
         {
             string NewName = null;
-            Timeline NewItem = MyMovie.Movie.Library.AddTimeline(MyParentMovie, ref NewName);
+            Timeline NewItem = MyMovie.Movie.Library.AddTimeline(MyParentMovie, out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             NewItem.TimelineData.CurrentScene.AddLayer();
             this.Rendering = false;
@@ -2113,7 +2112,7 @@ namespace DalraNia.Forms
         void AddHotSpot()
         {
             string NewName = null;
-            HotSpot NewItem = MyMovie.Movie.Library.AddHotSpot(ref NewName);
+            HotSpot NewItem = MyMovie.Movie.Library.AddHotSpot(out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2130,7 +2129,7 @@ namespace DalraNia.Forms
         void AddButton()
         {
             string NewName = null;
-            Button NewItem = MyParentMovie.Library.AddButton("Text", ref NewName);
+            Button NewItem = MyParentMovie.Library.AddButton("Text", out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2143,7 +2142,7 @@ namespace DalraNia.Forms
         void AddToggleButton()
         {
             string NewName = null;
-            Button NewItem = MyParentMovie.Library.AddToggleButton("Text", ref NewName);
+            Button NewItem = MyParentMovie.Library.AddToggleButton("Text", out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2160,7 +2159,7 @@ namespace DalraNia.Forms
         void AddYouTube()
         {
             string NewName = null;
-            YouTube NewItem = MyParentMovie.Library.AddYouTube(ref NewName);
+            YouTube NewItem = MyParentMovie.Library.AddYouTube(out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2173,7 +2172,7 @@ namespace DalraNia.Forms
         void AddVimeo()
         {
             string NewName = null;
-            Vimeo NewItem = MyParentMovie.Library.AddVimeo(ref NewName);
+            Vimeo NewItem = MyParentMovie.Library.AddVimeo(out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2186,7 +2185,7 @@ namespace DalraNia.Forms
         void AddImageViewer()
         {
             string NewName = null;
-            ImageViewer NewItem = MyParentMovie.Library.AddImageViewer(ref NewName);
+            ImageViewer NewItem = MyParentMovie.Library.AddImageViewer(out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2198,7 +2197,7 @@ namespace DalraNia.Forms
         void AddImageSequence()
         {
             string NewName = null;
-            ImageSequence NewItem = MyParentMovie.Library.AddImageSequence(ref NewName);
+            ImageSequence NewItem = MyParentMovie.Library.AddImageSequence(out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");
@@ -2210,7 +2209,7 @@ namespace DalraNia.Forms
         void AddPage()
         {
             string NewName = null;
-            Page NewItem = MyParentMovie.Library.AddPage(ref NewName);
+            Page NewItem = MyParentMovie.Library.AddPage(out NewName);
             NewItem.Folder = MyLibrary.CurrentFolderName;
             this.Rendering = false;
             GlobalChange.ChangeItem("Library");

@@ -1,0 +1,9 @@
+/*
+ * A shape drawn as an arrow.
+ */
+
+namespace Drarevex.Common.Animation {
+
+	public class Arrow : Shape {
+	}
+}

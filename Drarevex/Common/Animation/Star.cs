@@ -1,0 +1,9 @@
+/*
+ * A shape drawn as a star.
+ */
+
+namespace Drarevex.Common.Animation {
+
+	public class Star : Shape {
+	}
+}

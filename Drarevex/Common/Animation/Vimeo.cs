@@ -1,0 +1,14 @@
+/*
+ * A Vimeo video shown in the movie by its id.
+ */
+using Drarevex.Core;
+using System;
+
+namespace Drarevex.Common.Animation {
+
+	public class Vimeo : LibraryItem {
+		public string VideoId { get; set; }
+		public bool AutoPlay { get; set; }
+		public bool Loop { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+/*
+ * Horizontal alignment of text or content within a box.
+ */
+namespace Drarevex.Core {
+	public enum HAligns {
+		Left,
+		Right
+	}
+}

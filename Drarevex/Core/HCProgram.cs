@@ -1,0 +1,18 @@
+/*
+ * Starts a framework program: sets up Windows Forms, the settings under the software's name,
+ * and runs the main form, a FormType made with the file name from the arguments.
+ */
+using System;
+
+namespace Drarevex.Core {
+	public static class HCProgram {
+		/// <summary>
+		/// SoftwareName names the settings and data folders; ShortName is the short code the
+		/// tracking uses; ProgramType is the program's entry class; FormType is an HCForm with a
+		/// constructor taking the file to open (or an empty string).
+		/// </summary>
+		public static void Start(string[] Args, string SoftwareName, string ShortName, Type ProgramType, Type FormType) {
+			throw new NotImplementedException();
+		}
+	}
+}

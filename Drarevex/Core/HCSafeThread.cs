@@ -1,0 +1,16 @@
+/*
+ * Runs work on a background thread; an exception there ends that work without ending the
+ * program.
+ */
+using System;
+
+namespace Drarevex.Core {
+	public static class HCSafeThread {
+		/// <summary>
+		/// Calls Work(Value) on a new background thread and returns at once.
+		/// </summary>
+		public static void Start(VObject Work, object Value) {
+			throw new NotImplementedException();
+		}
+	}
+}

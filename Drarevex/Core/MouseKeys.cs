@@ -1,0 +1,8 @@
+/*
+ * Mouse button values for switching on HCMouseEvent.Button.
+ */
+namespace Drarevex.Core {
+	public static class MouseKeys {
+		public const int Right = MouseButtons.Right;
+	}
+}

@@ -1,0 +1,10 @@
+/*
+ * The toolbar button styles: icon size and whether the caption is shown.
+ */
+namespace Drarevex.Core {
+	public enum ToolbarIcons {
+		IconsBigText,
+		IconsBigNoText,
+		IconsSmallNoText
+	}
+}

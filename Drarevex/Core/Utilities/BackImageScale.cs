@@ -1,0 +1,42 @@
+/*
+ * How a background image is placed and sized in its area.
+ */
+namespace Drarevex.Core.Utilities {
+	public enum BackImageScale {
+		None,
+		Fit,
+		FitFully,
+		ScaleFit,
+		StretchFit,
+		Max,
+		MaxCentered,
+		MaxBottomCentered,
+		MaxRightBottom,
+		MaxRightCentered,
+		MaxCentereredX,
+		MaxCentereredY,
+		MaxCorneredX,
+		MaxCorneredY,
+		MinCentered,
+		MinCenteredX,
+		MinRightBottom,
+		MinXCenteredY,
+		MinXCorneredY,
+		NormalCentered,
+		NormalDocked,
+		NormalDockedX,
+		NormalXBottomCornered,
+		NormalXCornered,
+		NormalXDocked,
+		NormalXLeftCornered,
+		NormalXRightCornered,
+		NormalXTopCornered,
+		NormalyCornered,
+		NormalyCorneredX,
+		NormalyDocked,
+		Repeat,
+		RepeatX,
+		RepeatY,
+		Tile
+	}
+}
