@@ -292,7 +292,7 @@ namespace DalraNia {
 			// The movie page is added here only for the two start pages that open a movie.
 			// Otherwise MyAnimator stays null, HasAnimator is false, and the movie-only entries
 			// stay hidden until ShowMovieTab adds the page.
-			if (SoftwareSettings.StartPage == StartPageTypes.OpenAnimation || SoftwareSettings.StartPage == StartPageTypes.LastAnimation)
+			if (SoftwareSettings.StartPage == StartPageTypes.StartPageShowLastMovie || SoftwareSettings.StartPage == StartPageTypes.StartPageShowNewMovie)
 				MyAnimator = MyTabs.AddPage(new LangText("~Movie"), "Movie", "Movie", true, MyAnimatorTab);
 			// MyAnimatorTab is one instance that is reused for every new or loaded movie, so its
 			// events are wired once, here.
@@ -309,10 +309,10 @@ namespace DalraNia {
 			// before they replace the movie and attach it again afterwards.
 			MyAnimatorTab.Movie.Library.OnRename += new VStringString(Library_OnRename);
 
-			// Example trace: with NewFilename empty, StartPage set to LastAnimation and LastFile
+			// Example trace: with NewFilename empty, StartPage set to StartPageShowNewMovie and LastFile
 			// set to a.hani, AddFilename is a.hani. The load test then fails because StartPage is
-			// not OpenAnimation, so ShowMovieTab only selects the page added earlier, without
-			// loading. With OpenAnimation, LoadMovie(a.hani) runs. With NoDemo, the start tab
+			// not StartPageShowLastMovie, so ShowMovieTab only selects the page added earlier, without
+			// loading. With StartPageShowLastMovie, LoadMovie(a.hani) runs. With StartPageShowStart, the start tab
 			// opens and neither branch below does anything.
 			string AddFilename = SoftwareSettings.GetString("LastFile");
 			if (!string.IsNullOrEmpty(NewFilename)) {
@@ -321,15 +321,15 @@ namespace DalraNia {
 				SoftwareSettings.AddRecent(AddFilename);
 				SoftwareSettings.Save();
 				ToolBar.UpdateRecent();
-			} else if (SoftwareSettings.StartPage == StartPageTypes.NoDemo) {
+			} else if (SoftwareSettings.StartPage == StartPageTypes.StartPageShowStart) {
 				ShowStartTab();
 			}
 			if (!string.IsNullOrEmpty(AddFilename)) {
-				if (!string.IsNullOrEmpty(NewFilename) || SoftwareSettings.StartPage == StartPageTypes.OpenAnimation)
+				if (!string.IsNullOrEmpty(NewFilename) || SoftwareSettings.StartPage == StartPageTypes.StartPageShowLastMovie)
 					LoadMovie(AddFilename);
-				else if (SoftwareSettings.StartPage == StartPageTypes.LastAnimation)
+				else if (SoftwareSettings.StartPage == StartPageTypes.StartPageShowNewMovie)
 					ShowMovieTab();
-			} else if (SoftwareSettings.StartPage == StartPageTypes.LastAnimation)
+			} else if (SoftwareSettings.StartPage == StartPageTypes.StartPageShowNewMovie)
 				ShowMovieTab();
 			// Global item and value changes keep the toolbar and the autosave timer in step with
 			// edits made anywhere in the editor.
