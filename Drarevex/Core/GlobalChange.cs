@@ -1,7 +1,7 @@
 /*
  * Broadcasts changes to every open view: a library item by name, or a named value of any object.
  */
-using System;
+using System.Windows.Forms;
 
 namespace Drarevex.Core {
 	public static class GlobalChange {
@@ -9,16 +9,26 @@ namespace Drarevex.Core {
 		public static event VObjectString OnValueChanged;
 
 		public static void ChangeItem(string Name) {
-			throw new NotImplementedException();
+			if (OnItemChanged != null) {
+				OnItemChanged(Name);
+			}
 		}
 		public static void ChangeValue(object Item, string Name) {
-			throw new NotImplementedException();
+			if (OnValueChanged != null) {
+				OnValueChanged(Item, Name);
+			}
 		}
 		/// <summary>
-		/// ChangeValue for a worker thread: the change is raised on the UI thread.
+		/// ChangeValue for a worker thread: the change is raised on the UI thread, the thread of
+		/// the first open window, without waiting for it; with no window open it is raised here.
 		/// </summary>
 		public static void ChangeThreadValue(object Item, string Name) {
-			throw new NotImplementedException();
+			Form Window = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
+			if (Window != null && Window.InvokeRequired) {
+				Window.BeginInvoke(new VObjectString(ChangeValue), Item, Name);
+			} else {
+				ChangeValue(Item, Name);
+			}
 		}
 	}
 }

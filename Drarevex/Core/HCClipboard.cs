@@ -1,28 +1,30 @@
 /*
  * The system clipboard: text, images and the program's own data stored under a format name.
  */
-using System;
+using System.Windows.Forms;
 
 namespace Drarevex.Core {
 	public static class HCClipboard {
 		public static void SetText(string Text) {
-			throw new NotImplementedException();
+			Clipboard.SetText(Text);
 		}
 
 		public static void SetData(string Format, object Data) {
-			throw new NotImplementedException();
+			Clipboard.SetData(Format, Data);
 		}
 
 		public static bool ContainsData(string Format) {
-			throw new NotImplementedException();
+			return Clipboard.ContainsData(Format);
 		}
 
 		public static bool ContainsImage() {
-			throw new NotImplementedException();
+			return Clipboard.ContainsImage();
 		}
 
 		public static HCImage GetImage() {
-			throw new NotImplementedException();
+			using (System.Drawing.Image Image = Clipboard.GetImage()) {
+				return new HCImage(Image);
+			}
 		}
 	}
 }

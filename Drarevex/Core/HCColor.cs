@@ -1,6 +1,8 @@
 /*
  * A colour: alpha, red, green and blue from 0 to 255.
  */
+using System.Drawing;
+
 namespace Drarevex.Core {
 	public struct HCColor {
 		public byte A { get; set; }
@@ -42,6 +44,14 @@ namespace Drarevex.Core {
 
 		public override int GetHashCode() {
 			return (A << 24) | (R << 16) | (G << 8) | B;
+		}
+
+		internal Color ToColor() {
+			return Color.FromArgb(A, R, G, B);
+		}
+
+		internal static HCColor FromColor(Color Color) {
+			return new HCColor(Color.A, new HCColor(Color.R, Color.G, Color.B));
 		}
 	}
 }

@@ -2,7 +2,7 @@
  * A drag and drop event: the dragged data by format, the pointer position on the screen and the
  * effect the target accepts.
  */
-using System;
+using System.Windows.Forms;
 
 namespace Drarevex.Core {
 	public class HCDragEvent {
@@ -10,12 +10,17 @@ namespace Drarevex.Core {
 		public int Y { get; set; }
 		public DragDropEffects Effect { get; set; }
 
+		/// <summary>
+		/// The dragged data as Windows Forms hands it over.
+		/// </summary>
+		internal IDataObject Data { get; set; }
+
 		public string[] GetFormats() {
-			throw new NotImplementedException();
+			return Data.GetFormats();
 		}
 
 		public object GetData(string Format) {
-			throw new NotImplementedException();
+			return Data.GetData(Format);
 		}
 	}
 }

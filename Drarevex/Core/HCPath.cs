@@ -1,57 +1,65 @@
 /*
  * A shape made of lines, arcs, ellipses and rectangles, to fill, outline or clip with.
- * Angles are in degrees, clockwise from the x axis.
+ * Angles are in degrees, clockwise from the x axis. Wraps a System.Drawing GraphicsPath, whose
+ * overlapping figures leave holes when filled.
  */
-using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
 
 namespace Drarevex.Core {
 	public class HCPath {
+		/// <summary>
+		/// The path as System.Drawing holds it.
+		/// </summary>
+		internal GraphicsPath Path { get; } = new GraphicsPath();
+
 		public void StartFigure() {
-			throw new NotImplementedException();
+			Path.StartFigure();
 		}
 
 		public void CloseFigure() {
-			throw new NotImplementedException();
+			Path.CloseFigure();
 		}
 
 		public void CloseAllFigures() {
-			throw new NotImplementedException();
+			Path.CloseAllFigures();
 		}
 
 		public void AddLine(double X1, double Y1, double X2, double Y2) {
-			throw new NotImplementedException();
+			Path.AddLine((float)X1, (float)Y1, (float)X2, (float)Y2);
 		}
 
 		public void AddArc(double X, double Y, double Width, double Height, double StartAngle, double SweepAngle) {
-			throw new NotImplementedException();
+			Path.AddArc((float)X, (float)Y, (float)Width, (float)Height, (float)StartAngle, (float)SweepAngle);
 		}
 
 		public void AddArc(HCRectangleD Box, double StartAngle, double SweepAngle) {
-			throw new NotImplementedException();
+			AddArc(Box.X, Box.Y, Box.Width, Box.Height, StartAngle, SweepAngle);
 		}
 
 		public void AddEllipse(double X, double Y, double Width, double Height) {
-			throw new NotImplementedException();
+			Path.AddEllipse((float)X, (float)Y, (float)Width, (float)Height);
 		}
 
 		public void AddEllipse(HCRectangle Box) {
-			throw new NotImplementedException();
+			Path.AddEllipse(Box.X, Box.Y, Box.Width, Box.Height);
 		}
 
 		public void AddRectangle(double X, double Y, double Width, double Height) {
-			throw new NotImplementedException();
+			Path.AddRectangle(new RectangleF((float)X, (float)Y, (float)Width, (float)Height));
 		}
 
 		public void AddRectangle(HCRectangle Box) {
-			throw new NotImplementedException();
+			Path.AddRectangle(new Rectangle(Box.X, Box.Y, Box.Width, Box.Height));
 		}
 
 		public void AddRectangle(HCRectangleD Box) {
-			throw new NotImplementedException();
+			AddRectangle(Box.X, Box.Y, Box.Width, Box.Height);
 		}
 
 		public HCRectangleD GetBounds() {
-			throw new NotImplementedException();
+			RectangleF Bounds = Path.GetBounds();
+			return new HCRectangleD(Bounds.X, Bounds.Y, Bounds.Width, Bounds.Height);
 		}
 	}
 }

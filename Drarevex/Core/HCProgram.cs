@@ -3,16 +3,23 @@
  * and runs the main form, a FormType made with the file name from the arguments.
  */
 using System;
+using System.Windows.Forms;
 
 namespace Drarevex.Core {
 	public static class HCProgram {
 		/// <summary>
 		/// SoftwareName names the settings and data folders; ShortName is the short code the
 		/// tracking uses; ProgramType is the program's entry class; FormType is an HCForm with a
-		/// constructor taking the file to open (or an empty string).
+		/// constructor taking the file to open (null when the arguments name none).
 		/// </summary>
 		public static void Start(string[] Args, string SoftwareName, string ShortName, Type ProgramType, Type FormType) {
-			throw new NotImplementedException();
+			SoftwareSettings.SoftwareName = SoftwareName;
+			SoftwareSettings.Load();
+			Application.EnableVisualStyles();
+			Application.SetCompatibleTextRenderingDefault(false);
+			string Filename = Args.Length > 0 ? Args[0] : null;
+			Form MainForm = (Form)Activator.CreateInstance(FormType, new object[] { Filename });
+			Application.Run(MainForm);
 		}
 	}
 }

@@ -3,6 +3,7 @@
  * program.
  */
 using System;
+using System.Threading;
 
 namespace Drarevex.Core {
 	public static class HCSafeThread {
@@ -10,7 +11,14 @@ namespace Drarevex.Core {
 		/// Calls Work(Value) on a new background thread and returns at once.
 		/// </summary>
 		public static void Start(VObject Work, object Value) {
-			throw new NotImplementedException();
+			Thread Worker = new Thread(delegate () {
+				try {
+					Work(Value);
+				} catch (Exception) {
+				}
+			});
+			Worker.IsBackground = true;
+			Worker.Start();
 		}
 	}
 }

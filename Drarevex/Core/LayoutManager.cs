@@ -1,38 +1,79 @@
 /*
- * Lays out a column of property inputs (name on the left, input on the right) in a given box,
- * skipping hidden inputs, and works out the height the column needs.
+ * Lays out a column of property inputs (each draws its name on the left and its input on the
+ * right) in a given box, skipping hidden inputs, and works out the height the column needs.
+ * Every input is a row Art.PropertyMediumHeight high, with Art.Gap between rows and around the
+ * column; a gap made by CreateGap is an empty row.
  */
 using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Drarevex.Core.Utilities;
 
 namespace Drarevex.Core {
 	public class LayoutManager {
+		List<HCControl> MyInputs = new List<HCControl>();
+
 		public void AddInput(HCControl Input) {
-			throw new NotImplementedException();
+			MyInputs.Add(Input);
 		}
 
 		/// <summary>
-		/// Makes an empty control that adds space between two groups of inputs; it is laid out like an input.
+		/// Makes an empty control that adds space between two groups of inputs; it is laid out like
+		/// an input, so it is added here as one. The caller puts it on the inputs' parent.
 		/// </summary>
 		public HCControl CreateGap() {
-			throw new NotImplementedException();
-		}
-
-		public void Arrange(HCRectangle Bounds) {
-			throw new NotImplementedException();
+			ControlNoSelect Gap = new ControlNoSelect();
+			MyInputs.Add(Gap);
+			return Gap;
 		}
 
 		/// <summary>
-		/// The height of the inputs laid out Width pixels wide.
+		/// Places the shown inputs one under the other inside Bounds, Art.Gap in from each side.
+		/// </summary>
+		public void Arrange(HCRectangle Bounds) {
+			int Y = Bounds.Y + Art.Gap;
+			int Width = Math.Max(0, Bounds.Width - 2 * Art.Gap);
+			foreach (HCControl Input in MyInputs) {
+				if (IsShown(Input)) {
+					Input.Bounds = new HCRectangle(Bounds.X + Art.Gap, Y, Width, Art.PropertyMediumHeight);
+					Y += Art.PropertyMediumHeight + Art.Gap;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The height of the inputs laid out Width pixels wide: the shown rows and the gaps between
+		/// them. The rows keep their height at any width.
 		/// </summary>
 		public int GetHeight(int Width) {
-			throw new NotImplementedException();
+			int Count = 0;
+			foreach (HCControl Input in MyInputs) {
+				if (IsShown(Input))
+					Count++;
+			}
+			if (Count == 0)
+				return 0;
+			return Count * Art.PropertyMediumHeight + (Count - 1) * Art.Gap;
 		}
 
 		/// <summary>
 		/// The height of a form holding the inputs laid out Width pixels wide, margins included.
 		/// </summary>
 		public int GetFormHeight(int Width) {
-			throw new NotImplementedException();
+			return GetHeight(Width - 2 * Art.Gap) + 2 * Art.Gap;
+		}
+
+		/// <summary>
+		/// Whether the input itself is set visible. Control.Visible also answers false while any
+		/// parent is hidden, which is so for every input of a form not shown yet, so the input's
+		/// own flag is read from Windows Forms: a field on Mono, a state bit on .NET.
+		/// </summary>
+		static bool IsShown(HCControl Input) {
+			FieldInfo MonoVisible = typeof(System.Windows.Forms.Control).GetField("is_visible", BindingFlags.Instance | BindingFlags.NonPublic);
+			if (MonoVisible != null)
+				return (bool)MonoVisible.GetValue(Input);
+			MethodInfo GetState = typeof(System.Windows.Forms.Control).GetMethod("GetState", BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { typeof(int) }, null);
+			return (bool)GetState.Invoke(Input, new object[] { 2 });
 		}
 	}
 }

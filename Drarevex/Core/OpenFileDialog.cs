@@ -1,7 +1,6 @@
 /*
- * The dialog that asks for one or more files to open.
+ * The dialog that asks for one or more files to open: the Windows Forms one.
  */
-using System;
 using System.Windows.Forms;
 
 namespace Drarevex.Core {
@@ -14,7 +13,17 @@ namespace Drarevex.Core {
 		public string[] FileNames { get; set; }
 
 		public DialogResult ShowDialog(IWin32Window Owner) {
-			throw new NotImplementedException();
+			using (System.Windows.Forms.OpenFileDialog Dialog = new System.Windows.Forms.OpenFileDialog()) {
+				Dialog.DefaultExt = DefaultExt;
+				Dialog.Filter = Filter;
+				Dialog.InitialDirectory = InitialDirectory;
+				Dialog.Multiselect = Multiselect;
+				Dialog.FileName = FileName;
+				DialogResult Result = (DialogResult)Dialog.ShowDialog(Owner);
+				FileName = Dialog.FileName;
+				FileNames = Dialog.FileNames;
+				return Result;
+			}
 		}
 	}
 }

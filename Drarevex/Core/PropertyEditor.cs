@@ -3,12 +3,39 @@
  * changes back into the object with an undo step. Choices, custom editors and scripts are asked
  * of the owner through the events; OnGetScroll and OnSetScroll let the owner keep a scroll
  * position for each edited object.
+ *
+ * The properties shown are the public ones marked [Editable] whose Version is not above the
+ * running major version (all of them on a debug PC), in the order the type declares them. A row
+ * is shown while every boolean property named in Requires is true and every pair of RequiresValue
+ * (a property name, then the text its value must have, or must not have after a "!") holds.
+ * The inputs: bool a check box; int and Degrees a number box (Min to Max when given); double a
+ * text box that takes numbers only; string a text box, or for a name ending in Image (or Icon),
+ * Cursor, Ogg or Sound a drop-down of the library names that OnCustomChoice gives for
+ * "#LibraryImage", "#LibraryCursor" or "#LibraryOgg"; enums a drop-down of their names (language
+ * keys "~Name"); HCColor a colour swatch, with a second "~Opacity" slider for its alpha when
+ * AllowAlpha is set; Percent and Easing a slider (Min to Max, or 0 to 100 and -100 to 100) that
+ * sets the value when it is let go; Script, CSS, XMLSource and HTMLSource a button that raises
+ * OnScriptEdit (owner, its name, the property name, the kind of text); any other type a button that hands the value to OnCustomEdit
+ * and stores what comes back when it is another object. A library item that allows editing gets
+ * an Edit button first, which hands the item itself to OnCustomEdit.
+ * A change records the old value with UndoHistory.ChangeProperty, sets the property, announces it
+ * with GlobalChange.ChangeValue(object, property name) and reads all values again.
+ * The editor is as high as its rows; in a ScrollControl it takes the host's width (225 pixels at
+ * least).
  */
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Windows.Forms;
 using Drarevex.Common.Animation;
+using Drarevex.Common.Controls;
+using Drarevex.Common.CustomValues;
+using Drarevex.Core.Languages;
+using Drarevex.Core.Utilities;
 
 namespace Drarevex.Core {
-	public class PropertyEditor : HCControl {
+	public class PropertyEditor : HCControl, IScrollControl {
 		public event StringArrayString OnCustomChoice;
 		public event ObjectObject OnCustomEdit;
 		public event VObjectStringStringParse OnScriptEdit;
@@ -21,29 +48,349 @@ namespace Drarevex.Core {
 		/// </summary>
 		public event VEmpty OnSetScroll;
 
+		object MyObject;
+		string MyId;
+		UndoHistory MyHistory;
 		/// <summary>
-		/// Shows the properties of Value, named Id; Library gives the items that properties can refer to.
+		/// The rows, the Editable attribute each row's property carries (null for a row that is
+		/// always shown) and what reads each row's value from the object again.
+		/// </summary>
+		List<PropertyInput> Inputs = new List<PropertyInput>();
+		List<EditableAttribute> Attributes = new List<EditableAttribute>();
+		List<VEmpty> Loaders = new List<VEmpty>();
+
+		public PropertyEditor() {
+			IsSolid = true;
+		}
+
+		/// <summary>
+		/// Shows the properties of Value, named Id (the owner name OnScriptEdit gets; the type's
+		/// language text when null). Library is the library Value belongs to; the names of the
+		/// items its properties can refer to are asked of OnCustomChoice.
 		/// </summary>
 		public void SetObject(object Value, string Id, Library Library) {
-			throw new NotImplementedException();
+			if (OnSetScroll != null) {
+				OnSetScroll();
+			}
+			Rendering = false;
+			foreach (PropertyInput Input in Inputs) {
+				Controls.Remove(Input);
+				if (IsHandleCreated) {
+					BeginInvoke(new MethodInvoker(Input.Dispose));
+				} else {
+					Input.Dispose();
+				}
+			}
+			Inputs.Clear();
+			Attributes.Clear();
+			Loaders.Clear();
+			MyObject = Value;
+			MyId = Id;
+			if (Value != null) {
+				Build(Value);
+			}
+			Reload();
+			Rendering = true;
+			if (OnGetScroll != null) {
+				OnGetScroll();
+			}
 		}
 
 		public object GetObject() {
-			throw new NotImplementedException();
+			return MyObject;
 		}
 
 		/// <summary>
 		/// Reads the shown object's values again.
 		/// </summary>
 		public void Reload() {
-			throw new NotImplementedException();
+			Rendering = false;
+			foreach (VEmpty Loader in Loaders) {
+				Loader();
+			}
+			Arrange();
+			Rendering = true;
 		}
 
 		/// <summary>
 		/// The history that changes made in the editor are recorded in.
 		/// </summary>
 		public void SetUndoHistory(UndoHistory History) {
-			throw new NotImplementedException();
+			MyHistory = History;
+		}
+
+		void Build(object Target) {
+			if (Target is ILibraryItem && ((ILibraryItem)Target).AllowEdit) {
+				PropertyButton Edit = new PropertyButton();
+				Edit.Text = new LangText("~Edit");
+				Edit.OnClick += delegate(object Sender) {
+					if (OnCustomEdit != null) {
+						OnCustomEdit(Target);
+					}
+				};
+				AddRow(Edit, null, delegate() { });
+			}
+			foreach (PropertyInfo Info in Target.GetType().GetProperties()) {
+				EditableAttribute[] Found = (EditableAttribute[])Info.GetCustomAttributes(typeof(EditableAttribute), true);
+				if (Found.Length > 0 && Info.CanRead && Info.CanWrite && (Found[0].Version <= Tools.Version.Major || Tools.IsDebugPC)) {
+					AddProperty(Target, Info, Found[0]);
+				}
+			}
+		}
+
+		void AddRow(PropertyInput Input, EditableAttribute Attribute, VEmpty Loader) {
+			Inputs.Add(Input);
+			Attributes.Add(Attribute);
+			Loaders.Add(Loader);
+			Controls.Add(Input);
+		}
+
+		/// <summary>
+		/// Adds the row (or rows) that edit the property Info of Target.
+		/// </summary>
+		void AddProperty(object Target, PropertyInfo Info, EditableAttribute Attribute) {
+			Type Kind = Info.PropertyType;
+			bool Limited = Attribute.Min != 0 || Attribute.Max != 0;
+			LangText Name = new LangText("~" + Info.Name);
+			LangText Help = Attribute.Help == null ? null : new LangText(Attribute.Help);
+			if (Kind == typeof(bool)) {
+				PropertyBoolean Input = new PropertyBoolean();
+				Input.OnChanged += delegate(object V) { Apply(Target, Info, Input.Value); };
+				AddRow(Input, Attribute, delegate() { Input.Value = (bool)Info.GetValue(Target, null); });
+				Input.Name = Name;
+				Input.Help = Help;
+			} else if (Kind == typeof(int) || Kind == typeof(Degrees)) {
+				PropertyInteger Input = new PropertyInteger();
+				bool IsAngle = Kind == typeof(Degrees);
+				Input.Min = Limited ? Attribute.Min : IsAngle ? -360 : int.MinValue;
+				Input.Max = Limited ? Attribute.Max : IsAngle ? 360 : int.MaxValue;
+				Input.OnChanged += delegate(object V) {
+					Apply(Target, Info, IsAngle ? (object)new Degrees(Input.Value) : Input.Value);
+				};
+				AddRow(Input, Attribute, delegate() {
+					object Value = Info.GetValue(Target, null);
+					Input.Value = IsAngle ? (int)Math.Round(((Degrees)Value).Value) : (int)Value;
+				});
+				Input.Name = Name;
+				Input.Help = Help;
+			} else if (Kind == typeof(double)) {
+				PropertyString Input = new PropertyString();
+				VEmpty Loader = delegate() { Input.Value = ((double)Info.GetValue(Target, null)).ToString(CultureInfo.InvariantCulture); };
+				Input.OnChanged += delegate(object V) {
+					double NewValue;
+					if (double.TryParse(Input.Value.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out NewValue) && (!Limited || (NewValue >= Attribute.Min && NewValue <= Attribute.Max))) {
+						Apply(Target, Info, NewValue);
+					} else {
+						Loader();
+					}
+				};
+				AddRow(Input, Attribute, Loader);
+				Input.Name = Name;
+				Input.Help = Help;
+			} else if (Kind == typeof(string) && ChoiceKey(Info.Name) != null && OnCustomChoice != null) {
+				PropertyChoice Input = new PropertyChoice();
+				string Key = ChoiceKey(Info.Name);
+				Input.OnChanged += delegate(object V) { Apply(Target, Info, Input.Value == "None" ? null : Input.Value); };
+				AddRow(Input, Attribute, delegate() {
+					string[] Names = OnCustomChoice(Key);
+					List<LangText> Choice = new List<LangText>();
+					Choice.Add(new LangText("~None"));
+					foreach (string ItemName in Names) {
+						if (ItemName != null) {
+							Choice.Add(new LangText(ItemName));
+						}
+					}
+					Input.Choice = Choice.ToArray();
+					string Value = (string)Info.GetValue(Target, null);
+					Input.Value = string.IsNullOrEmpty(Value) ? "None" : Value;
+				});
+				Input.Name = Name;
+				Input.Help = Help;
+			} else if (Kind == typeof(string)) {
+				PropertyString Input = new PropertyString();
+				Input.OnChanged += delegate(object V) { Apply(Target, Info, Input.Value); };
+				AddRow(Input, Attribute, delegate() { Input.Value = (string)Info.GetValue(Target, null); });
+				Input.Name = Name;
+				Input.Help = Help;
+			} else if (Kind.IsEnum) {
+				PropertyChoice Input = new PropertyChoice();
+				List<LangText> Choice = new List<LangText>();
+				foreach (string EnumName in Enum.GetNames(Kind)) {
+					Choice.Add(new LangText("~" + EnumName));
+				}
+				Input.Choice = Choice.ToArray();
+				Input.OnChanged += delegate(object V) { Apply(Target, Info, Enum.Parse(Kind, Input.Value)); };
+				AddRow(Input, Attribute, delegate() { Input.Value = Info.GetValue(Target, null).ToString(); });
+				Input.Name = Name;
+				Input.Help = Help;
+			} else if (Kind == typeof(HCColor)) {
+				PropertyColor Input = new PropertyColor();
+				Input.OnChanged += delegate(object V) { Apply(Target, Info, Input.Value); };
+				AddRow(Input, Attribute, delegate() { Input.Value = (HCColor)Info.GetValue(Target, null); });
+				Input.Name = Name;
+				Input.Help = Help;
+				if (Attribute.AllowAlpha) {
+					PropertyPercent Alpha = new PropertyPercent();
+					Alpha.IsPercent = true;
+					Alpha.NotifyOnRelease = true;
+					Alpha.Min = 0;
+					Alpha.Max = 100;
+					Alpha.OnChanged += delegate(object V) {
+						Apply(Target, Info, new HCColor((int)Math.Round(Alpha.Value.Value * 255 / 100.0), (HCColor)Info.GetValue(Target, null)));
+					};
+					AddRow(Alpha, Attribute, delegate() { Alpha.Value = new Percent((int)Math.Round(((HCColor)Info.GetValue(Target, null)).A * 100 / 255.0)); });
+					Alpha.Name = new LangText("~Opacity");
+					Alpha.Help = Help;
+				}
+			} else if (Kind == typeof(Percent) || Kind == typeof(Easing)) {
+				PropertyPercent Input = new PropertyPercent();
+				bool IsEasing = Kind == typeof(Easing);
+				Input.Min = Limited ? Attribute.Min : IsEasing ? -100 : 0;
+				Input.Max = Limited ? Attribute.Max : 100;
+				Input.IsPercent = Attribute.IsPercent;
+				Input.NotifyOnRelease = true;
+				Input.OnChanged += delegate(object V) {
+					Apply(Target, Info, IsEasing ? (object)new Easing(Input.Value.Value) : new Percent(Input.Value.Value));
+				};
+				AddRow(Input, Attribute, delegate() {
+					object Value = Info.GetValue(Target, null);
+					Input.Value = IsEasing ? new Percent((int)Math.Round(((Easing)Value).Value)) : (Percent)Value;
+				});
+				Input.Name = Name;
+				Input.Help = Help;
+			} else if (Kind == typeof(Script) || Kind == typeof(CSS) || Kind == typeof(XMLSource) || Kind == typeof(HTMLSource)) {
+				PropertyButton Input = new PropertyButton();
+				TextBoxParseTypes Parse = Kind == typeof(CSS) ? TextBoxParseTypes.CSS : Kind == typeof(XMLSource) ? TextBoxParseTypes.XML : Kind == typeof(HTMLSource) ? TextBoxParseTypes.HTML : TextBoxParseTypes.Script;
+				Input.Text = new LangText("~Edit");
+				Input.OnClick += delegate(object V) {
+					if (OnScriptEdit != null) {
+						OnScriptEdit(Target, MyId ?? Lang.Get(Target.GetType().Name), Info.Name, Parse);
+					}
+				};
+				AddRow(Input, Attribute, delegate() { });
+				Input.Name = Name;
+				Input.Help = Help;
+			} else {
+				PropertyButton Input = new PropertyButton();
+				Input.Text = new LangText("~Edit");
+				Input.OnClick += delegate(object V) {
+					if (OnCustomEdit != null) {
+						object Old = Info.GetValue(Target, null);
+						object New = OnCustomEdit(Old);
+						if (New != Old) {
+							Apply(Target, Info, New);
+						}
+					}
+				};
+				AddRow(Input, Attribute, delegate() { });
+				Input.Name = Name;
+				Input.Help = Help;
+			}
+		}
+
+		/// <summary>
+		/// The OnCustomChoice key for a string property that names a library item, or null.
+		/// </summary>
+		static string ChoiceKey(string PropertyName) {
+			if (PropertyName.EndsWith("Image") || PropertyName == "Icon") {
+				return "#LibraryImage";
+			}
+			if (PropertyName.EndsWith("Cursor")) {
+				return "#LibraryCursor";
+			}
+			if (PropertyName.EndsWith("Ogg") || PropertyName.EndsWith("Sound")) {
+				return "#LibraryOgg";
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Writes a value the user entered into the property, with an undo step and a change
+		/// announcement, and shows the values again.
+		/// </summary>
+		void Apply(object Target, PropertyInfo Info, object Value) {
+			if (MyHistory != null) {
+				MyHistory.ChangeProperty(Target, Info.Name);
+			}
+			Info.SetValue(Target, Value, null);
+			GlobalChange.ChangeValue(Target, Info.Name);
+			if (Target == MyObject) {
+				Reload();
+			}
+		}
+
+		/// <summary>
+		/// Whether the property a row edits is offered for the object as it is now.
+		/// </summary>
+		bool IsShown(EditableAttribute Attribute) {
+			if (Attribute == null) {
+				return true;
+			}
+			Type Kind = MyObject.GetType();
+			if (Attribute.Requires != null) {
+				foreach (string Required in Attribute.Requires) {
+					if (!(bool)Kind.GetProperty(Required).GetValue(MyObject, null)) {
+						return false;
+					}
+				}
+			}
+			if (Attribute.RequiresValue != null) {
+				for (int A = 0; A + 1 < Attribute.RequiresValue.Length; A += 2) {
+					string Wanted = Attribute.RequiresValue[A + 1];
+					bool Not = Wanted.StartsWith("!");
+					if (Not) {
+						Wanted = Wanted.Substring(1);
+					}
+					object Value = Kind.GetProperty(Attribute.RequiresValue[A]).GetValue(MyObject, null);
+					bool Same = Value != null && Value.ToString() == Wanted;
+					if (Same == Not) {
+						return false;
+					}
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Stacks the rows that are offered and makes the editor as high as they are.
+		/// </summary>
+		void Arrange() {
+			int Y = Art.Gap;
+			for (int A = 0; A < Inputs.Count; A++) {
+				bool Shown = IsShown(Attributes[A]);
+				Inputs[A].Visible = Shown;
+				if (Shown) {
+					Inputs[A].SetBounds(Art.Gap, Y, Width - 2 * Art.Gap, Art.PropertyMediumHeight);
+					Y += Art.PropertyMediumHeight + Art.Gap;
+				}
+			}
+			if (Height != Y) {
+				Height = Y;
+			}
+		}
+
+		/// <summary>
+		/// Fits the editor to the width of the scroll host, but no narrower than 225 pixels, so a
+		/// narrow host scrolls it sideways.
+		/// </summary>
+		public void Refresh(int NewParentWidth, int NewParentHeight) {
+			int NewWidth = Math.Max(225, NewParentWidth);
+			if (Width != NewWidth) {
+				Width = NewWidth;
+			}
+			Arrange();
+		}
+
+		protected override void OnResize() {
+			foreach (PropertyInput Input in Inputs) {
+				if (Input.Width != Width - 2 * Art.Gap) {
+					Input.Width = Width - 2 * Art.Gap;
+				}
+			}
+		}
+
+		public override void OnRender(HCEvent e) {
+			e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, 0, 0, Width, Height);
 		}
 	}
 }

@@ -1,7 +1,6 @@
 /*
- * The dialog that asks where to save a file.
+ * The dialog that asks where to save a file: the Windows Forms one.
  */
-using System;
 using System.Windows.Forms;
 
 namespace Drarevex.Core {
@@ -13,7 +12,17 @@ namespace Drarevex.Core {
 		public string FileName { get; set; }
 
 		public DialogResult ShowDialog(IWin32Window Owner) {
-			throw new NotImplementedException();
+			using (System.Windows.Forms.SaveFileDialog Dialog = new System.Windows.Forms.SaveFileDialog()) {
+				Dialog.DefaultExt = DefaultExt;
+				Dialog.Filter = Filter;
+				Dialog.FilterIndex = FilterIndex;
+				Dialog.InitialDirectory = InitialDirectory;
+				Dialog.FileName = FileName;
+				DialogResult Result = (DialogResult)Dialog.ShowDialog(Owner);
+				FileName = Dialog.FileName;
+				FilterIndex = Dialog.FilterIndex;
+				return Result;
+			}
 		}
 	}
 }

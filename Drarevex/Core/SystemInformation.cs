@@ -2,38 +2,43 @@
  * Facts about the system the program runs on: folders, scroll bar sizes and screen areas.
  */
 using System;
+using System.IO;
 using System.Windows.Forms;
 
 namespace Drarevex.Core {
 	public static class SystemInformation {
 		public static string MyDocumentsFolder {
-			get { throw new NotImplementedException(); }
+			get { return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments); }
 		}
 
+		/// <summary>
+		/// The folder for temporary files, ending with a separator.
+		/// </summary>
 		public static string TempFolder {
-			get { throw new NotImplementedException(); }
+			get { return Path.GetTempPath(); }
 		}
 
 		public static int VerticalScrollBarWidth {
-			get { throw new NotImplementedException(); }
+			get { return System.Windows.Forms.SystemInformation.VerticalScrollBarWidth; }
 		}
 
 		public static int HorizontalScrollBarHeight {
-			get { throw new NotImplementedException(); }
+			get { return System.Windows.Forms.SystemInformation.HorizontalScrollBarHeight; }
 		}
 
 		/// <summary>
 		/// Handles the window messages that are waiting, so the windows repaint during long work.
 		/// </summary>
 		public static void DoEvents() {
-			throw new NotImplementedException();
+			Application.DoEvents();
 		}
 
 		/// <summary>
 		/// The working area of the screen that holds the control.
 		/// </summary>
 		public static HCRectangle GetWorkingArea(Control Control) {
-			throw new NotImplementedException();
+			System.Drawing.Rectangle Area = Screen.FromControl(Control).WorkingArea;
+			return new HCRectangle(Area.X, Area.Y, Area.Width, Area.Height);
 		}
 	}
 }

@@ -10,6 +10,19 @@ using System;
 namespace Drarevex.Common.Animation {
 
 	public class Button : LibraryItem {
+		public Button() {
+		}
+
+		/// <summary>
+		/// A button showing Content; a toggle button stays pressed until pressed again.
+		/// </summary>
+		public Button(string Content, bool Toggle) {
+			this.Content = Content;
+			this.Toggle = Toggle;
+		}
+
+		public bool Toggle { get; set; }
+
 		public ButtonFillTypes FillType { get; set; }
 		public string Content { get; set; }
 		public TextFont Font { get; set; }

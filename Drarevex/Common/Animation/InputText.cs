@@ -9,6 +9,21 @@ using System;
 namespace Drarevex.Common.Animation {
 
 	public class InputText : LibraryItem {
+		public InputText() {
+		}
+
+		/// <summary>
+		/// An input holding Content at first.
+		/// </summary>
+		public InputText(string Content) {
+			this.Content = Content;
+		}
+
+		/// <summary>
+		/// The text in the field.
+		/// </summary>
+		public string Content { get; set; }
+
 		public TextFont Font { get; set; }
 		public TextScaleTypes TextScale { get; set; }
 		public HCColor FontColor { get; set; }

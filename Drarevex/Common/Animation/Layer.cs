@@ -1,12 +1,14 @@
 /*
- * One layer of a scene: an ordered row of sprites, drawn in order, that can be hidden, locked and
- * opened in the timeline.
+ * One layer of a scene: an ordered row of sprites (index 0 is in front), that can be hidden,
+ * locked and opened in the timeline.
  */
-using System;
+using System.Collections.Generic;
 
 namespace Drarevex.Common.Animation {
 
 	public class Layer {
+		List<Sprite> Sprites = new List<Sprite>();
+
 		public string Name { get; set; }
 		public bool Hidden { get; set; }
 		public bool Lock { get; set; }
@@ -17,37 +19,51 @@ namespace Drarevex.Common.Animation {
 		public Scene Parent { get; set; }
 
 		public Sprite this[int Index] {
-			get { throw new NotImplementedException(); }
+			get { return Sprites[Index]; }
 		}
 
 		public int Count {
-			get { throw new NotImplementedException(); }
+			get { return Sprites.Count; }
 		}
 
 		/// <summary>
-		/// Whether any sprite of the layer is shown (not hidden) at some time.
+		/// Whether any sprite of the layer is shown (has a visible key frame) at some time.
 		/// </summary>
 		public bool HasVisibleSprites() {
-			throw new NotImplementedException();
+			foreach (Sprite Item in Sprites)
+				for (int i = 0; i < Item.Count; i++)
+					if (Item[i].Visible)
+						return true;
+			return false;
 		}
 
+		/// <summary>
+		/// Adds the sprite in front of the others.
+		/// </summary>
 		public void AddSprite(Sprite NewSprite) {
-			throw new NotImplementedException();
+			AddSprite(0, NewSprite);
 		}
 
 		public void AddSprite(int Index, Sprite NewSprite) {
-			throw new NotImplementedException();
+			NewSprite.ParentItem = this;
+			Sprites.Insert(Index, NewSprite);
 		}
 
 		public void RemoveSprite(Sprite OldSprite) {
-			throw new NotImplementedException();
+			Sprites.Remove(OldSprite);
 		}
 
 		/// <summary>
-		/// A copy of the layer and its sprites; Rename gives the copy a new name.
+		/// A copy of the layer and its sprites, for the same scene (not yet added to it); Rename
+		/// gives the copy a name no layer of the scene has.
 		/// </summary>
 		public Layer Duplicate(bool Rename) {
-			throw new NotImplementedException();
+			Layer Copy = new Layer { Name = Name, Hidden = Hidden, Lock = Lock, Open = Open, Parent = Parent };
+			if (Rename && Parent != null)
+				Copy.Name = Parent.NewLayerName(Name);
+			foreach (Sprite Item in Sprites)
+				Copy.AddSprite(Copy.Count, Item.Duplicate(Copy, Rename));
+			return Copy;
 		}
 	}
 }

@@ -9,6 +9,21 @@ using System;
 namespace Drarevex.Common.Animation {
 
 	public class Link : LibraryItem {
+		public Link() {
+		}
+
+		/// <summary>
+		/// A link showing Content.
+		/// </summary>
+		public Link(string Content) {
+			this.Content = Content;
+		}
+
+		/// <summary>
+		/// The text the item shows.
+		/// </summary>
+		public string Content { get; set; }
+
 		public TextFont Font { get; set; }
 		public HCColor Color { get; set; }
 		public HCColor OverColor { get; set; }

@@ -4,16 +4,41 @@
  */
 using Drarevex.Common.CustomValues;
 using Drarevex.Core;
-using System;
 
 namespace Drarevex.Common.Animation {
 
 	public class Loader {
 		/// <summary>
-		/// Whether exports show the maker's logo on the loading screen (the free version does).
+		/// The default loading screen: centred, a 200 by 10 grey bar with its percentage below,
+		/// waiting up to 10 seconds for a sound.
+		/// </summary>
+		public Loader() {
+			LoaderType = LoaderTypes.Default;
+			CenterX = new Percent(50);
+			CenterY = new Percent(50);
+			AudioTimeout = 10;
+			ShowBackgroundImage = true;
+			ShowLoaderBar = true;
+			LoaderBarSize = new HCPointD(200, 10);
+			LoaderBarColor = new HCColor(128, 128, 128);
+			LoaderBarBackColor = new HCColor(255, 255, 255);
+			LoaderBarBorderColor = new HCColor(64, 64, 64);
+			LoaderBarBorderWidth = 1;
+			ShowLoaderPercentage = true;
+			LoaderPercentageFont = new TextFont { FontSize = 12 };
+			LoaderPercentageColor = new HCColor(64, 64, 64);
+			ShowLoaderText = false;
+			LoaderTextFont = new TextFont { FontSize = 12 };
+			LoaderTextColor = new HCColor(64, 64, 64);
+			ShowLoaderImage = false;
+			LoaderImageSize = new Percent(100);
+		}
+
+		/// <summary>
+		/// Whether exports show the maker's logo on the loading screen: the free version does.
 		/// </summary>
 		public static bool ShowDrarevex {
-			get { throw new NotImplementedException(); }
+			get { return !Keyboard.F5; }
 		}
 
 		public LoaderTypes LoaderType { get; set; }

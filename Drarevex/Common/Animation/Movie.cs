@@ -10,45 +10,61 @@ using Drarevex.Core;
 using Drarevex.Core.Utilities;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Drarevex.Common.Animation {
 
 	public class Movie : ISceneHolder {
+		/// <summary>
+		/// A new movie: the default stage settings, an empty library and one scene with one layer.
+		/// </summary>
 		public Movie() {
+			Library = new Library { Movie = this };
+			Cookies = new MovieCookies();
+			Clear();
+			CurrentScene.AddLayer();
 		}
 
 		#region Scenes and library
 
 		public Scene this[int Index] {
-			get { throw new NotImplementedException(); }
+			get { return SceneList[Index]; }
 		}
 
 		public int SceneCount {
-			get { throw new NotImplementedException(); }
+			get { return SceneList.Count; }
 		}
 
+		/// <summary>
+		/// The scene the movie shows: the first chosen scene, else the first scene.
+		/// </summary>
 		public Scene CurrentScene {
-			get { throw new NotImplementedException(); }
+			get { return SceneList.Value.Find(Item => Item.Chosen) ?? (SceneCount > 0 ? this[0] : null); }
 		}
 
 		public SceneList SceneList { get; set; }
 		public Library Library { get; set; }
 
 		public ISceneNames ChangeName {
-			get { throw new NotImplementedException(); }
+			get { return ISceneNames.Movie; }
 		}
 
 		/// <summary>
 		/// The number of frames from the start of the first scene to the end of the last one.
 		/// </summary>
 		public int TotalFrames {
-			get { throw new NotImplementedException(); }
+			get { return SceneList.Value.Sum(Item => Item.LastTime + 1); }
 		}
 
 		/// <summary>
 		/// The cookies the playing movie's scripts store.
 		/// </summary>
 		public MovieCookies Cookies { get; set; }
+
+		/// <summary>
+		/// The time the movie was last moved to with MoveToTime.
+		/// </summary>
+		internal int ShownTime { get; set; }
 
 		#endregion
 
@@ -136,40 +152,140 @@ namespace Drarevex.Common.Animation {
 
 		#region Methods
 
+		/// <summary>
+		/// Makes this a new movie again: default stage, web and loader settings, empty scripts,
+		/// an empty library, no file and one scene with no layers.
+		/// </summary>
 		public void Clear() {
-			throw new NotImplementedException();
+			Filename = null;
+			Width = 800;
+			Height = 600;
+			BackColor = new HCColor(255, 255, 255);
+			AmbientColor = new HCColor(255, 0, 255);
+			BackgroundImage = null;
+			BackgroundImageScale = BackImageScale.None;
+			TransparentBackground = false;
+			Speed = 1;
+			AutoPlay = true;
+			Loop = true;
+			Scale = MovieScale.ActualSize;
+			Clip = true;
+			Zoom = 100;
+			ZoomX = 50;
+			ZoomY = 50;
+			ShowGrid = false;
+			SnapToGrid = false;
+			GridSize = 10;
+			GridColor = new HCColor(192, 192, 192);
+			ShowGuide = true;
+			SnapToGuide = true;
+			LockGuide = false;
+			Trace = false;
+
+			Loader = new Loader();
+			Title = null;
+			Author = null;
+			Description = null;
+			EMail = null;
+			Website = null;
+			AppId = null;
+			Build = 0;
+			Icon = null;
+			GoogleAnalytics = null;
+			OutputFolder = null;
+			Header = null;
+			Body = null;
+			NoScript = null;
+			// Custom without a cursor name shows the usual cursor (None would hide it).
+			Cursor = MovieCursors.Custom;
+			CustomCursor = null;
+			AllowGestures = Gestures.Off;
+			DisableMenu = false;
+			DoNotCache = false;
+			UseRelease = false;
+
+			General = new Script();
+			OnStart = new Script();
+			OnEnd = new Script();
+			OnUpdate = new Script();
+			OnResize = new Script();
+			OnClick = new Script();
+			OnRelease = new Script();
+			OnMove = new Script();
+			OnOver = new Script();
+			OnOut = new Script();
+			OnKeyPress = new Script();
+			OnKeyRelease = new Script();
+
+			Library.Clear();
+			SceneList = new SceneList();
+			SceneList.Value.Add(new Scene { Name = "Scene 1", Chosen = true, Parent = this });
+			ShownTime = 0;
 		}
 
+		/// <summary>
+		/// Goes back to the start: the first scene at time 0.
+		/// </summary>
 		public void Reset() {
-			throw new NotImplementedException();
+			MoveToTime(0, this[0]);
 		}
 
+		/// <summary>
+		/// Loads the movie saved in the .hani file Filename in place of this one.
+		/// </summary>
 		public void Load(HCControl Parent, string Filename) {
-			throw new NotImplementedException();
+			MovieXml.Load(this, Filename);
+			this.Filename = Filename;
 		}
 
+		/// <summary>
+		/// Adds the library items and folders of the movie in the .hani file Filename to this
+		/// library; an item whose name is taken gets a new one.
+		/// </summary>
 		public void LoadLibrary(HCControl Parent, string Filename) {
-			throw new NotImplementedException();
+			Movie Other = new Movie();
+			MovieXml.Load(Other, Filename);
+			Library.Merge(Other.Library, this);
 		}
 
+		/// <summary>
+		/// The movie as the XML of the Animation.xml of a .hani file (the media go beside it, see
+		/// Library.SaveMedia).
+		/// </summary>
 		public string ToXml() {
-			throw new NotImplementedException();
+			return MovieXml.ToXml(this);
 		}
 
+		/// <summary>
+		/// Whether the library item is placed on any scene (or, when Deep, inside any timeline).
+		/// </summary>
 		public bool InUse(ILibraryItem Item, bool Deep) {
-			throw new NotImplementedException();
+			return Library.IsPlaced(this, Library.GetName(Item), Deep);
 		}
 
+		/// <summary>
+		/// Makes NewScene the one the movie shows.
+		/// </summary>
 		public void MoveToScene(Scene NewScene) {
-			throw new NotImplementedException();
+			foreach (Scene Item in SceneList.Value)
+				Item.Chosen = Item == NewScene;
 		}
 
 		public void MoveToTime(int Time) {
-			throw new NotImplementedException();
+			ShownTime = Time;
 		}
 
 		public void MoveToTime(int Time, Scene NewScene) {
-			throw new NotImplementedException();
+			MoveToScene(NewScene);
+			MoveToTime(Time);
+		}
+
+		/// <summary>
+		/// Raises OnDeleteItem; the library calls it when it removes an item.
+		/// </summary>
+		internal void DeleteItem(ILibraryItem Item, string Name) {
+			if (OnDeleteItem != null)
+				OnDeleteItem(Item, Name);
 		}
 
 		public GrabDetails OnMouseMove(bool ShowHandles, ITimelineFrame Selected, Library Items, int X, int Y) {

@@ -2,12 +2,16 @@
  * The ordered scenes of a movie, as the scene list dialog edits them: reordering, duplicating and
  * removing scenes, and renames that are held apart until the dialog is accepted.
  */
-using System;
 using System.Collections.Generic;
 
 namespace Drarevex.Common.Animation {
 
 	public class SceneList {
+		/// <summary>
+		/// Pending new names by scene.
+		/// </summary>
+		Dictionary<Scene, string> TempNames = new Dictionary<Scene, string>();
+
 		public SceneList() {
 			Value = new List<Scene>();
 		}
@@ -23,52 +27,73 @@ namespace Drarevex.Common.Animation {
 		}
 
 		/// <summary>
-		/// Adds a copy of the scene at Index after it and returns the copy.
+		/// Adds a copy of the scene at Index after it and returns the copy. The copy is named after
+		/// the scene (less a number it ends with) with the lowest number from 2 that no scene has:
+		/// "Intro" gives "Intro 2", "Scene 1" gives "Scene 2".
 		/// </summary>
 		public Scene Duplicate(int Index) {
-			throw new NotImplementedException();
+			Scene Copy = Value[Index].Duplicate();
+			string Base = GetTempName(Value[Index]).TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9').TrimEnd();
+			for (int Number = 2; ; Number++) {
+				string Name = Base + " " + Number;
+				if (!Value.Exists(Item => GetTempName(Item) == Name)) {
+					Copy.Name = Name;
+					break;
+				}
+			}
+			Value.Insert(Index + 1, Copy);
+			return Copy;
 		}
 
 		public void Remove(int Index) {
-			throw new NotImplementedException();
+			TempNames.Remove(Value[Index]);
+			Value.RemoveAt(Index);
 		}
 
+		/// <summary>
+		/// Takes the scene at From out and puts it in at To.
+		/// </summary>
 		public void Move(int From, int To) {
-			throw new NotImplementedException();
+			Scene Item = Value[From];
+			Value.RemoveAt(From);
+			Value.Insert(To, Item);
 		}
 
 		public void MoveUp(int Index) {
-			throw new NotImplementedException();
+			Move(Index, Index - 1);
 		}
 
 		public void MoveDown(int Index) {
-			throw new NotImplementedException();
+			Move(Index, Index + 1);
 		}
 
 		public void MoveToTop(int Index) {
-			throw new NotImplementedException();
+			Move(Index, 0);
 		}
 
 		public void MoveToEnd(int Index) {
-			throw new NotImplementedException();
+			Move(Index, Value.Count - 1);
 		}
 
 		/// <summary>
 		/// The pending new name of the scene, or its name when none is pending.
 		/// </summary>
 		public string GetTempName(Scene Item) {
-			throw new NotImplementedException();
+			string Name;
+			return TempNames.TryGetValue(Item, out Name) ? Name : Item.Name;
 		}
 
 		public void SetTempName(Scene Item, string NewName) {
-			throw new NotImplementedException();
+			TempNames[Item] = NewName;
 		}
 
 		/// <summary>
 		/// Gives the scenes their pending new names.
 		/// </summary>
 		public void ApplyTempNames() {
-			throw new NotImplementedException();
+			foreach (KeyValuePair<Scene, string> Pair in TempNames)
+				Pair.Key.Name = Pair.Value;
+			TempNames.Clear();
 		}
 	}
 }

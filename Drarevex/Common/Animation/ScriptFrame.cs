@@ -1,9 +1,9 @@
 /*
  * A script set on one frame of a scene, run when playback reaches that frame. It is selected in
- * the timeline like a key frame, but has no place on the stage.
+ * the timeline like a key frame, but has no place on the stage: it belongs to no sprite, is never
+ * hidden or locked, its place and size read as 0 and setting them does nothing.
  */
 using Drarevex.Common.CustomValues;
-using System;
 
 namespace Drarevex.Common.Animation {
 
@@ -16,82 +16,89 @@ namespace Drarevex.Common.Animation {
 		/// The movie or timeline whose scene holds the script.
 		/// </summary>
 		public ISceneHolder FindHolder {
-			get { throw new NotImplementedException(); }
+			get { return ParentScene.Parent; }
 		}
 
 		public Sprite Parent {
-			get { throw new NotImplementedException(); }
+			get { return null; }
 		}
 
 		public bool IsScript {
-			get { throw new NotImplementedException(); }
+			get { return true; }
 		}
 
 		public bool Hidden {
-			get { throw new NotImplementedException(); }
+			get { return false; }
 		}
 
 		public bool Locked {
-			get { throw new NotImplementedException(); }
+			get { return false; }
 		}
 
 		public bool Visible {
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return true; }
+			set { }
 		}
 
 		public bool Transition {
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return false; }
+			set { }
 		}
 
 		public double X {
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return 0; }
+			set { }
 		}
 
 		public double Y {
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return 0; }
+			set { }
 		}
 
 		public double ZoomX {
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return 0; }
+			set { }
 		}
 
 		public double ZoomY {
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return 0; }
+			set { }
 		}
 
 		public double Angle {
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return 0; }
+			set { }
 		}
 
 		public double ActualAngle {
-			get { throw new NotImplementedException(); }
+			get { return 0; }
 		}
 
 		public double CAngle {
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return 0; }
+			set { }
 		}
 
 		public double CRadius {
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return 0; }
+			set { }
 		}
 
 		public double Opacity {
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return 0; }
+			set { }
 		}
 
 		public CenterBound CenterBounds {
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return new CenterBound(0, 0, 0, 0); }
+			set { }
+		}
+
+		/// <summary>
+		/// A copy of the script for the scene NewScene.
+		/// </summary>
+		internal ScriptFrame Duplicate(Scene NewScene) {
+			return new ScriptFrame { Time = Time, Script = new Script { Value = Script?.Value }, ParentScene = NewScene };
 		}
 	}
 }

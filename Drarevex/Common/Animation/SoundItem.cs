@@ -8,6 +8,21 @@ using System;
 namespace Drarevex.Common.Animation {
 
 	public class SoundItem : LibraryItem {
+		public SoundItem() {
+		}
+
+		/// <summary>
+		/// A sound holding the bytes of its file (null for a link).
+		/// </summary>
+		public SoundItem(byte[] Data) {
+			this.Data = Data;
+		}
+
+		/// <summary>
+		/// The bytes of the sound file.
+		/// </summary>
+		public byte[] Data { get; set; }
+
 		public string Source { get; set; }
 		public bool IsLink { get; set; }
 		public string MP3Url { get; set; }

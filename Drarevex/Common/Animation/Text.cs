@@ -8,6 +8,21 @@ using System;
 namespace Drarevex.Common.Animation {
 
 	public class Text : LibraryItem {
+		public Text() {
+		}
+
+		/// <summary>
+		/// A text showing Content.
+		/// </summary>
+		public Text(string Content) {
+			this.Content = Content;
+		}
+
+		/// <summary>
+		/// The text the item shows.
+		/// </summary>
+		public string Content { get; set; }
+
 		public TextFont Font { get; set; }
 		public HCColor Color { get; set; }
 		public TextScaleTypes TextScale { get; set; }

@@ -7,6 +7,21 @@ using System;
 namespace Drarevex.Common.Animation {
 
 	public class TextBox : LibraryItem {
+		public TextBox() {
+		}
+
+		/// <summary>
+		/// A text box showing Content.
+		/// </summary>
+		public TextBox(string Content) {
+			this.Content = Content;
+		}
+
+		/// <summary>
+		/// The text the item shows.
+		/// </summary>
+		public string Content { get; set; }
+
 		public TextFont Font { get; set; }
 		public HCColor Color { get; set; }
 		public TextScaleTypes TextScale { get; set; }

@@ -11,7 +11,15 @@ using System.Collections.Generic;
 namespace Drarevex.Common.Animation {
 
 	public class TimelineData : ISceneHolder {
+		/// <summary>
+		/// Timeline data of one empty scene, shown at 100 % from the middle.
+		/// </summary>
 		public TimelineData() {
+			SceneList = new SceneList();
+			SceneList.Value.Add(new Scene { Name = "Scene 1", Chosen = true, Parent = this });
+			Zoom = 100;
+			ZoomX = 50;
+			ZoomY = 50;
 		}
 
 		/// <summary>
@@ -30,43 +38,52 @@ namespace Drarevex.Common.Animation {
 		public int LastFrame { get; set; }
 
 		public Scene this[int Index] {
-			get { throw new NotImplementedException(); }
+			get { return SceneList[Index]; }
 		}
 
 		public int SceneCount {
-			get { throw new NotImplementedException(); }
+			get { return SceneList.Count; }
 		}
 
+		/// <summary>
+		/// The scene the timeline shows: the first chosen scene, else the first scene.
+		/// </summary>
 		public Scene CurrentScene {
-			get { throw new NotImplementedException(); }
+			get { return SceneList.Value.Find(Item => Item.Chosen) ?? (SceneCount > 0 ? this[0] : null); }
 		}
 
 		public SceneList SceneList { get; set; }
 
+		/// <summary>
+		/// The library of the parent movie.
+		/// </summary>
 		public Library Library {
-			get { throw new NotImplementedException(); }
+			get { return ParentMovie.Library; }
 		}
 
 		public ISceneNames ChangeName {
-			get { throw new NotImplementedException(); }
+			get { return ISceneNames.Timeline; }
 		}
 
 		public string Filename { get; set; }
 
+		/// <summary>
+		/// The stage of the parent movie: its size, background, grid and guide settings.
+		/// </summary>
 		public int Width {
-			get { throw new NotImplementedException(); }
+			get { return ParentMovie.Width; }
 		}
 
 		public int Height {
-			get { throw new NotImplementedException(); }
+			get { return ParentMovie.Height; }
 		}
 
 		public HCColor BackColor {
-			get { throw new NotImplementedException(); }
+			get { return ParentMovie.BackColor; }
 		}
 
 		public string BackgroundImage {
-			get { throw new NotImplementedException(); }
+			get { return ParentMovie.BackgroundImage; }
 		}
 
 		public int Zoom { get; set; }
@@ -74,67 +91,102 @@ namespace Drarevex.Common.Animation {
 		public double ZoomY { get; set; }
 
 		public bool ShowGrid {
-			get { throw new NotImplementedException(); }
+			get { return ParentMovie.ShowGrid; }
 		}
 
 		public bool SnapToGrid {
-			get { throw new NotImplementedException(); }
+			get { return ParentMovie.SnapToGrid; }
 		}
 
 		public int GridSize {
-			get { throw new NotImplementedException(); }
+			get { return ParentMovie.GridSize; }
 		}
 
 		public HCColor GridColor {
-			get { throw new NotImplementedException(); }
+			get { return ParentMovie.GridColor; }
 		}
 
 		public bool ShowGuide {
-			get { throw new NotImplementedException(); }
+			get { return ParentMovie.ShowGuide; }
 		}
 
 		public bool SnapToGuide {
-			get { throw new NotImplementedException(); }
+			get { return ParentMovie.SnapToGuide; }
 		}
 
 		public bool LockGuide {
-			get { throw new NotImplementedException(); }
+			get { return ParentMovie.LockGuide; }
 		}
 
 		public bool Trace { get; set; }
 
-		public event VObjectString OnDeleteItem;
+		/// <summary>
+		/// The time the timeline was last moved to with MoveToTime.
+		/// </summary>
+		internal int ShownTime { get; set; }
 
+		/// <summary>
+		/// Raised with the item and its name when an item is deleted from the library (the parent
+		/// movie's OnDeleteItem).
+		/// </summary>
+		public event VObjectString OnDeleteItem {
+			add { ParentMovie.OnDeleteItem += value; }
+			remove { ParentMovie.OnDeleteItem -= value; }
+		}
+
+		/// <summary>
+		/// Empties the timeline: one scene with no layers.
+		/// </summary>
 		public void Clear() {
-			throw new NotImplementedException();
+			SceneList = new SceneList();
+			SceneList.Value.Add(new Scene { Name = "Scene 1", Chosen = true, Parent = this });
+			ShownTime = 0;
 		}
 
+		/// <summary>
+		/// Goes back to the start: the first scene at time 0.
+		/// </summary>
 		public void Reset() {
-			throw new NotImplementedException();
+			MoveToTime(0, this[0]);
 		}
 
+		/// <summary>
+		/// Takes the scenes of the movie in the .hani file Filename as the timeline's scenes; its
+		/// library items join the parent movie's library (as LoadLibrary does).
+		/// </summary>
 		public void Load(HCControl Parent, string Filename) {
-			throw new NotImplementedException();
+			Movie Other = new Movie();
+			MovieXml.Load(Other, Filename);
+			Library.Merge(Other.Library, ParentMovie);
+			SceneList = Other.SceneList;
+			foreach (Scene Item in SceneList.Value)
+				Item.Parent = this;
+			this.Filename = Filename;
 		}
 
 		public void LoadLibrary(HCControl Parent, string Filename) {
-			throw new NotImplementedException();
+			ParentMovie.LoadLibrary(Parent, Filename);
 		}
 
+		/// <summary>
+		/// The timeline's settings and scenes as XML.
+		/// </summary>
 		public string ToXml() {
-			throw new NotImplementedException();
+			return MovieXml.ToXml(this);
 		}
 
 		public bool InUse(ILibraryItem Item, bool Deep) {
-			throw new NotImplementedException();
+			return Library.IsPlaced(this, Library.GetName(Item), Deep);
 		}
 
 		public void MoveToTime(int Time) {
-			throw new NotImplementedException();
+			ShownTime = Time;
 		}
 
 		public void MoveToTime(int Time, Scene NewScene) {
-			throw new NotImplementedException();
+			foreach (Scene Item in SceneList.Value)
+				Item.Chosen = Item == NewScene;
+			MoveToTime(Time);
 		}
 
 		public GrabDetails OnMouseMove(bool ShowHandles, ITimelineFrame Selected, Library Items, int X, int Y) {

@@ -1,11 +1,14 @@
 /*
  * The base of a page shown in an HCTab. The host form talks to the current page through these
  * members (search, toolbar commands, shortcuts, library selection); the pages override the ones
- * they use. The events pass requests from the page's editors up to the host form.
+ * they use, and the base versions do nothing (a search finds nothing, no shortcut is used). The
+ * events pass requests from the page's editors up to the host form; SizeChanged reports every
+ * change of the page's size, so a page's owner can lay out the inputs it put on it.
  */
 using System;
 using Drarevex.Core;
 using Drarevex.Core.Menus;
+using Drarevex.Core.Utilities;
 using Drarevex.Common.CustomValues;
 
 namespace Drarevex.Common.Controls {
@@ -17,8 +20,11 @@ namespace Drarevex.Common.Controls {
 		public event VObject OnDrawToolChanged;
 		public new event VObject SizeChanged;
 
+		DrawTools MyDrawTool;
+
 		/// <summary>
-		/// When true the page's controls fill its whole area.
+		/// When true the page fills its whole area with the window colour behind its controls
+		/// (pages whose inputs leave gaps between them, as in dialogs).
 		/// </summary>
 		public bool Fill { get; set; }
 
@@ -26,111 +32,133 @@ namespace Drarevex.Common.Controls {
 		/// Whether the Tab key moves between the page's controls.
 		/// </summary>
 		public virtual bool AllowTabbing {
-			get { throw new NotImplementedException(); }
+			get { return true; }
 		}
 
 		/// <summary>
 		/// The library folder that new items are put in.
 		/// </summary>
 		public virtual string CurrentFolderName {
-			get { throw new NotImplementedException(); }
+			get { return null; }
 		}
 
 		public virtual DrawTools DrawTool {
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return MyDrawTool; }
+			set { MyDrawTool = value; }
 		}
 
+		/// <summary>
+		/// The chosen tool of a page that edits images, which overrides this; the base page has no
+		/// image tools and gives the first one.
+		/// </summary>
 		public virtual ImageTools ImageTool {
-			get { throw new NotImplementedException(); }
+			get { return default(ImageTools); }
 		}
 
 		/// <summary>
 		/// Empties the page before it is closed.
 		/// </summary>
 		public virtual void Clear() {
-			throw new NotImplementedException();
 		}
 
 		/// <summary>
 		/// Searches the page for Query; returns the number of matches.
 		/// </summary>
 		public virtual int Search(string Query) {
-			throw new NotImplementedException();
+			return 0;
 		}
 
 		/// <summary>
 		/// Shows the search box of the page; Index says which search box of the toolbar asked.
 		/// </summary>
 		public virtual void ShowSearch(int Index) {
-			throw new NotImplementedException();
 		}
 
 		/// <summary>
 		/// Selects a library item in the page, and starts renaming it when Rename is true.
 		/// </summary>
 		public virtual void SelectLibrary(object NewObject, bool Rename) {
-			throw new NotImplementedException();
 		}
 
 		/// <summary>
 		/// Shows NewObject, named NewName, in the page's property editor.
 		/// </summary>
 		public virtual void SetProperty(object NewObject, string NewName) {
-			throw new NotImplementedException();
 		}
 
+		/// <summary>
+		/// Runs a shortcut key; returns true when the page used it.
+		/// </summary>
 		public virtual bool RunShortcut(ShortcutKey keyData) {
-			throw new NotImplementedException();
+			return false;
 		}
 
 		/// <summary>
 		/// Runs the toolbar or menu command NewId.
 		/// </summary>
 		public virtual void OnToolBarSelect(object Value1, string NewId) {
-			throw new NotImplementedException();
 		}
 
 		/// <summary>
 		/// Tells the page that a library item was renamed from OldName to NewName.
 		/// </summary>
 		public virtual void Rename(string OldName, string NewName) {
-			throw new NotImplementedException();
 		}
 
 		/// <summary>
 		/// Asks the host form for the list of choices for Value (raises OnCustomChoice).
 		/// </summary>
 		public string[] CustomChoice(string Value) {
-			throw new NotImplementedException();
+			if (OnCustomChoice != null)
+				return OnCustomChoice(Value);
+			return null;
 		}
 
 		/// <summary>
 		/// Asks the host form to edit Value (raises OnCustomEdit); returns the edited value.
 		/// </summary>
 		public object CustomEdit(object Value) {
-			throw new NotImplementedException();
+			if (OnCustomEdit != null)
+				return OnCustomEdit(Value);
+			return Value;
 		}
 
 		/// <summary>
 		/// Asks the host form to open the script NewEvent of NewOwner in an editor (raises OnScriptEdit).
 		/// </summary>
 		public void ScriptEdit(object NewOwner, string NewOwnerName, string NewEvent, TextBoxParseTypes ParseType) {
-			throw new NotImplementedException();
+			if (OnScriptEdit != null)
+				OnScriptEdit(NewOwner, NewOwnerName, NewEvent, ParseType);
 		}
 
 		/// <summary>
 		/// Asks the host form to run an import (raises OnImport).
 		/// </summary>
 		public void Import() {
-			throw new NotImplementedException();
+			if (OnImport != null)
+				OnImport(this);
 		}
 
 		/// <summary>
 		/// Raises OnDrawToolChanged.
 		/// </summary>
 		public void DrawToolChanged() {
-			throw new NotImplementedException();
+			if (OnDrawToolChanged != null)
+				OnDrawToolChanged(this);
+		}
+
+		public override void OnRender(HCEvent e) {
+			if (Fill)
+				e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, new HCRectangle(0, 0, Width, Height));
+		}
+
+		/// <summary>
+		/// Raises SizeChanged after every size change, whether or not the page overrides OnResize.
+		/// </summary>
+		protected override void OnSizeChanged(EventArgs e) {
+			base.OnSizeChanged(e);
+			if (SizeChanged != null)
+				SizeChanged(this);
 		}
 	}
 }

@@ -1,32 +1,98 @@
 /*
  * The translated texts of the interface: Get finds the text of a key in the loaded language table
  * and fills its {0}, {1} ... places with the values given.
+ * A table is a text file embedded in this assembly as Drarevex.Core.Languages.<Language>.txt
+ * (English.txt beside this file): one "Key=Text" a line, "\n" in a text for a new line, lines
+ * starting with # are comments. The table of DrarevexSettings.Language is loaded at the first use.
  */
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Drarevex.Core.Languages {
 	public static class Lang {
+		static Dictionary<string, string> Table;
+		static readonly object Lock = new object();
+
+		/// <summary>
+		/// The language whose table is loaded.
+		/// </summary>
+		internal static LanguageNames Loaded { get; private set; }
+
 		/// <summary>
 		/// The text of Key with Values put in its numbered places; a key not in the table gives
 		/// itself back.
 		/// </summary>
 		public static string Get(string Key, params object[] Values) {
-			throw new NotImplementedException();
+			string Text;
+			if (!GetTable().TryGetValue(Key, out Text)) {
+				Text = Key;
+			}
+			if (Values.Length > 0) {
+				return string.Format(Text, Values);
+			}
+			return Text;
 		}
 		public static bool Contains(string Key) {
-			throw new NotImplementedException();
+			return GetTable().ContainsKey(Key);
 		}
 		/// <summary>
 		/// The text with every ~Key in it replaced by the text of that key.
 		/// </summary>
 		public static string Parse(string Text) {
-			throw new NotImplementedException();
+			return Regex.Replace(Text, "~([A-Za-z0-9_]+)", Match => Get(Match.Groups[1].Value));
 		}
 		/// <summary>
-		/// The names of the languages whose tables can be loaded.
+		/// The names of the languages whose tables can be loaded, as texts to show; a name with
+		/// its spaces removed is the LanguageNames value.
 		/// </summary>
 		public static LangText[] GetLoadedNames() {
-			throw new NotImplementedException();
+			List<LangText> Names = new List<LangText>();
+			foreach (LanguageNames Language in Enum.GetValues(typeof(LanguageNames))) {
+				if (typeof(Lang).Assembly.GetManifestResourceInfo(ResourceName(Language)) != null) {
+					Names.Add(new LangText(Regex.Replace(Language.ToString(), "(?<=[a-z])(?=[A-Z])", " ")));
+				}
+			}
+			return Names.ToArray();
+		}
+
+		/// <summary>
+		/// Loads the table of Language in place of the one loaded.
+		/// </summary>
+		internal static void Load(LanguageNames Language) {
+			Dictionary<string, string> NewTable = new Dictionary<string, string>();
+			using (Stream Data = typeof(Lang).Assembly.GetManifestResourceStream(ResourceName(Language))) {
+				using (StreamReader Reader = new StreamReader(Data, Encoding.UTF8)) {
+					string Line;
+					while ((Line = Reader.ReadLine()) != null) {
+						int Equals = Line.IndexOf('=');
+						if (Line.StartsWith("#") || Equals < 1) {
+							continue;
+						}
+						NewTable[Line.Substring(0, Equals)] = Line.Substring(Equals + 1).Replace("\\n", "\n");
+					}
+				}
+			}
+			lock (Lock) {
+				Table = NewTable;
+				Loaded = Language;
+			}
+		}
+
+		static string ResourceName(LanguageNames Language) {
+			return "Drarevex.Core.Languages." + Language + ".txt";
+		}
+
+		static Dictionary<string, string> GetTable() {
+			lock (Lock) {
+				if (Table == null) {
+					Load(DrarevexSettings.Language);
+				}
+				return Table;
+			}
 		}
 	}
 }
