@@ -15,7 +15,7 @@ namespace Drarevex.Common.Animation {
 		/// <summary>
 		/// Whether the layer's sprites are shown as rows in the timeline.
 		/// </summary>
-		public bool Open { get; set; }
+		public bool Open { get; set; } = true;
 		public Scene Parent { get; set; }
 
 		public Sprite this[int Index] {
