@@ -1,12 +1,12 @@
 /*
  * Lays out a column of property inputs (each draws its name on the left and its input on the
- * right) in a given box, skipping hidden inputs, and works out the height the column needs.
+ * right) in a given box, skipping inputs set hidden (their own HCControl.Visible, which holds
+ * before the form shows), and works out the height the column needs.
  * Every input is a row Art.PropertyMediumHeight high, with Art.Gap between rows and around the
  * column; a gap made by CreateGap is an empty row.
  */
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Drarevex.Core.Utilities;
 
 namespace Drarevex.Core {
@@ -34,7 +34,7 @@ namespace Drarevex.Core {
 			int Y = Bounds.Y + Art.Gap;
 			int Width = Math.Max(0, Bounds.Width - 2 * Art.Gap);
 			foreach (HCControl Input in MyInputs) {
-				if (IsShown(Input)) {
+				if (Input.Visible) {
 					Input.Bounds = new HCRectangle(Bounds.X + Art.Gap, Y, Width, Art.PropertyMediumHeight);
 					Y += Art.PropertyMediumHeight + Art.Gap;
 				}
@@ -48,7 +48,7 @@ namespace Drarevex.Core {
 		public int GetHeight(int Width) {
 			int Count = 0;
 			foreach (HCControl Input in MyInputs) {
-				if (IsShown(Input))
+				if (Input.Visible)
 					Count++;
 			}
 			if (Count == 0)
@@ -61,19 +61,6 @@ namespace Drarevex.Core {
 		/// </summary>
 		public int GetFormHeight(int Width) {
 			return GetHeight(Width - 2 * Art.Gap) + 2 * Art.Gap;
-		}
-
-		/// <summary>
-		/// Whether the input itself is set visible. Control.Visible also answers false while any
-		/// parent is hidden, which is so for every input of a form not shown yet, so the input's
-		/// own flag is read from Windows Forms: a field on Mono, a state bit on .NET.
-		/// </summary>
-		static bool IsShown(HCControl Input) {
-			FieldInfo MonoVisible = typeof(System.Windows.Forms.Control).GetField("is_visible", BindingFlags.Instance | BindingFlags.NonPublic);
-			if (MonoVisible != null)
-				return (bool)MonoVisible.GetValue(Input);
-			MethodInfo GetState = typeof(System.Windows.Forms.Control).GetMethod("GetState", BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { typeof(int) }, null);
-			return (bool)GetState.Invoke(Input, new object[] { 2 });
 		}
 	}
 }

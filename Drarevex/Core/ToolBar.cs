@@ -6,7 +6,8 @@
  * search boxes (OnSearch asks the current page to search, OnShowSearch to show its own box).
  *
  * It is shown with Windows Forms: a MenuStrip for the menus above a ToolStrip for the buttons,
- * both in the one control that CreateControl gives the main form. Every entry is an
+ * both in the one control that CreateControl gives the main form. The form docks that control
+ * at a side; at the left or right the menus and buttons stand in a column. Every entry is an
  * HCToolbarButton that keeps its menu item and toolbar item; entries may be added before or after
  * that control is made. A chosen entry is offered first to the focused control and the
  * IKeyControls above it, then to the form if it is one, and otherwise reaches the form's
@@ -59,7 +60,7 @@ namespace Drarevex.Core {
 		}
 
 		/// <summary>
-		/// Builds the toolbar control for Form, which docks it at its top. Selections reach
+		/// Builds the toolbar control for Form, which docks it at a side. Selections reach
 		/// Form.RunToolBarSelect, recent files Form.RunToolBarSelectRecent.
 		/// </summary>
 		internal static Control CreateControl(HCForm Form) {
@@ -67,8 +68,16 @@ namespace Drarevex.Core {
 			MyHost = new Panel();
 			MyHost.Controls.Add(MyStrip);
 			MyHost.Controls.Add(MyMenu);
+			MyHost.DockChanged += Host_DockChanged;
 			ApplyStyle();
 			return MyHost;
+		}
+
+		/// <summary>
+		/// True while the toolbar is docked at the left or right side of the form.
+		/// </summary>
+		static bool Upright {
+			get { return MyHost != null && (MyHost.Dock == DockStyle.Left || MyHost.Dock == DockStyle.Right); }
 		}
 
 		/// <summary>
@@ -603,24 +612,57 @@ namespace Drarevex.Core {
 		}
 
 		/// <summary>
-		/// Keeps the button row as high as its highest shown item.
+		/// Lays out the menus and the buttons as two rows, one under the other, when the form
+		/// docks the toolbar at its top or bottom, and as a column when at a side (the buttons
+		/// then fill the height below the menus).
+		/// </summary>
+		static void Host_DockChanged(object Sender, EventArgs e) {
+			ToolStripLayoutStyle Style = Upright ? ToolStripLayoutStyle.VerticalStackWithOverflow : ToolStripLayoutStyle.HorizontalStackWithOverflow;
+			MyMenu.LayoutStyle = Style;
+			MyStrip.LayoutStyle = Style;
+			MyStrip.Dock = Upright ? DockStyle.Fill : DockStyle.Top;
+			ForceResize();
+		}
+
+		/// <summary>
+		/// The thickness of Strip across its row or column: its thickest shown item (an item
+		/// that is not sized by itself, as the search box, at its set size) and its padding.
+		/// </summary>
+		static int Thickness(ToolStrip Strip) {
+			int Result = 0;
+			foreach (ToolStripItem Item in Strip.Items) {
+				if (Item.Available) {
+					Size Preferred = Item.AutoSize ? Item.GetPreferredSize(Size.Empty) : Item.Size;
+					Result = Math.Max(Result, Upright ? Preferred.Width + Item.Margin.Horizontal : Preferred.Height + Item.Margin.Vertical);
+				}
+			}
+			return Result + (Upright ? Strip.Padding.Horizontal : Strip.Padding.Vertical);
+		}
+
+		/// <summary>
+		/// Keeps the button row as high as its highest shown item; a column of buttons sizes the
+		/// toolbar control instead.
 		/// </summary>
 		static void Strip_Layout(object Sender, LayoutEventArgs e) {
-			int Height = 0;
-			foreach (ToolStripItem Item in MyStrip.Items) {
-				if (Item.Available)
-					Height = Math.Max(Height, Item.GetPreferredSize(Size.Empty).Height + Item.Margin.Vertical);
+			if (Upright) {
+				Strip_SizeChanged(null, null);
+				return;
 			}
-			Height += MyStrip.Padding.Vertical;
+			int Height = Thickness(MyStrip);
 			if (MyStrip.Height != Height)
 				MyStrip.Height = Height;
 		}
 
 		/// <summary>
-		/// Keeps the toolbar control as high as the menus and the buttons.
+		/// Keeps the toolbar control as high as the menus and the buttons, or, standing at a
+		/// side, as wide as the wider of them.
 		/// </summary>
 		static void Strip_SizeChanged(object Sender, EventArgs e) {
-			if (MyHost != null)
+			if (MyHost == null)
+				return;
+			if (Upright)
+				MyHost.Width = Math.Max(Thickness(MyMenu), Thickness(MyStrip));
+			else
 				MyHost.Height = MyMenu.Height + MyStrip.Height;
 		}
 	}

@@ -2,14 +2,14 @@
  * Shades of one theme colour, as ArtColors.CurrentGUI gives them: a brightness from 0 (dark) to
  * 255 (light) gives a brush or a pen of that shade. Brightness 128 is the theme colour itself;
  * below it the shade goes towards black, above it towards white. A dark theme turns the scale
- * over, so light shades become dark ones. Brushes and pens are made once per brightness.
+ * over, so light shades become dark ones. Brushes are made once per brightness and shared (never
+ * dispose them); a pen is new at every call, for the caller to change and dispose.
  */
 namespace Drarevex.Core.Utilities {
 	public class GUIColors {
 		HCColor Base;
 		bool Invert;
 		HCBrush[] Brushes = new HCBrush[256];
-		HCPen[] Pens = new HCPen[256];
 
 		internal GUIColors(HCColor NewBase, bool NewInvert) {
 			Base = NewBase;
@@ -36,11 +36,11 @@ namespace Drarevex.Core.Utilities {
 			}
 			return Brushes[Brightness];
 		}
+		/// <summary>
+		/// A new pen of the shade, one pixel wide; the caller disposes it.
+		/// </summary>
 		public HCPen GetPen(int Brightness) {
-			if (Pens[Brightness] == null) {
-				Pens[Brightness] = new HCPen(GetColor(Brightness));
-			}
-			return Pens[Brightness];
+			return new HCPen(GetColor(Brightness));
 		}
 	}
 }
