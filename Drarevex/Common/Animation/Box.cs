@@ -1,9 +1,13 @@
 /*
- * A rectangle of the library.
+ * A rectangle of the library: a shape filling its box.
  */
+using Drarevex.Core;
 
 namespace Drarevex.Common.Animation {
 
-	public class Box : LibraryItem {
+	public class Box : Shape {
+		public override string GetEditorImage() {
+			return "Rectangle";
+		}
 	}
 }

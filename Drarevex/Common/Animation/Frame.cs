@@ -4,6 +4,7 @@
  * it eases towards the next key frame.
  */
 using Drarevex.Core;
+using System;
 
 namespace Drarevex.Common.Animation {
 
@@ -105,6 +106,117 @@ namespace Drarevex.Common.Animation {
 				ZoomX = value.Width / 100;
 				ZoomY = value.Height / 100;
 			}
+		}
+
+		/// <summary>
+		/// How far (0 to 1, or beyond for the overshooting kinds) the way to the next key frame is
+		/// gone at Pos (0 to 1) of its time: EasingType mixed with the straight line by
+		/// EasingStrength (100: the easing alone). None and Normal are the straight line.
+		/// </summary>
+		internal double Ease(double Pos) {
+			int Strength = (int)EasingStrength;
+			if (EasingType == EasingTypes.None || EasingType == EasingTypes.Normal || Strength <= 0)
+				return Pos;
+			double Eased = Ease(EasingType, Pos);
+			if (Strength >= 100)
+				return Eased;
+			return (1 - 0.01 * Strength) * Pos + 0.01 * Strength * Eased;
+		}
+
+		static double Ease(EasingTypes Type, double Pos) {
+			const double Back = 1.70158;
+			double P;
+			switch (Type) {
+				case EasingTypes.QuadraticEaseIn: return Pos * Pos;
+				case EasingTypes.QuadraticEaseOut: return -Pos * (Pos - 2);
+				case EasingTypes.QuadraticEaseInOut:
+					P = Pos * 2;
+					return P < 1 ? .5 * P * P : -.5 * ((P - 1) * (P - 3) - 1);
+				case EasingTypes.CubicEaseIn: return Pos * Pos * Pos;
+				case EasingTypes.CubicEaseOut:
+					P = Pos - 1;
+					return P * P * P + 1;
+				case EasingTypes.CubicEaseInOut:
+					P = Pos * 2;
+					return P < 1 ? .5 * P * P * P : .5 * ((P - 2) * (P - 2) * (P - 2) + 2);
+				case EasingTypes.QuarticEaseIn: return Pos * Pos * Pos * Pos;
+				case EasingTypes.QuarticEaseOut:
+					P = Pos - 1;
+					return -(P * P * P * P - 1);
+				case EasingTypes.QuarticEaseInOut:
+					P = Pos * 2;
+					return P < 1 ? .5 * P * P * P * P : -.5 * ((P - 2) * (P - 2) * (P - 2) * (P - 2) - 2);
+				case EasingTypes.QuinticEaseIn: return Pos * Pos * Pos * Pos * Pos;
+				case EasingTypes.QuinticEaseOut:
+					P = Pos - 1;
+					return P * P * P * P * P + 1;
+				case EasingTypes.QuinticEaseInOut:
+					P = Pos * 2;
+					return P < 1 ? .5 * P * P * P * P * P : .5 * (Math.Pow(P - 2, 5) + 2);
+				case EasingTypes.SineEaseIn: return -Math.Cos(Pos * (Math.PI / 2)) + 1;
+				case EasingTypes.SineEaseOut: return Math.Sin(Pos * (Math.PI / 2));
+				case EasingTypes.SineEaseInOut: return -.5 * (Math.Cos(Math.PI * Pos) - 1);
+				case EasingTypes.ExponentialEaseIn: return Pos == 0 ? 0 : Math.Pow(2, 10 * (Pos - 1));
+				case EasingTypes.ExponentialEaseOut: return Pos == 1 ? 1 : -Math.Pow(2, -10 * Pos) + 1;
+				case EasingTypes.ExponentialEaseInOut:
+					if (Pos == 0 || Pos == 1)
+						return Pos;
+					P = Pos * 2;
+					return P < 1 ? .5 * Math.Pow(2, 10 * (P - 1)) : .5 * (-Math.Pow(2, -10 * (P - 1)) + 2);
+				case EasingTypes.CircularEaseIn: return -(Math.Sqrt(1 - Pos * Pos) - 1);
+				case EasingTypes.CircularEaseOut:
+					P = Pos - 1;
+					return Math.Sqrt(1 - P * P);
+				case EasingTypes.CircularEaseInOut:
+					P = Pos * 2;
+					return P < 1 ? -.5 * (Math.Sqrt(1 - P * P) - 1) : .5 * (Math.Sqrt(1 - (P - 2) * (P - 2)) + 1);
+				case EasingTypes.ElasticEaseIn:
+					if (Pos == 0 || Pos == 1)
+						return Pos;
+					P = Pos - 1;
+					return -(Math.Pow(2, 10 * P) * Math.Sin((P - .075) * (2 * Math.PI) / .3));
+				case EasingTypes.ElasticEaseOut:
+					if (Pos == 0 || Pos == 1)
+						return Pos;
+					return Math.Pow(2, -10 * Pos) * Math.Sin((Pos - .075) * (2 * Math.PI) / .3) + 1;
+				case EasingTypes.ElasticEaseInOut:
+					if (Pos == 0 || Pos == 1)
+						return Pos;
+					P = Pos * 2 - 1;
+					if (P < 0)
+						return -.5 * (Math.Pow(2, 10 * P) * Math.Sin((P - .1125) * (2 * Math.PI) / .45));
+					return Math.Pow(2, -10 * P) * Math.Sin((P - .1125) * (2 * Math.PI) / .45) * .5 + 1;
+				case EasingTypes.BackEaseIn: return Pos * Pos * ((Back + 1) * Pos - Back);
+				case EasingTypes.BackEaseOut:
+					P = Pos - 1;
+					return P * P * ((Back + 1) * P + Back) + 1;
+				case EasingTypes.BackEaseInOut:
+					P = Pos * 2;
+					if (P < 1)
+						return .5 * (P * P * ((Back * 1.525 + 1) * P - Back * 1.525));
+					P -= 2;
+					return .5 * (P * P * ((Back * 1.525 + 1) * P + Back * 1.525) + 2);
+				case EasingTypes.BounceEaseIn: return 1 - BounceOut(1 - Pos);
+				case EasingTypes.BounceEaseOut: return BounceOut(Pos);
+				case EasingTypes.BounceEaseInOut:
+					return Pos < .5 ? (1 - BounceOut(1 - Pos * 2)) * .5 : BounceOut(Pos * 2 - 1) * .5 + .5;
+			}
+			return Pos;
+		}
+
+		static double BounceOut(double Pos) {
+			if (Pos < 1 / 2.75)
+				return 7.5625 * Pos * Pos;
+			if (Pos < 2 / 2.75) {
+				Pos -= 1.5 / 2.75;
+				return 7.5625 * Pos * Pos + .75;
+			}
+			if (Pos < 2.5 / 2.75) {
+				Pos -= 2.25 / 2.75;
+				return 7.5625 * Pos * Pos + .9375;
+			}
+			Pos -= 2.625 / 2.75;
+			return 7.5625 * Pos * Pos + .984375;
 		}
 
 		/// <summary>

@@ -8,7 +8,6 @@ using Drarevex.Common.Controls;
 using Drarevex.Common.CustomValues;
 using Drarevex.Core;
 using Drarevex.Core.Utilities;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -288,16 +287,22 @@ namespace Drarevex.Common.Animation {
 				OnDeleteItem(Item, Name);
 		}
 
+		/// <summary>
+		/// What of the current scene lies under the stage editor's point X, Y (see SceneRenderer.HitTest).
+		/// </summary>
 		public GrabDetails OnMouseMove(bool ShowHandles, ITimelineFrame Selected, Library Items, int X, int Y) {
-			throw new NotImplementedException();
+			return SceneRenderer.HitTest(this, ShowHandles, Selected, Items, X, Y);
 		}
 
+		/// <summary>
+		/// Draws the current scene at Time into Bounds, every sprite (see SceneRenderer.Render).
+		/// </summary>
 		public void Render(HCGraphics Graphics, HCRectangle Bounds, double Time, Dictionary<Sprite, IControl> Controls, bool Grabbed, bool NoBackground, bool Editing, bool Smooth) {
-			throw new NotImplementedException();
+			SceneRenderer.Render(this, Graphics, Bounds, Time, Controls, Grabbed, NoBackground, Editing, Smooth, null);
 		}
 
 		public void Render(HCGraphics Graphics, HCRectangle Bounds, double Time, Dictionary<Sprite, IControl> Controls, bool Grabbed, bool NoBackground, bool Editing, bool Smooth, Sprite Only) {
-			throw new NotImplementedException();
+			SceneRenderer.Render(this, Graphics, Bounds, Time, Controls, Grabbed, NoBackground, Editing, Smooth, Only);
 		}
 
 		#endregion

@@ -1,20 +1,26 @@
 /*
  * A sound of the library: the MP3 bytes of a file, or a link to MP3 and Ogg files on the web, with
- * its length and the quality it is exported at.
+ * its length and the quality it is exported at. Placed on a layer, it plays from the frames that
+ * say Play; the stage shows where it is placed only while the movie is edited.
  */
+using Drarevex.Common.CustomValues;
 using Drarevex.Core;
 using System;
 
 namespace Drarevex.Common.Animation {
 
 	public class SoundItem : LibraryItem {
+		/// <summary>
+		/// A sound exported at 128 kbit/s.
+		/// </summary>
 		public SoundItem() {
+			ExportQuality = 128;
 		}
 
 		/// <summary>
 		/// A sound holding the bytes of its file (null for a link).
 		/// </summary>
-		public SoundItem(byte[] Data) {
+		public SoundItem(byte[] Data) : this() {
 			this.Data = Data;
 		}
 
@@ -25,7 +31,9 @@ namespace Drarevex.Common.Animation {
 
 		public string Source { get; set; }
 		public bool IsLink { get; set; }
+		[Editable(Requires = new string[] { "IsLink" })]
 		public string MP3Url { get; set; }
+		[Editable(Requires = new string[] { "IsLink" })]
 		public string OggUrl { get; set; }
 		/// <summary>
 		/// The name of the library Ogg sound played instead where MP3 is not supported.
@@ -39,10 +47,52 @@ namespace Drarevex.Common.Animation {
 		public event VObject OnDisposed;
 
 		/// <summary>
+		/// SoundLink for a sound that only links to files on the web.
+		/// </summary>
+		public override LibraryItemTypes Type {
+			get { return IsLink ? LibraryItemTypes.SoundLink : LibraryItemTypes.Sound; }
+		}
+
+		public override object Value {
+			get { return Data; }
+		}
+
+		public override HCSize DefaultSize {
+			get { return new HCSize(60, 60); }
+		}
+
+		internal override string Kind {
+			get { return IsLink ? "SoundLink" : "Sound"; }
+		}
+
+		/// <summary>
+		/// A sound held here opens the sound editor.
+		/// </summary>
+		public override bool AllowEdit {
+			get { return !IsLink; }
+		}
+
+		public override bool AllowReload {
+			get { return !IsLink && !string.IsNullOrEmpty(Source); }
+		}
+
+		public override bool AllowSave {
+			get { return Data != null; }
+		}
+
+		internal override bool EditOnly {
+			get { return true; }
+		}
+
+		/// <summary>
 		/// The sound decoded to wave data.
 		/// </summary>
 		public WaveFile GetWaveFile() {
 			throw new NotImplementedException();
+		}
+
+		internal override void Draw(HCGraphics Graphics, HCRectangle Bounds, Library Items, double Time, double Scale) {
+			ItemPainter.DrawEditArea(Graphics, Bounds, new HCColor(0, 150, 80), NameIn(Items), null, Scale);
 		}
 	}
 }

@@ -4,6 +4,7 @@
  * stays in the state of its first frame (StateFrame) at every time.
  */
 using Drarevex.Core;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -76,12 +77,13 @@ namespace Drarevex.Common.Animation {
 		}
 
 		/// <summary>
-		/// The stage point the sprite turns around: the centre of its current frame.
+		/// The point the sprite turns around (the X, Y of its current frame), in the pixels of the
+		/// stage editor that last drew its holder.
 		/// </summary>
 		public HCPointD CenterGrab {
 			get {
 				Frame Current = CurrentFrame;
-				return new HCPointD(Current.X, Current.Y);
+				return SceneRenderer.ToBoard(ParentItem.Parent.Parent, Current.X, Current.Y);
 			}
 		}
 
@@ -123,10 +125,94 @@ namespace Drarevex.Common.Animation {
 		}
 
 		/// <summary>
-		/// The key frame of the sprite that lies in the selection rectangle, or null.
+		/// The current frame of the sprite when the sprite, as the stage editor last drew it,
+		/// touches the selection rectangle (editor pixels); otherwise null.
 		/// </summary>
 		public Frame IsFrameInSelection(HCRectangle Selection) {
-			throw new System.NotImplementedException();
+			ISceneHolder Holder = ParentItem.Parent.Parent;
+			Frame State = StateAt(LocalChange.Get(Holder).Time);
+			if (State == null)
+				return null;
+			HCRectangleD Box = SceneRenderer.GetOuterBox(Holder, Holder.Library[ItemName], State);
+			bool Touches = Box.X <= Selection.Right && Box.X + Box.Width >= Selection.X && Box.Y <= Selection.Bottom && Box.Y + Box.Height >= Selection.Y;
+			return Touches ? CurrentFrame : null;
+		}
+
+		/// <summary>
+		/// The sprite's state at Time (timeline frames, fractions between them): a frame not added to
+		/// the sprite, eased between the key frame at or before Time and the next one, or that key
+		/// frame itself when it does not move on; null when the sprite is not shown then.
+		/// </summary>
+		internal Frame StateAt(double Time) {
+			if (!UseTimeline)
+				return StateFrame != null && StateFrame.Visible ? StateFrame : null;
+			Frame Shown = null;
+			Frame Next = null;
+			foreach (Frame Item in Frames.OrderBy(Item => Item.Time)) {
+				if (Item.Time > Time) {
+					Next = Item;
+					break;
+				}
+				Shown = Item;
+			}
+			if (Shown == null || !Shown.Visible)
+				return null;
+			if (Next == null || !Shown.Transition)
+				return Shown;
+			double Pos = Shown.Ease((Time - Shown.Time) / (Next.Time - Shown.Time));
+			Frame State = Shown.Duplicate();
+			State.Parent = this;
+			if (Shown.Curve != 0 && (Shown.X != Next.X || Shown.Y != Next.Y)) {
+				CurveDetails Curve = CurveDetails.GetCurve(Shown.X, Shown.Y, Next.X, Next.Y, Shown.Curve);
+				double Angle = (Curve.StartAngle + Pos * Curve.SweepAngle) * Math.PI / 180;
+				State.X = Curve.Center.X + Curve.Radius * Math.Cos(Angle);
+				State.Y = Curve.Center.Y + Curve.Radius * Math.Sin(Angle);
+			} else {
+				State.X = Blend(Shown.X, Next.X, Pos);
+				State.Y = Blend(Shown.Y, Next.Y, Pos);
+			}
+			State.ZoomX = Blend(Shown.ZoomX, Next.ZoomX, Pos);
+			State.ZoomY = Blend(Shown.ZoomY, Next.ZoomY, Pos);
+			State.Opacity = Blend(Shown.Opacity, Next.Opacity, Pos);
+			State.SkewX = Blend(Shown.SkewX, Next.SkewX, Pos);
+			State.SkewY = Blend(Shown.SkewY, Next.SkewY, Pos);
+			State.CAngle = Blend(Shown.CAngle, Next.CAngle, Pos);
+			State.CRadius = Blend(Shown.CRadius, Next.CRadius, Pos);
+			double End = Next.Angle;
+			bool Clockwise = Turn(Shown.RotateDir, Shown.Angle, ref End);
+			if (Shown.Rotations != 0)
+				End += (Clockwise ? 360 : -360) * Shown.Rotations;
+			State.Angle = Blend(Shown.Angle, End, Pos);
+			return State;
+		}
+
+		static double Blend(double From, double To, double Pos) {
+			return From + Pos * (To - From);
+		}
+
+		/// <summary>
+		/// Whether the turn from Start to End goes clockwise for the direction Direction; End is
+		/// moved by a whole turn so that the way from Start to it runs that way.
+		/// </summary>
+		static bool Turn(RotationDirection Direction, double Start, ref double End) {
+			bool Clockwise = false;
+			switch (Direction) {
+				case RotationDirection.Clockwise:
+					Clockwise = true;
+					break;
+				case RotationDirection.Shortest:
+				case RotationDirection.Longest:
+					double Direct = Math.Abs(End - Start);
+					double Other = End > Start ? Start - (End - 360) : End - (Start - 360);
+					bool ClockwiseShorter = End > Start ? Direct < Other : Direct > Other;
+					Clockwise = Direction == RotationDirection.Shortest ? ClockwiseShorter : !ClockwiseShorter;
+					break;
+			}
+			if (Clockwise && End < Start)
+				End += 360;
+			else if (!Clockwise && End > Start)
+				End -= 360;
+			return Clockwise;
 		}
 	}
 }

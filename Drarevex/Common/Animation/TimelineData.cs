@@ -5,7 +5,6 @@
  */
 using Drarevex.Common.Controls;
 using Drarevex.Core;
-using System;
 using System.Collections.Generic;
 
 namespace Drarevex.Common.Animation {
@@ -189,12 +188,15 @@ namespace Drarevex.Common.Animation {
 			MoveToTime(Time);
 		}
 
+		/// <summary>
+		/// What of the current scene lies under the stage editor's point X, Y (see SceneRenderer.HitTest).
+		/// </summary>
 		public GrabDetails OnMouseMove(bool ShowHandles, ITimelineFrame Selected, Library Items, int X, int Y) {
-			throw new NotImplementedException();
+			return SceneRenderer.HitTest(this, ShowHandles, Selected, Items, X, Y);
 		}
 
 		public void Render(HCGraphics Graphics, HCRectangle Bounds, double Time, Dictionary<Sprite, IControl> Controls, bool Grabbed, bool NoBackground, bool Editing, bool Smooth, Sprite Only) {
-			throw new NotImplementedException();
+			SceneRenderer.Render(this, Graphics, Bounds, Time, Controls, Grabbed, NoBackground, Editing, Smooth, Only);
 		}
 	}
 }
