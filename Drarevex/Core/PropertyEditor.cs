@@ -7,19 +7,23 @@
  * The properties shown are the public ones marked [Editable] whose Version is not above the
  * running major version (all of them on a debug PC), in the order the type declares them. A row
  * is shown while every boolean property named in Requires is true and every pair of RequiresValue
- * (a property name, then the text its value must have, or must not have after a "!") holds.
+ * (a property name, then the text its value must have, or must not have after a "!"; for an enum
+ * the value of that name) holds.
  * The inputs: bool a check box; int and Degrees a number box (Min to Max when given); double a
  * text box that takes numbers only; string a text box, or for a name ending in Image (or Icon),
  * Cursor, Ogg or Sound a drop-down of the library names that OnCustomChoice gives for
- * "#LibraryImage", "#LibraryCursor" or "#LibraryOgg"; enums a drop-down of their names (language
- * keys "~Name"); HCColor a colour swatch, with a second "~Opacity" slider for its alpha when
+ * "#LibraryImage", "#LibraryCursor" or "#LibraryOgg"; enums a drop-down of their names, one a
+ * value (language keys "~Name"); HCColor a colour swatch, with a second "~Opacity" slider for its alpha when
  * AllowAlpha is set; Percent and Easing a slider (Min to Max, or 0 to 100 and -100 to 100) that
- * sets the value when it is let go; Script, CSS, XMLSource and HTMLSource a button that raises
- * OnScriptEdit (owner, its name, the property name, the kind of text); any other type a button that hands the value to OnCustomEdit
+ * sets the value when it is let go; TextFont a row for each [Editable] property of the font (a
+ * change sets a changed copy of the font, so undo restores the old one); Script, CSS, XMLSource
+ * and HTMLSource a button that raises OnScriptEdit (owner, its name, the property name, the kind
+ * of text); any other type a button that hands the value to OnCustomEdit
  * and stores what comes back when it is another object. A library item that allows editing gets
  * an Edit button first, which hands the item itself to OnCustomEdit.
  * A change records the old value with UndoHistory.ChangeProperty, sets the property, announces it
- * with GlobalChange.ChangeValue(object, property name) and reads all values again.
+ * with GlobalChange.ChangeValue(object, property name); any such announcement for the shown
+ * object (the editor's own, undo's, the stage's) makes the editor read all values again.
  * The editor is as high as its rows; in a ScrollControl it takes the host's width (225 pixels at
  * least).
  */
@@ -52,15 +56,31 @@ namespace Drarevex.Core {
 		string MyId;
 		UndoHistory MyHistory;
 		/// <summary>
-		/// The rows, the Editable attribute each row's property carries (null for a row that is
-		/// always shown) and what reads each row's value from the object again.
+		/// The rows, what says whether each row is offered and what reads each row's value from
+		/// the object again.
 		/// </summary>
 		List<PropertyInput> Inputs = new List<PropertyInput>();
-		List<EditableAttribute> Attributes = new List<EditableAttribute>();
+		List<Func<bool>> Offered = new List<Func<bool>>();
 		List<VEmpty> Loaders = new List<VEmpty>();
 
 		public PropertyEditor() {
 			IsSolid = true;
+			GlobalChange.OnValueChanged += GlobalChange_OnValueChanged;
+		}
+
+		protected override void Dispose(bool Disposing) {
+			GlobalChange.OnValueChanged -= GlobalChange_OnValueChanged;
+			base.Dispose(Disposing);
+		}
+
+		/// <summary>
+		/// A change of the shown object, made here, by undo or redo, or on the stage, is shown
+		/// at once.
+		/// </summary>
+		void GlobalChange_OnValueChanged(object Item, string Name) {
+			if (Item != null && Item == MyObject) {
+				Reload();
+			}
 		}
 
 		/// <summary>
@@ -82,7 +102,7 @@ namespace Drarevex.Core {
 				}
 			}
 			Inputs.Clear();
-			Attributes.Clear();
+			Offered.Clear();
 			Loaders.Clear();
 			MyObject = Value;
 			MyId = Id;
@@ -128,7 +148,7 @@ namespace Drarevex.Core {
 						OnCustomEdit(Target);
 					}
 				};
-				AddRow(Edit, null, delegate() { });
+				AddRow(Edit, delegate() { return true; }, delegate() { });
 			}
 			foreach (PropertyInfo Info in Target.GetType().GetProperties()) {
 				EditableAttribute[] Found = (EditableAttribute[])Info.GetCustomAttributes(typeof(EditableAttribute), true);
@@ -138,9 +158,9 @@ namespace Drarevex.Core {
 			}
 		}
 
-		void AddRow(PropertyInput Input, EditableAttribute Attribute, VEmpty Loader) {
+		void AddRow(PropertyInput Input, Func<bool> Shown, VEmpty Loader) {
 			Inputs.Add(Input);
-			Attributes.Add(Attribute);
+			Offered.Add(Shown);
 			Loaders.Add(Loader);
 			Controls.Add(Input);
 		}
@@ -149,14 +169,42 @@ namespace Drarevex.Core {
 		/// Adds the row (or rows) that edit the property Info of Target.
 		/// </summary>
 		void AddProperty(object Target, PropertyInfo Info, EditableAttribute Attribute) {
+			AddProperty(Target, Info, Attribute, delegate() { return Info.GetValue(Target, null); }, delegate(object Value) { Apply(Target, Info, Value); }, delegate() { return IsShown(Target, Attribute); });
+		}
+
+		/// <summary>
+		/// Adds the row (or rows) of a property of type Info.PropertyType named Info.Name: Read
+		/// gives its value, Write takes a value the user entered and Shown says whether the row
+		/// is offered. A font gets a row for each of its own editable properties; a change to one
+		/// of them replaces the font with a changed copy, so undo gets the old font back.
+		/// </summary>
+		void AddProperty(object Target, PropertyInfo Info, EditableAttribute Attribute, Func<object> Read, VObject Write, Func<bool> Shown) {
 			Type Kind = Info.PropertyType;
+			if (Kind == typeof(TextFont)) {
+				foreach (PropertyInfo Part in Kind.GetProperties()) {
+					EditableAttribute[] Found = (EditableAttribute[])Part.GetCustomAttributes(typeof(EditableAttribute), true);
+					if (Found.Length > 0 && Part.CanRead && Part.CanWrite) {
+						PropertyInfo FontPart = Part;
+						EditableAttribute PartAttribute = Found[0];
+						AddProperty(Target, FontPart, PartAttribute,
+							delegate() { return FontPart.GetValue(Read(), null); },
+							delegate(object Value) {
+								TextFont Copy = ((TextFont)Read()).Copy();
+								FontPart.SetValue(Copy, Value, null);
+								Write(Copy);
+							},
+							delegate() { return Shown() && IsShown(Read(), PartAttribute); });
+					}
+				}
+				return;
+			}
 			bool Limited = Attribute.Min != 0 || Attribute.Max != 0;
 			LangText Name = new LangText("~" + Info.Name);
 			LangText Help = Attribute.Help == null ? null : new LangText(Attribute.Help);
 			if (Kind == typeof(bool)) {
 				PropertyBoolean Input = new PropertyBoolean();
-				Input.OnChanged += delegate(object V) { Apply(Target, Info, Input.Value); };
-				AddRow(Input, Attribute, delegate() { Input.Value = (bool)Info.GetValue(Target, null); });
+				Input.OnChanged += delegate(object V) { Write(Input.Value); };
+				AddRow(Input, Shown, delegate() { Input.Value = (bool)Read(); });
 				Input.Name = Name;
 				Input.Help = Help;
 			} else if (Kind == typeof(int) || Kind == typeof(Degrees)) {
@@ -165,34 +213,36 @@ namespace Drarevex.Core {
 				Input.Min = Limited ? Attribute.Min : IsAngle ? -360 : int.MinValue;
 				Input.Max = Limited ? Attribute.Max : IsAngle ? 360 : int.MaxValue;
 				Input.OnChanged += delegate(object V) {
-					Apply(Target, Info, IsAngle ? (object)new Degrees(Input.Value) : Input.Value);
+					Write(IsAngle ? (object)new Degrees(Input.Value) : Input.Value);
 				};
-				AddRow(Input, Attribute, delegate() {
-					object Value = Info.GetValue(Target, null);
+				AddRow(Input, Shown, delegate() {
+					object Value = Read();
 					Input.Value = IsAngle ? (int)Math.Round(((Degrees)Value).Value) : (int)Value;
 				});
 				Input.Name = Name;
 				Input.Help = Help;
 			} else if (Kind == typeof(double)) {
 				PropertyString Input = new PropertyString();
-				VEmpty Loader = delegate() { Input.Value = ((double)Info.GetValue(Target, null)).ToString(CultureInfo.InvariantCulture); };
+				VEmpty Loader = delegate() { Input.Value = ((double)Read()).ToString(CultureInfo.InvariantCulture); };
 				Input.OnChanged += delegate(object V) {
 					double NewValue;
 					if (double.TryParse(Input.Value.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out NewValue) && (!Limited || (NewValue >= Attribute.Min && NewValue <= Attribute.Max))) {
-						Apply(Target, Info, NewValue);
+						Write(NewValue);
 					} else {
 						Loader();
 					}
 				};
-				AddRow(Input, Attribute, Loader);
+				AddRow(Input, Shown, Loader);
 				Input.Name = Name;
 				Input.Help = Help;
 			} else if (Kind == typeof(string) && ChoiceKey(Info.Name) != null && OnCustomChoice != null) {
 				PropertyChoice Input = new PropertyChoice();
 				string Key = ChoiceKey(Info.Name);
-				Input.OnChanged += delegate(object V) { Apply(Target, Info, Input.Value == "None" ? null : Input.Value); };
-				AddRow(Input, Attribute, delegate() {
-					string[] Names = OnCustomChoice(Key);
+				Input.OnChanged += delegate(object V) { Write(Input.Value == "None" ? null : Input.Value); };
+				AddRow(Input, Shown, delegate() {
+					// The owner answers null while its own host is not yet attached (the movie tab
+					// shows the movie before the main window wires it): no names then.
+					string[] Names = OnCustomChoice(Key) ?? new string[0];
 					List<LangText> Choice = new List<LangText>();
 					Choice.Add(new LangText("~None"));
 					foreach (string ItemName in Names) {
@@ -201,32 +251,32 @@ namespace Drarevex.Core {
 						}
 					}
 					Input.Choice = Choice.ToArray();
-					string Value = (string)Info.GetValue(Target, null);
+					string Value = (string)Read();
 					Input.Value = string.IsNullOrEmpty(Value) ? "None" : Value;
 				});
 				Input.Name = Name;
 				Input.Help = Help;
 			} else if (Kind == typeof(string)) {
 				PropertyString Input = new PropertyString();
-				Input.OnChanged += delegate(object V) { Apply(Target, Info, Input.Value); };
-				AddRow(Input, Attribute, delegate() { Input.Value = (string)Info.GetValue(Target, null); });
+				Input.OnChanged += delegate(object V) { Write(Input.Value); };
+				AddRow(Input, Shown, delegate() { Input.Value = (string)Read(); });
 				Input.Name = Name;
 				Input.Help = Help;
 			} else if (Kind.IsEnum) {
 				PropertyChoice Input = new PropertyChoice();
 				List<LangText> Choice = new List<LangText>();
-				foreach (string EnumName in Enum.GetNames(Kind)) {
+				foreach (string EnumName in EnumNames(Kind)) {
 					Choice.Add(new LangText("~" + EnumName));
 				}
 				Input.Choice = Choice.ToArray();
-				Input.OnChanged += delegate(object V) { Apply(Target, Info, Enum.Parse(Kind, Input.Value)); };
-				AddRow(Input, Attribute, delegate() { Input.Value = Info.GetValue(Target, null).ToString(); });
+				Input.OnChanged += delegate(object V) { Write(Enum.Parse(Kind, Input.Value)); };
+				AddRow(Input, Shown, delegate() { Input.Value = EnumName(Kind, Read()); });
 				Input.Name = Name;
 				Input.Help = Help;
 			} else if (Kind == typeof(HCColor)) {
 				PropertyColor Input = new PropertyColor();
-				Input.OnChanged += delegate(object V) { Apply(Target, Info, Input.Value); };
-				AddRow(Input, Attribute, delegate() { Input.Value = (HCColor)Info.GetValue(Target, null); });
+				Input.OnChanged += delegate(object V) { Write(Input.Value); };
+				AddRow(Input, Shown, delegate() { Input.Value = (HCColor)Read(); });
 				Input.Name = Name;
 				Input.Help = Help;
 				if (Attribute.AllowAlpha) {
@@ -236,9 +286,9 @@ namespace Drarevex.Core {
 					Alpha.Min = 0;
 					Alpha.Max = 100;
 					Alpha.OnChanged += delegate(object V) {
-						Apply(Target, Info, new HCColor((int)Math.Round(Alpha.Value.Value * 255 / 100.0), (HCColor)Info.GetValue(Target, null)));
+						Write(new HCColor((int)Math.Round(Alpha.Value.Value * 255 / 100.0), (HCColor)Read()));
 					};
-					AddRow(Alpha, Attribute, delegate() { Alpha.Value = new Percent((int)Math.Round(((HCColor)Info.GetValue(Target, null)).A * 100 / 255.0)); });
+					AddRow(Alpha, Shown, delegate() { Alpha.Value = new Percent((int)Math.Round(((HCColor)Read()).A * 100 / 255.0)); });
 					Alpha.Name = new LangText("~Opacity");
 					Alpha.Help = Help;
 				}
@@ -250,10 +300,10 @@ namespace Drarevex.Core {
 				Input.IsPercent = Attribute.IsPercent;
 				Input.NotifyOnRelease = true;
 				Input.OnChanged += delegate(object V) {
-					Apply(Target, Info, IsEasing ? (object)new Easing(Input.Value.Value) : new Percent(Input.Value.Value));
+					Write(IsEasing ? (object)new Easing(Input.Value.Value) : new Percent(Input.Value.Value));
 				};
-				AddRow(Input, Attribute, delegate() {
-					object Value = Info.GetValue(Target, null);
+				AddRow(Input, Shown, delegate() {
+					object Value = Read();
 					Input.Value = IsEasing ? new Percent((int)Math.Round(((Easing)Value).Value)) : (Percent)Value;
 				});
 				Input.Name = Name;
@@ -267,7 +317,7 @@ namespace Drarevex.Core {
 						OnScriptEdit(Target, MyId ?? Lang.Get(Target.GetType().Name), Info.Name, Parse);
 					}
 				};
-				AddRow(Input, Attribute, delegate() { });
+				AddRow(Input, Shown, delegate() { });
 				Input.Name = Name;
 				Input.Help = Help;
 			} else {
@@ -275,17 +325,46 @@ namespace Drarevex.Core {
 				Input.Text = new LangText("~Edit");
 				Input.OnClick += delegate(object V) {
 					if (OnCustomEdit != null) {
-						object Old = Info.GetValue(Target, null);
+						object Old = Read();
 						object New = OnCustomEdit(Old);
 						if (New != Old) {
-							Apply(Target, Info, New);
+							Write(New);
 						}
 					}
 				};
-				AddRow(Input, Attribute, delegate() { });
+				AddRow(Input, Shown, delegate() { });
 				Input.Name = Name;
 				Input.Help = Help;
 			}
+		}
+
+		/// <summary>
+		/// The names of the enum Kind in the order it declares them, one for each value: a name
+		/// that only stands for a value named before (Wait = Default) is left out.
+		/// </summary>
+		static List<string> EnumNames(Type Kind) {
+			List<string> Names = new List<string>();
+			List<object> Values = new List<object>();
+			foreach (FieldInfo Field in Kind.GetFields(BindingFlags.Public | BindingFlags.Static)) {
+				object Value = Field.GetValue(null);
+				if (!Values.Contains(Value)) {
+					Values.Add(Value);
+					Names.Add(Field.Name);
+				}
+			}
+			return Names;
+		}
+
+		/// <summary>
+		/// The first name the enum Kind declares for Value (ToString may give any of its names).
+		/// </summary>
+		static string EnumName(Type Kind, object Value) {
+			foreach (FieldInfo Field in Kind.GetFields(BindingFlags.Public | BindingFlags.Static)) {
+				if (Field.GetValue(null).Equals(Value)) {
+					return Field.Name;
+				}
+			}
+			return Value.ToString();
 		}
 
 		/// <summary>
@@ -306,7 +385,7 @@ namespace Drarevex.Core {
 
 		/// <summary>
 		/// Writes a value the user entered into the property, with an undo step and a change
-		/// announcement, and shows the values again.
+		/// announcement (which shows the values again).
 		/// </summary>
 		void Apply(object Target, PropertyInfo Info, object Value) {
 			if (MyHistory != null) {
@@ -314,22 +393,16 @@ namespace Drarevex.Core {
 			}
 			Info.SetValue(Target, Value, null);
 			GlobalChange.ChangeValue(Target, Info.Name);
-			if (Target == MyObject) {
-				Reload();
-			}
 		}
 
 		/// <summary>
-		/// Whether the property a row edits is offered for the object as it is now.
+		/// Whether a property of Owner carrying Attribute is offered for Owner as it is now.
 		/// </summary>
-		bool IsShown(EditableAttribute Attribute) {
-			if (Attribute == null) {
-				return true;
-			}
-			Type Kind = MyObject.GetType();
+		static bool IsShown(object Owner, EditableAttribute Attribute) {
+			Type Kind = Owner.GetType();
 			if (Attribute.Requires != null) {
 				foreach (string Required in Attribute.Requires) {
-					if (!(bool)Kind.GetProperty(Required).GetValue(MyObject, null)) {
+					if (!(bool)Kind.GetProperty(Required).GetValue(Owner, null)) {
 						return false;
 					}
 				}
@@ -341,8 +414,8 @@ namespace Drarevex.Core {
 					if (Not) {
 						Wanted = Wanted.Substring(1);
 					}
-					object Value = Kind.GetProperty(Attribute.RequiresValue[A]).GetValue(MyObject, null);
-					bool Same = Value != null && Value.ToString() == Wanted;
+					object Value = Kind.GetProperty(Attribute.RequiresValue[A]).GetValue(Owner, null);
+					bool Same = Value is Enum ? Enum.IsDefined(Value.GetType(), Wanted) && Value.Equals(Enum.Parse(Value.GetType(), Wanted)) : Value != null && Value.ToString() == Wanted;
 					if (Same == Not) {
 						return false;
 					}
@@ -357,7 +430,7 @@ namespace Drarevex.Core {
 		void Arrange() {
 			int Y = Art.Gap;
 			for (int A = 0; A < Inputs.Count; A++) {
-				bool Shown = IsShown(Attributes[A]);
+				bool Shown = Offered[A]();
 				Inputs[A].Visible = Shown;
 				if (Shown) {
 					Inputs[A].SetBounds(Art.Gap, Y, Width - 2 * Art.Gap, Art.PropertyMediumHeight);

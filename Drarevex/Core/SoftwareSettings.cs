@@ -22,7 +22,12 @@ namespace Drarevex.Core {
 		static readonly object Lock = new object();
 		static string MyFullSoftwareName;
 
-		public static string SoftwareName { get; set; }
+		/// <summary>
+		/// The program's name, which names its settings folder: the name HCProgram.Start is given,
+		/// or until then the name of the program's assembly (Animator for Animator.exe), so a run
+		/// that never starts the window, as the command-line export, still has its settings.
+		/// </summary>
+		public static string SoftwareName { get; set; } = (System.Reflection.Assembly.GetEntryAssembly() ?? typeof(SoftwareSettings).Assembly).GetName().Name;
 		/// <summary>
 		/// The name shown in titles; SoftwareName until one is set.
 		/// </summary>

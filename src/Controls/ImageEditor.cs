@@ -77,13 +77,12 @@ namespace DalraNia.Controls {
 
     /// <summary>
     /// Reacts only when the changed object is this editor's tool settings and the changed name is
-    /// "CurrentTool". Leaving Paint drops the snapshot; entering Paint with no snapshot present
+    /// "CurrentTool". Leaving Paint drops the snapshot (it stays in the undo history); entering Paint with no snapshot present
     /// takes one.
     /// </summary>
     private void GlobalChange_OnValueChanged(object Value1, string Value2) {
       if (Value1 == (object)MyToolProperties && Value2 == "CurrentTool") {
         if (MyPaintImage != null && MyToolProperties.CurrentTool != ImageTools.Paint) {
-          MyPaintImage.Dispose();
           MyPaintImage = null;
         } else if (MyPaintImage == null && MyToolProperties.CurrentTool == ImageTools.Paint) {
           this.SavePaintImage();

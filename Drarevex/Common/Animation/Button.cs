@@ -15,6 +15,10 @@ namespace Drarevex.Common.Animation {
 		/// darker when pressed.
 		/// </summary>
 		public Button() {
+			OnClick = new Script();
+			OnRelease = new Script();
+			OnOver = new Script();
+			OnOut = new Script();
 			FillType = ButtonFillTypes.Color;
 			Font = new TextFont { FontSize = 14, VerticalAlign = VAligns.Center };
 			FontColor = new HCColor(255, 255, 255);
@@ -50,6 +54,7 @@ namespace Drarevex.Common.Animation {
 		public ButtonFillTypes FillType { get; set; }
 		[Editable]
 		public string Content { get; set; }
+		[Editable]
 		public TextFont Font { get; set; }
 		[Editable(RequiresValue = new string[] { "FillType", "!CSS3Style" })]
 		public HCColor FontColor { get; set; }

@@ -53,7 +53,10 @@ namespace Drarevex.Common.Animation {
 		/// Saves the drawing as .hdrw or, by the file ending, as SVG.
 		/// </summary>
 		public void Save(string Filename) {
-			throw new NotImplementedException();
+			if (System.IO.Path.GetExtension(Filename).ToLowerInvariant() == ".svg")
+				DrawingFile.WriteSVG(new Shapes { DrawingData = DrawingData }, Filename);
+			else
+				DrawingFile.Write(DrawingData, Filename);
 		}
 
 		/// <summary>
@@ -81,8 +84,8 @@ namespace Drarevex.Common.Animation {
 		}
 
 		/// <summary>
-		/// The shapes of the layer as one path in drawing units, each moved by its Move; the shapes
-		/// of a closed layer are closed.
+		/// The shapes of the layer as one path in drawing units (their points already hold their
+		/// move, scale, turn and flips); the shapes of a closed layer are closed.
 		/// </summary>
 		internal static HCPath GetLayerPath(DrawingLayer Layer) {
 			HCPath Path = new HCPath();
@@ -98,12 +101,6 @@ namespace Drarevex.Common.Animation {
 				}
 				if (Layer.IsClosed)
 					Figure.CloseFigure();
-				if (Shape.Move != null && (Shape.Move.X != 0 || Shape.Move.Y != 0)) {
-					Matrix Move = new Matrix();
-					Move.Translate(Shape.Move.X, Shape.Move.Y);
-					Figure.Path.Transform(Move);
-					Move.Dispose();
-				}
 				Path.Path.AddPath(Figure.Path, false);
 			}
 			return Path;

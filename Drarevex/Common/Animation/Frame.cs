@@ -3,6 +3,7 @@
  * pixels), how turned and how opaque (Opacity 0 to 100) the sprite's item is at this time, and how
  * it eases towards the next key frame.
  */
+using Drarevex.Common.CustomValues;
 using Drarevex.Core;
 using System;
 
@@ -23,41 +24,60 @@ namespace Drarevex.Common.Animation {
 
 		public Sprite Parent { get; set; }
 		public int Time { get; set; }
+		[Editable(Help = "~VisibleHelp")]
 		public bool Visible { get; set; }
+		[Editable(Help = "~TransitionHelp")]
 		public bool Transition { get; set; }
+		[Editable(Help = "~XHelp")]
 		public double X { get; set; }
+		[Editable(Help = "~YHelp")]
 		public double Y { get; set; }
+		[Editable(Help = "~ZoomXHelp")]
 		public double ZoomX { get; set; }
+		[Editable(Help = "~ZoomYHelp")]
 		public double ZoomY { get; set; }
+		[Editable(Help = "~AngleHelp")]
 		public double Angle { get; set; }
+		[Editable(Min = -89, Max = 89, Help = "~SkewXHelp")]
 		public double SkewX { get; set; }
+		[Editable(Min = -89, Max = 89, Help = "~SkewYHelp")]
 		public double SkewY { get; set; }
+		[Editable(Min = 0, Max = 100, Help = "~OpacityFrameHelp")]
 		public double Opacity { get; set; }
 		/// <summary>
 		/// How far the path to the next key frame bends from a straight line (0: straight);
 		/// CAngle and CRadius shape the arc.
 		/// </summary>
+		[Editable(Min = -100, Max = 100, Help = "~CurveHelp", Requires = new string[] { "Transition" })]
 		public double Curve { get; set; }
 		public double CAngle { get; set; }
 		public double CRadius { get; set; }
+		[Editable(Help = "~EasingTypeHelp", Requires = new string[] { "Transition" })]
 		public EasingTypes EasingType { get; set; }
+		[Editable(Min = 0, Max = 100, Help = "~EasingStrengthHelp", Requires = new string[] { "Transition" }, RequiresValue = new string[] { "EasingType", "!Normal", "EasingType", "!None" })]
 		public double EasingStrength { get; set; }
+		[Editable(Help = "~RotateDirHelp", Requires = new string[] { "Transition" })]
 		public RotationDirection RotateDir { get; set; }
 		/// <summary>
 		/// Whole turns added on the way to the next key frame.
 		/// </summary>
+		[Editable(Min = 0, Max = 1000, Help = "~RotationsHelp", Requires = new string[] { "Transition" })]
 		public int Rotations { get; set; }
+		[Editable(Help = "~LabelHelp")]
 		public string Label { get; set; }
 		public string ScriptId { get; set; }
 		/// <summary>
 		/// For a sprite of a nested timeline: whether the timeline plays and loops from this frame.
 		/// </summary>
+		[Editable(Help = "~PlayFrameHelp", Requires = new string[] { "IsTimeline" })]
 		public bool Play { get; set; }
+		[Editable(Help = "~LoopFrameHelp", Requires = new string[] { "IsTimeline" })]
 		public bool Loop { get; set; }
 
 		/// <summary>
 		/// Whether the frame's sprite follows the timeline (the sprite's UseTimeline).
 		/// </summary>
+		[Editable(Help = "~UseTimelineHelp")]
 		public bool UseTimeline {
 			get { return Parent.UseTimeline; }
 			set { Parent.UseTimeline = value; }
@@ -72,6 +92,13 @@ namespace Drarevex.Common.Animation {
 		/// </summary>
 		public bool IsSound {
 			get { return Parent.ParentItem.Parent.Parent.Library.IsSound(Parent.ItemName); }
+		}
+
+		/// <summary>
+		/// Whether the sprite's item is a nested timeline (whose Play and Loop the frame sets).
+		/// </summary>
+		public bool IsTimeline {
+			get { return Parent.ParentItem.Parent.Parent.Library[Parent.ItemName] is Timeline; }
 		}
 
 		/// <summary>

@@ -37,6 +37,7 @@ namespace Drarevex.Common.Animation {
 		public int BorderWidth { get; set; }
 		[Editable(RequiresValue = new string[] { "BorderType", "!None" })]
 		public HCColor BorderColor { get; set; }
+		[Editable]
 		public TextFont Font { get; set; }
 		[Editable]
 		public HCColor FontColor { get; set; }

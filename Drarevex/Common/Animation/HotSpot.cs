@@ -10,6 +10,10 @@ namespace Drarevex.Common.Animation {
 
 	public class HotSpot : LibraryItem {
 		public HotSpot() {
+			OnClick = new Script();
+			OnRelease = new Script();
+			OnOver = new Script();
+			OnOut = new Script();
 			UseMouseOver = true;
 		}
 

@@ -1,5 +1,7 @@
 /*
  * What a scene holder is, as its ChangeName reports: the movie, a nested timeline and the like.
+ * The web exporter's pieces call the movie itself Scene or Property as well; those names are
+ * the movie's value.
  */
 namespace Drarevex.Common.Animation {
 
@@ -7,8 +9,8 @@ namespace Drarevex.Common.Animation {
 		None,
 		Limited,
 		Movie,
-		Property,
-		Scene,
-		Timeline
+		Timeline,
+		Scene = Movie,
+		Property = Movie
 	}
 }

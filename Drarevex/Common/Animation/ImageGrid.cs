@@ -14,6 +14,7 @@ namespace Drarevex.Common.Animation {
 		/// with a grey border; a thumbnail gets a blue frame under the mouse.
 		/// </summary>
 		public ImageGrid() {
+			OnClick = new Script();
 			ImageList = new ImageList();
 			ArrangeType = GridArrangeTypes.LeftToRight;
 			ImageScale = ImageViewScale.FitCenter;

@@ -14,6 +14,8 @@ namespace Drarevex.Common.Animation {
 		/// next over one, playing at once and looping.
 		/// </summary>
 		public ImageViewer() {
+			OnClick = new Script();
+			OnChange = new Script();
 			ImageList = new ImageList();
 			ImageScale = ImageViewScale.FitCenter;
 			ImageTransition = ImageViewTransition.Fade;

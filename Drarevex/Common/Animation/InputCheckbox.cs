@@ -13,6 +13,10 @@ namespace Drarevex.Common.Animation {
 		/// An unchecked box in the browser's own look, sending "on" when checked.
 		/// </summary>
 		public InputCheckbox() {
+			OnChange = new Script();
+			OnFocus = new Script();
+			OnBlur = new Script();
+			OnKeyPress = new Script();
 			Content = "on";
 			OptionGroup = "Group";
 			UseNativeStyle = true;

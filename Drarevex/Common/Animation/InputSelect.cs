@@ -13,6 +13,9 @@ namespace Drarevex.Common.Animation {
 		/// An empty list, white with a grey border and black Arial of 14 pixels, in the browser's own look.
 		/// </summary>
 		public InputSelect() {
+			OnFocus = new Script();
+			OnBlur = new Script();
+			OnKeyPress = new Script();
 			OptionList = new OptionList();
 			Font = new TextFont { FontSize = 14, VerticalAlign = VAligns.Center };
 			TextScale = TextScaleTypes.Full;
@@ -32,6 +35,7 @@ namespace Drarevex.Common.Animation {
 
 		[Editable]
 		public OptionList OptionList { get; set; }
+		[Editable]
 		public TextFont Font { get; set; }
 		[Editable]
 		public TextScaleTypes TextScale { get; set; }

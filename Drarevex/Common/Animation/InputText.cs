@@ -13,6 +13,9 @@ namespace Drarevex.Common.Animation {
 		/// A white field with a grey border and black Arial of 14 pixels, in the browser's own look.
 		/// </summary>
 		public InputText() {
+			OnFocus = new Script();
+			OnBlur = new Script();
+			OnKeyPress = new Script();
 			Font = new TextFont { FontSize = 14, VerticalAlign = VAligns.Center };
 			TextScale = TextScaleTypes.Full;
 			FontColor = new HCColor(0, 0, 0);
@@ -44,6 +47,7 @@ namespace Drarevex.Common.Animation {
 		[Editable]
 		public string Content { get; set; }
 
+		[Editable]
 		public TextFont Font { get; set; }
 		[Editable]
 		public TextScaleTypes TextScale { get; set; }

@@ -137,10 +137,8 @@ namespace Drarevex.Common.Animation {
 			StringFormat Format = CreateFormat(Font, Wrap);
 			if (Centre)
 				Format.Alignment = StringAlignment.Center;
-			Graphics.SaveState();
-			Graphics.ClipRectangle(Box, GraphicsClipTypes.Intersect);
+			// The layout rectangle clips the text to the box.
 			Graphics.Graphics.DrawString(Text, DrawFont.Font, Brush.Brush, new RectangleF(Box.X, Box.Y, Box.Width, Box.Height), Format);
-			Graphics.RestoreState();
 			Format.Dispose();
 			Brush.Dispose();
 			DrawFont.Dispose();
@@ -192,7 +190,11 @@ namespace Drarevex.Common.Animation {
 			}
 			RectangleF Target = new RectangleF((float)(Box.X + (Box.Width - W) / 2), (float)(Box.Y + (Box.Height - H) / 2), (float)W, (float)H);
 			Graphics.SaveState();
-			Graphics.ClipRectangle(Box, GraphicsClipTypes.Intersect);
+			// A path clip, as a rectangle clip under a turned drawing fails in libgdiplus.
+			using (GraphicsPath Clip = new GraphicsPath()) {
+				Clip.AddRectangle(new RectangleF(Box.X, Box.Y, Box.Width, Box.Height));
+				Graphics.Graphics.SetClip(Clip, CombineMode.Intersect);
+			}
 			if (Opacity >= 1) {
 				Graphics.Graphics.DrawImage(Image.Bitmap, Target);
 			} else {

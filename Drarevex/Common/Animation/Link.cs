@@ -13,6 +13,7 @@ namespace Drarevex.Common.Animation {
 		/// Underlined blue Arial of 16 pixels, red under the mouse.
 		/// </summary>
 		public Link() {
+			OnClick = new Script();
 			Font = new TextFont { FontSize = 16, Underline = true };
 			Color = new HCColor(0, 0, 238);
 			OverColor = new HCColor(220, 0, 0);
@@ -34,6 +35,7 @@ namespace Drarevex.Common.Animation {
 		[Editable]
 		public string Content { get; set; }
 
+		[Editable]
 		public TextFont Font { get; set; }
 		[Editable]
 		public HCColor Color { get; set; }

@@ -70,20 +70,32 @@ namespace Drarevex.Common.Animation {
 		#region Stage settings
 
 		public string Filename { get; set; }
+		[Editable(Min = 1, Max = 10000, Help = "~WidthHelp")]
 		public int Width { get; set; }
+		[Editable(Min = 1, Max = 10000, Help = "~HeightHelp")]
 		public int Height { get; set; }
+		[Editable(Help = "~BackColorHelp")]
 		public HCColor BackColor { get; set; }
+		[Editable(Help = "~AmbientColorHelp")]
 		public HCColor AmbientColor { get; set; }
+		[Editable(Help = "~BackgroundImageHelp")]
 		public string BackgroundImage { get; set; }
+		[Editable(Help = "~BackgroundImageScaleHelp")]
 		public BackImageScale BackgroundImageScale { get; set; }
+		[Editable(Help = "~TransparentBackgroundHelp")]
 		public bool TransparentBackground { get; set; }
 		/// <summary>
 		/// Frames per second multiplier of playback.
 		/// </summary>
+		[Editable(Min = -100, Max = 100, Help = "~SpeedHelp")]
 		public double Speed { get; set; }
+		[Editable(Help = "~AutoPlayHelp")]
 		public bool AutoPlay { get; set; }
+		[Editable(Help = "~LoopHelp")]
 		public bool Loop { get; set; }
+		[Editable(Help = "~ScaleHelp")]
 		public MovieScale Scale { get; set; }
+		[Editable(Help = "~ClipHelp")]
 		public bool Clip { get; set; }
 		public int Zoom { get; set; }
 		public double ZoomX { get; set; }
@@ -101,48 +113,78 @@ namespace Drarevex.Common.Animation {
 
 		#region Web export settings
 
+		[Editable(Help = "~LoaderHelp")]
 		public Loader Loader { get; set; }
+		[Editable(Help = "~TitleHelp")]
 		public string Title { get; set; }
+		[Editable(Help = "~AuthorHelp")]
 		public string Author { get; set; }
+		[Editable(Help = "~DescriptionHelp")]
 		public string Description { get; set; }
+		[Editable(Help = "~EMailHelp")]
 		public string EMail { get; set; }
+		[Editable(Help = "~WebsiteHelp")]
 		public string Website { get; set; }
+		[Editable(Help = "~AppIdHelp")]
 		public string AppId { get; set; }
 		/// <summary>
 		/// Raised by one on each export; shown as the last part of the exported version.
 		/// </summary>
 		public int Build { get; set; }
+		[Editable(Help = "~IconHelp")]
 		public string Icon { get; set; }
+		[Editable(Help = "~GoogleAnalyticsHelp")]
 		public string GoogleAnalytics { get; set; }
 		public string OutputFolder { get; set; }
+		[Editable(Help = "~HeaderHelp")]
 		public string Header { get; set; }
+		[Editable(Help = "~BodyHelp")]
 		public string Body { get; set; }
+		[Editable(Help = "~NoScriptHelp")]
 		public string NoScript { get; set; }
+		[Editable(Help = "~MovieCursorHelp")]
 		public MovieCursors Cursor { get; set; }
+		[Editable(Help = "~CustomCursorHelp", RequiresValue = new string[] { "Cursor", "Custom" })]
 		public string CustomCursor { get; set; }
+		[Editable(Help = "~AllowGesturesHelp")]
 		public Gestures AllowGestures { get; set; }
+		[Editable(Help = "~DisableMenuHelp")]
 		public bool DisableMenu { get; set; }
+		[Editable(Help = "~DoNotCacheHelp")]
 		public bool DoNotCache { get; set; }
 		/// <summary>
 		/// Whether OnRelease runs on a mouse release (otherwise OnClick runs on the press).
 		/// </summary>
+		[Editable(Help = "~UseReleaseHelp")]
 		public bool UseRelease { get; set; }
 
 		#endregion
 
 		#region Scripts
 
+		[Editable(Help = "~GeneralHelp")]
 		public Script General { get; set; }
+		[Editable(Help = "~OnStartHelp")]
 		public Script OnStart { get; set; }
+		[Editable(Help = "~OnEndHelp")]
 		public Script OnEnd { get; set; }
+		[Editable(Help = "~OnUpdateHelp")]
 		public Script OnUpdate { get; set; }
+		[Editable(Help = "~OnResizeHelp")]
 		public Script OnResize { get; set; }
+		[Editable(Help = "~OnClickHelp")]
 		public Script OnClick { get; set; }
+		[Editable(Help = "~OnReleaseHelp", Requires = new string[] { "UseRelease" })]
 		public Script OnRelease { get; set; }
+		[Editable(Help = "~OnMoveHelp")]
 		public Script OnMove { get; set; }
+		[Editable(Help = "~OnOverHelp")]
 		public Script OnOver { get; set; }
+		[Editable(Help = "~OnOutHelp")]
 		public Script OnOut { get; set; }
+		[Editable(Help = "~OnKeyPressHelp")]
 		public Script OnKeyPress { get; set; }
+		[Editable(Help = "~OnKeyReleaseHelp")]
 		public Script OnKeyRelease { get; set; }
 
 		#endregion

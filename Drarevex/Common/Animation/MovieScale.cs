@@ -5,7 +5,6 @@ namespace Drarevex.Common.Animation {
 
 	public enum MovieScale {
 		None,
-		Actual,
 		ActualSize,
 		Auto,
 		BestFit,
@@ -93,6 +92,8 @@ namespace Drarevex.Common.Animation {
 		a240x180,
 		a320x240,
 		horizontal,
-		vertical
+		vertical,
+		// One piece of the exporter calls the movie shown at its own size Actual, another ActualSize.
+		Actual = ActualSize
 	}
 }

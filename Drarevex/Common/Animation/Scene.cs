@@ -2,6 +2,7 @@
  * One scene of a movie or nested timeline: its layers of sprites (index 0 is the top layer, drawn
  * last), its frame scripts and the stage guides set on it. Scenes play one after another.
  */
+using Drarevex.Common.CustomValues;
 using System;
 using System.Collections.Generic;
 
@@ -15,6 +16,7 @@ namespace Drarevex.Common.Animation {
 			Scripts = new FrameScripts();
 		}
 
+		[Editable(Help = "~SceneNameHelp")]
 		public string Name { get; set; }
 		/// <summary>
 		/// Whether the scene is chosen in the scene list; the first chosen scene is the holder's current one.

@@ -31,6 +31,7 @@ namespace Drarevex.Common.Animation {
 		[Editable]
 		public string Content { get; set; }
 
+		[Editable]
 		public TextFont Font { get; set; }
 		[Editable]
 		public HCColor Color { get; set; }

@@ -1,7 +1,9 @@
 /*
  * The font of a text item (text, text box, link, input, button, HTML block, loader text):
  * family kind, size, decoration and alignment, and the CSS that gives the same look in an exported page.
+ * Its [Editable] properties are the rows the property editor shows for a font property.
  */
+using Drarevex.Common.CustomValues;
 using Drarevex.Core;
 using System;
 using System.Drawing;
@@ -21,20 +23,29 @@ namespace Drarevex.Common.Animation {
 			VerticalAlign = VAligns.Top;
 		}
 
+		[Editable(Help = "~FontTypeHelp")]
 		public FontTypes FontType { get; set; }
 		/// <summary>
 		/// The family name of a web font loaded from Google Fonts, when FontType is GoogleFont.
 		/// </summary>
+		[Editable(Help = "~GoogleFontHelp", RequiresValue = new string[] { "FontType", "GoogleFont" })]
 		public string GoogleFont { get; set; }
 		/// <summary>
 		/// The height of the font in pixels of the movie.
 		/// </summary>
+		[Editable(Min = 1, Max = 1000, Help = "~FontSizeHelp")]
 		public int FontSize { get; set; }
+		[Editable(Help = "~BoldHelp")]
 		public bool Bold { get; set; }
+		[Editable(Help = "~ItalicHelp")]
 		public bool Italic { get; set; }
+		[Editable(Help = "~UnderlineHelp")]
 		public bool Underline { get; set; }
+		[Editable(Help = "~StrikeoutHelp")]
 		public bool Strikeout { get; set; }
+		[Editable(Help = "~AlignTextHelp")]
 		public HAligns Align { get; set; }
+		[Editable(Help = "~VerticalAlignHelp")]
 		public VAligns VerticalAlign { get; set; }
 
 		/// <summary>

@@ -4,6 +4,7 @@
  * belongs to, and remembers its own play settings and the frame the editor last showed.
  */
 using Drarevex.Common.Controls;
+using Drarevex.Common.CustomValues;
 using Drarevex.Core;
 using System.Collections.Generic;
 
@@ -29,7 +30,9 @@ namespace Drarevex.Common.Animation {
 		/// The timeline item that holds this data.
 		/// </summary>
 		public Timeline ParentTimeline { get; set; }
+		[Editable(Help = "~TimelineAutoPlayHelp")]
 		public bool AutoPlay { get; set; }
+		[Editable(Help = "~TimelineLoopHelp")]
 		public bool Loop { get; set; }
 		/// <summary>
 		/// The frame the timeline tab last showed.

@@ -14,6 +14,7 @@ namespace Drarevex.Common.Animation {
 		/// A video with controls, waiting to be started.
 		/// </summary>
 		public Video() {
+			OnEnd = new Script();
 			ShowControls = true;
 		}
 

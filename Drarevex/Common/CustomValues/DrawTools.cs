@@ -1,6 +1,6 @@
 /*
- * The tools of the vector drawing editor. The toolbar ids are these names, and the last tool is
- * kept in the settings by name.
+ * The tools of the vector drawing editor. The toolbar ids are these names; the main window and the
+ * editor name some tools differently, so those names stand for the same tool.
  */
 using System;
 
@@ -16,14 +16,18 @@ namespace Drarevex.Common.CustomValues {
 		LineProperties,
 		AddPointLine,
 		Erase2,
-		Move,
-		Scale,
-		Rotate,
-		Adjust,
-		AddPoint,
-		Erase,
-		Line,
-		Box,
-		Circle
+		Move = SelectShape,
+		Scale = ScaleShape,
+		Rotate = StretchShape,
+		Adjust = LineProperties,
+		AddPoint = AddPointLine,
+		Erase = Erase2,
+		Line = DrawLine,
+		Box = DrawRectangleSelect,
+		Circle = DrawEllipseSelect,
+		MoveShape = SelectShape,
+		RotateShape = StretchShape,
+		DrawBox = DrawRectangleSelect,
+		DrawCircle = DrawEllipseSelect
 	}
 }

@@ -5,59 +5,20 @@ using System;
 using Drarevex.Core;
 
 namespace Drarevex.Common.VectorDrawing {
-	public class DrawingShape : IDrawingShape {
-		public DrawingLine this[int Index] => throw new NotImplementedException();
-
-		public int Count => throw new NotImplementedException();
-
-		public HCPoint Move { get; set; } = new HCPoint();
-		public HCSize ScalePoints { get; set; }
-		public float Rotate { get; set; }
-		public bool FlipH { get; set; }
-		public bool FlipV { get; set; }
-
-		public void Add(DrawingLine Line) {
-			throw new NotImplementedException();
+	public class DrawingShape : DrawingRun {
+		/// <summary>
+		/// Ends the shape: a straight line joins its last point to its first when they are apart.
+		/// </summary>
+		public override void Close() {
+			if (Lines.Count == 0)
+				return;
+			HCPointD First = Lines[0].A, Last = Lines[Lines.Count - 1].B;
+			if (Math.Abs(First.X - Last.X) > 0.01 || Math.Abs(First.Y - Last.Y) > 0.01)
+				Lines.Add(new DrawingLine(new HCPointD(Last.X, Last.Y), new HCPointD(First.X, First.Y), 0));
 		}
 
-		public void Add(HCPoint A, HCPoint B) {
-			throw new NotImplementedException();
-		}
-
-		public void Remove(int Index) {
-			throw new NotImplementedException();
-		}
-
-		public void AddPointToLine(int Index) {
-			throw new NotImplementedException();
-		}
-
-		public void Close() {
-			throw new NotImplementedException();
-		}
-
-		public int Contains(int X, int Y, bool WithEnds, ref LineGrabs Grab) {
-			throw new NotImplementedException();
-		}
-
-		public IDrawingShape Duplicate() {
-			throw new NotImplementedException();
-		}
-
-		public HCRectangleD GetBounds() {
-			throw new NotImplementedException();
-		}
-
-		public void LightClean(int Quality) {
-			throw new NotImplementedException();
-		}
-
-		public void SetA(int Index, HCPointD A) {
-			throw new NotImplementedException();
-		}
-
-		public void SetB(int Index, HCPointD B) {
-			throw new NotImplementedException();
+		protected override DrawingRun CreateEmpty() {
+			return new DrawingShape();
 		}
 	}
 }
