@@ -1,8 +1,7 @@
 /*
- * Plays the sounds of a movie.
+ * Plays the sounds of a movie. A stand-in: no package served here plays audio, so the player is
+ * silent and preloading has nothing to start.
  */
-using System;
-
 namespace Drarevex.Common.AudioVideo {
 
 	public static class AudioPlayer {
@@ -10,7 +9,6 @@ namespace Drarevex.Common.AudioVideo {
 		/// Starts the sound output ahead of playback so that the first sound is not late.
 		/// </summary>
 		public static void PreloadAudio() {
-			throw new NotImplementedException();
 		}
 	}
 }
