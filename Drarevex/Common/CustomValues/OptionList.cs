@@ -2,46 +2,7 @@
  * An ordered list of OptionListItem values edited as one property: the list viewer reorders,
  * reverses and removes entries by index.
  */
-using System;
-using System.Collections.Generic;
-
 namespace Drarevex.Common.CustomValues {
-	public class OptionList {
-		public List<OptionListItem> Value { get; set; } = new List<OptionListItem>();
-
-		public int Count => Value.Count;
-
-		public OptionListItem this[int Index] => Value[Index];
-
-		/// <summary>
-		/// Takes the entry at From out and inserts it at To.
-		/// </summary>
-		public void Move(int From, int To) {
-			throw new NotImplementedException();
-		}
-
-		public void MoveUp(int Index) {
-			throw new NotImplementedException();
-		}
-
-		public void MoveDown(int Index) {
-			throw new NotImplementedException();
-		}
-
-		public void MoveToTop(int Index) {
-			throw new NotImplementedException();
-		}
-
-		public void MoveToEnd(int Index) {
-			throw new NotImplementedException();
-		}
-
-		public void Remove(int Index) {
-			throw new NotImplementedException();
-		}
-
-		public void Reverse() {
-			throw new NotImplementedException();
-		}
+	public class OptionList : ValueList<OptionListItem> {
 	}
 }
