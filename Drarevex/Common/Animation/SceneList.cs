@@ -3,28 +3,15 @@
  * removing scenes, and renames that are held apart until the dialog is accepted.
  */
 using System.Collections.Generic;
+using Drarevex.Common.CustomValues;
 
 namespace Drarevex.Common.Animation {
 
-	public class SceneList {
+	public class SceneList : ValueList<Scene> {
 		/// <summary>
 		/// Pending new names by scene.
 		/// </summary>
 		Dictionary<Scene, string> TempNames = new Dictionary<Scene, string>();
-
-		public SceneList() {
-			Value = new List<Scene>();
-		}
-
-		public List<Scene> Value { get; set; }
-
-		public Scene this[int Index] {
-			get { return Value[Index]; }
-		}
-
-		public int Count {
-			get { return Value.Count; }
-		}
 
 		/// <summary>
 		/// Adds a copy of the scene at Index after it and returns the copy. The copy is named after
@@ -45,34 +32,9 @@ namespace Drarevex.Common.Animation {
 			return Copy;
 		}
 
-		public void Remove(int Index) {
+		public override void Remove(int Index) {
 			TempNames.Remove(Value[Index]);
 			Value.RemoveAt(Index);
-		}
-
-		/// <summary>
-		/// Takes the scene at From out and puts it in at To.
-		/// </summary>
-		public void Move(int From, int To) {
-			Scene Item = Value[From];
-			Value.RemoveAt(From);
-			Value.Insert(To, Item);
-		}
-
-		public void MoveUp(int Index) {
-			Move(Index, Index - 1);
-		}
-
-		public void MoveDown(int Index) {
-			Move(Index, Index + 1);
-		}
-
-		public void MoveToTop(int Index) {
-			Move(Index, 0);
-		}
-
-		public void MoveToEnd(int Index) {
-			Move(Index, Value.Count - 1);
 		}
 
 		/// <summary>
