@@ -1058,6 +1058,7 @@ namespace DalraNia {
 				// FindIndex by id keeps it to one page.
 				if (MyLoaderTab == null) {
 					MyLoaderTab = new Animator.Forms.LoaderTab();
+					MyLoaderTab.OnCustomChoice += new StringArrayString(MyProperties_OnCustomChoice);
 				}
 				MyLoaderTab.SetLoader(MyAnimatorTab.Movie, (Loader)Value, MyAnimatorTab.Movie.BackColor);
 				int Index = MyTabs.FindIndex("Loader");

@@ -1,15 +1,22 @@
 /*
  * A library item that is a nested timeline: a small movie of its own scenes, placed on the stage
  * like any item and played inside its sprite at its own speed. Its stage is the size of the
- * movie's, and the sprite's box shows all of it.
+ * movie's, and the sprite's box shows all of it. Each sprite that plays it keeps its own state
+ * (GetIdDetails), which exporters step on.
  */
 using Drarevex.Common.CustomValues;
 using Drarevex.Core;
 using System;
+using System.Runtime.CompilerServices;
 
 namespace Drarevex.Common.Animation {
 
 	public class Timeline : LibraryItem {
+		/// <summary>
+		/// The state of the timeline in each sprite that plays it; a sprite gone is forgotten.
+		/// </summary>
+		ConditionalWeakTable<Sprite, TimelineState> States = new ConditionalWeakTable<Sprite, TimelineState>();
+
 		public Timeline() {
 		}
 
@@ -44,7 +51,7 @@ namespace Drarevex.Common.Animation {
 		/// Where the timeline played by the sprite stands now.
 		/// </summary>
 		public TimelineState GetIdDetails(Sprite Owner) {
-			throw new NotImplementedException();
+			return States.GetValue(Owner, delegate(Sprite Key) { return new TimelineState(); });
 		}
 
 		/// <summary>
@@ -52,6 +59,7 @@ namespace Drarevex.Common.Animation {
 		/// </summary>
 		public override ILibraryItem Duplicate() {
 			Timeline Copy = (Timeline)MemberwiseClone();
+			Copy.States = new ConditionalWeakTable<Sprite, TimelineState>();
 			if (TimelineData != null) {
 				TimelineData Data = new TimelineData { ParentMovie = TimelineData.ParentMovie, ParentTimeline = Copy, AutoPlay = TimelineData.AutoPlay, Loop = TimelineData.Loop, LastFrame = TimelineData.LastFrame,
 					Zoom = TimelineData.Zoom, ZoomX = TimelineData.ZoomX, ZoomY = TimelineData.ZoomY, Trace = TimelineData.Trace };
