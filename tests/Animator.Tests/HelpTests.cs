@@ -1,0 +1,92 @@
+/*
+ * J14 and J21: the toolbar search lists what a movie holds and a click on a result reaches it;
+ * the help tab shows its pages, follows links and searches them; About names the free version;
+ * a text changed in the language editor is the text that Lang gives.
+ */
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using Control = System.Windows.Forms.Control;
+using Form = System.Windows.Forms.Form;
+using Label = System.Windows.Forms.Label;
+using TextBox = System.Windows.Forms.TextBox;
+using DalraNia.Controls;
+using Drarevex.Common.Animation;
+using Drarevex.Common.Help;
+using Drarevex.Core;
+using Drarevex.Core.Languages;
+using Xunit;
+
+namespace Animator.Tests {
+	[Collection("Program")]
+	public class HelpTests {
+		/// <summary>
+		/// Paints a control as the window would, so its OnRender runs.
+		/// </summary>
+		static void Paint(Control Page) {
+			using (Bitmap Shot = new Bitmap(800, 600))
+				Page.DrawToBitmap(Shot, new Rectangle(0, 0, 800, 600));
+		}
+
+		[Fact]
+		public void SearchFindsNamesAndTextsAndAClickReachesThem() {
+			AnimatorTab Tab = TheProgram.Field<AnimatorTab>(TheProgram.Form, "MyAnimatorTab");
+			LocalChange.Saved = true;
+			ToolBar.Run("New");
+			Tab.OnToolBarSelect(null, "AddText");
+			Tab.Movie.Library.RenameItem(Tab.Movie.Library[0], "Zebra crossing");
+			Tab.OnToolBarSelect(null, "AddText");
+			Text Striped = (Text)Tab.Movie.Library[Tab.Movie.Library[1]];
+			Striped.Content = "A zebra runs";
+			ToolBar.Search("zebra");
+			Assert.Equal("Search", TheProgram.Tabs.SelectedId);
+			SearchTab Found = TheProgram.Field<SearchTab>(TheProgram.Form, "MySearchTab");
+			Paint(Found);
+			SearchResult[] Results = TheProgram.Field<List<SearchResult>>(TheProgram.Field<SearchViewer>(Found, "MyViewer"), "MyItems").ToArray();
+			Assert.Equal(new[] { SearchResultTypes.Item, SearchResultTypes.Item, SearchResultTypes.Help }, Results.Select(Result => Result.Type).ToArray());
+			Results[1].OnMouseUp(new HCMouseEvent());
+			Assert.Equal("Movie", TheProgram.Tabs.SelectedId);
+			Assert.Same(Results[1].Value, TheProgram.Field<PropertyEditor>(Tab, "MyProperties").GetObject());
+
+			ToolBar.Search("giraffe");
+			Paint(Found);
+			Assert.Single(TheProgram.Field<List<SearchResult>>(TheProgram.Field<SearchViewer>(Found, "MyViewer"), "MyItems"));
+		}
+
+		[Fact]
+		public void HelpShowsItsPagesFollowsLinksAndSearches() {
+			ToolBar.Run("Help");
+			HelpTab Help = TheProgram.Field<HelpTab>(TheProgram.Form, "MyHelpTab");
+			Assert.Equal("Help", TheProgram.Tabs.SelectedId);
+			Paint(Help);
+			Assert.Equal(Lang.Get("Help"), TheProgram.Field<string>(Help, "MyTitle"));
+			// The first link on the first page leads to the first tutorial.
+			int Link = TheProgram.Field<List<List<string>>>(Help, "MyLinks").FindIndex(Links => Links.Count > 0);
+			Help.OnMouseUp(new HCMouseEvent { Y = TheProgram.Field<List<int>>(Help, "MyTops")[Link] + 2 });
+			Assert.Equal(Lang.Get("HelpTutorial1Title"), TheProgram.Field<string>(Help, "MyTitle"));
+
+			Assert.Equal(1, Help.Search("canvas"));
+			Assert.Equal(new[] { "{HelpTutorial4Title}" }, TheProgram.Field<List<string>>(Help, "MyParagraphs"));
+			Assert.Equal(0, Help.Search("giraffe"));
+		}
+
+		[Fact]
+		public void AboutNamesTheFreeVersion() {
+			Form About = Drarevex.Common.Forms.SpriteCache.Create(true);
+			Assert.Contains(Lang.Get("FreeVersion"), About.Controls.OfType<Label>().Single().Text);
+		}
+
+		[Fact]
+		public void ALanguageEditIsTheTextLangGives() {
+			ToolBar.Run("LanguageEditor");
+			LanguageTab Editor = TheProgram.Field<LanguageTab>(TheProgram.Form, "MyLanguageTab");
+			Editor.SetID("Untitled");
+			TextBox Box = TheProgram.Field<TextBox>(Editor, "MyText");
+			string Old = Box.Text;
+			TheProgram.Type(Box, "Nameless");
+			Assert.Equal("Nameless", Lang.Get("Untitled"));
+			Assert.Equal("Nameless", Lang.Read(LanguageNames.English, true)["Untitled"]);
+			TheProgram.Type(Box, Old);
+		}
+	}
+}
