@@ -67,11 +67,11 @@ namespace Drarevex.Common.Animation {
 		public string Label { get; set; }
 		public string ScriptId { get; set; }
 		/// <summary>
-		/// For a sprite of a nested timeline: whether the timeline plays and loops from this frame.
+		/// For a sprite of a nested timeline or a sound: whether it plays and loops from this frame.
 		/// </summary>
-		[Editable(Help = "~PlayFrameHelp", Requires = new string[] { "IsTimeline" })]
+		[Editable(Help = "~PlayFrameHelp", Requires = new string[] { "IsPlayable" })]
 		public bool Play { get; set; }
-		[Editable(Help = "~LoopFrameHelp", Requires = new string[] { "IsTimeline" })]
+		[Editable(Help = "~LoopFrameHelp", Requires = new string[] { "IsPlayable" })]
 		public bool Loop { get; set; }
 
 		/// <summary>
@@ -99,6 +99,13 @@ namespace Drarevex.Common.Animation {
 		/// </summary>
 		public bool IsTimeline {
 			get { return Parent.ParentItem.Parent.Parent.Library[Parent.ItemName] is Timeline; }
+		}
+
+		/// <summary>
+		/// Whether the sprite's item plays from its frames: a nested timeline or a sound.
+		/// </summary>
+		public bool IsPlayable {
+			get { return IsTimeline || IsSound; }
 		}
 
 		/// <summary>

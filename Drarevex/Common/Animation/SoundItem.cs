@@ -85,10 +85,19 @@ namespace Drarevex.Common.Animation {
 		}
 
 		/// <summary>
-		/// The sound decoded to wave data.
+		/// The sound decoded to wave data: the MP3 bytes go through the decoder in two temporary files.
 		/// </summary>
 		public WaveFile GetWaveFile() {
-			throw new NotImplementedException();
+			string MP3 = System.IO.Path.GetTempFileName();
+			string Wav = System.IO.Path.GetTempFileName();
+			try {
+				HCIO.SaveBytes(MP3, Data);
+				Utilities.Lame.MP3ToWav(MP3, Wav);
+				return new WaveFile(Wav);
+			} finally {
+				System.IO.File.Delete(MP3);
+				System.IO.File.Delete(Wav);
+			}
 		}
 
 		internal override void Draw(HCGraphics Graphics, HCRectangle Bounds, Library Items, double Time, double Scale) {
