@@ -2,8 +2,11 @@
  * The running state of the animated items of a movie while an exporter steps through it frame by
  * frame: the frame each nested timeline of the shown scene has reached (Timeline.GetIdDetails),
  * nested timelines inside them included. A nested timeline is drawn at the same frame by the
- * scene renderer (SceneRenderer.TimelineTime of the scene's time).
+ * scene renderer (SceneRenderer.TimelineTime of the scene's time). The holder and each nested
+ * timeline are moved to the frame reached, so their sprites' CurrentFrame is the one shown then.
  */
+using Drarevex.Core;
+
 namespace Drarevex.Common.Animation {
 
 	public class AnimatedObjectDetails {
@@ -41,10 +44,11 @@ namespace Drarevex.Common.Animation {
 		}
 
 		/// <summary>
-		/// Sets the state of every nested timeline placed in Current to the frame it shows when
-		/// Owner is at Time, and so on inside it.
+		/// Moves Owner to Time and sets the state of every nested timeline placed in Current to the
+		/// frame it shows then, and so on inside it.
 		/// </summary>
 		static void SetTimelines(ISceneHolder Owner, Scene Current, double Time) {
+			LocalChange.Get(Owner).Time = (int)Time;
 			for (int i = 0; i < Current.LayerCount; i++) {
 				for (int j = 0; j < Current[i].Count; j++) {
 					Sprite Placed = Current[i][j];
