@@ -110,7 +110,7 @@ namespace Animator.Tests {
 		[Fact]
 		public void AviExportMixesTheSoundFromTheKeyFrameThatPlaysIt() {
 			AnimatorTab Tab;
-			SoundItem Sound = Import(WriteTone("Ring", 8000, 1), out Tab);
+			Import(WriteTone("Ring", 8000, 1), out Tab);
 			Movie MyMovie = Tab.Movie;
 			MyMovie.Width = 40;
 			MyMovie.Height = 30;
