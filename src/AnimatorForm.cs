@@ -289,6 +289,10 @@ namespace DalraNia {
 			MyClipArtChoice.OnChanged += new VObject(MyClipArtChoice_OnChanged);
 			ToolBar.OnSearch += new IntObjectString(ToolBar_OnSearch);
 			ToolBar.OnShowSearch += new VObjectInt(ToolBar_OnShowSearch);
+			// Files dropped on the window are handed to OpenFiles.
+			AllowDrop = true;
+			DragEnter += (Sender, e) => e.Effect = e.Data.GetDataPresent(System.Windows.Forms.DataFormats.FileDrop) ? System.Windows.Forms.DragDropEffects.Copy : System.Windows.Forms.DragDropEffects.None;
+			DragDrop += (Sender, e) => OpenFiles((string[])e.Data.GetData(System.Windows.Forms.DataFormats.FileDrop));
 			// The movie page is added here only for the two start pages that open a movie.
 			// Otherwise MyAnimator stays null, HasAnimator is false, and the movie-only entries
 			// stay hidden until ShowMovieTab adds the page.

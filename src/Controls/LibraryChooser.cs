@@ -42,12 +42,12 @@ namespace DalraNia.Controls
         }
 
         /// <summary>
-        /// Filter for the general branch of Reload only: when IsTimeline is off every item passes,
-        /// otherwise the item's AllowInTimeline decides.
+        /// Filter for the general branch of Reload only: when IsTimeline is off the item's
+        /// AllowInMovie decides, otherwise its AllowInTimeline.
         /// </summary>
         private bool Allow(ILibraryItem Item)
         {
-            if (!MyIsTimeline) return true;
+            if (!MyIsTimeline) return Item.AllowInMovie;
             else
             {
                 return Item.AllowInTimeline;
@@ -141,7 +141,7 @@ namespace DalraNia.Controls
                     // items appear; IsTimeline is not applied in either of these two branches.
                     if (IsSound)
                     {
-                        if (LItem.Type == LibraryItemTypes.Audio ||
+                        if (MyLibrary.IsSound(Name) ||
                             LItem.Type == LibraryItemTypes.Timeline)
                         {
                             Item = new NestItem(null, new LangText(Name));
@@ -172,7 +172,7 @@ namespace DalraNia.Controls
                             this.Add(Item);
                         }
                     }
-                    else if (LItem.Type != LibraryItemTypes.Audio &&
+                    else if (!MyLibrary.IsSound(Name) &&
                                 LItem.Type != LibraryItemTypes.Timeline &&
                                 Allow(LItem))
                     {

@@ -1,16 +1,67 @@
 /*
- * Asks for the width and height at which a shape is turned into a bitmap.
+ * Asks for the width and height at which a shape is turned into a bitmap. Both start at 100
+ * pixels; NewWidth and NewHeight take the inputs' values when OK is pressed.
  */
 using System;
 using Drarevex.Core;
+using Drarevex.Core.Languages;
+using Drarevex.Core.Utilities;
 
 namespace DalraNia.Forms {
 	internal class ConvertToImageForm : HCForm {
 		public static ConvertToImageForm Create() {
-			throw new NotImplementedException();
+			return new ConvertToImageForm();
 		}
 
 		public int NewWidth { get; set; }
 		public int NewHeight { get; set; }
+
+		PropertyInteger MyWidth = new PropertyInteger();
+		PropertyInteger MyHeight = new PropertyInteger();
+		LayoutManager LM = new LayoutManager();
+
+		ConvertToImageForm() : base(true, false) {
+			Rendering = false;
+			Icon = ImageManager.GetIconFromImage("Image");
+			Text = Lang.Get("ConvertToImage");
+			NewWidth = 100;
+			NewHeight = 100;
+			CenterParent();
+
+			Controls.Add(MyWidth);
+			LM.AddInput(MyWidth);
+			MyWidth.Name = new LangText("~Width");
+			MyWidth.Help = new LangText("~ConvertToImageHelp");
+			MyWidth.Min = 1;
+			MyWidth.Max = 10000;
+			MyWidth.Value = NewWidth;
+
+			Controls.Add(MyHeight);
+			LM.AddInput(MyHeight);
+			MyHeight.Name = new LangText("~Height");
+			MyHeight.Help = new LangText("~ConvertToImageHelp");
+			MyHeight.Min = 1;
+			MyHeight.Max = 10000;
+			MyHeight.Value = NewHeight;
+
+			AddDefaultDialogButton(DialogButtonTypes.Ok);
+			SetInnerSize(new HCSize(300, LM.GetFormHeight(300)));
+			Rendering = true;
+		}
+
+		public override void OnDialogButton(string Id) {
+			if (Id == DialogButtonTypes.Ok.ToString()) {
+				NewWidth = MyWidth.Value;
+				NewHeight = MyHeight.Value;
+			}
+			base.OnDialogButton(Id);
+		}
+
+		protected override void OnResize(EventArgs e) {
+			Rendering = false;
+			LM.Arrange(InnerBounds);
+			base.OnResize(e);
+			Rendering = true;
+		}
 	}
 }

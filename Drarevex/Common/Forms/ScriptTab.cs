@@ -1,18 +1,17 @@
 /*
- * An editor tab for script text. SetEvent loads the text that an owner keeps under one of its
- * events (or properties) into the editor, and edits are written back to that owner.
+ * An editor tab for script text: the SourceTab edits the text that an owner keeps under one of
+ * its events (SetEvent), writes each edit back to that owner, and offers search, Indent and
+ * Unindent; the Edit menu's Comment and Uncomment put "//" before each selected line or take it off.
  */
-using System;
-using Drarevex.Common.Controls;
-
 namespace Drarevex.Common.Forms {
-	public class ScriptTab : MultiTabControl {
-		/// <summary>
-		/// Shows the text held by NewOwner under NewEvent; NewOwnerName is the owner's name in the
-		/// library. A later call with another owner or event replaces what the tab edits.
-		/// </summary>
-		public void SetEvent(Object NewOwner, String NewOwnerName, String NewEvent) {
-			throw new NotImplementedException();
+	public class ScriptTab : SourceTab {
+		public override void OnToolBarSelect(object Value1, string NewId) {
+			if (NewId == "Comment")
+				ChangeLines(Line => "//" + Line);
+			else if (NewId == "Uncomment")
+				ChangeLines(Line => Line.TrimStart().StartsWith("//") ? Line.Remove(Line.Length - Line.TrimStart().Length, 2) : Line);
+			else
+				base.OnToolBarSelect(Value1, NewId);
 		}
 	}
 }
