@@ -32,6 +32,9 @@ namespace Drarevex.Common.Forms {
 			MyBox.ScrollBars = RichTextBoxScrollBars.Both;
 			MyBox.Font = new Font(FontFamily.GenericMonospace, 10);
 			MyBox.TextChanged += MyBox_TextChanged;
+			// The tab is the focused control while its text box has the focus, so the toolbar
+			// offers its keys to the tab and not to a control focused before.
+			MyBox.GotFocus += delegate { Tools.ActiveControl = this; };
 			Controls.Add(MyBox);
 		}
 
@@ -101,7 +104,7 @@ namespace Drarevex.Common.Forms {
 		protected void ChangeLines(Func<string, string> Change) {
 			string Text = MyBox.Text;
 			int Start = MyBox.SelectionStart;
-			int End = Start + MyBox.SelectionLength;
+			int End = Start + MyBox.SelectedText.Length;
 			if (End > Start && Text[End - 1] == '\n')
 				End--;
 			Start = Start == 0 ? 0 : Text.LastIndexOf('\n', Start - 1) + 1;
@@ -129,7 +132,7 @@ namespace Drarevex.Common.Forms {
 			for (int At = Text.IndexOf(Query, StringComparison.OrdinalIgnoreCase); At >= 0; At = Text.IndexOf(Query, At + Query.Length, StringComparison.OrdinalIgnoreCase))
 				Count++;
 			if (Count > 0) {
-				int Next = Text.IndexOf(Query, Math.Min(Text.Length, MyBox.SelectionStart + MyBox.SelectionLength), StringComparison.OrdinalIgnoreCase);
+				int Next = Text.IndexOf(Query, MyBox.SelectionStart + MyBox.SelectedText.Length, StringComparison.OrdinalIgnoreCase);
 				MyBox.Select(Next < 0 ? Text.IndexOf(Query, StringComparison.OrdinalIgnoreCase) : Next, Query.Length);
 				MyBox.ScrollToCaret();
 			}
