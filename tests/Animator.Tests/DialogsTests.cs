@@ -230,6 +230,10 @@ namespace Animator.Tests {
 			ToolBar.Search("A(");
 			Assert.Equal(0, Box.SelectionStart);
 			Assert.Equal(3, TheProgram.Tabs.CurrentControl.Search("();"));
+			// A Script menu entry puts a call of its function in place of the selection.
+			Box.Select(0, 4);
+			ToolBar.Run("~GotoAndPlay");
+			Assert.Equal("GotoAndPlay()\n  b();\nc();", Go1.OnClick.Value);
 		}
 	}
 }

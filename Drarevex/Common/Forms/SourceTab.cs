@@ -16,7 +16,7 @@ using Drarevex.Common.Controls;
 
 namespace Drarevex.Common.Forms {
 	public class SourceTab : MultiTabControl {
-		RichTextBox MyBox = new RichTextBox();
+		protected RichTextBox MyBox = new RichTextBox();
 		/// <summary>
 		/// The owner whose property is edited; null while the text is being loaded.
 		/// </summary>
