@@ -5,6 +5,8 @@ namespace Drarevex.Core {
 	public enum DialogButtonTypes {
 		Ok,
 		Export,
-		OpenOutputFolder
+		OpenOutputFolder,
+		Cancel,
+		Update
 	}
 }

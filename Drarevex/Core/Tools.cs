@@ -223,7 +223,7 @@ namespace Drarevex.Core {
 		/// The address with its scheme and host replaced by the setting "Address " + host, when
 		/// that is set.
 		/// </summary>
-		static string MapAddress(string Url) {
+		internal static string MapAddress(string Url) {
 			Uri Address = new Uri(Url);
 			string Root = Address.GetLeftPart(UriPartial.Authority);
 			return SoftwareSettings.GetString("Address " + Address.Host, Root) + Url.Substring(Root.Length);
