@@ -15,11 +15,11 @@ namespace Drarevex.Core {
 		public static void Start(string[] Args, string SoftwareName, string ShortName, Type ProgramType, Type FormType) {
 			SoftwareSettings.SoftwareName = SoftwareName;
 			SoftwareSettings.Load();
-			Common.Forms.Update.CheckInBackground();
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
 			string Filename = Args.Length > 0 ? Args[0] : null;
 			Form MainForm = (Form)Activator.CreateInstance(FormType, new object[] { Filename });
+			MainForm.Shown += delegate { Common.Forms.Update.CheckInBackground(); };
 			Application.Run(MainForm);
 		}
 	}

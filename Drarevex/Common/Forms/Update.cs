@@ -1,12 +1,12 @@
 /*
- * The update dialog: checks for a newer version of the program and offers to fetch and run it.
+ * The update dialog: checks for a newer version of the program and offers to fetch it, then opens
+ * what arrived (the installer) as the system opens files.
  * OnUpdateFound reports a newer version found by the background check, which CheckInBackground
  * starts as often as the setting CheckForUpdates says (Daily, Weekly, Monthly or Never).
  * The vendor's update address answers with two lines: the newest version and the address of its
  * download.
  */
 using System;
-using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
 using Drarevex.Core;
@@ -88,13 +88,13 @@ namespace Drarevex.Common.Forms {
 		}
 
 		/// <summary>
-		/// Update downloads the new version and runs what arrived, then closes the dialog.
+		/// Update downloads the new version and opens what arrived, then closes the dialog.
 		/// </summary>
 		public override void OnDialogButton(string Id) {
 			if (Id == DialogButtonTypes.Update.ToString()) {
 				Download Fetch = Download.Create(MyDownload);
 				if (Fetch.ShowDialog(this) == Core.DialogResult.OK) {
-					Process.Start(Fetch.Filename);
+					Tools.OpenWebBrowser(new Uri(Fetch.Filename));
 					DialogResult = Core.DialogResult.OK;
 				}
 				return;
