@@ -4,7 +4,8 @@
  * become string events that the host handles. The news feed is fetched on a background thread the
  * first time the tab paints, then added as controls and laid out on the UI thread. OnResize packs
  * headings and buttons into fixed-width columns above a bottom strip and gives the news the
- * remaining width. A language change tears everything down and rebuilds it.
+ * remaining width, a page at a time with NextListButtons to page through it. A language change
+ * tears everything down and rebuilds it.
  */
 using Drarevex.Core;
 using Drarevex.Core.Languages;
@@ -126,6 +127,7 @@ namespace DalraNia.Controls
             Controls.Clear();
             MyButtons.Clear();
             MyBlog.Clear();
+            MyNewsPage = 0;
             LoadButtons();
             OnResize();
             Rendering = true;
@@ -394,6 +396,48 @@ namespace DalraNia.Controls
         }
 
         /// <summary>
+        /// The page of news shown, from 0, and the buttons under the news that go to the pages
+        /// before and after it.
+        /// </summary>
+        int MyNewsPage = 0;
+        List<NextListButton> MyNewsButtons = new List<NextListButton>();
+
+        /// <summary>
+        /// Puts the news of the shown page in a column from Top down, each item Rows rows tall
+        /// with Gap below it, as many as fit above Bottom; the other items are hidden. Under them
+        /// sit a button back when a page comes before and a button on when items are left after.
+        /// </summary>
+        void PlaceNews(int Left, int Top, int NewWidth, int Rows, int Gap, int Bottom) {
+            int Step = Art.NestItemHeight * Rows + Gap;
+            int PerPage = Math.Max(1, (Bottom - Top) / Step);
+            for (int a = 0; a < MyBlog.Count; a++) {
+                int Row = a - MyNewsPage * PerPage;
+                MyBlog[a].Bounds = new HCRectangle(Left, Top + Row * Step, NewWidth, Art.NestItemHeight * Rows);
+                MyBlog[a].Visible = Row >= 0 && Row < PerPage;
+            }
+            if (MyNewsPage > 0) {
+                AddNewsButton(MyNewsPage, false, new HCRectangle(Left, Bottom, Art.NestItemHeight * 3, Art.NestItemHeight * 2));
+            }
+            if ((MyNewsPage + 1) * PerPage < MyBlog.Count) {
+                AddNewsButton(MyNewsPage + 2, true, new HCRectangle(Left + NewWidth - Art.NestItemHeight * 3, Bottom, Art.NestItemHeight * 3, Art.NestItemHeight * 2));
+            }
+        }
+
+        /// <summary>
+        /// Adds a button that shows the news page Page (counted from 1).
+        /// </summary>
+        void AddNewsButton(int Page, bool Forwards, HCRectangle Bounds) {
+            NextListButton Button = new NextListButton(Page, Forwards);
+            Button.Bounds = Bounds;
+            Button.Click += delegate {
+                MyNewsPage = Page - 1;
+                Arrange();
+            };
+            MyNewsButtons.Add(Button);
+            Controls.Add(Button);
+        }
+
+        /// <summary>
         /// Recomputes all bounds with painting suspended, then repaints once.
         /// </summary>
         void Arrange() {
@@ -477,6 +521,10 @@ namespace DalraNia.Controls
                 // of 1000 then leaves 300 and the news is hidden, while a width of 1100 leaves 400
                 // and gives 5-row items.
                 if (MyBlog.Count > 0) {
+                    foreach (NextListButton Old in MyNewsButtons) {
+                        Old.Dispose();
+                    }
+                    MyNewsButtons.Clear();
                     int NewsHeight = (int)(Art.NestItemHeight * 1.5);
                     Left += ItemWidth + TopGap;
                     int NewWidth = Width - TopGap - Left;
@@ -491,22 +539,13 @@ namespace DalraNia.Controls
                         Top = TopGap - Art.NestItemHeight / 2;
                         MyNews.Bounds = new HCRectangle(Left, Top, NewWidth, NewsHeight);
                         Top += NewsHeight;
-                        for (int a = 0; a < MyBlog.Count; a++) {
-                            MyBlog[a].Bounds = new HCRectangle(Left, Top, NewWidth, Art.NestItemHeight * 5);
-                            // Items whose bottom would reach the bottom margin are hidden.
-                            MyBlog[a].Visible = (Top + Art.NestItemHeight * 5) < (Height - TopGap);
-                            Top += Art.NestItemHeight * 5 + Art.Gap + Art.Gap;
-                        }
+                        PlaceNews(Left, Top, NewWidth, 5, Art.Gap + Art.Gap, Height - TopGap - Art.NestItemHeight * 2);
                     } else if (NewWidth > 300) {
                         MyNews.Visible = true;
                         Top = TopGap - Art.NestItemHeight / 2;
                         MyNews.Bounds = new HCRectangle(Left, Top, NewWidth, NewsHeight);
                         Top += NewsHeight;
-                        for (int a = 0; a < MyBlog.Count; a++) {
-                            MyBlog[a].Bounds = new HCRectangle(Left, Top, NewWidth, Art.NestItemHeight * 4);
-                            MyBlog[a].Visible = (Top + Art.NestItemHeight * 4) < (Height - TopGap);
-                            Top += Art.NestItemHeight * 4 + Art.Gap;
-                        }
+                        PlaceNews(Left, Top, NewWidth, 4, Art.Gap, Height - TopGap - Art.NestItemHeight * 2);
                     } else {
                         MyNews.Visible = false;
                         for (int a = 0; a < MyBlog.Count; a++) {
