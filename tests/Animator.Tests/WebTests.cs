@@ -131,6 +131,10 @@ namespace Animator.Tests {
 			// a version reference alone keeps none.
 			Assert.Equal("help:HelpTutorial4Title", News[2].Reference);
 			Assert.Null(News[4].Reference);
+			// Four items fit at this height; the button under them pages on to the rest.
+			Start.Bounds = new HCRectangle(0, 0, 1400, 700);
+			Click(TheProgram.Field<List<NextListButton>>(Start, "MyNewsButtons").Single());
+			Assert.Equal(new[] { false, false, false, false, true, true }, News.Select(Item => Item.Visible));
 
 			// The thumbnail arrives in the background; the window's notices of it are handled meanwhile.
 			DateTime Give = DateTime.Now.AddSeconds(10);
