@@ -404,10 +404,12 @@ namespace DalraNia.Controls
 
         /// <summary>
         /// Puts the news of the shown page in a column from Top down, each item Rows rows tall
-        /// with Gap below it, as many as fit above Bottom; the other items are hidden. Under them
-        /// sit a button back when a page comes before and a button on when items are left after.
+        /// with Gap below it, as many as fit above a strip two rows high at the bottom margin; the
+        /// other items are hidden. In that strip sit a button back when a page comes before and a
+        /// button on when items are left after.
         /// </summary>
-        void PlaceNews(int Left, int Top, int NewWidth, int Rows, int Gap, int Bottom) {
+        void PlaceNews(int Left, int Top, int NewWidth, int Rows, int Gap) {
+            int Bottom = Height - Art.MenuItemHeight - Art.NestItemHeight * 2;
             int Step = Art.NestItemHeight * Rows + Gap;
             int PerPage = Math.Max(1, (Bottom - Top) / Step);
             for (int a = 0; a < MyBlog.Count; a++) {
@@ -539,13 +541,13 @@ namespace DalraNia.Controls
                         Top = TopGap - Art.NestItemHeight / 2;
                         MyNews.Bounds = new HCRectangle(Left, Top, NewWidth, NewsHeight);
                         Top += NewsHeight;
-                        PlaceNews(Left, Top, NewWidth, 5, Art.Gap + Art.Gap, Height - TopGap - Art.NestItemHeight * 2);
+                        PlaceNews(Left, Top, NewWidth, 5, Art.Gap + Art.Gap);
                     } else if (NewWidth > 300) {
                         MyNews.Visible = true;
                         Top = TopGap - Art.NestItemHeight / 2;
                         MyNews.Bounds = new HCRectangle(Left, Top, NewWidth, NewsHeight);
                         Top += NewsHeight;
-                        PlaceNews(Left, Top, NewWidth, 4, Art.Gap, Height - TopGap - Art.NestItemHeight * 2);
+                        PlaceNews(Left, Top, NewWidth, 4, Art.Gap);
                     } else {
                         MyNews.Visible = false;
                         for (int a = 0; a < MyBlog.Count; a++) {
