@@ -19,6 +19,7 @@ namespace Drarevex.Core {
 			Application.SetCompatibleTextRenderingDefault(false);
 			string Filename = Args.Length > 0 ? Args[0] : null;
 			Form MainForm = (Form)Activator.CreateInstance(FormType, new object[] { Filename });
+			MainForm.Shown += delegate { Common.Forms.Update.CheckInBackground(); };
 			Application.Run(MainForm);
 		}
 	}
