@@ -776,6 +776,7 @@ namespace DalraNia.Controls
 
 						// Removes the guides of the current scene only.
 						MyMovie.Movie.CurrentScene.ClearGuides();
+						GlobalChange.ChangeValue(MyMovie.Movie.CurrentScene, "Guides");
 
 						break;
 

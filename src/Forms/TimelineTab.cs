@@ -1402,6 +1402,7 @@ namespace DalraNia.Forms
                     case "ClearGuides":
                         {
                             MyMovie.Movie.CurrentScene.ClearGuides();
+                            GlobalChange.ChangeValue(MyMovie.Movie.CurrentScene, "Guides");
                             break;
                         }
 
