@@ -802,7 +802,7 @@ namespace DalraNia {
 			ToolBar.Show("RotateShape", IsDrawing);
 			ToolBar.Show("MoveShape", IsDrawing);
 			ToolBar.Show("ScaleShape", IsDrawing);
-			ToolBar.Show("~TopDrawShape", IsDrawing);
+			ToolBar.Show("~TopDrawShape", IsDrawing || IsImage);
 			ToolBar.Show("Tools", IsDrawing);
 			ToolBar.Show("Filters", IsImage);
 			ToolBar.Show("~TopImage", IsImage);

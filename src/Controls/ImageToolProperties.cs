@@ -28,8 +28,8 @@ namespace DalraNia.Controls
             try
             {
                 // If the stored text no longer matches an enum name, Enum.Parse throws, the empty
-                // catch swallows it and the field keeps its initializer (PaintBrush here).
-                MyCurrentTool = (Common.CustomValues.ImageTools)Enum.Parse(typeof(Common.CustomValues.ImageTools), Core.SoftwareSettings.GetString("ImageTool", Common.CustomValues.ImageTools.PaintBrush.ToString()));
+                // catch swallows it and the field keeps its initializer (Paint here).
+                MyCurrentTool = (Common.CustomValues.ImageTools)Enum.Parse(typeof(Common.CustomValues.ImageTools), Core.SoftwareSettings.GetString("ImageTool", Common.CustomValues.ImageTools.Paint.ToString()));
             } catch { }
             try
             {
@@ -88,7 +88,7 @@ namespace DalraNia.Controls
         /// <summary>
         /// Initial value only; the constructor overwrites it from the settings.
         /// </summary>
-        private Common.CustomValues.ImageTools MyCurrentTool = Common.CustomValues.ImageTools.PaintBrush;
+        private Common.CustomValues.ImageTools MyCurrentTool = Common.CustomValues.ImageTools.Paint;
         public Common.CustomValues.ImageTools CurrentTool 
         { 
             get { return MyCurrentTool; } 
@@ -108,12 +108,12 @@ namespace DalraNia.Controls
         public bool IsFill
         {
             get { 
-                  // True for the four shape tools (line, rectangle, ellipse, polygon); FillType,
+                  // True for the four shape tools (line, rectangle, ellipse, pencil); FillType,
                   // the gradient settings and Close require it by name.
-                  return (MyCurrentTool == Common.CustomValues.ImageTools.LineTool || 
-                          MyCurrentTool == Common.CustomValues.ImageTools.RectangleCut || 
-                          MyCurrentTool == Common.CustomValues.ImageTools.EllipseCut ||
-                          MyCurrentTool == Common.CustomValues.ImageTools.PolyTool);
+                  return (MyCurrentTool == Common.CustomValues.ImageTools.Draw || 
+                          MyCurrentTool == Common.CustomValues.ImageTools.Rectangle || 
+                          MyCurrentTool == Common.CustomValues.ImageTools.Ellipse ||
+                          MyCurrentTool == Common.CustomValues.ImageTools.Pencil);
                 } 
         }
 
@@ -123,39 +123,39 @@ namespace DalraNia.Controls
             {
                 // Same four shape tools as IsFill; BorderType and BorderWidth require this flag,
                 // and GradientColor requires it together with IsGradientFill.
-                return (MyCurrentTool == Common.CustomValues.ImageTools.LineTool ||
-                        MyCurrentTool == Common.CustomValues.ImageTools.RectangleCut ||
-                        MyCurrentTool == Common.CustomValues.ImageTools.EllipseCut ||
-                        MyCurrentTool == Common.CustomValues.ImageTools.PolyTool);
+                return (MyCurrentTool == Common.CustomValues.ImageTools.Draw ||
+                        MyCurrentTool == Common.CustomValues.ImageTools.Rectangle ||
+                        MyCurrentTool == Common.CustomValues.ImageTools.Ellipse ||
+                        MyCurrentTool == Common.CustomValues.ImageTools.Pencil);
             }
         }
 
         public bool IsDrawingOrDrop
         {
             // BorderColor is offered for the line tool and the dropper at all times, and for
-            // rectangle, ellipse and polygon only when a border is drawn. For example, EllipseCut
+            // rectangle, ellipse and pencil only when a border is drawn. For example, Ellipse
             // with BorderType None gives false; with Solid it gives true.
-            get { return (MyCurrentTool == Common.CustomValues.ImageTools.LineTool ||
-                          MyCurrentTool == Common.CustomValues.ImageTools.CopyPixel ||
-                          (MyBorderType != Drarevex.Core.BorderTypes.None && (MyCurrentTool == Common.CustomValues.ImageTools.RectangleCut || MyCurrentTool == Common.CustomValues.ImageTools.EllipseCut || MyCurrentTool == Common.CustomValues.ImageTools.PolyTool))); }
+            get { return (MyCurrentTool == Common.CustomValues.ImageTools.Draw ||
+                          MyCurrentTool == Common.CustomValues.ImageTools.DropperColor ||
+                          (MyBorderType != Drarevex.Core.BorderTypes.None && (MyCurrentTool == Common.CustomValues.ImageTools.Rectangle || MyCurrentTool == Common.CustomValues.ImageTools.Ellipse || MyCurrentTool == Common.CustomValues.ImageTools.Pencil))); }
         }
 
         public bool IsDrawingOrDropOrFill
         {
             // Decides when Color is offered: always for brush, flood fill and dropper, and for the
-            // four shape tools only when FillType is not None. For example, RectangleCut with
+            // four shape tools only when FillType is not None. For example, Rectangle with
             // FillType None gives false; with Gradient it gives true.
-            get {return (MyCurrentTool == Common.CustomValues.ImageTools.PaintBrush ||
+            get {return (MyCurrentTool == Common.CustomValues.ImageTools.Paint ||
                          MyCurrentTool == Common.CustomValues.ImageTools.FloodFill ||
-                         MyCurrentTool == Common.CustomValues.ImageTools.CopyPixel ||
-                        (MyFillType != Common.Animation.FillTypes.None && (MyCurrentTool == Common.CustomValues.ImageTools.LineTool || MyCurrentTool == Common.CustomValues.ImageTools.RectangleCut || MyCurrentTool == Common.CustomValues.ImageTools.EllipseCut || MyCurrentTool == Common.CustomValues.ImageTools.PolyTool))); }
+                         MyCurrentTool == Common.CustomValues.ImageTools.DropperColor ||
+                        (MyFillType != Common.Animation.FillTypes.None && (MyCurrentTool == Common.CustomValues.ImageTools.Draw || MyCurrentTool == Common.CustomValues.ImageTools.Rectangle || MyCurrentTool == Common.CustomValues.ImageTools.Ellipse || MyCurrentTool == Common.CustomValues.ImageTools.Pencil))); }
         }
 
 
         public bool IsCut
         {
-            // The scissor and polygon-cut tools are the ones that use Shape.
-            get { return MyCurrentTool == Common.CustomValues.ImageTools.Scissor || MyCurrentTool == Common.CustomValues.ImageTools.PolyCut; }
+            // The crop and cutout tools are the ones that use Shape.
+            get { return MyCurrentTool == Common.CustomValues.ImageTools.Crop || MyCurrentTool == Common.CustomValues.ImageTools.Cutout; }
         }
 
         private Common.CustomValues.ImageCuts MyShape = Common.CustomValues.ImageCuts.DrawPoly;
@@ -301,7 +301,7 @@ namespace DalraNia.Controls
         }
 
         public bool HasWidth
-        { get { return this.CurrentTool == Common.CustomValues.ImageTools.Erase || this.CurrentTool == Common.CustomValues.ImageTools.PaintBrush; } }
+        { get { return this.CurrentTool == Common.CustomValues.ImageTools.Erase || this.CurrentTool == Common.CustomValues.ImageTools.Paint; } }
 
         private int MyWidth = 20;
         [Drarevex.Common.CustomValues.Editable(Min = 1, Max = 100, Requires = new string[] { "HasWidth" }, Help = "~ImageToolWidthHelp")]
@@ -316,7 +316,7 @@ namespace DalraNia.Controls
         /// Density, Taper and RotateWithBrush are offered only while the paint brush is the current
         /// tool.
         /// </summary>
-        [Drarevex.Common.CustomValues.Editable(Min = 0, Max = 100, IsPercent=true, RequiresValue = new string[] { "CurrentTool", "PaintBrush" }, Help = "~DensityHelp")]
+        [Drarevex.Common.CustomValues.Editable(Min = 0, Max = 100, IsPercent=true, RequiresValue = new string[] { "CurrentTool", "Paint" }, Help = "~DensityHelp")]
         public Drarevex.Common.CustomValues.Percent Density
         {
             get { return MyDensity; }
@@ -324,7 +324,7 @@ namespace DalraNia.Controls
         }
 
         private Drarevex.Common.CustomValues.Easing MyTaper = new Drarevex.Common.CustomValues.Easing(0);
-        [Drarevex.Common.CustomValues.Editable(Min = -100, Max = 100, IsPercent=true, RequiresValue = new string[] {"CurrentTool", "PaintBrush"}, Help = "~TaperHelp")]
+        [Drarevex.Common.CustomValues.Editable(Min = -100, Max = 100, IsPercent=true, RequiresValue = new string[] {"CurrentTool", "Paint"}, Help = "~TaperHelp")]
         public Drarevex.Common.CustomValues.Easing Taper
         {
             get { return MyTaper; }
@@ -332,7 +332,7 @@ namespace DalraNia.Controls
         }
 
         private bool MyRotate = true;
-        [Drarevex.Common.CustomValues.Editable(RequiresValue = new string[] { "CurrentTool", "PaintBrush" }, Help = "~RotateWithBrushHelp")]
+        [Drarevex.Common.CustomValues.Editable(RequiresValue = new string[] { "CurrentTool", "Paint" }, Help = "~RotateWithBrushHelp")]
         public bool RotateWithBrush
         {
             get { return MyRotate; }
@@ -344,13 +344,13 @@ namespace DalraNia.Controls
         public string GetEditorImage()
         {
             // Only three tools have an image key that differs from their enum name; every other
-            // tool falls back to its name, for example PaintBrush gives "PaintBrush".
+            // tool falls back to its name, for example Paint gives "Paint".
             switch (MyCurrentTool)
             {
-                case Common.CustomValues.ImageTools.CopyPixel: return "Dropper";
+                case Common.CustomValues.ImageTools.DropperColor: return "Dropper";
 
-                case Common.CustomValues.ImageTools.RectangleCut: return "Rectangle";
-                case Common.CustomValues.ImageTools.EllipseCut: return "Circle";
+                case Common.CustomValues.ImageTools.Rectangle: return "Rectangle";
+                case Common.CustomValues.ImageTools.Ellipse: return "Circle";
                 
                 case Common.CustomValues.ImageTools.Erase: return "Eraser";
             }

@@ -419,7 +419,8 @@ namespace DalraNia.Forms
         case "Grid":
           DrawingGridForm GridForm = DrawingGridForm.Create(MyDrawing.DrawingData);
           // The dialog applies its changes while open, so after it closes the canvas only needs to
-          // be redrawn to show the new grid.
+          // be redrawn to show the new grid. The tab paints again while the dialog is open.
+          Rendering = true;
           GridForm.ShowDialog(FindForm());
           MyDrawViewer.Invalidate();
           break;
@@ -445,6 +446,7 @@ namespace DalraNia.Forms
     private void ResizeDrawing()
     {
       ResizeDrawingForm MyForm = ResizeDrawingForm.Create(MyMovie, MyDrawing.DrawingData);
+      Rendering = true;
       MyForm.ShowDialog(Controls.HostForm);
       // The form returns percentages, and 100 by 100 means no change. Otherwise each percentage
       // becomes a scale factor, so a width of 50 halves the width.

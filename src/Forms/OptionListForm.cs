@@ -9,6 +9,7 @@ using Drarevex.Core;
 using Drarevex.Core.Languages;
 using Drarevex.Core.Utilities;
 using Drarevex.Common.Animation;
+using Drarevex.Common.Controls;
 using Drarevex.Common.CustomValues;
 using DalraNia.Controls;
 
@@ -32,6 +33,7 @@ namespace DalraNia.Forms {
 			MyNew.Click += MyNew_Click;
 			Controls.Add(MyNew);
 			Controls.Add(MyViewer);
+			MyViewer.OnRenamed += MyViewer_OnRenamed;
 			MyViewer.Library = NewLibrary;
 			MyViewer.OptionList = Copy;
 			AddDefaultDialogButton(DialogButtonTypes.Ok);
@@ -51,6 +53,14 @@ namespace DalraNia.Forms {
 		void MyNew_Click(object Sender, EventArgs e) {
 			OptionListItem Item = MyViewer.Add(Lang.Get("Item") + " " + (MyViewer.OptionList.Count + 1));
 			MyViewer.Select(Item, true);
+		}
+
+		/// <summary>
+		/// The typed name becomes the option's text, so the rows rebuilt later show it too.
+		/// </summary>
+		string MyViewer_OnRenamed(NestItem Item, string Value) {
+			((OptionListItem)Item.Object).OptionText = Value;
+			return Value;
 		}
 
 		protected override void OnResize(EventArgs e) {

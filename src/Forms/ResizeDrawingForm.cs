@@ -18,7 +18,7 @@ namespace DalraNia.Forms {
 		PropertyInteger MyHeight = new PropertyInteger();
 		LayoutManager LM = new LayoutManager();
 
-		ResizeDrawingForm(DrawingData NewData) : base(false, false) {
+		ResizeDrawingForm(DrawingData NewData) : base(true, false) {
 			Rendering = false;
 			Text = Lang.Get("Resize");
 			CenterParent();

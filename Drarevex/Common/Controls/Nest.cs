@@ -4,7 +4,7 @@
  * parents) as they are added and by Arrange and Refresh; the Nest takes the height of its rows,
  * so a ScrollControl can scroll it. The events report the row acted on.
  *
- * Selecting a row by mouse, keyboard or Select raises OnFocusItem and OnShow; a click (or Return)
+ * Selecting a row by mouse, keyboard, Select or SelectObject raises OnFocusItem and OnShow; a click (or Return)
  * then raises OnClickItem. With a row focused, the arrow keys move between rows and open or close
  * folders, the menu key raises OnMenu, and the rename, delete and Control + D keys run RunMenuId
  * with "Rename", "Delete" and "Duplicate".
@@ -214,14 +214,13 @@ namespace Drarevex.Common.Controls {
 		}
 
 		/// <summary>
-		/// Selects the row whose Object is Value without focusing it and without raising
-		/// OnFocusItem; the row is still scrolled into view.
+		/// Selects the row whose Object is Value without focusing it; the row is scrolled into
+		/// view and OnFocusItem is raised.
 		/// </summary>
 		public void SelectObject(object Value) {
 			NestItem Item = FindObject(Value);
 			if (Item != null) {
-				SetSelected(Item);
-				Show(Item);
+				Choose(Item, false);
 			}
 		}
 

@@ -108,7 +108,7 @@ namespace Drarevex.Core.Menus {
 				Names.Add("Shift");
 			foreach (Keys K in MyKeys) {
 				if (!Modifiers.Contains(K))
-					Names.Add(((WinKeys)K).ToString());
+					Names.Add(K == Keys.Oemplus ? "+" : K == Keys.OemMinus ? "-" : ((WinKeys)K).ToString());
 			}
 			return string.Join("+", Names);
 		}
