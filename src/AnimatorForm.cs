@@ -803,6 +803,8 @@ namespace DalraNia {
 			ToolBar.Show("MoveShape", IsDrawing);
 			ToolBar.Show("ScaleShape", IsDrawing);
 			ToolBar.Show("~TopDrawShape", IsDrawing || IsImage);
+			ToolBar.Show("DrawShape", IsDrawing);
+			ToolBar.Show("DrawLines", IsDrawing);
 			ToolBar.Show("Tools", IsDrawing);
 			ToolBar.Show("Filters", IsImage);
 			ToolBar.Show("~TopImage", IsImage);

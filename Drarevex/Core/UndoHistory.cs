@@ -176,10 +176,15 @@ namespace Drarevex.Core {
 			return Values;
 		}
 
+		/// <summary>
+		/// Sets the values kept; a drawing's data is put back into the objects it was copied from,
+		/// which the other steps name.
+		/// </summary>
 		static void WriteValues(object[] Targets, string[] Properties, object[] Values) {
 			for (int i = 0; i < Targets.Length; i++)
 				for (int j = 0; j < Properties.Length; j++) {
-					FindProperty(Targets[i].GetType(), Properties[j]).SetValue(Targets[i], Values[i * Properties.Length + j], null);
+					object Value = Values[i * Properties.Length + j];
+					FindProperty(Targets[i].GetType(), Properties[j]).SetValue(Targets[i], Value is DrawingData ? ((DrawingData)Value).Restore() : Value, null);
 					GlobalChange.ChangeValue(Targets[i], Properties[j]);
 				}
 		}

@@ -985,6 +985,18 @@ namespace DalraNia.Controls
                                     this.UndoHistory.ChangeProperty(this.MyDrawing, "DrawingData");
                                     this.MyDrawing.DrawingData = ND;
 
+                                    // In an open layer the lines after the erased one become a
+                                    // stroke of their own, so a gap is left where it was.
+                                    if (!this.GetLayer.IsClosed)
+                                    {
+                                        IDrawingShape After = NewS.Duplicate();
+                                        for (int j = 0; j <= this.GrabIndex; j++)
+                                            After.Remove(0);
+                                        while (NewS.Count > this.GrabIndex + 1)
+                                            NewS.Remove(this.GrabIndex + 1);
+                                        if (After.Count > 0)
+                                            this.GetLayer.Add(After);
+                                    }
                                     NewS.Remove(this.GrabIndex);
                                     break;
                                 }

@@ -12,6 +12,10 @@ using Drarevex.Common.Animation;
 namespace Drarevex.Common.VectorDrawing {
 	public class DrawingData {
 		List<DrawingLayer> Layers = new List<DrawingLayer>();
+		/// <summary>
+		/// For a copy made by Duplicate, the drawing first copied (a copy of a copy names the same).
+		/// </summary>
+		DrawingData Original;
 
 		/// <summary>
 		/// An empty drawing with the movie's grid, at 100% and scrolled to the middle.
@@ -91,10 +95,21 @@ namespace Drarevex.Common.VectorDrawing {
 
 		public DrawingData Duplicate() {
 			DrawingData Copy = (DrawingData)MemberwiseClone();
+			Copy.Original = Original ?? this;
 			Copy.Layers = new List<DrawingLayer>();
 			foreach (DrawingLayer Layer in Layers)
-				Copy.Layers.Add(Layer.Duplicate());
+				Copy.Layers.Add(Layer.Copy());
 			return Copy;
+		}
+
+		/// <summary>
+		/// Puts the layers, shapes and lines of this copy, as they were when copied, back into the
+		/// drawing and the very objects they were copied from, and returns that drawing: the steps
+		/// an undo history recorded on those objects still reach the drawing shown.
+		/// </summary>
+		public DrawingData Restore() {
+			Original.Layers = Layers.ConvertAll(Layer => Layer.Restore());
+			return Original;
 		}
 
 		/// <summary>

@@ -37,6 +37,10 @@ namespace Drarevex.Common.VectorDrawing {
 		public HCColor BorderColor { get; set; } = new HCColor(0, 0, 0);
 
 		List<IDrawingShape> Shapes = new List<IDrawingShape>();
+		/// <summary>
+		/// For a copy made with a drawing's copy, the layer first copied.
+		/// </summary>
+		DrawingLayer Original;
 
 		public IDrawingShape this[int Index] {
 			get { return Shapes[Index]; }
@@ -79,6 +83,25 @@ namespace Drarevex.Common.VectorDrawing {
 			foreach (IDrawingShape Shape in Shapes)
 				Copy.Shapes.Add(Shape.Duplicate());
 			return Copy;
+		}
+
+		/// <summary>
+		/// A copy as Duplicate makes, that remembers the layer, shapes and lines it copies.
+		/// </summary>
+		internal DrawingLayer Copy() {
+			DrawingLayer Copy = Duplicate();
+			Copy.Original = Original ?? this;
+			for (int i = 0; i < Shapes.Count; i++)
+				((DrawingRun)Copy.Shapes[i]).Keep((DrawingRun)Shapes[i]);
+			return Copy;
+		}
+
+		/// <summary>
+		/// Gives the layer copied the shapes copied, as they were then, and returns it.
+		/// </summary>
+		internal DrawingLayer Restore() {
+			Original.Shapes = Shapes.ConvertAll(Shape => (IDrawingShape)((DrawingRun)Shape).Restore());
+			return Original;
 		}
 
 		/// <summary>

@@ -141,6 +141,21 @@ namespace Drarevex.Common.VectorDrawing {
 			B = new HCPointD(M11 * B.X + M12 * B.Y + DX, M21 * B.X + M22 * B.Y + DY);
 		}
 
+		/// <summary>
+		/// For a copy made with a drawing's copy, the line first copied.
+		/// </summary>
+		internal DrawingLine Original;
+
+		/// <summary>
+		/// Gives the line copied the ends and bend of this copy and returns it.
+		/// </summary>
+		internal DrawingLine Restore() {
+			Original.A = new HCPointD(A.X, A.Y);
+			Original.B = new HCPointD(B.X, B.Y);
+			Original.Adjust = Adjust;
+			return Original;
+		}
+
 		internal DrawingLine Duplicate() {
 			return new DrawingLine(new HCPointD(A.X, A.Y), new HCPointD(B.X, B.Y), Adjust);
 		}

@@ -19,6 +19,10 @@ namespace Drarevex.Common.VectorDrawing {
 		HCPoint MyMove = new HCPoint();
 		float MyRotate;
 		bool MyFlipH, MyFlipV;
+		/// <summary>
+		/// For a copy made with a drawing's copy, the shape first copied.
+		/// </summary>
+		DrawingRun Original;
 
 		public DrawingLine this[int Index] {
 			get { return Lines[Index]; }
@@ -181,6 +185,28 @@ namespace Drarevex.Common.VectorDrawing {
 			Copy.MyFlipH = MyFlipH;
 			Copy.MyFlipV = MyFlipV;
 			return Copy;
+		}
+
+		/// <summary>
+		/// Remembers Source, of which this is a Duplicate, and its lines, as the ones copied.
+		/// </summary>
+		internal void Keep(DrawingRun Source) {
+			Original = Source.Original ?? Source;
+			for (int i = 0; i < Lines.Count; i++)
+				Lines[i].Original = Source.Lines[i].Original ?? Source.Lines[i];
+		}
+
+		/// <summary>
+		/// Gives the shape copied the lines copied, with their points as they were then, and its
+		/// move, turn and flips, and returns it.
+		/// </summary>
+		internal DrawingRun Restore() {
+			Original.Lines = Lines.ConvertAll(Line => Line.Restore());
+			Original.MyMove = MyMove;
+			Original.MyRotate = MyRotate;
+			Original.MyFlipH = MyFlipH;
+			Original.MyFlipV = MyFlipV;
+			return Original;
 		}
 
 		/// <summary>
