@@ -624,8 +624,8 @@ namespace DalraNia.Controls
             {
                 case DrawTools.DrawEllipseSelect:
                     // Finishes an ellipse. The corners are sorted so StartGrab is the top-left,
-                    // then four curved lines are built, each joining the midpoints of two
-                    // neighbouring sides of the box. A zero-width or zero-height box adds nothing.
+                    // then four curved lines are built around the box. A zero-width or
+                    // zero-height box adds nothing.
                     if (this.Grabbed)
                     {
                         // The Add key forces a circle, using the same square correction as the
@@ -653,30 +653,39 @@ namespace DalraNia.Controls
 
                             int W = Math.Abs(this.EndGrab.X - this.StartGrab.X);
                             int H = Math.Abs(this.EndGrab.Y - this.StartGrab.Y);
-                            // H is never zero here, because the guard above requires the two Y
-                            // values to differ.
-                            double Ratio = (double)W / H;
+                            double CenterX = (StartGrab.X + EndGrab.X) / 2.0;
+                            double CenterY = (StartGrab.Y + EndGrab.Y) / 2.0;
 
-                            int CenterX = (StartGrab.X + EndGrab.X) / 2;
-                            int CenterY = (StartGrab.Y + EndGrab.Y) / 2;
-
-                            // The curve amount is 50 times the ratio of the shorter side to the
-                            // longer side, so it lies in (0, 50]. For example, a 200×100 box gives
-                            // a ratio of 2 and a curve of 25, a 100×100 box gives 50, and a 50×100
-                            // box gives 25.
-                            int Curve = (int)(Ratio * 50);
-                            if (Ratio >= 1)
+                            // The ellipse is four arcs of circles that meet without a corner (the
+                            // four-centre oval): over each long side an arc about a centre on the
+                            // short axis, at each end one about a centre on the long axis. A and B
+                            // are the half axes; E lies on the line from the end of the long axis to
+                            // the end of the short one, A - B from the latter, and the middle
+                            // perpendicular of that end and E gives the two centres, at C1 on the
+                            // long axis and C2 on the short one. The arcs join at J, R2 from C2
+                            // towards C1. A square box gives four quarter circles.
+                            double A = Math.Max(W, H) / 2.0, B = Math.Min(W, H) / 2.0, Diagonal = Math.Sqrt(A * A + B * B);
+                            double MX = (A + (A - B) * A / Diagonal) / 2, MY = (B - (A - B) * B / Diagonal) / 2;
+                            double C1 = MX - MY * B / A, C2 = MY - MX * A / B, D = Math.Sqrt(C1 * C1 + C2 * C2), R2 = B - C2;
+                            double JX = A / Math.Sqrt(2), JY = JX, EndSweep = Math.PI / 2;
+                            if (D > 0)
                             {
-                                Curve = (int)((1 / Ratio) * 50);
+                                JX = R2 * C1 / D;
+                                JY = C2 * (1 - R2 / D);
+                                EndSweep = 2 * Math.Atan2(JY, JX - C1);
                             }
+                            // A bend of 50 is a quarter circle; a sweep S needs 50 tan(S / 4) / tan(22.5).
+                            int EndCurve = (int)Math.Round(50 * Math.Tan(EndSweep / 4) / Math.Tan(Math.PI / 8));
+                            int SideCurve = (int)Math.Round(50 * Math.Tan((Math.PI - EndSweep) / 4) / Math.Tan(Math.PI / 8));
+                            int OX = (int)Math.Round(W >= H ? JX : JY), OY = (int)Math.Round(W >= H ? JY : JX);
+                            int Left = (int)Math.Round(CenterX - OX), Right = (int)Math.Round(CenterX + OX);
+                            int Top = (int)Math.Round(CenterY - OY), Bottom = (int)Math.Round(CenterY + OY);
 
-                            // The four lines go from top-middle to right-middle, bottom-middle,
-                            // left-middle and back to top-middle, so the shape ends where it
-                            // began.
-                            NewShape.Add(new DrawingLine(new HCPoint(CenterX, StartGrab.Y), new HCPoint(EndGrab.X, CenterY), Curve));
-                            NewShape.Add(new DrawingLine(new HCPoint(EndGrab.X, CenterY), new HCPoint(CenterX, EndGrab.Y), Curve));
-                            NewShape.Add(new DrawingLine(new HCPoint(CenterX, EndGrab.Y), new HCPoint(StartGrab.X, CenterY), Curve));
-                            NewShape.Add(new DrawingLine(new HCPoint(StartGrab.X, CenterY), new HCPoint(CenterX, StartGrab.Y), Curve));
+                            // Clockwise from the top left joint: top, right, bottom and left arc.
+                            NewShape.Add(new DrawingLine(new HCPoint(Left, Top), new HCPoint(Right, Top), W >= H ? SideCurve : EndCurve));
+                            NewShape.Add(new DrawingLine(new HCPoint(Right, Top), new HCPoint(Right, Bottom), W >= H ? EndCurve : SideCurve));
+                            NewShape.Add(new DrawingLine(new HCPoint(Right, Bottom), new HCPoint(Left, Bottom), W >= H ? SideCurve : EndCurve));
+                            NewShape.Add(new DrawingLine(new HCPoint(Left, Bottom), new HCPoint(Left, Top), W >= H ? EndCurve : SideCurve));
 
                             DrawingLayer L = this.GetLayer;
                             L.Add(NewShape);
