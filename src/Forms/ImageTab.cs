@@ -85,7 +85,7 @@ namespace DalraNia.Forms {
 		/// </summary>
 		public void SetImage(ISceneHolder NewMovie, BitmapItem NewImage) {
 			MyMovie = NewMovie;
-			// A tool stored under one of the toolbar's names (the settings start at PaintBrush) is
+			// A tool stored under one of the toolbar's names (as older settings hold) is
 			// turned into the editor's before the editor reads it.
 			ImageTools Tool = MyEditor.ToolProperties.CurrentTool;
 			if (!ToolIds.ContainsValue(Tool)) {
