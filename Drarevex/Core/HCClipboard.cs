@@ -13,6 +13,10 @@ namespace Drarevex.Core {
 			Clipboard.SetData(Format, Data);
 		}
 
+		public static object GetData(string Format) {
+			return Clipboard.GetData(Format);
+		}
+
 		public static bool ContainsData(string Format) {
 			return Clipboard.ContainsData(Format);
 		}

@@ -5,6 +5,7 @@
  * ("MovieTime", "TimelineSelectedFrame" ...), the kind being the holder's ChangeName.
  */
 using System.Collections.Generic;
+using System.Linq;
 using Drarevex.Common.Animation;
 
 namespace Drarevex.Core {
@@ -90,6 +91,62 @@ namespace Drarevex.Core {
 		/// </summary>
 		public string GetSelectedXml() {
 			return MovieXml.FramesToXml(Selected);
+		}
+
+		/// <summary>
+		/// Pastes frames that GetSelectedXml wrote, with undo, so that the earliest lands at the
+		/// current time and the others keep their distance to it: frame scripts join the current
+		/// scene, key frames join Target, or with no Target a new sprite on TargetLayer for each
+		/// item they show (with neither they are left out). A pasted frame takes the place of one
+		/// at the same time. The pasted frames become the selection.
+		/// </summary>
+		public void PasteXml(string Xml, Layer TargetLayer, Sprite Target) {
+			List<ITimelineFrame> Frames = MovieXml.FramesFromXml(Xml);
+			if (Frames.Count == 0)
+				return;
+			int Shift = MyTime - Frames.Min(Item => Item.Time);
+			Scene Current = Holder.CurrentScene;
+			List<ITimelineFrame> Pasted = new List<ITimelineFrame>();
+			List<Sprite> NewSprites = new List<Sprite>();
+			foreach (ITimelineFrame Item in Frames) {
+				Item.Time += Shift;
+				if (Item is ScriptFrame) {
+					ScriptFrame Script = (ScriptFrame)Item;
+					Script.ParentScene = Current;
+					for (int i = Current.Scripts.Count - 1; i >= 0; i--)
+						if (Current.Scripts[i].Time == Item.Time) {
+							Undo.RemoveItem(Current.Scripts, i, Current.Scripts[i]);
+							Current.Scripts.Remove(Current.Scripts[i]);
+						}
+					Current.Scripts.Add(Script);
+					Undo.AddItem(Current.Scripts, 0, Script);
+				} else if (Target != null) {
+					Frame Key = (Frame)Item;
+					for (int i = Target.Count - 1; i >= 0; i--)
+						if (Target[i].Time == Key.Time) {
+							Undo.RemoveItem(Target, i, Target[i]);
+							Target.RemoveFrame(Target[i]);
+						}
+					Target.AddFrame(Key);
+					Target.Sort();
+					Undo.AddItem(Target, 0, Key);
+				} else if (TargetLayer != null) {
+					if (!NewSprites.Contains(Item.Parent))
+						NewSprites.Add(Item.Parent);
+				} else
+					continue;
+				Pasted.Add(Item);
+			}
+			foreach (Sprite Placed in NewSprites) {
+				Placed.ParentItem = TargetLayer;
+				Placed.Sort();
+				TargetLayer.AddSprite(0, Placed);
+				Undo.AddItem(TargetLayer, 0, Placed);
+			}
+			LocalChange.Saved = false;
+			SelectedFrame = null;
+			foreach (ITimelineFrame Item in Pasted)
+				SelectFrame(Item);
 		}
 
 		void ChangedSelection() {

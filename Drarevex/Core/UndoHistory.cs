@@ -2,7 +2,8 @@
  * Records edits so they can be undone and redone: property changes (kept as the old values),
  * items added to, removed from or moved within a parent list, and renames. RunUndo and RunRedo
  * return the object they changed, so the caller can select it. The parent lists it knows are a
- * scene's layers, a layer's sprites, a drawing's layers and a drawing layer's shapes; renames
+ * scene's layers, a layer's sprites, a sprite's key frames, a scene's frame scripts, a drawing's
+ * layers and a drawing layer's shapes (frames and scripts keep time order whatever the index); renames
  * are of library items and folders and of drawing layers. Each undone or redone step is
  * announced through GlobalChange.ChangeValue so the views refresh.
  */
@@ -226,6 +227,10 @@ namespace Drarevex.Core {
 				((Scene)Parent).RemoveLayer((Layer)Item);
 			else if (Parent is Layer)
 				((Layer)Parent).RemoveSprite((Sprite)Item);
+			else if (Parent is Sprite)
+				((Sprite)Parent).RemoveFrame((Frame)Item);
+			else if (Parent is FrameScripts)
+				((FrameScripts)Parent).Remove((ScriptFrame)Item);
 			else {
 				int Index = IndexOf(Parent, Item);
 				if (Parent is DrawingData)
@@ -241,6 +246,11 @@ namespace Drarevex.Core {
 				((Scene)Parent).AddLayer(Index, (Layer)Item);
 			else if (Parent is Layer)
 				((Layer)Parent).AddSprite(Index, (Sprite)Item);
+			else if (Parent is Sprite) {
+				((Sprite)Parent).AddFrame((Frame)Item);
+				((Sprite)Parent).Sort();
+			} else if (Parent is FrameScripts)
+				((FrameScripts)Parent).Add((ScriptFrame)Item);
 			else if (Parent is DrawingData)
 				((DrawingData)Parent).Add(Index, (DrawingLayer)Item);
 			else {

@@ -7,7 +7,8 @@
  * row with the rows of its sprites under it (shown while the layer is open and unlocked). The
  * rows draw and edit the labels; this control draws the time part itself (a bar for each sprite,
  * its key frames, the scripts and the current time) and turns clicks and drags there into the
- * current time, the selected frames and moved frames. The model does not announce added, removed
+ * current time, the selected frames and moved frames; a double click there adds a key frame to a
+ * sprite or a script to the scene, and the rows' Paste pastes copied frames. The model does not announce added, removed
  * or moved layers and sprites: whenever the panel repaints (edits turn the form's Rendering off
  * and back on, which repaints) or a change is broadcast through GlobalChange, a scene whose
  * layers, sprites or layer locks no longer match the rows gets its rows built again, once the
@@ -18,6 +19,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Drarevex.Common;
 using Drarevex.Common.Animation;
+using Drarevex.Common.CustomValues;
 using Drarevex.Core;
 using Drarevex.Core.Utilities;
 using Keys = Drarevex.Core.Keys;
@@ -76,6 +78,10 @@ namespace DalraNia.Controls {
 		/// True while a button is down in the time part.
 		/// </summary>
 		private bool MyPressed;
+		/// <summary>
+		/// The row last pressed in the time part (null below the rows).
+		/// </summary>
+		private HCControl MyPressedRow;
 		/// <summary>
 		/// The frames moved by the drag under way, their times when it started, and the time the
 		/// drag started at; MyDragMoved tells whether the undo step is recorded yet.
@@ -202,14 +208,19 @@ namespace DalraNia.Controls {
 		}
 
 		/// <summary>
-		/// Removes the sprites of the selected frames from their layers, with undo.
+		/// Removes the sprites of the selected frames from their layers, and the selected scripts
+		/// from the scene, with undo.
 		/// </summary>
 		public void DeleteFrame() {
 			ITimelineFrame[] Selected = LocalChange.Get(MyMovie).GetSelectedFrames(true);
 			HCForm Host = Controls.HostForm;
 			Host.Rendering = false;
 			for (int I = 0; I < Selected.Length; I++) {
-				if (!Selected[I].IsScript) {
+				if (Selected[I].IsScript) {
+					FrameScripts Scripts = MyMovie.CurrentScene.Scripts;
+					LocalChange.Get(MyMovie).Undo.RemoveItem(Scripts, 0, Selected[I]);
+					Scripts.Remove((ScriptFrame)Selected[I]);
+				} else {
 					Sprite Item = Selected[I].Parent;
 					Layer Parent = Item.Parent;
 					int Index = IndexOf(Parent, Item);
@@ -246,7 +257,7 @@ namespace DalraNia.Controls {
 
 				MyScript = new TimelineScript(MyMovie);
 				MyScript.OnFramesChanged += new VEmpty(Row_OnFramesChanged);
-				MyScript.OnPasteFrames += new VEmpty(Row_OnPasteFrames);
+				MyScript.OnPasteFrames += delegate { Row_OnPasteFrames(null, null); };
 				AddRow(MyScript);
 
 				for (int I = 0; I < MyScene.LayerCount; I++) {
@@ -259,7 +270,7 @@ namespace DalraNia.Controls {
 					Row.Open = Item.Open;
 					Row.OnOpenChanged += new VObject(Layer_OnOpenChanged);
 					Row.OnDropLibraryItem += new VObjectObject(Layer_OnDropLibraryItem);
-					Row.OnPasteFrames += new VEmpty(Row_OnPasteFrames);
+					Row.OnPasteFrames += delegate { Row_OnPasteFrames(Item, null); };
 					AddRow(Row);
 					MyLayers.Add(Row);
 
@@ -268,7 +279,7 @@ namespace DalraNia.Controls {
 						SpriteRow.Index = J;
 						SpriteRow.OnEditSprite += new VSprite(Sprite_OnEditSprite);
 						SpriteRow.OnFramesChanged += new VEmpty(Row_OnFramesChanged);
-						SpriteRow.OnPasteFrames += new VEmpty(Row_OnPasteFrames);
+						SpriteRow.OnPasteFrames += delegate { Row_OnPasteFrames(null, SpriteRow.Sprite); };
 						AddRow(SpriteRow);
 						Row.Add(SpriteRow);
 					}
@@ -482,11 +493,16 @@ namespace DalraNia.Controls {
 		}
 
 		/// <summary>
-		/// The rows leave pasting the "Drarevex.Frames" clipboard XML to this panel; the model
-		/// offers no public way yet to read frames back from that XML.
+		/// The rows leave pasting the "Drarevex.Frames" clipboard XML to this panel: at the current
+		/// time, on a sprite's row into that sprite (Target), on a layer's row as new sprites of
+		/// that layer, on the script row only the scripts (scripts always join the scene).
 		/// </summary>
-		private void Row_OnPasteFrames() {
-			throw new NotImplementedException();
+		private void Row_OnPasteFrames(Layer TargetLayer, Sprite Target) {
+			HCForm Host = Controls.HostForm;
+			Host.Rendering = false;
+			LocalChange.Get(MyMovie).PasteXml((string)HCClipboard.GetData("Drarevex.Frames"), TargetLayer, Target);
+			Host.Rendering = true;
+			Row_OnFramesChanged();
 		}
 
 		#endregion
@@ -679,6 +695,7 @@ namespace DalraNia.Controls {
 			ITimelineFrame Clicked = null;
 
 			MyPressed = true;
+			MyPressedRow = Row;
 			MyDragFrames = null;
 			State.Time = Time;
 
@@ -754,6 +771,39 @@ namespace DalraNia.Controls {
 			if (LocalChange.Get(MyMovie).Time != Time) {
 				LocalChange.Get(MyMovie).Time = Time;
 			}
+		}
+
+		/// <summary>
+		/// A double click in the time part (its second press has set the time) adds a key frame
+		/// there to an unlocked, shown sprite that follows the timeline and has none then, or on
+		/// the script row a script where there is none; the new frame is selected, with undo.
+		/// </summary>
+		public override bool OnDoubleClick() {
+			if (!MyPressed) {
+				// A row's own double click.
+				return false;
+			}
+			LocalState State = LocalChange.Get(MyMovie);
+			ITimelineFrame Added = null;
+			if (MyPressedRow is TimelineSprite) {
+				Sprite Item = ((TimelineSprite)MyPressedRow).Sprite;
+				ITimelineFrame Key = FrameAt(Item, State.Time);
+				if (Item.UseTimeline && !Item.Lock && !Item.Hidden && !Item.Parent.Lock && (Key == null || Key.Time != State.Time)) {
+					Added = Item.AddKeyFrame(State.Time);
+					State.Undo.AddItem(Item, 0, Added);
+				}
+			} else if (MyPressedRow is TimelineScript && ScriptAt(State.Time) == null) {
+				ScriptFrame Script = new ScriptFrame { Time = State.Time, Script = new Script { Value = "" }, ParentScene = MyScene };
+				MyScene.Scripts.Add(Script);
+				State.Undo.AddItem(MyScene.Scripts, 0, Script);
+				Added = Script;
+			}
+			if (Added != null) {
+				LocalChange.Saved = false;
+				State.SelectedFrame = Added;
+				Row_OnFramesChanged();
+			}
+			return true;
 		}
 
 		public override void OnMouseUp(HCMouseEvent e) {

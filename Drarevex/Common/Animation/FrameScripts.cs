@@ -41,9 +41,13 @@ namespace Drarevex.Common.Animation {
 		/// <summary>
 		/// Adds the script in time order (after the scripts of the same time).
 		/// </summary>
-		internal void Add(ScriptFrame Item) {
+		public void Add(ScriptFrame Item) {
 			int Index = Items.FindIndex(Other => Other.Time > Item.Time);
 			Items.Insert(Index < 0 ? Items.Count : Index, Item);
+		}
+
+		public void Remove(ScriptFrame Item) {
+			Items.Remove(Item);
 		}
 	}
 }

@@ -311,11 +311,7 @@ namespace Drarevex.Common.Animation {
 					Item.AddGuide(NewGuide.Vertical, NewGuide.Value);
 				}
 				foreach (XmlElement ScriptElement in Children(SceneElement, "ScriptFrame"))
-					Item.Scripts.Add(new ScriptFrame {
-						ParentScene = Item,
-						Time = (int)ReadValue(Children(ScriptElement, "Time").First(), typeof(int)),
-						Script = (CustomValues.Script)ReadValue(Children(ScriptElement, "Script").First(), typeof(CustomValues.Script))
-					});
+					Item.Scripts.Add(ReadScript(ScriptElement, Item));
 				foreach (XmlElement LayerElement in Children(SceneElement, "Layer")) {
 					Layer NewLayer = new Layer();
 					ReadProperties(LayerElement, NewLayer);
@@ -334,6 +330,41 @@ namespace Drarevex.Common.Animation {
 				Scenes.Value.Add(Item);
 			}
 			return Scenes;
+		}
+
+		ScriptFrame ReadScript(XmlElement Element, Scene Owner) {
+			return new ScriptFrame {
+				ParentScene = Owner,
+				Time = (int)ReadValue(Children(Element, "Time").First(), typeof(int)),
+				Script = (CustomValues.Script)ReadValue(Children(Element, "Script").First(), typeof(CustomValues.Script))
+			};
+		}
+
+		/// <summary>
+		/// The frames of FramesToXml read back, in their order: frame scripts of no scene yet, and
+		/// key frames each held by a sprite of no layer that stands for its item (one sprite an
+		/// item name).
+		/// </summary>
+		public static List<ITimelineFrame> FramesFromXml(string Text) {
+			MovieXml Reader = new MovieXml();
+			Reader.Doc.PreserveWhitespace = true;
+			Reader.Doc.LoadXml(Text);
+			List<ITimelineFrame> Result = new List<ITimelineFrame>();
+			Dictionary<string, Sprite> Holders = new Dictionary<string, Sprite>();
+			foreach (XmlElement Element in Reader.Doc.DocumentElement.ChildNodes.OfType<XmlElement>()) {
+				if (Element.Name == "ScriptFrame") {
+					Result.Add(Reader.ReadScript(Element, null));
+				} else {
+					string Name = Element.GetAttribute("ItemName");
+					if (!Holders.ContainsKey(Name))
+						Holders[Name] = new Sprite(null) { ItemName = Name };
+					Frame Key = new Frame(Holders[Name]);
+					Reader.ReadProperties(Element, Key, "UseTimeline", "CenterBounds");
+					Holders[Name].AddFrame(Key);
+					Result.Add(Key);
+				}
+			}
+			return Result;
 		}
 
 		void ReadProperties(XmlElement Parent, object Item, params string[] Skip) {

@@ -9,6 +9,7 @@ namespace Drarevex.Common.Animation {
 
 	public class ScriptFrame : ITimelineFrame {
 		public int Time { get; set; }
+		[Editable(Help = "~FrameScriptHelp")]
 		public Script Script { get; set; }
 		public Scene ParentScene { get; set; }
 

@@ -92,6 +92,24 @@ namespace Drarevex.Common.Animation {
 			Frames.Add(NewFrame);
 		}
 
+		public void RemoveFrame(Frame OldFrame) {
+			Frames.Remove(OldFrame);
+		}
+
+		/// <summary>
+		/// Adds a key frame at Time holding the sprite's state there (eased between its key frames),
+		/// or, where the sprite is not shown, a copy of the key frame that hides it (of the first
+		/// one before any); the frames stay in time order.
+		/// </summary>
+		public Frame AddKeyFrame(int Time) {
+			Frame Source = StateAt(Time) ?? Frames.LastOrDefault(Item => Item.Time <= Time) ?? Frames[0];
+			Frame Key = Source.Duplicate();
+			Key.Time = Time;
+			AddFrame(Key);
+			Sort();
+			return Key;
+		}
+
 		/// <summary>
 		/// Puts the key frames in time order (frames of the same time keep their order).
 		/// </summary>
