@@ -19,13 +19,14 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Drarevex.Common;
 using Drarevex.Common.Animation;
+using Drarevex.Common.Controls;
 using Drarevex.Common.CustomValues;
 using Drarevex.Core;
 using Drarevex.Core.Utilities;
 using Keys = Drarevex.Core.Keys;
 
 namespace DalraNia.Controls {
-	internal class TimeLineLabels : HCControl {
+	internal class TimeLineLabels : HCControl, IKeyControl {
 		public event VSprite OnEditSprite;
 		public event VEmpty OnEditFrame;
 		public event VObjectObject OnDropLibraryItem;
@@ -97,6 +98,8 @@ namespace DalraNia.Controls {
 
 		public TimeLineLabels() {
 			IsSolid = true;
+			// A press in the time part takes the focus, so that Delete reaches DeleteFrame.
+			Selectable = true;
 			ParentChanged += new EventHandler(TimeLineLabels_ParentChanged);
 			GlobalChange.OnItemChanged += new VString(GlobalChange_OnItemChanged);
 			GlobalChange.OnValueChanged += new VObjectString(GlobalChange_OnValueChanged);
@@ -233,6 +236,21 @@ namespace DalraNia.Controls {
 			}
 			LocalChange.Get(MyMovie).SelectedFrame = null;
 			Host.Rendering = true;
+		}
+
+		/// <summary>
+		/// The timeline's keys, and Delete for the selected frames.
+		/// </summary>
+		public KeyControlTypes AllowedKeyTypes {
+			get { return KeyControlTypes.TimelineAllow | KeyControlTypes.Delete; }
+		}
+
+		public bool RunShortcut(string NewId) {
+			if (NewId == "Delete") {
+				DeleteFrame();
+				return true;
+			}
+			return false;
 		}
 
 		/// <summary>
