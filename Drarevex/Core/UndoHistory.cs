@@ -3,8 +3,8 @@
  * items added to, removed from or moved within a parent list, and renames. RunUndo and RunRedo
  * return the object they changed, so the caller can select it. The parent lists it knows are a
  * scene's layers, a layer's sprites, a sprite's key frames, a scene's frame scripts, a drawing's
- * layers and a drawing layer's shapes (frames and scripts keep time order whatever the index); renames
- * are of library items and folders and of drawing layers. Each undone or redone step is
+ * layers and a drawing layer's shapes (frames and scripts keep time order whatever the index);
+ * renames are of library items and folders and of drawing layers. Each undone or redone step is
  * announced through GlobalChange.ChangeValue so the views refresh.
  */
 using System;

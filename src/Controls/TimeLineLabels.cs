@@ -8,11 +8,11 @@
  * rows draw and edit the labels; this control draws the time part itself (a bar for each sprite,
  * its key frames, the scripts and the current time) and turns clicks and drags there into the
  * current time, the selected frames and moved frames; a double click there adds a key frame to a
- * sprite or a script to the scene, and the rows' Paste pastes copied frames. The model does not announce added, removed
- * or moved layers and sprites: whenever the panel repaints (edits turn the form's Rendering off
- * and back on, which repaints) or a change is broadcast through GlobalChange, a scene whose
- * layers, sprites or layer locks no longer match the rows gets its rows built again, once the
- * event that made the change is over.
+ * sprite or a script to the scene, and the rows' Paste pastes copied frames. The model does not
+ * announce added, removed or moved layers and sprites: whenever the panel repaints (edits turn
+ * the form's Rendering off and back on, which repaints) or a change is broadcast through
+ * GlobalChange, a scene whose layers, sprites or layer locks no longer match the rows gets its
+ * rows built again, once the event that made the change is over.
  */
 using System;
 using System.Collections.Generic;
@@ -98,8 +98,6 @@ namespace DalraNia.Controls {
 
 		public TimeLineLabels() {
 			IsSolid = true;
-			// A press in the time part takes the focus, so that Delete reaches DeleteFrame.
-			Selectable = true;
 			ParentChanged += new EventHandler(TimeLineLabels_ParentChanged);
 			GlobalChange.OnItemChanged += new VString(GlobalChange_OnItemChanged);
 			GlobalChange.OnValueChanged += new VObjectString(GlobalChange_OnValueChanged);
@@ -239,7 +237,8 @@ namespace DalraNia.Controls {
 		}
 
 		/// <summary>
-		/// The timeline's keys, and Delete for the selected frames.
+		/// The timeline's keys, and Delete for the selected frames (reached from the script row,
+		/// which has no commands of its own).
 		/// </summary>
 		public KeyControlTypes AllowedKeyTypes {
 			get { return KeyControlTypes.TimelineAllow | KeyControlTypes.Delete; }
@@ -698,10 +697,10 @@ namespace DalraNia.Controls {
 		#region Mouse
 
 		/// <summary>
-		/// A press in the time part moves the current time there. On a sprite row it selects the
-		/// sprite's frame at that time (Ctrl adds or removes it from the selection) and on the
-		/// script row the script there; a key frame or script right at that time can then be
-		/// dragged along the time, with the other selected frames.
+		/// A press in the time part moves the current time there and focuses the row. On a sprite
+		/// row it selects the sprite's frame at that time (Ctrl adds or removes it from the
+		/// selection) and on the script row the script there; a key frame or script right at that
+		/// time can then be dragged along the time, with the other selected frames.
 		/// </summary>
 		public override void OnMouseDown(HCMouseEvent e) {
 			if (MyScene == null || e.X < LabelWidth || e.Button == MouseButton.Right) {
@@ -714,6 +713,10 @@ namespace DalraNia.Controls {
 
 			MyPressed = true;
 			MyPressedRow = Row;
+			// The row pressed takes the keys, as a press on its label does (Copy, Paste, Delete).
+			if (Row != null) {
+				Row.Focus();
+			}
 			MyDragFrames = null;
 			State.Time = Time;
 
