@@ -38,15 +38,22 @@ namespace Animator.Tests {
 			Tab.OnToolBarSelect(null, "AddText");
 			Text Striped = (Text)Tab.Movie.Library[Tab.Movie.Library[1]];
 			Striped.Content = "A zebra runs";
+			ScriptFrame Call = new ScriptFrame { Time = 5, Script = new Drarevex.Common.CustomValues.Script { Value = "play('zebra');" }, ParentScene = Tab.Movie[0] };
+			Tab.Movie[0].Scripts.Add(Call);
 			ToolBar.Search("zebra");
 			Assert.Equal("Search", TheProgram.Tabs.SelectedId);
 			SearchTab Found = TheProgram.Field<SearchTab>(TheProgram.Form, "MySearchTab");
 			Paint(Found);
 			SearchResult[] Results = TheProgram.Field<List<SearchResult>>(TheProgram.Field<SearchViewer>(Found, "MyViewer"), "MyItems").ToArray();
-			Assert.Equal(new[] { SearchResultTypes.Item, SearchResultTypes.Item, SearchResultTypes.Help }, Results.Select(Result => Result.Type).ToArray());
-			Results[1].OnMouseUp(new HCMouseEvent());
-			Assert.Equal("Movie", TheProgram.Tabs.SelectedId);
-			Assert.Same(Results[1].Value, TheProgram.Field<PropertyEditor>(Tab, "MyProperties").GetObject());
+			Assert.Equal(new[] { SearchResultTypes.Item, SearchResultTypes.Item, SearchResultTypes.ScriptFrame, SearchResultTypes.Help }, Results.Select(Result => Result.Type).ToArray());
+			foreach (SearchResult Result in Results.Take(2)) {
+				ToolBar.Run("Help");
+				Result.OnMouseUp(new HCMouseEvent());
+				Assert.Equal("Movie", TheProgram.Tabs.SelectedId);
+				Assert.Same(Result.Value, TheProgram.Field<PropertyEditor>(Tab, "MyProperties").GetObject());
+			}
+			Results[2].OnMouseUp(new HCMouseEvent());
+			Assert.Same(Call, LocalChange.Get(Tab.Movie).SelectedFrame);
 
 			ToolBar.Search("giraffe");
 			Paint(Found);
