@@ -1986,10 +1986,10 @@ namespace DalraNia {
 					SoftwareSettings.SetString("LastFile", Dialog.FileName);
 					SoftwareSettings.AddRecent(Dialog.FileName);
 					SoftwareSettings.Save();
-					ToolBar.UpdateRecent();
 					UpdateTitle();
 					MyAnimatorTab.Focus();
 					Save(false);
+					ToolBar.UpdateRecent();
 					AddInvalidate();
 					return true;
 				} else {

@@ -1,6 +1,7 @@
 /*
  * Starts a framework program: sets up Windows Forms, the settings under the software's name,
- * and runs the main form, a FormType made with the file name from the arguments.
+ * and runs the main form, a FormType made with the file name from the arguments. Exceptions that
+ * escape a handler on the window's thread are reported by ErrorForm.
  */
 using System;
 using System.Windows.Forms;
@@ -19,6 +20,7 @@ namespace Drarevex.Core {
 			Application.SetCompatibleTextRenderingDefault(false);
 			string Filename = Args.Length > 0 ? Args[0] : null;
 			Form MainForm = (Form)Activator.CreateInstance(FormType, new object[] { Filename });
+			Application.ThreadException += Drarevex.Common.Forms.ErrorForm.Show;
 			Application.Run(MainForm);
 		}
 	}

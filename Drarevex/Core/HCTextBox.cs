@@ -10,7 +10,7 @@ using Drarevex.Core.Utilities;
 
 namespace Drarevex.Core {
 	public class HCTextBox : HCControl {
-		System.Windows.Forms.TextBox MyBox = new System.Windows.Forms.TextBox();
+		TextInput MyBox = new TextInput();
 		float MyFontSize;
 		bool MyAllowClear;
 

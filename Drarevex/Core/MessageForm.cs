@@ -44,6 +44,7 @@ namespace Drarevex.Core {
 				Label Message = new Label();
 				Message.Text = Text;
 				Message.AutoSize = true;
+				Message.UseMnemonic = false;
 				Message.MaximumSize = new Size(480, 0);
 				Message.Location = new Point(Left, Gap);
 				Dialog.Controls.Add(Message);

@@ -10,7 +10,7 @@ namespace Drarevex.Core {
 		public event VObject OnChanged;
 
 		string MyValue;
-		TextBox MyBox = new TextBox();
+		TextInput MyBox = new TextInput();
 		Button MyBrowse = new Button();
 
 		public PropertyFolder() {

@@ -13,7 +13,7 @@ namespace Drarevex.Core {
 		public event VObject OnChanged;
 
 		int MyValue;
-		TextBox MyBox = new TextBox();
+		TextInput MyBox = new TextInput();
 
 		public PropertyInteger() {
 			Max = int.MaxValue;

@@ -237,8 +237,28 @@ namespace Drarevex.Core {
 				return Client.DownloadString(MapAddress(Url));
 			}
 		}
+		/// <summary>
+		/// Opens the address with the system's opener, xdg-open. Where that can't be started or
+		/// finds nothing to open the address with, the address is shown in a message instead.
+		/// </summary>
 		public static void OpenWebBrowser(Uri Address) {
-			Process.Start(MapAddress(Address.AbsoluteUri));
+			string Url = MapAddress(Address.AbsoluteUri);
+			SynchronizationContext Context = SynchronizationContext.Current;
+			Process Opener = new Process();
+			Opener.StartInfo = new ProcessStartInfo("xdg-open", Url) { UseShellExecute = false };
+			Opener.EnableRaisingEvents = true;
+			Opener.Exited += (Sender, E) => {
+				if (Opener.ExitCode != 0)
+					Context.Post(State => ShowAddress(Url), null);
+			};
+			try {
+				Opener.Start();
+			} catch (System.ComponentModel.Win32Exception) {
+				ShowAddress(Url);
+			}
+		}
+		static void ShowAddress(string Url) {
+			MessageForm.Show(Url, Languages.Lang.Get("Link"));
 		}
 		/// <summary>
 		/// Writes a line to the console, for following the program at work.

@@ -2402,6 +2402,7 @@ namespace DalraNia.Controls
 				// The viewer is pointed at MyMovie.Movie.Library after loading, as in the
 				// constructor.
 				MyLibrary.Library = MyMovie.Movie.Library;
+				GlobalChange.ChangeItem("Library");
 
 				Debug = "E";
 				Drarevex.Core.SoftwareSettings.SetString("LastFile", FileName);

@@ -1604,6 +1604,8 @@ namespace DalraNia.Controls
                                 break;
                         }
                         base.Rendering = true;
+                        // The property panel and the selection box follow the primary frame.
+                        GlobalChange.ChangeValue(Selected, CurrentOver.Type.ToString());
                         // Storing the snapped point, not e.X and e.Y, keeps the next delta
                         // measured from where this step actually landed.
                         LastGrab = new HCPoint(X, Y);

@@ -189,23 +189,21 @@ namespace Drarevex.Common.Animation {
 				H = Image.Height * Zoom;
 			}
 			RectangleF Target = new RectangleF((float)(Box.X + (Box.Width - W) / 2), (float)(Box.Y + (Box.Height - H) / 2), (float)W, (float)H);
-			Graphics.SaveState();
-			// A path clip, as a rectangle clip under a turned drawing fails in libgdiplus.
-			using (GraphicsPath Clip = new GraphicsPath()) {
-				Clip.AddRectangle(new RectangleF(Box.X, Box.Y, Box.Width, Box.Height));
-				Graphics.Graphics.SetClip(Clip, CombineMode.Intersect);
-			}
+			// Only the part of the image inside the box is drawn, with no clip: a clip path as
+			// large as a big image is more than libgdiplus converts.
+			RectangleF Shown = RectangleF.Intersect(Target, new RectangleF(Box.X, Box.Y, Box.Width, Box.Height));
+			float PixelsX = Image.Width / Target.Width, PixelsY = Image.Height / Target.Height;
+			RectangleF Source = new RectangleF((Shown.X - Target.X) * PixelsX, (Shown.Y - Target.Y) * PixelsY, Shown.Width * PixelsX, Shown.Height * PixelsY);
 			if (Opacity >= 1) {
-				Graphics.Graphics.DrawImage(Image.Bitmap, Target);
+				Graphics.Graphics.DrawImage(Image.Bitmap, Shown, Source, GraphicsUnit.Pixel);
 			} else {
 				ColorMatrix Matrix = new ColorMatrix();
 				Matrix.Matrix33 = (float)Opacity;
 				using (ImageAttributes Attributes = new ImageAttributes()) {
 					Attributes.SetColorMatrix(Matrix);
-					Graphics.Graphics.DrawImage(Image.Bitmap, new PointF[] { Target.Location, new PointF(Target.Right, Target.Top), new PointF(Target.Left, Target.Bottom) }, new RectangleF(0, 0, Image.Width, Image.Height), GraphicsUnit.Pixel, Attributes);
+					Graphics.Graphics.DrawImage(Image.Bitmap, new PointF[] { Shown.Location, new PointF(Shown.Right, Shown.Top), new PointF(Shown.Left, Shown.Bottom) }, Source, GraphicsUnit.Pixel, Attributes);
 				}
 			}
-			Graphics.RestoreState();
 		}
 
 		/// <summary>
