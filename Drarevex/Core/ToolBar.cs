@@ -243,6 +243,8 @@ namespace Drarevex.Core {
 			Box.Alignment = ToolStripItemAlignment.Right;
 			Box.AutoSize = false;
 			Box.Width = 150;
+			// Mono lays the box out at its preferred width, which is its text box's least one.
+			Box.TextBox.MinimumSize = new Size(Box.Width, 0);
 			Box.Tag = TextEditor;
 			Box.ToolTipText = new LangText("~Search").Text;
 			Box.KeyDown += SearchBox_KeyDown;
