@@ -15,7 +15,7 @@
  * "#LibraryImage", "#LibraryCursor" or "#LibraryOgg"; enums a drop-down of their names, one a
  * value (language keys "~Name"); HCColor a colour swatch, with a second "~Opacity" slider for its alpha when
  * AllowAlpha is set; Percent and Easing a slider (Min to Max, or 0 to 100 and -100 to 100) that
- * sets the value when it is let go; TextFont a row for each [Editable] property of the font (a
+ * sets the value when it is let go; WebFont a row for each [Editable] property of the font (a
  * change sets a changed copy of the font, so undo restores the old one); Script, CSS, XMLSource
  * and HTMLSource a button that raises OnScriptEdit (owner, its name, the property name, the kind
  * of text); any other type a button that hands the value to OnCustomEdit
@@ -180,7 +180,7 @@ namespace Drarevex.Core {
 		/// </summary>
 		void AddProperty(object Target, PropertyInfo Info, EditableAttribute Attribute, Func<object> Read, VObject Write, Func<bool> Shown) {
 			Type Kind = Info.PropertyType;
-			if (Kind == typeof(TextFont)) {
+			if (Kind == typeof(WebFont)) {
 				foreach (PropertyInfo Part in Kind.GetProperties()) {
 					EditableAttribute[] Found = (EditableAttribute[])Part.GetCustomAttributes(typeof(EditableAttribute), true);
 					if (Found.Length > 0 && Part.CanRead && Part.CanWrite) {
@@ -189,7 +189,7 @@ namespace Drarevex.Core {
 						AddProperty(Target, FontPart, PartAttribute,
 							delegate() { return FontPart.GetValue(Read(), null); },
 							delegate(object Value) {
-								TextFont Copy = ((TextFont)Read()).Copy();
+								WebFont Copy = ((WebFont)Read()).Copy();
 								FontPart.SetValue(Copy, Value, null);
 								Write(Copy);
 							},

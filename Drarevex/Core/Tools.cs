@@ -129,10 +129,11 @@ namespace Drarevex.Core {
 			return HtmlEncode(Text).Replace("'", "&#39;").Replace("\r", "&#13;").Replace("\n", "&#10;");
 		}
 		/// <summary>
-		/// The text for HTML content: &amp;, &lt;, &gt; and double quotes as entities.
+		/// The text for HTML content: &amp;, &lt;, &gt; and double quotes as entities; no text
+		/// (a movie's unset author ...) gives an empty one.
 		/// </summary>
 		public static string HtmlEncode(string Text) {
-			return Text.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;");
+			return (Text ?? "").Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;");
 		}
 		public static string XmlEncode(string Text) {
 			return HtmlEncode(Text).Replace("'", "&apos;");

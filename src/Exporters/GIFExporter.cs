@@ -3,7 +3,7 @@
  * own image in memory and splicing the pieces into a single stream. ToGIF checks its input and
  * counts the frames in range for the progress dialog. It then renders each frame. The first
  * frame's leading bytes and a fixed extension block are written once, each frame's body follows a
- * fixed control block, and a closing byte follows the frame at EndFrame. The splice assumes every
+ * fixed control block, and a closing byte follows the last frame. The splice assumes every
  * encoded frame has the same fixed-size lead-in.
  */
 using System;
@@ -193,13 +193,6 @@ namespace DalraNia.Exporters
                             // encoding's last byte, so the pieces join into one stream.
                             OutputStream.Write(TempData, 781, TempData.Length - 782);
 
-                            if (SceneFrame == EndFrame)
-                            {
-                                // A single 0x3B byte ends the file, written only after the frame
-                                // at exactly EndFrame.
-                                OutputStream.Write((byte)0x3B);
-                            }
-
                             TempMemoryStream.SetLength(0);
 
                             NewImage.Dispose();
@@ -214,6 +207,10 @@ namespace DalraNia.Exporters
                         Time += IncTime * MyMovie.Speed;
                     }
                 }
+
+                // A single 0x3B byte ends the file after the last frame in range, also when the
+                // range runs past the movie's last frame.
+                OutputStream.Write((byte)0x3B);
 
                 stream.Flush();
                 stream.Close();

@@ -717,6 +717,18 @@ namespace DalraNia.Forms
 		}
 
 		/// <summary>
+		/// An empty output folder would put the files in the root folder: it is refused with the
+		/// output folder message, and the export does not run.
+		/// </summary>
+		private bool CheckOutput(string Folder)
+		{
+			if (Folder.Trim().Length > 0)
+				return true;
+			MessageForm.Show(this, Lang.Get("ErrorOutputFolder"), Lang.Get("Export"), "Export");
+			return false;
+		}
+
+		/// <summary>
 		/// Runs the HTML export. Control values are copied into fields first so that the exporter
 		/// and the later settings writes use them. The chosen folder becomes either the new shared
 		/// ExportOutput setting or the movie's own folder, depending on AllowIndividualOutput.
@@ -754,7 +766,7 @@ namespace DalraNia.Forms
 			string FinalOutput = GetOutputFolder(MyMovie);
 			// ToHtml reports success through its return value and reports the page to open through
 			// OutputIndex, which stays null unless the exporter sets it.
-			if (HTMLExporter.ToHtml(this, MyMovie, MyName, FinalOutput, MyHTMLImageFolderValue, MyHTMLFrameRateValue, MyHTMLExportValue, MyHTMLShowErrorsValue, MyHTMLWebAppValue, MyHTMLOfflineCacheValue, ref OutputIndex)) {
+			if (CheckOutput(FinalOutput) && HTMLExporter.ToHtml(this, MyMovie, MyName, FinalOutput, MyHTMLImageFolderValue, MyHTMLFrameRateValue, MyHTMLExportValue, MyHTMLShowErrorsValue, MyHTMLWebAppValue, MyHTMLOfflineCacheValue, ref OutputIndex)) {
 				SoftwareSettings.SetString("HTMLFrameRate", MyHTMLFrameRateValue);
 				SoftwareSettings.SetString("HTMLExport", MyHTMLExportValue);
 				SoftwareSettings.SetString("HTMLImageFolder", MyHTMLImageFolderValue);
@@ -803,7 +815,7 @@ namespace DalraNia.Forms
 			SetDialogExportState(true);
 			SystemInformation.DoEvents();
 			string FinalOutput = GetOutputFolder(MyMovie);
-			if (HTMLExporter.ToJavaScript(this, MyMovie, MyName, FinalOutput, MyJavaScriptImageFolderValue, MyJavaScriptFrameRateValue, MyJavaScriptExportValue, MyJavaScriptShowErrorsValue, MyJavaScriptWebAppValue, MyJavaScriptOfflineCacheValue, ref OutputIndex)) {
+			if (CheckOutput(FinalOutput) && HTMLExporter.ToJavaScript(this, MyMovie, MyName, FinalOutput, MyJavaScriptImageFolderValue, MyJavaScriptFrameRateValue, MyJavaScriptExportValue, MyJavaScriptShowErrorsValue, MyJavaScriptWebAppValue, MyJavaScriptOfflineCacheValue, ref OutputIndex)) {
 				SoftwareSettings.SetString("JavaScriptFrameRate", MyJavaScriptFrameRateValue);
 				SoftwareSettings.SetString("JavaScriptExport", MyJavaScriptExportValue);
 				SoftwareSettings.SetString("JavaScriptImageFolder", MyJavaScriptImageFolderValue);
@@ -849,7 +861,7 @@ namespace DalraNia.Forms
 			SetDialogExportState(true);
 			SystemInformation.DoEvents();
 			string FinalOutput = GetOutputFolder(MyMovie);
-            if (WidgetExporter.ToWidget(this, MyMovie, MyName, FinalOutput, MyWidgetFrameRateValue, "ExportClean", MyWidgetFileExtensionValue, MyWidgetOrientationValue, MyWidgetPluginsValue, MyWidgetSplashValue, MyWidgetShowErrorsValue)) {
+            if (CheckOutput(FinalOutput) && WidgetExporter.ToWidget(this, MyMovie, MyName, FinalOutput, MyWidgetFrameRateValue, "ExportClean", MyWidgetFileExtensionValue, MyWidgetOrientationValue, MyWidgetPluginsValue, MyWidgetSplashValue, MyWidgetShowErrorsValue)) {
 	            SoftwareSettings.SetString("WidgetFrameRate", MyWidgetFrameRateValue);
 				SoftwareSettings.SetString("WidgetFileExtension", MyWidgetFileExtensionValue);
 				SoftwareSettings.SetString("WidgetOrientation", MyWidgetOrientationValue);
@@ -900,7 +912,7 @@ namespace DalraNia.Forms
 			SystemInformation.DoEvents();
 			string FinalOutput = GetOutputFolder(MyMovie);
 			// OutputImage receives the path that is opened afterwards when ImagePlay is on.
-			if (ImageExporter.ToImage(this, MyMovie, MyName, FinalOutput, StartFrame, EndFrame, ref OutputImage, false)) {
+			if (CheckOutput(FinalOutput) && ImageExporter.ToImage(this, MyMovie, MyName, FinalOutput, StartFrame, EndFrame, ref OutputImage, false)) {
 				SoftwareSettings.SetBoolean("ImagePlay", MyImagePlayValue);
 				SoftwareSettings.SetBoolean("ImageAll", MyImageAllValue);
 				SoftwareSettings.SetInteger("ImageStartFrame", MyImageStartFrameValue);
@@ -945,7 +957,7 @@ namespace DalraNia.Forms
 			SetDialogExportState(true);
 			SystemInformation.DoEvents();
 			string FinalOutput = GetOutputFolder(MyMovie);
-			if (GIFExporter.ToGIF(this, MyMovie, MyName, FinalOutput, StartFrame, EndFrame, ref OutputGIF, false)) {
+			if (CheckOutput(FinalOutput) && GIFExporter.ToGIF(this, MyMovie, MyName, FinalOutput, StartFrame, EndFrame, ref OutputGIF, false)) {
 				SoftwareSettings.SetBoolean("GIFPlay", MyGIFPlayValue);
 				SoftwareSettings.SetBoolean("GIFAll", MyGIFAllValue);
 				SoftwareSettings.SetInteger("GIFStartFrame", MyGIFStartFrameValue);
@@ -991,7 +1003,7 @@ namespace DalraNia.Forms
 			SetDialogExportState(true);
 			SystemInformation.DoEvents();
 			string FinalOutput = GetOutputFolder(MyMovie);
-			if (AVIExporter.ToAVI(this, MyMovie, MyName, FinalOutput, MyAVIFrameRateValue, StartFrame, EndFrame, ref OutputAVI, false)) {
+			if (CheckOutput(FinalOutput) && AVIExporter.ToAVI(this, MyMovie, MyName, FinalOutput, MyAVIFrameRateValue, StartFrame, EndFrame, ref OutputAVI, false)) {
 				SoftwareSettings.SetInteger("AVIFrameRate", MyAVIFrameRateValue);
 				SoftwareSettings.SetBoolean("AVIPlay", MyAVIPlayValue);
 				SoftwareSettings.SetBoolean("AVIAll", MyAVIAllValue);

@@ -6,6 +6,7 @@
 using System.Linq;
 using DalraNia.Controls;
 using Drarevex.Common.Animation;
+using Drarevex.Common.CustomValues;
 using Drarevex.Core;
 using Xunit;
 
@@ -45,7 +46,7 @@ namespace Animator.Tests {
 			ToolBar.Run("New");
 			Loader Loader = Tab.Movie.Loader;
 			Loader.LoaderType = LoaderTypes.Custom;
-			TextFont Old = Loader.LoaderPercentageFont;
+			WebFont Old = Loader.LoaderPercentageFont;
 			Tab.SetPropertyObject(Loader, null);
 			PropertyEditor Panel = TheProgram.Field<PropertyEditor>(Tab, "MyProperties");
 

@@ -20,7 +20,7 @@ namespace Drarevex.Common.Animation {
 			OnOver = new Script();
 			OnOut = new Script();
 			FillType = ButtonFillTypes.Color;
-			Font = new TextFont { FontSize = 14, VerticalAlign = VAligns.Center };
+			Font = new WebFont { FontSize = 14, VerticalAlign = VAligns.Center };
 			FontColor = new HCColor(255, 255, 255);
 			FontOverColor = new HCColor(255, 255, 255);
 			FontPressColor = new HCColor(255, 255, 255);
@@ -55,7 +55,7 @@ namespace Drarevex.Common.Animation {
 		[Editable]
 		public string Content { get; set; }
 		[Editable]
-		public TextFont Font { get; set; }
+		public WebFont Font { get; set; }
 		[Editable(RequiresValue = new string[] { "FillType", "!CSS3Style" })]
 		public HCColor FontColor { get; set; }
 		[Editable(Requires = new string[] { "UseMouseOver" }, RequiresValue = new string[] { "FillType", "!CSS3Style" })]

@@ -20,7 +20,7 @@ namespace Drarevex.Common.Animation {
 			BorderType = BorderTypes.None;
 			BorderWidth = 1;
 			BorderColor = new HCColor(0, 0, 0);
-			Font = new TextFont { FontSize = 14 };
+			Font = new WebFont { FontSize = 14 };
 			FontColor = new HCColor(0, 0, 0);
 			Padding = 4;
 		}
@@ -38,7 +38,7 @@ namespace Drarevex.Common.Animation {
 		[Editable(RequiresValue = new string[] { "BorderType", "!None" })]
 		public HCColor BorderColor { get; set; }
 		[Editable]
-		public TextFont Font { get; set; }
+		public WebFont Font { get; set; }
 		[Editable]
 		public HCColor FontColor { get; set; }
 		[Editable(Min = 0, Max = 1000)]

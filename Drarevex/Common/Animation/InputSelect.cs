@@ -17,7 +17,7 @@ namespace Drarevex.Common.Animation {
 			OnBlur = new Script();
 			OnKeyPress = new Script();
 			OptionList = new OptionList();
-			Font = new TextFont { FontSize = 14, VerticalAlign = VAligns.Center };
+			Font = new WebFont { FontSize = 14, VerticalAlign = VAligns.Center };
 			TextScale = TextScaleTypes.Full;
 			FontColor = new HCColor(0, 0, 0);
 			FontOverColor = new HCColor(0, 0, 0);
@@ -36,7 +36,7 @@ namespace Drarevex.Common.Animation {
 		[Editable]
 		public OptionList OptionList { get; set; }
 		[Editable]
-		public TextFont Font { get; set; }
+		public WebFont Font { get; set; }
 		[Editable]
 		public TextScaleTypes TextScale { get; set; }
 		[Editable]

@@ -16,7 +16,7 @@ namespace Drarevex.Common.Animation {
 			OnFocus = new Script();
 			OnBlur = new Script();
 			OnKeyPress = new Script();
-			Font = new TextFont { FontSize = 14, VerticalAlign = VAligns.Center };
+			Font = new WebFont { FontSize = 14, VerticalAlign = VAligns.Center };
 			TextScale = TextScaleTypes.Full;
 			FontColor = new HCColor(0, 0, 0);
 			FontOverColor = new HCColor(0, 0, 0);
@@ -48,7 +48,7 @@ namespace Drarevex.Common.Animation {
 		public string Content { get; set; }
 
 		[Editable]
-		public TextFont Font { get; set; }
+		public WebFont Font { get; set; }
 		[Editable]
 		public TextScaleTypes TextScale { get; set; }
 		[Editable]
@@ -164,7 +164,7 @@ namespace Drarevex.Common.Animation {
 		internal override void Draw(HCGraphics Graphics, HCRectangle Bounds, Library Items, double Time, double Scale) {
 			ItemPainter.PaintBox(Graphics, Bounds, true, BackColor, BorderType, BorderWidth, BorderColor, Scale);
 			int Inside = (int)Math.Round(((ItemPainter.HasBorder(BorderType, BorderWidth) ? BorderWidth : 0) + 3) * Scale);
-			TextFont Shown = Font;
+			WebFont Shown = Font;
 			if (Multiline) {
 				Shown = Font.Copy();
 				Shown.VerticalAlign = VAligns.Top;

@@ -1,9 +1,10 @@
 /*
  * Paints the parts the library items share on the stage: fills (solid, linear or radial
- * gradient), borders of a style and width, text in a TextFont, pictures fitted to a box in the
+ * gradient), borders of a style and width, text in a WebFont, pictures fitted to a box in the
  * ways an image viewer knows, and the plain placeholder box of items the stage does not play
  * (videos, web pages ...). Sizes given in movie pixels are multiplied by the drawing scale.
  */
+using Drarevex.Common.CustomValues;
 using Drarevex.Core;
 using Drarevex.Core.Utilities;
 using System;
@@ -100,14 +101,14 @@ namespace Drarevex.Common.Animation {
 		/// <summary>
 		/// The font at its size times Scale (one pixel at least).
 		/// </summary>
-		public static HCFont CreateFont(TextFont Font, double Scale) {
+		public static HCFont CreateFont(WebFont Font, double Scale) {
 			return new HCFont(Font.GetFontName(), Math.Max(1, Font.FontSize * Scale), Font.GetFontStyle());
 		}
 
 		/// <summary>
 		/// The layout of text in Font: its alignment in both directions and whether it wraps.
 		/// </summary>
-		public static StringFormat CreateFormat(TextFont Font, bool Wrap) {
+		public static StringFormat CreateFormat(WebFont Font, bool Wrap) {
 			StringFormat Format = new StringFormat(StringFormat.GenericTypographic);
 			Format.Alignment = Font.Align == HAligns.Left ? StringAlignment.Near : Font.Align == HAligns.Right ? StringAlignment.Far : StringAlignment.Center;
 			Format.LineAlignment = Font.VerticalAlign == VAligns.Top ? StringAlignment.Near : Font.VerticalAlign == VAligns.Bottom ? StringAlignment.Far : StringAlignment.Center;
@@ -122,14 +123,14 @@ namespace Drarevex.Common.Animation {
 		/// Draws Text inside Box in Font and Color, aligned as the font says and wrapped at the
 		/// box's width when Wrap is set; what falls outside the box is cut off.
 		/// </summary>
-		public static void DrawText(HCGraphics Graphics, string Text, TextFont Font, HCColor Color, HCRectangle Box, double Scale, bool Wrap) {
+		public static void DrawText(HCGraphics Graphics, string Text, WebFont Font, HCColor Color, HCRectangle Box, double Scale, bool Wrap) {
 			DrawText(Graphics, Text, Font, Color, Box, Scale, Wrap, false);
 		}
 
 		/// <summary>
 		/// DrawText, with the lines centred from side to side when Centre is set (as on a button).
 		/// </summary>
-		public static void DrawText(HCGraphics Graphics, string Text, TextFont Font, HCColor Color, HCRectangle Box, double Scale, bool Wrap, bool Centre) {
+		public static void DrawText(HCGraphics Graphics, string Text, WebFont Font, HCColor Color, HCRectangle Box, double Scale, bool Wrap, bool Centre) {
 			if (string.IsNullOrEmpty(Text) || Box.Width < 1 || Box.Height < 1)
 				return;
 			HCFont DrawFont = CreateFont(Font, Scale);
@@ -148,7 +149,7 @@ namespace Drarevex.Common.Animation {
 		/// The size Text takes in Font at its own size, unwrapped (or wrapped at Width when it is
 		/// above 0), rounded up to whole pixels.
 		/// </summary>
-		public static HCSize MeasureText(string Text, TextFont Font, int Width) {
+		public static HCSize MeasureText(string Text, WebFont Font, int Width) {
 			if (Measurer == null)
 				Measurer = HCGraphics.FromImage(new HCImage(1, 1));
 			HCFont MeasureFont = CreateFont(Font, 1);

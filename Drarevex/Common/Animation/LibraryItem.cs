@@ -146,8 +146,8 @@ namespace Drarevex.Common.Animation {
 		/// A copy of a value an item holds; values that cannot change (and unknown kinds) as they are.
 		/// </summary>
 		static object CopyValue(object Value) {
-			if (Value is TextFont)
-				return ((TextFont)Value).Copy();
+			if (Value is WebFont)
+				return ((WebFont)Value).Copy();
 			if (Value is Script)
 				return new Script { Value = ((Script)Value).Value };
 			if (Value is CSS)
@@ -263,8 +263,8 @@ namespace Drarevex.Common.Animation {
 		/// <summary>
 		/// The start of a text in its font and colour, as high as Area, for the previews of text items.
 		/// </summary>
-		internal static void DrawTextPreview(HCGraphics Canvas, HCRectangle Area, string Content, TextFont Font, HCColor Color) {
-			TextFont Shown = Font.Copy();
+		internal static void DrawTextPreview(HCGraphics Canvas, HCRectangle Area, string Content, WebFont Font, HCColor Color) {
+			WebFont Shown = Font.Copy();
 			Shown.Align = HAligns.Left;
 			Shown.VerticalAlign = VAligns.Center;
 			ItemPainter.DrawText(Canvas, Content, Shown, Color, Area, Area.Height * 0.8 / Math.Max(1, Font.FontSize), false);

@@ -14,7 +14,7 @@ namespace Drarevex.Common.Animation {
 		/// </summary>
 		public Link() {
 			OnClick = new Script();
-			Font = new TextFont { FontSize = 16, Underline = true };
+			Font = new WebFont { FontSize = 16, Underline = true };
 			Color = new HCColor(0, 0, 238);
 			OverColor = new HCColor(220, 0, 0);
 			PressColor = new HCColor(85, 26, 139);
@@ -36,7 +36,7 @@ namespace Drarevex.Common.Animation {
 		public string Content { get; set; }
 
 		[Editable]
-		public TextFont Font { get; set; }
+		public WebFont Font { get; set; }
 		[Editable]
 		public HCColor Color { get; set; }
 		[Editable(Requires = new string[] { "UseMouseOver" })]

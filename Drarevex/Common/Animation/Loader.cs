@@ -25,10 +25,10 @@ namespace Drarevex.Common.Animation {
 			LoaderBarBorderColor = new HCColor(64, 64, 64);
 			LoaderBarBorderWidth = 1;
 			ShowLoaderPercentage = true;
-			LoaderPercentageFont = new TextFont { FontSize = 12 };
+			LoaderPercentageFont = new WebFont { FontSize = 12 };
 			LoaderPercentageColor = new HCColor(64, 64, 64);
 			ShowLoaderText = false;
-			LoaderTextFont = new TextFont { FontSize = 12 };
+			LoaderTextFont = new WebFont { FontSize = 12 };
 			LoaderTextColor = new HCColor(64, 64, 64);
 			ShowLoaderImage = false;
 			LoaderImageSize = new Percent(100);
@@ -79,7 +79,7 @@ namespace Drarevex.Common.Animation {
 		[Editable(Help = "~ShowLoaderPercentageHelp", RequiresValue = new string[] { "LoaderType", "Custom" })]
 		public bool ShowLoaderPercentage { get; set; }
 		[Editable(Help = "~LoaderPercentageFontHelp", Requires = new string[] { "ShowLoaderPercentage" }, RequiresValue = new string[] { "LoaderType", "Custom" })]
-		public TextFont LoaderPercentageFont { get; set; }
+		public WebFont LoaderPercentageFont { get; set; }
 		[Editable(Help = "~LoaderPercentageColorHelp", Requires = new string[] { "ShowLoaderPercentage" }, RequiresValue = new string[] { "LoaderType", "Custom" })]
 		public HCColor LoaderPercentageColor { get; set; }
 
@@ -88,7 +88,7 @@ namespace Drarevex.Common.Animation {
 		[Editable(Help = "~LoaderTextHelp", Requires = new string[] { "ShowLoaderText" }, RequiresValue = new string[] { "LoaderType", "Custom" })]
 		public string LoaderText { get; set; }
 		[Editable(Help = "~LoaderTextFontHelp", Requires = new string[] { "ShowLoaderText" }, RequiresValue = new string[] { "LoaderType", "Custom" })]
-		public TextFont LoaderTextFont { get; set; }
+		public WebFont LoaderTextFont { get; set; }
 		[Editable(Help = "~LoaderTextColorHelp", Requires = new string[] { "ShowLoaderText" }, RequiresValue = new string[] { "LoaderType", "Custom" })]
 		public HCColor LoaderTextColor { get; set; }
 

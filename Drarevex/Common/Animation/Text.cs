@@ -13,7 +13,7 @@ namespace Drarevex.Common.Animation {
 		/// Black Arial text of 20 pixels, on one line, scaling with the movie.
 		/// </summary>
 		public Text() {
-			Font = new TextFont();
+			Font = new WebFont();
 			Color = new HCColor(0, 0, 0);
 			TextScale = TextScaleTypes.Full;
 		}
@@ -32,7 +32,7 @@ namespace Drarevex.Common.Animation {
 		public string Content { get; set; }
 
 		[Editable]
-		public TextFont Font { get; set; }
+		public WebFont Font { get; set; }
 		[Editable]
 		public HCColor Color { get; set; }
 		[Editable]

@@ -12,7 +12,7 @@ namespace Drarevex.Common.Animation {
 		/// Black Arial text of 14 pixels, wrapping, scaling with the movie.
 		/// </summary>
 		public TextBox() {
-			Font = new TextFont { FontSize = 14 };
+			Font = new WebFont { FontSize = 14 };
 			Color = new HCColor(0, 0, 0);
 			TextScale = TextScaleTypes.Full;
 			AllowWrap = true;
@@ -32,7 +32,7 @@ namespace Drarevex.Common.Animation {
 		public string Content { get; set; }
 
 		[Editable]
-		public TextFont Font { get; set; }
+		public WebFont Font { get; set; }
 		[Editable]
 		public HCColor Color { get; set; }
 		[Editable]
