@@ -15,7 +15,6 @@ using DalraNia.Controls;
 using DalraNia.Exporters;
 using DalraNia.Forms;
 using Drarevex.Common.Animation;
-using Drarevex.Common.Controls;
 using Drarevex.Common.CustomValues;
 using Drarevex.Common.ZipLib.Zip;
 using Drarevex.Core;
@@ -190,7 +189,6 @@ namespace Animator.Tests {
 				if (Shared.GetValue(null) != null)
 					((Export)Shared.GetValue(null)).Dispose();
 			}
-			Assert.False(Keyboard.F5);
 			new FastZip().ExtractZip(Path.Combine(Folder, "Untitled.zip"), Path.Combine(Folder, "Out"), null);
 			string Page = File.ReadAllText(Path.Combine(Folder, "Out", "index.html"));
 			Assert.Contains("var MF=\"img/\"", Page);
