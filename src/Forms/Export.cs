@@ -1030,12 +1030,12 @@ namespace DalraNia.Forms
 		
 		private void MyJavaScript_SizeChanged(object sender)
 		{
-			LMJavaScript.Arrange(new HCRectangle(Art.Gap, Art.Gap, MyHTML.Width, MyHTML.Height));
+			LMJavaScript.Arrange(new HCRectangle(Art.Gap, Art.Gap, MyJavaScript.Width, MyJavaScript.Height));
 		}
 		
 		private void MyWidget_SizeChanged(object sender)
 		{
-			LMWidget.Arrange(new HCRectangle(Art.Gap, Art.Gap, MyHTML.Width, MyHTML.Height));
+			LMWidget.Arrange(new HCRectangle(Art.Gap, Art.Gap, MyWidget.Width, MyWidget.Height));
 		}
 
 		private void MyImage_SizeChanged(object sender)
