@@ -22,10 +22,12 @@ namespace Drarevex.Common.Forms {
 			Label Message = new Label();
 			Message.Text = SoftwareSettings.FullSoftwareName + "\n" + Lang.Get("Version") + " " + Tools.Version
 				+ "\n" + (Keyboard.F5 ? "" : Lang.Get("FreeVersion"));
-			Message.Bounds = new Rectangle(Art.Gap * 2, Art.Gap * 2, 300, 60);
 			Controls.Add(Message);
 			AddDefaultDialogButton(DialogButtonTypes.Ok);
-			SetInnerSize(new HCSize(300 + Art.Gap * 4, 60 + Art.Gap * 4));
+			SetInnerSize(new HCSize(380, 60));
+			// The text goes below the dialog header that the program draws.
+			HCRectangle Inner = InnerBounds;
+			Message.Bounds = new Rectangle(Inner.Left, Inner.Top, Inner.Width, Inner.Height);
 			CenterParent();
 		}
 	}
