@@ -122,7 +122,7 @@ namespace Animator.Tests {
 				Quality = Window.NewQuality;
 			});
 			Assert.Equal(40, Quality);
-			Assert.IsType<Drawing>(Tab.Movie.Library[Path.GetFileNameWithoutExtension(File)]);
+			Assert.IsType<Shapes>(Tab.Movie.Library[Path.GetFileNameWithoutExtension(File)]);
 		}
 
 		[Fact]

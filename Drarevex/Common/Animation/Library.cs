@@ -167,7 +167,7 @@ namespace Drarevex.Common.Animation {
 		/// Adds the item under a new name and returns the name.
 		/// </summary>
 		public string AddItem(ILibraryItem Item) {
-			string Name = NewName(Item.Type.ToString());
+			string Name = NewName(((LibraryItem)Item).Kind);
 			Put(Name, Item);
 			return Name;
 		}
@@ -347,7 +347,7 @@ namespace Drarevex.Common.Animation {
 		}
 
 		public Drawing AddDrawing(DrawingData Data, string Name) {
-			return Put(Name, new Drawing { DrawingData = Data });
+			return Put(Name, new Shapes { DrawingData = Data });
 		}
 
 		/// <summary>

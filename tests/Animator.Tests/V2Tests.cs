@@ -1,0 +1,43 @@
+/*
+ * A drawing of the library, as an SVG import or the drawing editor adds it, becomes through the
+ * library's Convert to image an image of the drawing's own size, named as images are (issue 8).
+ */
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DalraNia.Controls;
+using Drarevex.Common.Animation;
+using Drarevex.Common.Controls;
+using Drarevex.Common.VectorDrawing;
+using Drarevex.Core;
+using Drarevex.Core.Menus;
+using Xunit;
+using MouseButtons = Drarevex.Core.MouseButtons;
+using ToolBar = Drarevex.Core.ToolBar;
+
+namespace Animator.Tests {
+	[Collection("Program")]
+	public class V2Tests {
+		[Fact]
+		public void DrawingBecomesAnImageOfItsOwnSize() {
+			Assert.NotNull(TheProgram.Form);
+			LocalChange.Saved = true;
+			ToolBar.Run("New");
+			AnimatorTab Tab = TheProgram.Field<AnimatorTab>(TheProgram.Form, "MyAnimatorTab");
+			string File = Path.Combine(Path.GetTempPath(), "V2" + Guid.NewGuid().ToString("N") + ".svg");
+			System.IO.File.WriteAllText(File, "<svg xmlns=\"http://www.w3.org/2000/svg\"><rect x=\"10\" y=\"20\" width=\"60\" height=\"30\" fill=\"#ff0000\"/></svg>");
+			Drawing Red = Tab.Movie.Library.AddDrawing(new DrawingData(File, 100), "Red");
+			LibraryViewer Viewer = TheProgram.Field<LibraryViewer>(Tab, "MyLibrary");
+			Viewer.Refresh();
+			Viewer.FindObject(Red).OnMouseUp(new HCMouseEvent { X = 5, Y = 5, Button = new MouseButtons(MouseButtons.Right) });
+			PopupMenu Menu = TheProgram.Field<PopupMenu>(Viewer, "MyMenu");
+			ContextMenuStrip Strip = TheProgram.Field<ContextMenuStrip>(Menu, "MyStrip");
+			Strip.Items[Enumerable.Range(0, Menu.Count).Single(I => Menu[I].Id == "ConvertToImage")].PerformClick();
+			Strip.Close();
+			HCImage Image = ((BitmapItem)Tab.Movie.Library["Image1"]).Bitmap;
+			Assert.Equal(60, Image.Width);
+			Assert.Equal(30, Image.Height);
+		}
+	}
+}
