@@ -114,6 +114,24 @@ namespace Animator.Tests {
 		}
 
 		[Fact]
+		public void PlayFromFrameStartsAtTheCurrentTime() {
+			Movie Shown = NewMovingStar();
+			LocalChange.Get(Shown).Time = 60;
+			double First = -1;
+			// Play from frame is a paid-version entry: the licence state is set to paid here, in the test alone.
+			typeof(Keyboard).GetProperty("F5").SetValue(null, true, null);
+			try {
+				PlayWhile("PlayFromFrame", (Player, Bar) => {
+					First = Player.Position;
+					return true;
+				});
+			} finally {
+				Keyboard.F24();
+			}
+			Assert.InRange(First, 60, 65);
+		}
+
+		[Fact]
 		public void MovieThatDoesNotLoopStopsAtItsLastFrame() {
 			Movie Shown = NewMovingStar();
 			Shown.Loop = false;

@@ -1,5 +1,5 @@
 /*
- * J8: the Scenes command opens the scene list; a scene added, renamed, moved and deleted there
+ * J8: the Scenes command (a paid-version entry: the test sets the licence state to paid) opens the scene list; a scene added, renamed, moved and deleted there
  * through the list's button, rename box and menu becomes the movie's scenes on OK.
  */
 using System;
@@ -60,7 +60,13 @@ namespace Animator.Tests {
 				Window.OnDialogButton("Ok");
 			};
 			Clock.Start();
-			TheProgram.Form.RunToolBarSelect(null, "Scenes");
+			// Scenes is a paid-version entry: the licence state is set to paid here, in the test alone.
+			typeof(Keyboard).GetProperty("F5").SetValue(null, true, null);
+			try {
+				ToolBar.Run("Scenes");
+			} finally {
+				Keyboard.F24();
+			}
 			Clock.Dispose();
 
 			Assert.True(Done);

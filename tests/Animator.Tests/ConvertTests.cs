@@ -18,14 +18,14 @@ using ToolBar = Drarevex.Core.ToolBar;
 
 namespace Animator.Tests {
 	[Collection("Program")]
-	public class V2Tests {
+	public class ConvertTests {
 		[Fact]
 		public void DrawingBecomesAnImageOfItsOwnSize() {
 			Assert.NotNull(TheProgram.Form);
 			LocalChange.Saved = true;
 			ToolBar.Run("New");
 			AnimatorTab Tab = TheProgram.Field<AnimatorTab>(TheProgram.Form, "MyAnimatorTab");
-			string File = Path.Combine(Path.GetTempPath(), "V2" + Guid.NewGuid().ToString("N") + ".svg");
+			string File = Path.Combine(Path.GetTempPath(), "Convert" + Guid.NewGuid().ToString("N") + ".svg");
 			System.IO.File.WriteAllText(File, "<svg xmlns=\"http://www.w3.org/2000/svg\"><rect x=\"10\" y=\"20\" width=\"60\" height=\"30\" fill=\"#ff0000\"/></svg>");
 			Drawing Red = Tab.Movie.Library.AddDrawing(new DrawingData(File, 100), "Red");
 			LibraryViewer Viewer = TheProgram.Field<LibraryViewer>(Tab, "MyLibrary");
