@@ -164,8 +164,12 @@ namespace Drarevex.Common.Controls {
 			Arrange();
 		}
 
+		/// <summary>
+		/// A child added or removed fits the hosted control again, but not while it is rebuilt
+		/// with Rendering off: its size change after the rebuild arranges once.
+		/// </summary>
 		void Control_ChildrenChanged(object sender, System.Windows.Forms.ControlEventArgs e) {
-			if (MyControl is IScrollControl)
+			if (MyControl is IScrollControl && MyControl.Rendering)
 				Arrange();
 		}
 
