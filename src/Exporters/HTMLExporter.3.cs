@@ -99,10 +99,10 @@ namespace DalraNia.Exporters
                                 LoaderScript.Append("if(IE==-1&&!HasSVG){" + HED.E);
                             }
                             ILibraryItem LI = MyMovie.Library[IDID.Current.Key];
-                            // Bitmap or SVG details whose library item is neither a Button nor a
+                            // Button or SVG details whose library item is neither a bitmap nor a
                             // GIF load the Button_ file; entries in RepeatButtons are skipped
                             // entirely and are not counted.
-                            if ((IDID.Current.Value.ItemType == LibraryItemTypes.Bitmap || IDID.Current.Value.ItemType == LibraryItemTypes.SVG) && (LI.Type!=LibraryItemTypes.Button && LI.Type!=LibraryItemTypes.GIF))
+                            if ((IDID.Current.Value.ItemType == LibraryItemTypes.Button || IDID.Current.Value.ItemType == LibraryItemTypes.SVG) && (LI.Type!=LibraryItemTypes.Bitmap && LI.Type!=LibraryItemTypes.GIF))
                             {
                                 if (!RepeatButtons.ContainsKey(IDID.Current.Key))
                                 {
@@ -150,7 +150,7 @@ namespace DalraNia.Exporters
                     if (IDID.Current.Value.Preload)
                     {
                         ILibraryItem LI = MyMovie.Library[IDID.Current.Key];
-                        if ((IDID.Current.Value.ItemType == LibraryItemTypes.Bitmap || IDID.Current.Value.ItemType== LibraryItemTypes.SVG) && (LI.Type != LibraryItemTypes.Button && LI.Type != LibraryItemTypes.GIF) && !RepeatButtons.ContainsKey(IDID.Current.Key))
+                        if ((IDID.Current.Value.ItemType == LibraryItemTypes.Button || IDID.Current.Value.ItemType== LibraryItemTypes.SVG) && (LI.Type != LibraryItemTypes.Bitmap && LI.Type != LibraryItemTypes.GIF) && !RepeatButtons.ContainsKey(IDID.Current.Key))
                         {
                             if (IDID.Current.Value.HasMouseOver)
                             {

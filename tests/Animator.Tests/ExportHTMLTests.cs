@@ -84,6 +84,11 @@ namespace Animator.Tests {
 				Assert.Contains(File, Page);
 				Assert.True(System.IO.File.Exists(Path.Combine(Media, File)), File);
 			}
+			// Every picture the page's loader waits for is one the export wrote.
+			System.Text.RegularExpressions.MatchCollection Loads = System.Text.RegularExpressions.Regex.Matches(Page, @"\(MF\+\\""([^\\""]+)\\"",true");
+			Assert.NotEmpty(Loads);
+			foreach (System.Text.RegularExpressions.Match Load in Loads)
+				Assert.True(System.IO.File.Exists(Path.Combine(Media, Load.Groups[1].Value)), Load.Groups[1].Value);
 			// The text is written into the page as text, and the sprites move 50 right and 100
 			// down between the two key frames.
 			Assert.Contains(">Text</td>", Page);
