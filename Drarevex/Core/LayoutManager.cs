@@ -7,6 +7,7 @@
  */
 using System;
 using System.Collections.Generic;
+using Drarevex.Core.Languages;
 using Drarevex.Core.Utilities;
 
 namespace Drarevex.Core {
@@ -15,6 +16,20 @@ namespace Drarevex.Core {
 
 		public void AddInput(HCControl Input) {
 			MyInputs.Add(Input);
+		}
+
+		/// <summary>
+		/// Puts Input on Owner and in the column, named and explained by the text keys Name and Help,
+		/// with the range Min to Max and the value Value.
+		/// </summary>
+		public void AddInteger(System.Windows.Forms.Control Owner, PropertyInteger Input, string Name, string Help, int Min, int Max, int Value) {
+			Owner.Controls.Add(Input);
+			MyInputs.Add(Input);
+			Input.Name = new LangText(Name);
+			Input.Help = new LangText(Help);
+			Input.Min = Min;
+			Input.Max = Max;
+			Input.Value = Value;
 		}
 
 		/// <summary>

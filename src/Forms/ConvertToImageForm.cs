@@ -28,21 +28,9 @@ namespace DalraNia.Forms {
 			NewHeight = 100;
 			CenterParent();
 
-			Controls.Add(MyWidth);
-			LM.AddInput(MyWidth);
-			MyWidth.Name = new LangText("~Width");
-			MyWidth.Help = new LangText("~ConvertToImageHelp");
-			MyWidth.Min = 1;
-			MyWidth.Max = 10000;
-			MyWidth.Value = NewWidth;
+			LM.AddInteger(this, MyWidth, "~Width", "~ConvertToImageHelp", 1, 10000, NewWidth);
 
-			Controls.Add(MyHeight);
-			LM.AddInput(MyHeight);
-			MyHeight.Name = new LangText("~Height");
-			MyHeight.Help = new LangText("~ConvertToImageHelp");
-			MyHeight.Min = 1;
-			MyHeight.Max = 10000;
-			MyHeight.Value = NewHeight;
+			LM.AddInteger(this, MyHeight, "~Height", "~ConvertToImageHelp", 1, 10000, NewHeight);
 
 			AddDefaultDialogButton(DialogButtonTypes.Ok);
 			SetInnerSize(new HCSize(300, LM.GetFormHeight(300)));

@@ -27,13 +27,7 @@ namespace DalraNia.Forms {
 			NewQuality = 100;
 			CenterParent();
 
-			Controls.Add(MyQuality);
-			LM.AddInput(MyQuality);
-			MyQuality.Name = new LangText("~Quality");
-			MyQuality.Help = new LangText("~QualityHelp");
-			MyQuality.Min = 1;
-			MyQuality.Max = 100;
-			MyQuality.Value = NewQuality;
+			LM.AddInteger(this, MyQuality, "~Quality", "~QualityHelp", 1, 100, NewQuality);
 
 			AddDefaultDialogButton(DialogButtonTypes.Ok);
 			SetInnerSize(new HCSize(300, LM.GetFormHeight(300)));

@@ -46,13 +46,7 @@ namespace DalraNia.Forms {
 			MySnapToGrid.Value = MyMovie.SnapToGrid;
 			MySnapToGrid.OnChanged += Value => { MyMovie.SnapToGrid = MySnapToGrid.Value; Changed(); };
 
-			Controls.Add(MyGridSize);
-			LM.AddInput(MyGridSize);
-			MyGridSize.Name = new LangText("~GridSize");
-			MyGridSize.Help = new LangText("~GridSizeHelp");
-			MyGridSize.Min = 1;
-			MyGridSize.Max = 1000;
-			MyGridSize.Value = MyMovie.GridSize;
+			LM.AddInteger(this, MyGridSize, "~GridSize", "~GridSizeHelp", 1, 1000, MyMovie.GridSize);
 			MyGridSize.OnChanged += Value => { MyMovie.GridSize = MyGridSize.Value; Changed(); };
 
 			Controls.Add(MyGridColor);

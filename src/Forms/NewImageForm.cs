@@ -32,21 +32,9 @@ namespace DalraNia.Forms {
 			Text = Lang.Get("Image");
 			CenterParent();
 
-			Controls.Add(MyWidth);
-			LM.AddInput(MyWidth);
-			MyWidth.Name = new LangText("~Width");
-			MyWidth.Help = new LangText("~ImageHelp");
-			MyWidth.Min = 1;
-			MyWidth.Max = 10000;
-			MyWidth.Value = NewMovie.Width;
+			LM.AddInteger(this, MyWidth, "~Width", "~ImageHelp", 1, 10000, NewMovie.Width);
 
-			Controls.Add(MyHeight);
-			LM.AddInput(MyHeight);
-			MyHeight.Name = new LangText("~Height");
-			MyHeight.Help = new LangText("~ImageHelp");
-			MyHeight.Min = 1;
-			MyHeight.Max = 10000;
-			MyHeight.Value = NewMovie.Height;
+			LM.AddInteger(this, MyHeight, "~Height", "~ImageHelp", 1, 10000, NewMovie.Height);
 
 			Controls.Add(MyColor);
 			LM.AddInput(MyColor);

@@ -30,21 +30,9 @@ namespace DalraNia.Forms {
 			NewImageHeight = NewImage.Height;
 			CenterParent();
 
-			Controls.Add(MyWidth);
-			LM.AddInput(MyWidth);
-			MyWidth.Name = new LangText("~Width");
-			MyWidth.Help = new LangText("~ResizeImageHelp");
-			MyWidth.Min = 1;
-			MyWidth.Max = 10000;
-			MyWidth.Value = NewImage.Width;
+			LM.AddInteger(this, MyWidth, "~Width", "~ResizeImageHelp", 1, 10000, NewImage.Width);
 
-			Controls.Add(MyHeight);
-			LM.AddInput(MyHeight);
-			MyHeight.Name = new LangText("~Height");
-			MyHeight.Help = new LangText("~ResizeImageHelp");
-			MyHeight.Min = 1;
-			MyHeight.Max = 10000;
-			MyHeight.Value = NewImage.Height;
+			LM.AddInteger(this, MyHeight, "~Height", "~ResizeImageHelp", 1, 10000, NewImage.Height);
 
 			AddDefaultDialogButton(DialogButtonTypes.Ok);
 			SetInnerSize(new HCSize(300, LM.GetFormHeight(300)));
