@@ -584,6 +584,11 @@ namespace DalraNia {
 				// MyProperties_OnCustomEdit. Every other item is shown in the movie tab's property
 				// panel.
 				case SearchResultTypes.Item:
+					if (Results.Value is Movie) {
+						ShowMovieTab();
+						MyAnimatorTab.EditMovie();
+						break;
+					}
 					ILibraryItem Item = (ILibraryItem)Results.Value;
 					switch (Item.Type) {
 						case LibraryItemTypes.Drawing:

@@ -569,11 +569,11 @@ namespace Drarevex.Core {
 		}
 
 		/// <summary>
-		/// Asks the current page to search for the box's text; a search without matches colours
-		/// the box.
+		/// Asks the current page to search for the box's text (an empty box runs no search); a
+		/// search without matches colours the box.
 		/// </summary>
 		static void RunSearch(ToolStripTextBox Box) {
-			int Count = OnSearch(Box, Box.Text);
+			int Count = Box.Text.Length > 0 ? OnSearch(Box, Box.Text) : 0;
 			Box.BackColor = Count == 0 && Box.Text.Length > 0 ? Color.MistyRose : SystemColors.Window;
 		}
 

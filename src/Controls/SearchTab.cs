@@ -145,6 +145,7 @@ namespace DalraNia.Controls
                 }
             }
             while (Transfer);
+            Found = MyResults.Count;
 
             // The help entry is added after sorting, so it is always the final item. When nothing
             // matched it is the only item, which the viewer takes as the cue to show its not-found

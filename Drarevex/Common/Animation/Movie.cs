@@ -61,9 +61,13 @@ namespace Drarevex.Common.Animation {
 		public MovieCookies Cookies { get; set; }
 
 		/// <summary>
-		/// The time the movie was last moved to with MoveToTime.
+		/// The time the movie was last moved to with MoveToTime: the time the editor and the
+		/// timeline show (LocalChange.Get(this).Time).
 		/// </summary>
-		internal int ShownTime { get; set; }
+		internal int ShownTime {
+			get { return LocalChange.Get(this).Time; }
+			set { LocalChange.Get(this).Time = value; }
+		}
 
 		#endregion
 

@@ -123,9 +123,13 @@ namespace Drarevex.Common.Animation {
 		public bool Trace { get; set; }
 
 		/// <summary>
-		/// The time the timeline was last moved to with MoveToTime.
+		/// The time the timeline was last moved to with MoveToTime: the time the editor and the
+		/// timeline show (LocalChange.Get(this).Time).
 		/// </summary>
-		internal int ShownTime { get; set; }
+		internal int ShownTime {
+			get { return LocalChange.Get(this).Time; }
+			set { LocalChange.Get(this).Time = value; }
+		}
 
 		/// <summary>
 		/// Raised with the item and its name when an item is deleted from the library (the parent

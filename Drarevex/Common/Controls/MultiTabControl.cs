@@ -1,9 +1,10 @@
 /*
  * The base of a page shown in an HCTab. The host form talks to the current page through these
  * members (search, toolbar commands, shortcuts, library selection); the pages override the ones
- * they use, and the base versions do nothing (a search finds nothing, no shortcut is used). The
- * events pass requests from the page's editors up to the host form; SizeChanged reports every
- * change of the page's size, so a page's owner can lay out the inputs it put on it.
+ * they use, and the base versions do nothing (no shortcut is used; a search gives the count of
+ * the page the tab shows, the one a page handed its search to). The events pass requests from
+ * the page's editors up to the host form; SizeChanged reports every change of the page's size,
+ * so a page's owner can lay out the inputs it put on it.
  */
 using System;
 using Drarevex.Core;
@@ -62,10 +63,17 @@ namespace Drarevex.Common.Controls {
 		}
 
 		/// <summary>
-		/// Searches the page for Query; returns the number of matches.
+		/// The number of matches of the page's last search.
+		/// </summary>
+		public int Found { get; protected set; }
+
+		/// <summary>
+		/// Searches the page for Query; returns the number of matches. The base searches nothing
+		/// itself: it gives the Found of the page the tab shows now, which is the page that an
+		/// override handed the search to (HostForm.ShowTab), or this page.
 		/// </summary>
 		public virtual int Search(string Query) {
-			return 0;
+			return ((HCTab)Parent).CurrentControl.Found;
 		}
 
 		/// <summary>

@@ -55,7 +55,7 @@ namespace Drarevex.Common.Help {
 				if ((Lang.Get(Name) + " " + PageText(Page)).IndexOf(Query, StringComparison.OrdinalIgnoreCase) >= 0)
 					MyParagraphs.Add("{" + Name + "}");
 			}
-			int Found = MyParagraphs.Count;
+			Found = MyParagraphs.Count;
 			if (Found == 0)
 				MyParagraphs.Add(Lang.Get("SearchNotFound"));
 			Invalidate();
