@@ -134,8 +134,8 @@ namespace DalraNia.Exporters
                 MiddleIntro[1] = 0xF9;	// Graphic Control Extension
                 MiddleIntro[2] = 0x04;	// Blocksize
                 MiddleIntro[3] = 0x09;	// Packed Field
-                MiddleIntro[4] = 0x0A;	// Delaytime
-                MiddleIntro[5] = 0x03;	// Delaytime
+                MiddleIntro[4] = 0x08;	// Delaytime
+                MiddleIntro[5] = 0x00;	// Delaytime
                 MiddleIntro[6] = 0xFF;	// Transparent Index
                 MiddleIntro[7] = 0x00;	// Block Terminator
 

@@ -816,11 +816,11 @@ namespace DalraNia.Exporters
 								}
 								else if (MyLibraryItem.Type == LibraryItemTypes.Button || MyLibraryItem.Type == LibraryItemTypes.HTMLButton)
 								{
-									// Button and HTMLButton items are both handled as Button. An
-									// Advanced fill gets full color rules for the normal, over and
+									// Button and HTMLButton items are both handled as Button. A
+									// Color fill gets full color rules for the normal, over and
 									// press states, while any other fill gets only a cursor rule.
 									var MyButton = (Button)MyLibraryItem;
-									if (MyButton.FillType == ButtonFillTypes.Advanced)
+									if (MyButton.FillType == ButtonFillTypes.Color)
 									{
 										if (!StylesAdded.ContainsKey(MySprite.ItemName))
 										{
@@ -934,7 +934,7 @@ namespace DalraNia.Exporters
 													AddScriptToB(Buffer, MyButton.OverCSS.Value + "}", null, HED);
 												}
 											}
-											// A press rule is written for every new advanced
+											// A press rule is written for every new color
 											// button whenever no earlier press rule matched,
 											// because no option flag turns the press state off.
 											if (!PressStyleFound)
@@ -969,7 +969,7 @@ namespace DalraNia.Exporters
 									}
 									else
 									{
-										// Non-advanced buttons reuse an earlier button rule whose
+										// Other buttons reuse an earlier button rule whose
 										// stored item has the same Cursor. The loop runs to its
 										// end, but the flag stops any mapping after the first
 										// match.
@@ -993,7 +993,7 @@ namespace DalraNia.Exporters
 											{
 												ButtonStyles.Add(MySprite.ItemName + "Style", MyButton);
 												Buffer.Append("B+=\"." + GetVariableName(MySprite.ItemName + "Style") + "{");
-												// A non-advanced button's rule holds only the
+												// Any other button's rule holds only the
 												// cursor.
 												Buffer.Append("cursor:" + Library.GetCSSCursor(MyButton.Cursor, MyButton.CustomCursor) + ";");
 												Buffer.Append("}" + HED.ER + "\";" + HED.E);
@@ -1006,7 +1006,7 @@ namespace DalraNia.Exporters
 									// Hot spots get one rule with the cursor from
 									// Library.GetCSSCursor plus font-size:10000px and
 									// overflow:hidden. It is reused through Cursor equality, the
-									// same way as non-advanced buttons.
+									// same way as buttons not filled with color.
 									var MyHotSpot = (HotSpot)MyLibraryItem;
 									if (!StylesAdded.ContainsKey(MySprite.ItemName))
 									{

@@ -167,8 +167,8 @@ internal partial class HTMLExporter {
                                 // same base name, such as Play_OnClick for an item called Play.
                                 // Element handlers take no parameters, unlike the movie-level
                                 // mouse handlers.
-                                case LibraryItemTypes.Button_MovieClip:
-                                case LibraryItemTypes.Button_Simple:
+                                case LibraryItemTypes.Button:
+                                case LibraryItemTypes.ToggleButton:
                                     Button MyButton = (Button) MyLI;
                                     if (!string.IsNullOrEmpty(MyButton.OnClick)) {
                                         AddScript(MyMovie, MyButton.OnClick, ScriptsUsed, HED);

@@ -1,7 +1,8 @@
 /*
  * J2: a small movie made in the program (a text, a circle, a button and an image, each placed on
  * the stage and moved to a second key frame) is saved, and `Animator.exe ExportHTML <file>`
- * writes the page and its media into an ExportHTML folder beside the file, with no window.
+ * writes the page and its media into an ExportHTML folder beside the file, with no window. The
+ * button's click script and the colours of its Color fill reach the page.
  */
 using System.Diagnostics;
 using System.IO;
@@ -58,6 +59,7 @@ namespace Animator.Tests {
 					Sprites++;
 				}
 			Assert.Equal(4, Sprites);
+			((Button)MyMovie.Library["Button1"]).OnClick.Value = "document.title = 'ClickedGo';";
 
 			string Folder = Path.Combine(Path.GetTempPath(), "AnimatorExport" + System.Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Folder);
@@ -94,6 +96,12 @@ namespace Animator.Tests {
 			Assert.Contains(">Text</td>", Page);
 			Assert.Contains("+(Pos*50);NY=", Page);
 			Assert.Contains("+(Pos*100);", Page);
+			// The button's press calls a function that holds its click script, and its rules at rest
+			// and pressed carry the colours of its Color fill, with no other fill's look.
+			Assert.Contains("(){document.title = 'ClickedGo';}", Page);
+			Assert.Contains("{pointer-events:auto;background-color:#337AB7;", Page);
+			Assert.Contains("{pointer-events:auto;background-color:#204D74;", Page);
+			Assert.DoesNotContain("gradient", Page);
 		}
 	}
 }

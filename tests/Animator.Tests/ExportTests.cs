@@ -1,8 +1,9 @@
 /*
- * J16: the Export dialog writes an animated GIF that a reader takes frame by frame, refuses an
- * empty output folder and a reversed range with its own messages, and keeps the widget tab closed
- * in the free version; behind the licence check (set paid here, among the tests alone) it writes a
- * widget zip holding the page and its media. The loader's settings reach the exported page.
+ * J16: the Export dialog writes an animated GIF that a reader takes frame by frame, each frame a
+ * twelfth of a second long, refuses an empty output folder and a reversed range with its own
+ * messages, and keeps the widget tab closed in the free version; behind the licence check (set
+ * paid here, among the tests alone) it writes a widget zip holding the page and its media. The
+ * loader's settings reach the exported page.
  */
 using System;
 using System.Collections.Generic;
@@ -124,6 +125,8 @@ namespace Animator.Tests {
 			Assert.Equal(0x3B, Data[Data.Length - 1]);
 			using (Bitmap Gif = new Bitmap(new MemoryStream(Data))) {
 				Assert.Equal(20, Gif.GetFrameCount(FrameDimension.Time));
+				// A frame lasts a twelfth of a second, in the GIF's hundredths.
+				Assert.Equal(8, BitConverter.ToInt32(Gif.GetPropertyItem(0x5100).Value, 0));
 				// The box is at its first place at frame 0 and has left it by frame 9.
 				Gif.SelectActiveFrame(FrameDimension.Time, 0);
 				Assert.True(Gif.GetPixel(90, 100).R > 200 && Gif.GetPixel(90, 100).G < 80);

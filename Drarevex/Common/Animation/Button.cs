@@ -32,9 +32,9 @@ namespace Drarevex.Common.Animation {
 			BorderColor = new HCColor(46, 109, 164);
 			BorderOverColor = new HCColor(32, 77, 116);
 			BorderPressColor = new HCColor(18, 44, 66);
-			CSS = new CSS { Value = "background:linear-gradient(#4a90d9,#2d6ca8);border:1px solid #255a8c;border-radius:6px;color:#fff;" };
-			OverCSS = new CSS { Value = "background:linear-gradient(#5aa0e9,#3d7cb8);" };
-			PressCSS = new CSS { Value = "background:linear-gradient(#2d6ca8,#4a90d9);" };
+			CSS = new CSS();
+			OverCSS = new CSS();
+			PressCSS = new CSS();
 			UseMouseOver = true;
 			ExportWidth = 100;
 			ExportHeight = 100;
