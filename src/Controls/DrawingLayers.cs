@@ -365,6 +365,9 @@ namespace DalraNia.Controls
                     // The layer object is stored on the row so that selection handlers can pass it
                     // to OnStyle.
                     NI.Object = D;
+                    // The current layer's row is the selected one again.
+                    if (D.Chosen)
+                        NewChoice(D);
                     Add(NI);
                 }
             }

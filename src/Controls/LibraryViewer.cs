@@ -150,6 +150,10 @@ namespace DalraNia.Controls
                     // undo entry, next to NewName.
                     LocalChange.Get(MyLibrary.Movie).Undo.RenameFolder(MyLibrary, (string)Item.Text, NewName);
                     LocalChange.Saved = false;
+                    // The library panels and their Move to folder submenus name the folder, so
+                    // they are built again, this folder staying selected.
+                    NewChoice(Item.Object);
+                    GlobalChange.ChangeItem("Library");
                     // When Sort reports a change of order, the rows are rebuilt and the renamed
                     // object is selected again, because the old row is discarded.
                     if (MyLibrary.Sort())
@@ -232,7 +236,7 @@ namespace DalraNia.Controls
                 DialogResult Result = DialogResult.Yes;
                 if (CurrentNestItem.Count > 0)
                 {
-                    Result = MessageForm.Show(this, Lang.Get("LibraryDeleteWarning", CurrentId), Lang.Get("Delete"), "Delete");//Delete warning
+                    Result = MessageForm.Show(this, Lang.Get("LibraryDeleteWarning", CurrentId), Lang.Get("Delete"), "Delete", MessageBoxButtons.YesNo);//Delete warning
                 }
                 if (Result == DialogResult.Yes)
                 {
@@ -788,7 +792,7 @@ namespace DalraNia.Controls
                 // deleted at once; otherwise the warning shows and only Yes continues.
                 DialogResult Result;
                 if (OnInUse == null || OnInUse(CurrentItem))
-                    Result = MessageForm.Show(this, Lang.Get("LibraryDeleteWarning", CurrentId), Lang.Get("Delete"), "Delete");//Delete warning
+                    Result = MessageForm.Show(this, Lang.Get("LibraryDeleteWarning", CurrentId), Lang.Get("Delete"), "Delete", MessageBoxButtons.YesNo);//Delete warning
                 else Result = DialogResult.Yes;
                 if (Result == DialogResult.Yes)
                 {
@@ -1122,7 +1126,7 @@ namespace DalraNia.Controls
                 if (Item.Icon == "Folder")
                 {
                     if (Item.Count > 0)
-                        Result = MessageForm.Show(this, Lang.Get("LibraryDeleteWarning", Item.Id), Lang.Get("Delete"), "Delete");//Delete warning
+                        Result = MessageForm.Show(this, Lang.Get("LibraryDeleteWarning", Item.Id), Lang.Get("Delete"), "Delete", MessageBoxButtons.YesNo);//Delete warning
                     if (Result == DialogResult.Yes)
                     {
                         if (OnDelete != null)
@@ -1137,7 +1141,7 @@ namespace DalraNia.Controls
                 {
                     // Item delete follows OnMenuPress: OnInUse decides whether to ask.
                     if (OnInUse == null || OnInUse(Item.Object))
-                        Result = MessageForm.Show(this, Lang.Get("LibraryDeleteWarning", Item.Id), Lang.Get("Delete"), "Delete");//Delete warning
+                        Result = MessageForm.Show(this, Lang.Get("LibraryDeleteWarning", Item.Id), Lang.Get("Delete"), "Delete", MessageBoxButtons.YesNo);//Delete warning
                     else Result = DialogResult.Yes;
                     if (Result == DialogResult.Yes)
                     {

@@ -109,6 +109,7 @@ namespace DalraNia.Controls
 			// The content area is inset by 2 on each side and shrunk further by the shadow offset,
 			// so the arrow and label stay clear of the shadow.
 			HCRectangleD rect = new HCRectangleD(2, 2, Width - 4 - Art.ShadowOffset, Height - 4 - Art.ShadowOffset);
+			e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, Rect);
 			if (Enabled)
 			{
 				if (Pressed)
@@ -125,8 +126,8 @@ namespace DalraNia.Controls
 				}
 				else
 				{
-					// A disabled button gets no background at all; only the arrow and the label
-					// are drawn, using the disabled text brush.
+					// A disabled button gets the same background; its arrow and label are drawn
+					// with the disabled text brush.
 					e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, Rect);
 				}
 			}

@@ -215,6 +215,7 @@ namespace DalraNia.Controls
 			HCRectangle DateRect = new HCRectangle(2 + ImageWidth, Art.NestItemHeight + 2, Width - ImageWidth - 4, Art.NestItemHeight - 4);
 			HCRectangle DescRect = new HCRectangle(2 + ImageWidth, Art.NestItemHeight + Art.NestItemHeight + 2, Width - ImageWidth - 4, Height - Art.NestItemHeight - Art.NestItemHeight - 4);
 
+			e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, Bounds);
 			if (Enabled)
 			{
 				if (Pressed)

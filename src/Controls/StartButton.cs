@@ -136,7 +136,8 @@ namespace DalraNia.Controls
             HCRectangle All = new HCRectangle(0, 0, Width, Height);
             HCRectangle ButtonRect = new HCRectangle(2, 2, Art.NestItemHeight - 4, Art.NestItemHeight - 4);
             HCRectangle TextRect = new HCRectangle(2 + Art.NestItemHeight, (int)Math.Round(Art.NestItemHeight * 0.2), Width - Art.NestItemHeight - 4, Height - 4);
-            // A disabled button paints no background, only its icon and text.
+            // A disabled button (as behind a dialog) looks as an idle one.
+            e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, All);
             if (Enabled) {
                 if (Pressed) {
                     Art.DrawButton(e.Graphics, All, PushButtonState.Pushed);

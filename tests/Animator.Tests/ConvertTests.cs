@@ -1,6 +1,7 @@
 /*
  * A drawing of the library, as an SVG import or the drawing editor adds it, becomes through the
  * library's Convert to image an image of the drawing's own size, named as images are (issue 8).
+ * An SVG's circles, ellipses and lines come in as shapes of their own (issue 16).
  */
 using System;
 using System.IO;
@@ -38,6 +39,20 @@ namespace Animator.Tests {
 			HCImage Image = ((BitmapItem)Tab.Movie.Library["Image1"]).Bitmap;
 			Assert.Equal(60, Image.Width);
 			Assert.Equal(30, Image.Height);
+		}
+
+		[Fact]
+		public void SvgCircleEllipseAndLineBecomeShapes() {
+			string File = Path.Combine(Path.GetTempPath(), "Shapes" + Guid.NewGuid().ToString("N") + ".svg");
+			System.IO.File.WriteAllText(File, "<svg xmlns=\"http://www.w3.org/2000/svg\"><rect x=\"0\" y=\"0\" width=\"10\" height=\"10\"/>" +
+				"<circle cx=\"100\" cy=\"50\" r=\"30\"/><ellipse cx=\"200\" cy=\"50\" rx=\"40\" ry=\"20\"/><line x1=\"0\" y1=\"90\" x2=\"250\" y2=\"90\" stroke=\"#000000\"/></svg>");
+			DrawingData Data = new DrawingData(File, 100);
+			Assert.Equal(4, Data.Count);
+			Func<int, double[]> Box = Index => { HCRectangleD Bounds = Data[Index][0].GetBounds(); return new[] { Bounds.X, Bounds.Y, Bounds.Width, Bounds.Height }.Select(Value => Math.Round(Value, 3)).ToArray(); };
+			Assert.Equal(new[] { 70.0, 20, 60, 60 }, Box(1));
+			Assert.Equal(new[] { 160.0, 30, 80, 40 }, Box(2));
+			Assert.Equal(new[] { 0.0, 90, 250, 0 }, Box(3));
+			Assert.False(Data[3].IsClosed);
 		}
 	}
 }

@@ -126,8 +126,9 @@ namespace Drarevex.Common.VectorDrawing {
 		}
 
 		/// <summary>
-		/// Each path, polygon, polyline and rect of the SVG file as a layer of its fill and stroke;
-		/// curves become lines, merged where nearly in line as LightClean does at Quality.
+		/// Each path, polygon, polyline, rect, circle, ellipse and line of the SVG file as a layer of
+		/// its fill and stroke; curves become lines, merged where nearly in line as LightClean does at
+		/// Quality.
 		/// </summary>
 		public static void ReadSVG(DrawingData Data, string Filename, int Quality) {
 			XmlDocument Doc = new XmlDocument();
@@ -143,9 +144,21 @@ namespace Drarevex.Common.VectorDrawing {
 						double X = Number(Element.GetAttribute("x")), Y = Number(Element.GetAttribute("y"));
 						Outline = String.Format(Invariant, "M{0},{1}h{2}v{3}h{4}Z", X, Y, Number(Element.GetAttribute("width")), Number(Element.GetAttribute("height")), -Number(Element.GetAttribute("width")));
 						break;
+					case "circle":
+					case "ellipse":
+						// Thirty-two points around the centre.
+						string RX = Element.LocalName == "circle" ? "r" : "rx", RY = Element.LocalName == "circle" ? "r" : "ry";
+						Outline = "M";
+						for (int i = 0; i < 32; i++)
+							Outline += String.Format(Invariant, "{0},{1} ", Number(Element.GetAttribute("cx")) + Number(Element.GetAttribute(RX)) * Math.Cos(i * Math.PI / 16), Number(Element.GetAttribute("cy")) + Number(Element.GetAttribute(RY)) * Math.Sin(i * Math.PI / 16));
+						Outline += "Z";
+						break;
+					case "line":
+						Outline = String.Format(Invariant, "M{0},{1}L{2},{3}", Number(Element.GetAttribute("x1")), Number(Element.GetAttribute("y1")), Number(Element.GetAttribute("x2")), Number(Element.GetAttribute("y2")));
+						break;
 					default: continue;
 				}
-				string Fill = Style(Element, "fill"), Stroke = Style(Element, "stroke");
+				string Fill = Element.LocalName == "line" ? "none" : Style(Element, "fill"), Stroke = Style(Element, "stroke");
 				DrawingLayer Layer = new DrawingLayer();
 				Layer.Name = Data.FindName(Fill != "none");
 				Layer.IsClosed = Fill != "none";
