@@ -1347,6 +1347,10 @@ namespace DalraNia {
 					case "Start":
 						ShowStartTab();
 						break;
+					// The check of the entry shows or hides the rulers of the stage, timeline and drawing tabs.
+					case "ShowRulers":
+						RulerControl.Shown = ((HCToolbarButton)Value1).Checked;
+						break;
 					// On a timeline tab the timeline's own movie plays from the start, provided it
 					// has scenes. Otherwise the main movie plays only if it exists, has scenes and
 					// has a current scene.

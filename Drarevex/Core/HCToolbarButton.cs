@@ -52,7 +52,7 @@ namespace Drarevex.Core {
 		internal List<HCToolbarButton> Children = new List<HCToolbarButton>();
 		internal bool Shown = true;
 		internal bool Active = true;
-		internal bool Checked;
+		public bool Checked { get; internal set; }
 		internal bool Checkable;
 		internal bool Highlighted;
 		internal ToolStripMenuItem MenuItem;

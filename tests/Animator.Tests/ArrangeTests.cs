@@ -2,7 +2,8 @@
  * J6, J7: the Align entries line up, size and space the selected items with one undo step; the
  * grid dialog turns the grid on and a dragged item snaps to it; the transform dialog moves and
  * turns the selection to typed values; behind the licence check, the guide dialog adds a guide
- * that Clear guides takes away.
+ * that Clear guides takes away, and Show rulers shows the rulers, hidden at the start, from which a
+ * guide is dragged.
  */
 using System;
 using System.Linq;
@@ -14,6 +15,7 @@ using Timer = System.Windows.Forms.Timer;
 using DalraNia.Controls;
 using DalraNia.Forms;
 using Drarevex.Common.Animation;
+using Drarevex.Common.Controls;
 using Drarevex.Core;
 using Xunit;
 
@@ -197,6 +199,29 @@ namespace Animator.Tests {
 				Assert.Equal(new[] { "True 400", "False 300" }, Enumerable.Range(0, Current.GuideCount).Select(I => Current.GetGuide(I).Vertical + " " + Current.GetGuide(I).Value));
 				ToolBar.Run("ClearGuides");
 				Assert.Equal(0, Current.GuideCount);
+			} finally {
+				Keyboard.F24();
+			}
+		}
+
+		[Fact]
+		public void PaidShowRulersShowsTheRulersHiddenAtTheStart() {
+			AnimatorTab Tab;
+			NewMovie(out Tab);
+			RulerControl Rulers = TheProgram.Field<RulerControl>(Tab, "MyScrollMovie");
+			Func<int> PressedRuler = () => {
+				Rulers.OnMouseDown(new HCMouseEvent { X = 100, Y = 2, Button = new MouseButtons(MouseButtons.Left) });
+				return TheProgram.Field<int>(Rulers, "Pressed");
+			};
+			Assert.Equal(0, TheProgram.Field<ScrollControl>(Rulers, "MyScroll").Top);
+			Assert.Equal(0, PressedRuler());
+			typeof(Keyboard).GetProperty("F5").SetValue(null, true, null);
+			try {
+				ToolBar.Run("ShowRulers");
+				Assert.Equal(SystemInformation.HorizontalScrollBarHeight, TheProgram.Field<ScrollControl>(Rulers, "MyScroll").Top);
+				Assert.Equal(1, PressedRuler());
+				ToolBar.Run("ShowRulers");
+				Assert.Equal(0, TheProgram.Field<ScrollControl>(Rulers, "MyScroll").Top);
 			} finally {
 				Keyboard.F24();
 			}

@@ -1,15 +1,23 @@
 /*
  * J14 and J21: the toolbar search lists what a movie holds and a click on a result reaches it;
  * the help tab shows its pages, follows links and searches them; About names the free version;
- * a text changed in the language editor is the text that Lang gives.
+ * a text changed in the language editor is the text that Lang gives; Print and Print all, answered
+ * OK in the print dialog, print the shown page and every page to the printer stand-in (CUPS-PDF).
  */
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml;
+using Application = System.Windows.Forms.Application;
 using Control = System.Windows.Forms.Control;
 using Form = System.Windows.Forms.Form;
 using Label = System.Windows.Forms.Label;
 using TextBox = System.Windows.Forms.TextBox;
+using Timer = System.Windows.Forms.Timer;
 using DalraNia.Controls;
 using Drarevex.Common.Animation;
 using Drarevex.Common.Help;
@@ -75,6 +83,55 @@ namespace Animator.Tests {
 			Assert.Equal(1, Help.Search("canvas"));
 			Assert.Equal(new[] { "{HelpTutorial4Title}" }, TheProgram.Field<List<string>>(Help, "MyParagraphs"));
 			Assert.Equal(0, Help.Search("giraffe"));
+		}
+
+		/// <summary>
+		/// The output of a program run with Arguments.
+		/// </summary>
+		static string Run(string Program, string Arguments) {
+			Process Started = Process.Start(new ProcessStartInfo(Program, Arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+			string Output = Started.StandardOutput.ReadToEnd();
+			Started.WaitForExit();
+			return Output;
+		}
+
+		/// <summary>
+		/// Runs the entry Id with the print dialog answered OK; gives the words of each sheet of the
+		/// PDF that the default printer PDF (CUPS-PDF) writes to ~/PDF.
+		/// </summary>
+		static string[] Printed(string Id) {
+			string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+			string[] Before = Directory.Exists(Folder) ? Directory.GetFiles(Folder) : new string[0];
+			Timer Clock = new Timer { Interval = 100 };
+			Clock.Tick += (Sender, Args) => {
+				Form Dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(Item => Item.Visible && Item.Modal);
+				if (Dialog != null)
+					Dialog.AcceptButton.PerformClick();
+			};
+			Clock.Start();
+			ToolBar.Run(Id);
+			Clock.Dispose();
+			string Written = null;
+			for (DateTime Give = DateTime.Now.AddSeconds(60); Written == null || Run("lpstat", "-o").Length > 0; System.Threading.Thread.Sleep(500)) {
+				Assert.True(DateTime.Now < Give);
+				Written = Directory.Exists(Folder) ? Directory.GetFiles(Folder).Except(Before).FirstOrDefault() : null;
+			}
+			return Run("pdftotext", "\"" + Written + "\" -").TrimEnd('\f').Split('\f').Select(Sheet => Regex.Replace(Sheet, @"\s+", " ").Trim()).ToArray();
+		}
+
+		[Fact]
+		public void PrintPrintsTheShownPageAndPrintAllEveryPage() {
+			DalraNia.AnimatorForm Main = TheProgram.Form;
+			ToolBar.Run("Help");
+			HelpTab Help = TheProgram.Field<HelpTab>(Main, "MyHelpTab");
+			string Shown = TheProgram.Field<string>(Help, "MyTitle") + " " + string.Join(" ", TheProgram.Field<List<string>>(Help, "MyParagraphs"));
+			Assert.Equal(new[] { Regex.Replace(Shown, @"\{(\w+)\}", Link => Lang.Get(Link.Groups[1].Value)) }, Printed("Print"));
+
+			string[] Titles = TheProgram.Field<XmlDocument>(Help, "MyDocument").SelectNodes("/Help/Page").Cast<XmlElement>().Select(Page => Lang.Get(Page.GetAttribute("Name"))).ToArray();
+			string[] Sheets = Printed("PrintAll");
+			Assert.Equal(Titles.Length, Sheets.Length);
+			for (int i = 0; i < Titles.Length; i++)
+				Assert.StartsWith(Titles[i] + " ", Sheets[i]);
 		}
 
 		[Fact]

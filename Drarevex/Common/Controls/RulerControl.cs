@@ -6,6 +6,8 @@
  * position, the selected box and the last moved guide. Dragging from
  * a ruler into the editor drags a new guide (a GuideDrag): the top ruler gives a horizontal
  * guide, the left ruler a vertical one. OnUserChanged reports a scroll made by the user.
+ * The rulers show only while Shown is on (View > Show rulers); while they are hidden the editor
+ * fills the control and no guide is dragged from them.
  */
 using System;
 using Drarevex.Core;
@@ -37,11 +39,36 @@ namespace Drarevex.Common.Controls {
 		/// </summary>
 		int Pressed;
 		HCPoint PressPoint;
+		static bool MyShown;
+		static event VEmpty OnShownChanged;
 
 		public RulerControl() {
 			IsSolid = true;
+			OnShownChanged += RulerControl_OnShownChanged;
 			MyScroll.OnUserScroll += new VEmpty(MyScroll_OnUserScroll);
 			Controls.Add(MyScroll);
+		}
+
+		protected override void Dispose(bool Disposing) {
+			OnShownChanged -= RulerControl_OnShownChanged;
+			base.Dispose(Disposing);
+		}
+
+		/// <summary>
+		/// Whether the rulers of every RulerControl show; off at the start.
+		/// </summary>
+		public static bool Shown {
+			get { return MyShown; }
+			set {
+				MyShown = value;
+				if (OnShownChanged != null)
+					OnShownChanged();
+			}
+		}
+
+		void RulerControl_OnShownChanged() {
+			OnResize();
+			Invalidate();
 		}
 
 		/// <summary>
@@ -100,10 +127,10 @@ namespace Drarevex.Common.Controls {
 		}
 
 		/// <summary>
-		/// The thickness of the rulers.
+		/// The thickness of the rulers; 0 while they are hidden.
 		/// </summary>
 		int RulerSize {
-			get { return SystemInformation.HorizontalScrollBarHeight; }
+			get { return MyShown ? SystemInformation.HorizontalScrollBarHeight : 0; }
 		}
 
 		public void MoveGuide(Guide NewGuide) {
@@ -159,6 +186,8 @@ namespace Drarevex.Common.Controls {
 		public override void OnRender(HCEvent e) {
 			HCGraphics G = e.Graphics;
 			int Size = RulerSize;
+			if (Size == 0)
+				return;
 			G.FillFlatRectangle(ArtColors.CurrentGUI.GetBrush(200), new HCRectangle(0, 0, Width, Height));
 			// The origin in this control's coordinates: the editor sits in the scroll control's area,
 			// which starts at the scroll control's corner.
@@ -255,7 +284,7 @@ namespace Drarevex.Common.Controls {
 				GuideDrag NewGuide = new GuideDrag();
 				NewGuide.Vertical = Pressed == 2;
 				Pressed = 0;
-				DoDragDrop(NewGuide, DragDropEffects.Move, this);
+				DoDragDrop(NewGuide, DragDropEffects.Copy, this);
 			}
 		}
 

@@ -3,10 +3,12 @@
  * Links between pages are followed in the tab; a search link asks the main window to search.
  * The document is <Help> holding <Page Name="Key"> elements: the page's title is the text of its
  * name in the text table, and each <P> in it is a paragraph, where a word {Key} links to page Key.
- * The first page is shown when the tab opens.
+ * The first page is shown when the tab opens. Print prints the shown page and Print all every
+ * page, after the print dialog.
  */
 using System;
 using System.Collections.Generic;
+using System.Drawing.Printing;
 using System.Xml;
 using Drarevex.Core;
 using Drarevex.Core.Languages;
@@ -86,11 +88,70 @@ namespace Drarevex.Common.Help {
 		}
 
 		public override void OnToolBarSelect(object Value1, string NewId) {
+			if (NewId == "Print" || NewId == "PrintAll")
+				Print(NewId == "PrintAll");
 			if (NewId == "ZoomPlus")
 				MyZoom += 25;
 			if (NewId == "ZoomMinus" && MyZoom > 50)
 				MyZoom -= 25;
 			Invalidate();
+		}
+
+		/// <summary>
+		/// After the print dialog, prints the shown page, or every help page when All, as the tab
+		/// draws it at its first zoom. Each help page starts a sheet; a paragraph that does not fit
+		/// on the rest of a sheet goes on the next.
+		/// </summary>
+		void Print(bool All) {
+			List<string> Titles = new List<string>() { MyTitle };
+			List<List<string>> Pages = new List<List<string>>() { MyParagraphs };
+			if (All) {
+				Titles.Clear();
+				Pages.Clear();
+				foreach (XmlElement Page in MyDocument.DocumentElement.SelectNodes("Page")) {
+					Titles.Add(Lang.Get(Page.GetAttribute("Name")));
+					Pages.Add(new List<string>());
+					foreach (XmlNode Paragraph in Page.SelectNodes("P"))
+						Pages[Pages.Count - 1].Add(Paragraph.InnerText);
+				}
+			}
+			PrintDocument Document = new PrintDocument();
+			System.Windows.Forms.PrintDialog Dialog = new System.Windows.Forms.PrintDialog();
+			Dialog.Document = Document;
+			if (Dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+				return;
+			// The help page and paragraph to print next; paragraph -1 is the title.
+			int PageIndex = 0, ParagraphIndex = -1;
+			Document.PrintPage += (Sender, e) => {
+				// Mono draws printed text in points whatever the page unit, so the sheet is laid out
+				// in points; the margins are in hundredths of an inch.
+				e.Graphics.PageUnit = System.Drawing.GraphicsUnit.Point;
+				HCGraphics G = new HCGraphics(e.Graphics);
+				HCFont Font = Art.GetFont(16);
+				int Left = e.MarginBounds.Left * 72 / 100, Right = e.MarginBounds.Right * 72 / 100, Top = e.MarginBounds.Top * 72 / 100;
+				int X = Left, Y = Top;
+				if (ParagraphIndex == -1) {
+					HelpArt.DrawText(G, Titles[PageIndex], Art.GetFontBold(32), ArtColors.InputTextBrush, Left, Right, ref X, ref Y, false, new List<string>());
+					Y += 32;
+					ParagraphIndex = 0;
+				}
+				for (; ParagraphIndex < Pages[PageIndex].Count; ParagraphIndex++) {
+					int EndX = Left, EndY = Y + 16;
+					HelpArt.MeasureText(G, Pages[PageIndex][ParagraphIndex], Font, Left, Right, ref EndX, ref EndY);
+					if (EndY + 20 > e.MarginBounds.Bottom * 72 / 100 && Y > Top) {
+						e.HasMorePages = true;
+						return;
+					}
+					X = Left;
+					Y += 16;
+					HelpArt.DrawText(G, Pages[PageIndex][ParagraphIndex], Font, ArtColors.InputTextBrush, Left, Right, ref X, ref Y, false, new List<string>());
+					Y += 20;
+				}
+				PageIndex++;
+				ParagraphIndex = -1;
+				e.HasMorePages = PageIndex < Titles.Count;
+			};
+			Document.Print();
 		}
 
 		public override void OnRender(HCEvent e) {
