@@ -4,8 +4,9 @@
  * return the object they changed, so the caller can select it. The parent lists it knows are a
  * scene's layers, a layer's sprites, a sprite's key frames, a scene's frame scripts, a drawing's
  * layers and a drawing layer's shapes (frames and scripts keep time order whatever the index);
- * renames are of library items and folders and of drawing layers. Each undone or redone step is
- * announced through GlobalChange.ChangeValue so the views refresh.
+ * renames are of library items and folders and of drawing layers. A recorded step marks the movie
+ * changed (LocalChange.Saved). Each undone or redone step is announced through
+ * GlobalChange.ChangeValue so the views refresh.
  */
 using System;
 using System.Collections.Generic;
@@ -126,6 +127,7 @@ namespace Drarevex.Core {
 			NewStep.When = DateTime.Now;
 			Steps.Add(NewStep);
 			Position = Steps.Count;
+			LocalChange.Saved = false;
 		}
 
 		void RecordProperties(object Item, object[] Targets, string[] Properties) {
@@ -133,6 +135,7 @@ namespace Drarevex.Core {
 				Step Last = Steps[Position - 1];
 				if (Last.Properties != null && DateTime.Now - Last.When < MergeTime && SameObjects(Last.Targets, Targets) && String.Join("\n", Last.Properties) == String.Join("\n", Properties)) {
 					Last.When = DateTime.Now;
+					LocalChange.Saved = false;
 					return;
 				}
 			}

@@ -364,7 +364,7 @@ namespace DalraNia.Controls
 					case "Redo":
 
 						// Redo replays forward with the same handling as Undo for Movie,
-						// ITimelineFrame, Sprite and FrameScripts results.
+						// ITimelineFrame, Layer, Sprite and FrameScripts results.
 						Rendering = false;
 						object Data2 = LocalChange.Get(MyMovie.Movie).Undo.RunRedo();
 
@@ -395,6 +395,10 @@ namespace DalraNia.Controls
 								LocalChange.Get(MyMovie.Movie).SelectedFrame = null;
 							}
 
+						}
+						else if (Data2 is Layer)
+						{
+							LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((Layer)Data2);
 						}
 						else if (Data2 is Sprite)
 						{

@@ -996,7 +996,7 @@ namespace DalraNia.Forms
                             break;
                         }
                     // Runs one redo step and treats the object RunRedo returns with the same rules
-                    // as the undo case, with branches for a movie, frame, sprite or frame scripts.
+                    // as the undo case, with branches for a movie, frame, layer, sprite or frame scripts.
                     case "Redo":
                         {
                             this.Rendering = false;
@@ -1024,6 +1024,10 @@ namespace DalraNia.Forms
                                 {
                                     LocalChange.Get(MyMovie.Movie).SelectedFrame = null;
                                 }
+                            }
+                            else if (NewItem is Layer)
+                            {
+                                LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((Layer)NewItem);
                             }
                             else if (NewItem is Sprite)
                             {

@@ -1,7 +1,8 @@
 /*
  * J15: Play opens the player window, which plays a movie with a moving star over time and
  * pauses and resumes from its control bar; a movie's start script controls playback, and a
- * movie that does not loop stops at its last frame.
+ * movie that does not loop stops at its last frame. The editor stays on its scene when the
+ * player has gone on to another.
  */
 using System;
 using System.Linq;
@@ -129,6 +130,27 @@ namespace Animator.Tests {
 				Keyboard.F24();
 			}
 			Assert.InRange(First, 60, 65);
+		}
+
+		[Fact]
+		public void PlaySceneLeavesTheEditorOnItsScene() {
+			Movie Shown = NewMovingStar();
+			Shown.SceneList.Value.Add(new Scene { Name = "Scene 2", Parent = Shown });
+			Scene First = Shown.CurrentScene;
+			Scene Played = null;
+			// Play scene is a paid-version entry: the licence state is set to paid here, in the test alone.
+			typeof(Keyboard).GetProperty("F5").SetValue(null, true, null);
+			try {
+				PlayWhile("PlayScene", (Player, Bar) => {
+					Player.SetScene(1);
+					Played = Player.Movie.CurrentScene;
+					return true;
+				});
+			} finally {
+				Keyboard.F24();
+			}
+			Assert.Same(Shown[1], Played);
+			Assert.Same(First, Shown.CurrentScene);
 		}
 
 		[Fact]

@@ -1,12 +1,15 @@
 /*
- * J6: the stage draws the movie's sprites as their frames place them, turned ones included.
+ * J6: the stage draws the movie's sprites as their frames place them, turned ones included; after
+ * a sprite is deleted on the stage, Undo and Redo leave nothing deleted selected.
  */
 using System.Drawing;
+using DalraNia.Controls;
 using Drarevex.Common.Animation;
 using Drarevex.Core;
 using Xunit;
 
 namespace Animator.Tests {
+	[Collection("Program")]
 	public class StageTests {
 		[Fact]
 		public void TurnedTextIsDrawnWhereItsFramePutsIt() {
@@ -33,6 +36,26 @@ namespace Animator.Tests {
 				}
 				Assert.True(Inked > 20);
 			}
+		}
+
+		[Fact]
+		public void RedoOfADeleteLeavesNothingSelected() {
+			AnimatorTab Tab = TheProgram.Field<AnimatorTab>(TheProgram.Form, "MyAnimatorTab");
+			LocalChange.Saved = true;
+			ToolBar.Run("New");
+			Tab.OnToolBarSelect(null, "AddStar");
+			Layer Row = Tab.Movie.CurrentScene[0];
+			Sprite Star = new Sprite(Row) { ItemName = Tab.Movie.Library[0] };
+			Row.AddSprite(Star);
+			Star.AddFrame(new Frame(Star) { X = 100, Y = 100 });
+			LocalChange.Get(Tab.Movie).SelectedFrame = Star[0];
+			TheProgram.Field<MovieEditor>(Tab, "MyMovie").RunShortcut("Delete");
+			ToolBar.Run("Undo");
+			Assert.Same(Star[0], LocalChange.Get(Tab.Movie).SelectedFrame);
+
+			ToolBar.Run("Redo");
+			Assert.Equal(0, Row.Count);
+			Assert.Null(LocalChange.Get(Tab.Movie).SelectedFrame);
 		}
 	}
 }

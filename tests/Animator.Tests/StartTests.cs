@@ -27,6 +27,7 @@ namespace Animator.Tests {
 		[Fact]
 		public void StartButtonRunsItsCommand() {
 			TheProgram.Form.ToString();
+			Drarevex.Core.LocalChange.Saved = true;
 			StartTab Start = (StartTab)TheProgram.Tabs[TheProgram.Tabs.FindIndex("Start")].Control;
 			StartButton New = Start.Controls.OfType<StartButton>().First(B => B.Id == "New");
 			New.OnMouseDown(new Drarevex.Core.HCMouseEvent { X = 2, Y = 2 });

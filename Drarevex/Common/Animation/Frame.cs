@@ -23,7 +23,19 @@ namespace Drarevex.Common.Animation {
 		}
 
 		public Sprite Parent { get; set; }
-		public int Time { get; set; }
+		/// <summary>
+		/// A new time is announced (GlobalChange "Time"), so the rows that show the frame repaint.
+		/// </summary>
+		public int Time {
+			get { return MyTime; }
+			set {
+				if (MyTime != value) {
+					MyTime = value;
+					GlobalChange.ChangeValue(this, "Time");
+				}
+			}
+		}
+		int MyTime;
 		[Editable(Help = "~VisibleHelp")]
 		public bool Visible { get; set; }
 		[Editable(Help = "~TransitionHelp")]

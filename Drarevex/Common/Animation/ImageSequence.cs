@@ -50,8 +50,8 @@ namespace Drarevex.Common.Animation {
 		}
 
 		/// <summary>
-		/// The image reached at Time (twelfths of a second from the start of the scene), or the
-		/// first one when the sequence does not play by itself.
+		/// The image reached at Time (twelfths of a second from the start of the scene, or in the
+		/// player the sprite's own clock), or the first one when the sequence does not play by itself.
 		/// </summary>
 		internal override void Draw(HCGraphics Graphics, HCRectangle Bounds, Library Items, double Time, double Scale) {
 			if (ImageList == null || ImageList.Count == 0) {

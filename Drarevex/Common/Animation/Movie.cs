@@ -340,11 +340,11 @@ namespace Drarevex.Common.Animation {
 		/// Draws the current scene at Time into Bounds, every sprite (see SceneRenderer.Render).
 		/// </summary>
 		public void Render(HCGraphics Graphics, HCRectangle Bounds, double Time, Dictionary<Sprite, IControl> Controls, bool Grabbed, bool NoBackground, bool Editing, bool Smooth) {
-			SceneRenderer.Render(this, Graphics, Bounds, Time, Controls, Grabbed, NoBackground, Editing, Smooth, null);
+			SceneRenderer.Render(this, Graphics, Bounds, Time, Controls, Grabbed, NoBackground, Editing, Smooth, null, null);
 		}
 
 		public void Render(HCGraphics Graphics, HCRectangle Bounds, double Time, Dictionary<Sprite, IControl> Controls, bool Grabbed, bool NoBackground, bool Editing, bool Smooth, Sprite Only) {
-			SceneRenderer.Render(this, Graphics, Bounds, Time, Controls, Grabbed, NoBackground, Editing, Smooth, Only);
+			SceneRenderer.Render(this, Graphics, Bounds, Time, Controls, Grabbed, NoBackground, Editing, Smooth, Only, null);
 		}
 
 		#endregion

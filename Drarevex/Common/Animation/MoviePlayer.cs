@@ -4,6 +4,9 @@
  * Time counts timeline frames within the current scene, 12 a second times the movie's speed, as
  * the exporters count it; the end of a scene goes on to the next, and the end of the last loops
  * or stops as the movie's Loop says, the way the exported page does. AutoPlay off starts paused.
+ * As on the page, each shown sprite has its own clock from when it first shows, by which its
+ * image sequence or nested timeline plays, also in a one-frame movie. Playing moves the movie
+ * through its scenes; when the player stops, the movie is back on the scene it was given on.
  * The scripts are the page's JavaScript; the player runs their plain top-level calls of the play
  * controls (Play, Stop, Pause, Resume, GotoAndPlay, GotoAndStop, SetTime, SetFrame, PlayClip,
  * PlayLoop, PlayThenLoop, the Scene and GotoScene calls, SetCookie, Debug) with literal arguments,
@@ -38,6 +41,16 @@ namespace Drarevex.Common.Animation {
 		/// </summary>
 		bool InClip, InLoop;
 		double StartTime, EndTime;
+		/// <summary>
+		/// The own clock of each sprite shown: timeline frames since it first showed, at the
+		/// movie's speed.
+		/// </summary>
+		Dictionary<Sprite, double> Clocks = new Dictionary<Sprite, double>();
+		Movie MyMovie;
+		/// <summary>
+		/// The scene the movie was on when it was given; StopLoop puts it back.
+		/// </summary>
+		Scene GivenScene;
 
 		public MoviePlayer(MoviePlayerHolder Holder) {
 			this.Holder = Holder;
@@ -45,7 +58,13 @@ namespace Drarevex.Common.Animation {
 			Clock.Tick += Clock_Tick;
 		}
 
-		public Movie Movie { get; set; }
+		public Movie Movie {
+			get { return MyMovie; }
+			set {
+				MyMovie = value;
+				GivenScene = value.CurrentScene;
+			}
+		}
 		/// <summary>
 		/// Pauses the timer without changing IsPlaying, while another view covers the movie.
 		/// </summary>
@@ -89,6 +108,7 @@ namespace Drarevex.Common.Animation {
 			LastIntTime = -1;
 			Speed = Movie.Speed;
 			InClip = InLoop = false;
+			Clocks.Clear();
 			SetPlaying(Movie.AutoPlay);
 			RunScript(Movie.OnStart);
 			Watch.Restart();
@@ -108,6 +128,7 @@ namespace Drarevex.Common.Animation {
 			Clock.Stop();
 			Watch.Stop();
 			SetPlaying(false);
+			Movie.MoveToScene(GivenScene);
 		}
 
 		public void GotoAndPlay(double Time) {
@@ -157,7 +178,7 @@ namespace Drarevex.Common.Animation {
 		public override void OnRender(HCEvent e) {
 			e.Graphics.Clear(Movie == null ? new HCColor(0, 0, 0) : Movie.BackColor);
 			if (Movie != null && Movie.CurrentScene != null)
-				Movie.Render(e.Graphics, new HCRectangle(0, 0, Width, Height), Time, null, false, false, false, true);
+				SceneRenderer.Render(Movie, e.Graphics, new HCRectangle(0, 0, Width, Height), Time, null, false, false, false, true, null, Clocks);
 		}
 
 		public override void OnMouseDown(HCMouseEvent e) {
@@ -181,7 +202,8 @@ namespace Drarevex.Common.Animation {
 
 		/// <summary>
 		/// Moves on by Span frames times the speed while playing, passes scene ends, runs the
-		/// scripts of a newly reached frame and shows the result.
+		/// scripts of a newly reached frame, moves the clocks of the sprites shown on by Span
+		/// frames times the speed (playing or not, as the page does) and shows the result.
 		/// </summary>
 		void Tick(double Span) {
 			if (Playing)
@@ -202,6 +224,11 @@ namespace Drarevex.Common.Animation {
 					if (Current.Scripts[i].Time == IntTime)
 						RunScript(Current.Scripts[i].Script);
 			}
+			double Shown;
+			for (int i = 0; i < Movie.CurrentScene.LayerCount; i++)
+				for (int j = 0; j < Movie.CurrentScene[i].Count; j++)
+					if (Movie.CurrentScene[i][j].StateAt(Time) != null)
+						Clocks[Movie.CurrentScene[i][j]] = Clocks.TryGetValue(Movie.CurrentScene[i][j], out Shown) ? Shown + Span * Speed : 0;
 			Invalidate();
 			if (OnPositionChanged != null)
 				OnPositionChanged((int)Time, Movie.CurrentScene.LastTime);

@@ -32,9 +32,11 @@ namespace Drarevex.Common.Animation {
 		static ConditionalWeakTable<ISceneHolder, HCRectangle> Boards = new ConditionalWeakTable<ISceneHolder, HCRectangle>();
 
 		/// <summary>
-		/// Draws the current scene of Holder at Time into Bounds (see ISceneHolder.Render).
+		/// Draws the current scene of Holder at Time into Bounds (see ISceneHolder.Render). The
+		/// player gives Clocks, each shown sprite's own clock, at which its image sequence or nested
+		/// timeline is drawn; else they are drawn at Time.
 		/// </summary>
-		internal static void Render(ISceneHolder Holder, HCGraphics Graphics, HCRectangle Bounds, double Time, Dictionary<Sprite, IControl> Controls, bool Grabbed, bool NoBackground, bool Editing, bool Smooth, Sprite Only) {
+		internal static void Render(ISceneHolder Holder, HCGraphics Graphics, HCRectangle Bounds, double Time, Dictionary<Sprite, IControl> Controls, bool Grabbed, bool NoBackground, bool Editing, bool Smooth, Sprite Only, Dictionary<Sprite, double> Clocks) {
 			Graphics Raw = Graphics.Graphics;
 			if (Editing) {
 				Boards.Remove(Holder);
@@ -60,7 +62,7 @@ namespace Drarevex.Common.Animation {
 					Sprite Item = Row[j];
 					if ((Only != null && Item != Only) || (Editing && Item.Hidden) || (Controls != null && Controls.ContainsKey(Item)))
 						continue;
-					DrawSprite(Holder, Graphics, Bounds, Item, Time, Editing);
+					DrawSprite(Holder, Graphics, Bounds, Item, Time, Clocks != null && Clocks.ContainsKey(Item) ? Clocks[Item] : Time, Editing);
 				}
 			}
 			if (Editing) {
@@ -135,8 +137,8 @@ namespace Drarevex.Common.Animation {
 
 		/// <summary>
 		/// The frame of its own timeline that a nested timeline shows when its sprite's holder is at
-		/// Time: it plays from the start at its speed when it plays by itself, and loops or stops at
-		/// its end.
+		/// Time (in the player, the sprite's own clock): it plays from the start at its speed when it
+		/// plays by itself, and loops or stops at its end.
 		/// </summary>
 		internal static double TimelineTime(Timeline Item, double Time) {
 			TimelineData Data = Item.TimelineData;
@@ -347,11 +349,11 @@ namespace Drarevex.Common.Animation {
 		}
 
 		/// <summary>
-		/// Draws the sprite's item in its state at Time, unless it is not shown then. An item that
-		/// is not fully opaque is drawn on a layer of its own that is then blended in. Sounds are
-		/// drawn in the editor only.
+		/// Draws the sprite's item in its state at Time, unless it is not shown then; the item itself
+		/// plays at ItemTime. An item that is not fully opaque is drawn on a layer of its own that is
+		/// then blended in. Sounds are drawn in the editor only.
 		/// </summary>
-		static void DrawSprite(ISceneHolder Holder, HCGraphics Graphics, HCRectangle Bounds, Sprite Owner, double Time, bool Editing) {
+		static void DrawSprite(ISceneHolder Holder, HCGraphics Graphics, HCRectangle Bounds, Sprite Owner, double Time, double ItemTime, bool Editing) {
 			LibraryItem Item = Holder.Library[Owner.ItemName] as LibraryItem;
 			Frame State = Owner.StateAt(Time);
 			if (Item == null || State == null || State.Opacity <= 0 || (!Editing && Holder.Library.IsSound(Owner.ItemName)))
@@ -374,7 +376,7 @@ namespace Drarevex.Common.Animation {
 			}
 			if (State.Opacity >= 100) {
 				Raw.TranslateTransform(-Width / 2f, -Height / 2f);
-				DrawItem(Holder, Graphics, Bounds, Item, new HCRectangle(0, 0, Width, Height), Time);
+				DrawItem(Holder, Graphics, Bounds, Item, new HCRectangle(0, 0, Width, Height), ItemTime);
 			} else {
 				int Margin = Math.Max(16, Math.Max(Width, Height) / 4);
 				using (Bitmap Layer = new Bitmap(Width + 2 * Margin, Height + 2 * Margin, PixelFormat.Format32bppPArgb)) {
@@ -384,7 +386,7 @@ namespace Drarevex.Common.Animation {
 					LayerGraphics.Graphics.PixelOffsetMode = Raw.PixelOffsetMode;
 					LayerGraphics.Graphics.TextRenderingHint = Raw.TextRenderingHint;
 					LayerGraphics.Graphics.TranslateTransform(Margin, Margin);
-					DrawItem(Holder, LayerGraphics, Bounds, Item, new HCRectangle(0, 0, Width, Height), Time);
+					DrawItem(Holder, LayerGraphics, Bounds, Item, new HCRectangle(0, 0, Width, Height), ItemTime);
 					LayerGraphics.Dispose();
 					using (ImageAttributes Fade = new ImageAttributes()) {
 						Fade.SetColorMatrix(new ColorMatrix { Matrix33 = (float)(State.Opacity / 100) });

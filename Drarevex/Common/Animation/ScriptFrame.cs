@@ -4,11 +4,24 @@
  * hidden or locked, its place and size read as 0 and setting them does nothing.
  */
 using Drarevex.Common.CustomValues;
+using Drarevex.Core;
 
 namespace Drarevex.Common.Animation {
 
 	public class ScriptFrame : ITimelineFrame {
-		public int Time { get; set; }
+		/// <summary>
+		/// A new time is announced (GlobalChange "Time"), so the script row repaints.
+		/// </summary>
+		public int Time {
+			get { return MyTime; }
+			set {
+				if (MyTime != value) {
+					MyTime = value;
+					GlobalChange.ChangeValue(this, "Time");
+				}
+			}
+		}
+		int MyTime;
 		[Editable(Help = "~FrameScriptHelp")]
 		public Script Script { get; set; }
 		public Scene ParentScene { get; set; }
