@@ -29,7 +29,6 @@ namespace Drarevex.Common.Animation {
 		GIFButton,
 		GIFplayer,
 		HTML,
-		HTMLButton,
 		HTMLCode,
 		Hidden,
 		HotSpot,
@@ -114,8 +113,8 @@ namespace Drarevex.Common.Animation {
 		YouTube,
 		YouTubeItem,
 		// The exporter's pieces name some kinds twice; these names are the same kinds as the
-		// items report them (a bitmap is Image, a checkbox InputCheckbox, a nested timeline Timeline;
-		// the page's two picture kinds are the bitmap and the GIF).
+		// items report them (a bitmap is Image, a checkbox InputCheckbox, a nested timeline Timeline,
+		// the styled HTML button a ToggleButton; the page's two picture kinds are the bitmap and the GIF).
 		Bitmap = Image,
 		BitmapItem = Image,
 		NonColorImage = Image,
@@ -127,6 +126,7 @@ namespace Drarevex.Common.Animation {
 		InputRadioButton = InputRadio,
 		OptionButton = InputRadio,
 		Toggle = ToggleButton,
+		HTMLButton = ToggleButton,
 		Movie = Timeline
 	}
 }
