@@ -69,8 +69,8 @@ namespace Drarevex.Common.Help {
 		/// </summary>
 		static string PageText(XmlElement Page) {
 			List<string> Words = new List<string>();
-			foreach (XmlNode Paragraph in Page.SelectNodes("P"))
-				foreach (string Word in Paragraph.InnerText.Split(' '))
+			foreach (string Paragraph in Paragraphs(Page))
+				foreach (string Word in Paragraph.Split(' '))
 					Words.Add(Word.StartsWith("{") && Word.EndsWith("}") ? Lang.Get(Word.Trim('{', '}')) : Word);
 			return String.Join(" ", Words);
 		}
@@ -81,10 +81,18 @@ namespace Drarevex.Common.Help {
 		public void ShowPage(String Name) {
 			XmlElement Page = (XmlElement)MyDocument.DocumentElement.SelectSingleNode("Page[@Name='" + Name + "']");
 			MyTitle = Lang.Get(Name);
-			MyParagraphs.Clear();
-			foreach (XmlNode Paragraph in Page.SelectNodes("P"))
-				MyParagraphs.Add(Paragraph.InnerText);
+			MyParagraphs = Paragraphs(Page);
 			Invalidate();
+		}
+
+		/// <summary>
+		/// The texts of a page's paragraphs.
+		/// </summary>
+		static List<string> Paragraphs(XmlElement Page) {
+			List<string> Result = new List<string>();
+			foreach (XmlNode Paragraph in Page.SelectNodes("P"))
+				Result.Add(Paragraph.InnerText);
+			return Result;
 		}
 
 		public override void OnToolBarSelect(object Value1, string NewId) {
@@ -110,9 +118,7 @@ namespace Drarevex.Common.Help {
 				Pages.Clear();
 				foreach (XmlElement Page in MyDocument.DocumentElement.SelectNodes("Page")) {
 					Titles.Add(Lang.Get(Page.GetAttribute("Name")));
-					Pages.Add(new List<string>());
-					foreach (XmlNode Paragraph in Page.SelectNodes("P"))
-						Pages[Pages.Count - 1].Add(Paragraph.InnerText);
+					Pages.Add(Paragraphs(Page));
 				}
 			}
 			PrintDocument Document = new PrintDocument();
