@@ -531,6 +531,11 @@ namespace DalraNia.Controls {
 		/// container (reported through SizeChanged) and reports a new time part width.
 		/// </summary>
 		protected override void OnResize() {
+			// A late size from the window system can leave the panel narrower than its container.
+			Control Holder = ((Control)this).Parent;
+			if (Holder != null && Width != Holder.Width) {
+				Width = Holder.Width;
+			}
 			int RowHeight = Art.TimelineItemHeight;
 			int Y = 0;
 			MyShownRows.Clear();
@@ -556,7 +561,6 @@ namespace DalraNia.Controls {
 					}
 				}
 			}
-			Control Holder = ((Control)this).Parent;
 			if (Holder != null) {
 				Y = Math.Max(Y, Holder.Height);
 			}

@@ -206,8 +206,7 @@ namespace DalraNia.Exporters {
                 B.Append("B+=\"}}}}" + HED.ER + "\";" + HED.E);
             }
             // Zoom factors are multiplied by these to give percentages, so ZoomX 1.5 becomes 150.
-            // MultiY is reset for every sprite below and is 0 for shapes, so a shape's height
-            // argument is always 0.
+            // MultiY is reset for every sprite below and is 0 for items of the Shape kind.
             int MultiX = 100;
             int MultiY = 100;
             // One case per scene index; only the case for the current Scene runs, so each tick

@@ -82,7 +82,7 @@ namespace Animator.Tests {
 			string Media = Path.Combine(Folder, "ExportHTML", "Small_Media");
 			Assert.Contains("<title>Small</title>", Page);
 			Assert.Contains("var MF=\"Small_Media/\"", Page);
-			foreach (string File in new[] { "Image1.png", "Button_Button1.png", "Shape_Circle1.png" }) {
+			foreach (string File in new[] { "Image1.png", "Button_Button1.png", "Vector_Circle1.png" }) {
 				Assert.Contains(File, Page);
 				Assert.True(System.IO.File.Exists(Path.Combine(Media, File)), File);
 			}
@@ -96,6 +96,8 @@ namespace Animator.Tests {
 			Assert.Contains(">Text</td>", Page);
 			Assert.Contains("+(Pos*50);NY=", Page);
 			Assert.Contains("+(Pos*100);", Page);
+			// The circle, the third sprite, is shown at its stage size, 100 by 100.
+			Assert.Contains(",C0L0S2,NX,NY,100,100,", Page);
 			// The button's press calls a function that holds its click script, and its rules at rest
 			// and pressed carry the colours of its Color fill, with no other fill's look.
 			Assert.Contains("(){document.title = 'ClickedGo';}", Page);

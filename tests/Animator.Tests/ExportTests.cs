@@ -195,8 +195,8 @@ namespace Animator.Tests {
 			new FastZip().ExtractZip(Path.Combine(Folder, "Untitled.zip"), Path.Combine(Folder, "Out"), null);
 			string Page = File.ReadAllText(Path.Combine(Folder, "Out", "index.html"));
 			Assert.Contains("var MF=\"img/\"", Page);
-			Assert.Contains("Shape_Box1.png", Page);
-			Assert.True(File.Exists(Path.Combine(Folder, "Out", "img", "Shape_Box1.png")));
+			Assert.Contains("Vector_Box1.png", Page);
+			Assert.True(File.Exists(Path.Combine(Folder, "Out", "img", "Vector_Box1.png")));
 			Assert.Contains("com.example.show", File.ReadAllText(Path.Combine(Folder, "Out", "config.xml")));
 		}
 

@@ -54,7 +54,7 @@ namespace Drarevex.Common.Animation {
 		}
 
 		public override LibraryItemTypes Type {
-			get { return LibraryItemTypes.Shape; }
+			get { return LibraryItemTypes.Vector; }
 		}
 
 		public override bool AllowConvertToImage {

@@ -81,10 +81,10 @@ namespace Drarevex.Common.Utilities {
 		}
 
 		/// <summary>
-		/// The drawing as a picture of Size, its images taken from Library.
+		/// The drawing as a picture of Size and room around it for its widest stroke, its images taken from Library.
 		/// </summary>
 		public static HCImage Drawing(Library Library, Drawing Item, HCSize Size) {
-			return Paint(Item, Library, Size.Width, Size.Height);
+			return Paint(Item, Library, Size.Width, Size.Height, (new Shapes { DrawingData = Item.DrawingData }.GetMaxBorderWidth() + 1) / 2);
 		}
 
 		public static HCImage ShapeImage(Shape Item, int Width, int Height) {
@@ -127,11 +127,14 @@ namespace Drarevex.Common.Utilities {
 			return Paint(Item, Document.Library, Math.Max(1, (int)Math.Ceiling(100 * MaxZoomX)), Math.Max(1, (int)Math.Ceiling(100 * MaxZoomY)));
 		}
 
-		static HCImage Paint(LibraryItem Item, Library Items, int Width, int Height) {
-			HCImage Image = new HCImage(Width, Height);
+		/// <summary>
+		/// The item drawn over Width by Height with Pad pixels free around it for its strokes.
+		/// </summary>
+		static HCImage Paint(LibraryItem Item, Library Items, int Width, int Height, int Pad = 0) {
+			HCImage Image = new HCImage(Width + 2 * Pad, Height + 2 * Pad);
 			HCGraphics Graphics = HCGraphics.FromImage(Image);
 			Graphics.VerySmooth();
-			Item.Draw(Graphics, new HCRectangle(0, 0, Width, Height), Items, 0, 1);
+			Item.Draw(Graphics, new HCRectangle(Pad, Pad, Width, Height), Items, 0, 1);
 			Graphics.Dispose();
 			return Image;
 		}
