@@ -109,7 +109,6 @@ namespace DalraNia.Controls
 			// The content area is inset by 2 on each side and shrunk further by the shadow offset,
 			// so the arrow and label stay clear of the shadow.
 			HCRectangleD rect = new HCRectangleD(2, 2, Width - 4 - Art.ShadowOffset, Height - 4 - Art.ShadowOffset);
-			e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, Rect);
 			if (Enabled)
 			{
 				if (Pressed)
@@ -126,10 +125,14 @@ namespace DalraNia.Controls
 				}
 				else
 				{
-					// A disabled button gets the same background; its arrow and label are drawn
-					// with the disabled text brush.
 					e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, Rect);
 				}
+			}
+			else
+			{
+				// A disabled button (as behind a dialog) gets the idle background; its arrow and
+				// label are drawn with the disabled text brush.
+				e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, Rect);
 			}
 			// The lower quarter of the content area holds the label and the upper three quarters
 			// hold the arrow. For a content height of 40 at top 2, the label starts at 32 with

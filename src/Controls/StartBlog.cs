@@ -215,7 +215,6 @@ namespace DalraNia.Controls
 			HCRectangle DateRect = new HCRectangle(2 + ImageWidth, Art.NestItemHeight + 2, Width - ImageWidth - 4, Art.NestItemHeight - 4);
 			HCRectangle DescRect = new HCRectangle(2 + ImageWidth, Art.NestItemHeight + Art.NestItemHeight + 2, Width - ImageWidth - 4, Height - Art.NestItemHeight - Art.NestItemHeight - 4);
 
-			e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, Bounds);
 			if (Enabled)
 			{
 				if (Pressed)
@@ -227,6 +226,9 @@ namespace DalraNia.Controls
 				else
 					e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, Bounds);
 			}
+			else
+				// A disabled card (as behind a dialog) looks as an idle one.
+				e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, Bounds);
 			// The measured height of the wrapped title places the date half a text line below it,
 			// and the description takes the rest of the card height.
 			HCSizeD Old = e.Graphics.MeasureString(Title.ToString(), Art.GetFontBold(Art.TextHeight), TitleRect.Width, Art.SFormat);

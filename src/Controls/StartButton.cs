@@ -136,8 +136,6 @@ namespace DalraNia.Controls
             HCRectangle All = new HCRectangle(0, 0, Width, Height);
             HCRectangle ButtonRect = new HCRectangle(2, 2, Art.NestItemHeight - 4, Art.NestItemHeight - 4);
             HCRectangle TextRect = new HCRectangle(2 + Art.NestItemHeight, (int)Math.Round(Art.NestItemHeight * 0.2), Width - Art.NestItemHeight - 4, Height - 4);
-            // A disabled button (as behind a dialog) looks as an idle one.
-            e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, All);
             if (Enabled) {
                 if (Pressed) {
                     Art.DrawButton(e.Graphics, All, PushButtonState.Pushed);
@@ -148,6 +146,9 @@ namespace DalraNia.Controls
                 } else {
                     e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, All);
                 }
+            } else {
+                // A disabled button (as behind a dialog) looks as an idle one.
+                e.Graphics.FillFlatRectangle(ArtColors.WindowBrush, All);
             }
             bool RTL = DrarevexSettings.LanguageRTL;
             HAligns Aligns = HAligns.Left;

@@ -226,9 +226,11 @@ namespace Drarevex.Common.Animation {
 			}
 			double Shown;
 			for (int i = 0; i < Movie.CurrentScene.LayerCount; i++)
-				for (int j = 0; j < Movie.CurrentScene[i].Count; j++)
-					if (Movie.CurrentScene[i][j].StateAt(Time) != null)
-						Clocks[Movie.CurrentScene[i][j]] = Clocks.TryGetValue(Movie.CurrentScene[i][j], out Shown) ? Shown + Span * Speed : 0;
+				for (int j = 0; j < Movie.CurrentScene[i].Count; j++) {
+					Sprite Item = Movie.CurrentScene[i][j];
+					if (Item.StateAt(Time) != null)
+						Clocks[Item] = Clocks.TryGetValue(Item, out Shown) ? Shown + Span * Speed : 0;
+				}
 			Invalidate();
 			if (OnPositionChanged != null)
 				OnPositionChanged((int)Time, Movie.CurrentScene.LastTime);
