@@ -577,6 +577,8 @@ namespace DalraNia {
 					if (Holder.ChangeName == ISceneNames.Movie) {
 						ShowMovieTab();
 						MyAnimatorTab.SetScene(((ScriptFrame)Results.Value).ParentScene.Name, Results.Time);
+					} else {
+						ShowTimelineTab(((TimelineData)Holder).ParentTimeline);
 					}
 					LocalChange.Get(Holder).SelectedFrame = (ScriptFrame)Results.Value;
 					break;
@@ -981,7 +983,7 @@ namespace DalraNia {
 					}
 				}
 			} else if (ParseType == TextBoxParseTypes.Normal) {
-				int Index = MyTabs.FindTitle(new LangText(NewOwnerName), "Text");
+				int Index = MyTabs.FindTitle(new LangText(NewOwnerName), "TXT");
 				if (Index == -1) {
 					var TS = new Common.Forms.TXTTab();
 					TS.SetEvent(NewOwner, NewOwnerName, NewEvent);
@@ -1652,8 +1654,8 @@ namespace DalraNia {
 		/// <summary>
 		/// Returns true when the caller may go on. That is the case when there is no movie page,
 		/// when nothing is unsaved, when the user answers No, or when the user answers Yes and Save
-		/// returns true. Cancel returns false. Save(false) returns false only when it falls back to
-		/// SaveAs and that dialog is cancelled or throws.
+		/// returns true. Cancel returns false. Save(false) returns false when writing fails, or when
+		/// it falls back to SaveAs and that dialog is cancelled or throws.
 		/// </summary>
 		bool CheckSaved() {
 			if (!HasAnimator)
@@ -2003,10 +2005,10 @@ namespace DalraNia {
 					SoftwareSettings.Save();
 					UpdateTitle();
 					MyAnimatorTab.Focus();
-					Save(false);
+					bool Saved = Save(false);
 					ToolBar.UpdateRecent();
 					AddInvalidate();
-					return true;
+					return Saved;
 				} else {
 					return false;
 				}
@@ -2091,8 +2093,8 @@ namespace DalraNia {
 					}
 				} catch (Exception E) {
 					// Each cleanup step has its own try, so a failed file delete does not stop the
-					// folder delete. The error is tracked and shown, and the method still returns
-					// true.
+					// folder delete. The error is tracked and shown, and the method returns
+					// false.
 					try {
 						if (TempFilename != null && System.IO.File.Exists(TempFilename))
 							System.IO.File.Delete(TempFilename);
@@ -2105,6 +2107,7 @@ namespace DalraNia {
 					}
 					Tools.TrackError("Save " + E.ToString());
 					MessageForm.Show(this, Lang.Get("ErrorSave") + "\r\n\r\n" + E.Message, Lang.Get("Save"), "Save", MessageBoxButtons.OK);
+					return false;
 				}
 				UpdateTitle();
 				Tools.WriteLine("Save");

@@ -87,6 +87,23 @@ namespace Animator.Tests {
 		}
 
 		[Fact]
+		public void FailedSaveAtThePromptKeepsTheMovie() {
+			AnimatorTab Tab = TheProgram.Field<AnimatorTab>(TheProgram.Form, "MyAnimatorTab");
+			LocalChange.Saved = true;
+			ToolBar.Run("New");
+			Tab.OnToolBarSelect(null, "AddText");
+			Tab.Movie.Filename = Path.Combine(Path.GetTempPath(), "Missing" + Guid.NewGuid().ToString("N"), "Movie.hani");
+			LocalChange.Saved = false;
+
+			// The user answers Yes to saving; the save fails and its error is acknowledged.
+			string[] Dialogs = Answering(() => ToolBar.Run("New"), Dialog => Press(Dialog, AllControls(Dialog).OfType<Button>().Any(Item => Item.DialogResult == DialogResult.Yes) ? DialogResult.Yes : DialogResult.OK));
+
+			Assert.Equal(2, Dialogs.Length);
+			Assert.Equal(1, Tab.Movie.Library.Count);
+			Assert.False(LocalChange.Saved);
+		}
+
+		[Fact]
 		public void OpenedMovieShowsItsItemsInTheLibraryPanel() {
 			AnimatorTab Tab = TheProgram.Field<AnimatorTab>(TheProgram.Form, "MyAnimatorTab");
 			LocalChange.Saved = true;
