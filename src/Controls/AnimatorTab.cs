@@ -943,6 +943,7 @@ namespace DalraNia.Controls
 			{
 				// Errors are logged with the command id and not rethrown.
 				Tools.TrackError("MainMenu " + E.ToString() + "," + NewId);
+				Rendering = true;
 			}
 		}
 		/// <summary>
@@ -976,22 +977,24 @@ namespace DalraNia.Controls
 			}
 
 			// Ctrl+V is consumed only when the clipboard holds an image; otherwise it falls
-			// through to return false. The image becomes a library bitmap item, and true is
-			// returned even if adding it throws, since the catch is empty.
+			// through to return false. The image becomes a library bitmap item; when adding it
+			// throws, the error is shown and true is still returned.
 			if (keyData == ShortcutKey.ControlV)
 			{
 
 				
 					if (HCClipboard.ContainsImage())
 					{
+						HCImage NewBitmap = null;
 						try
 						{
 
-							HCImage NewBitmap = HCClipboard.GetImage();
+							NewBitmap = HCClipboard.GetImage();
 							BitmapItem NewItem = MyMovie.Movie.Library.AddImage(NewBitmap, null);
 							// The clipboard bitmap is disposed as soon as AddImage returns, so
 							// AddImage has to be done with it by then.
 							NewBitmap.Dispose();
+							NewBitmap = null;
 							GlobalChange.ChangeItem("Library");
 
 				
@@ -1001,8 +1004,13 @@ namespace DalraNia.Controls
 							return true;
 
 						}
-						catch
+						catch (Exception E)
 						{
+							if (NewBitmap != null)
+							{
+								NewBitmap.Dispose();
+							}
+							Drarevex.Core.MessageForm.Show(this, Drarevex.Core.Languages.Lang.Get("ErrorImage") + "\r\n\r\n" + E.Message, Drarevex.Core.Languages.Lang.Get("Import"), "Import");
 						}
 				
 						return true;
@@ -2149,19 +2157,20 @@ namespace DalraNia.Controls
 			Rendering = false;
 
 			Scene Scene = MyMovie.Movie.CurrentScene;
-			// The selected layer is used if it exists and is unlocked. Otherwise the loop runs to
-			// the end, leaving the last unlocked layer selected; if there was no selected layer
-			// and none is unlocked, a layer is added and Scene[0] is taken.
+			// The selected layer is used if it exists and is unlocked. Otherwise the first
+			// unlocked layer is selected; if none is unlocked, a layer is added and selected.
 			Layer FirstAvailableLayer = LocalChange.Get(MyMovie.Movie).SelectedLayer;
 
 			if (FirstAvailableLayer == null || FirstAvailableLayer.Lock)
 			{
+				FirstAvailableLayer = null;
 				for (int i = 0; i < Scene.LayerCount; i++)
 				{
 					if (!Scene[i].Lock)
 					{
 						LocalChange.Get(MyMovie.Movie).SelectedLayer = Scene[i];
 						FirstAvailableLayer = LocalChange.Get(MyMovie.Movie).SelectedLayer;
+						break;
 					}
 				}
 
