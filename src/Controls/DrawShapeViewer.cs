@@ -412,15 +412,15 @@ namespace DalraNia.Controls
                 if (this.MyCurrentLayer == null)
                 {
                     DrawingLayer NewL = new DrawingLayer();
-                    // Runs before the Add, so it clears Chosen on the existing layers. The new
-                    // layer is not in the list yet, so the loop does not touch it.
-                    this.ChooseLayer(NewL);
+                    // Runs after the Add, so it clears Chosen on the existing layers and marks
+                    // the new layer.
                     NewL.Refresh();
                     this.MyDrawing.DrawingData.Add(NewL);
+                    this.ChooseLayer(NewL);
                     this.MyCurrentLayer = NewL;
                     NewL.Name = Lang.Get("Shape") + "1";
-                    // Recorded at index 0 no matter which position Add gave the layer in the list.
-                    this.UndoHistory.AddItem(this.MyDrawing.DrawingData, 0, NewL);
+                    // Recorded at the position Add gave the layer, the end of the list.
+                    this.UndoHistory.AddItem(this.MyDrawing.DrawingData, this.MyDrawing.DrawingData.Count - 1, NewL);
                     if (this.OnRefreshLayers != null)
                     {
                         this.OnRefreshLayers(NewL);
@@ -982,7 +982,7 @@ namespace DalraNia.Controls
                             for (int i = 0; i < this.GetLayer.Count; i++)
                             {
                                 NewS = this.GetLayer[i];
-                                this.GrabIndex = NewS.Contains(GetP.X, GetP.Y, false, ref Grab);
+                                this.GrabIndex = NewS.Contains(NewP.X, NewP.Y, false, ref Grab);
                                 if (this.GrabIndex != -1)
                                 {
                                     Found = true;
