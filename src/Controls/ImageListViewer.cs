@@ -241,6 +241,8 @@ namespace DalraNia.Controls
             {
                 int To = FindIndex((NestItem)sender);
                 int From = FindIndex((NestItem)((NamedObject)o).Spare);
+                if (From < 0)
+                    return;
                 ImageList.Move(From, To);
                 GlobalChange.ChangeValue(ImageList, "Move");
                 Reload();
