@@ -65,8 +65,8 @@ namespace DalraNia.Controls
             MyOpacity = new Common.CustomValues.Percent(Core.SoftwareSettings.GetInteger("ImageToolOpacity", 100));
             MyTolerance = new Common.CustomValues.Percent(Core.SoftwareSettings.GetInteger("ImageToolTolerance", 25));
             MyDensity = new Common.CustomValues.Percent(Core.SoftwareSettings.GetInteger("ImageToolDensity", 100));
-            // Taper is read with GetInteger and passed to an Easing.
-            MyTaper = new Common.CustomValues.Easing(Core.SoftwareSettings.GetInteger("ImageToolTaper", 0));
+            // Taper is read with GetDouble and passed to an Easing.
+            MyTaper = new Common.CustomValues.Easing(Core.SoftwareSettings.GetDouble("ImageToolTaper", 0));
         }
 
         // :::::::::::: Helper variables :::::::::::::: //
