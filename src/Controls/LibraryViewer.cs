@@ -494,6 +494,7 @@ namespace DalraNia.Controls
                     SoundItem TempSoundItem = (SoundItem)CurrentItem;
                     try
                     {
+                        string TempFolder = TempSoundItem.Folder;
                         string FileName = TempSoundItem.Source;
                         if (Tools.StringToLower(FileName).EndsWith(".wav"))
                         {
@@ -501,6 +502,8 @@ namespace DalraNia.Controls
                             Common.Utilities.Lame.WavToMp3(TempSoundItem.Source, FileName);
                         }
                         TempSoundItem = Library.AddSound(Library.GetName(TempSoundItem), Core.HCIO.LoadBytes(FileName), TempSoundItem.Source);
+                        if (TempSoundItem != null)
+                            TempSoundItem.Folder = TempFolder;
                     }
                     catch (Exception Ex)
                     {
@@ -519,7 +522,10 @@ namespace DalraNia.Controls
                     OggItem TempSoundItem = (OggItem)CurrentItem;
                     try
                     {
+                        string TempFolder = TempSoundItem.Folder;
                         TempSoundItem = Library.AddOgg(Library.GetName(TempSoundItem), Core.HCIO.LoadBytes(TempSoundItem.Source), TempSoundItem.Source);
+                        if (TempSoundItem != null)
+                            TempSoundItem.Folder = TempFolder;
                     }
                     catch (Exception Ex)
                     {
