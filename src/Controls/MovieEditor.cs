@@ -801,13 +801,13 @@ namespace DalraNia.Controls
                 return null;
             }
             Frame Active = null;
-            // Starts with the first frame and replaces it with any frame whose Time is before the
-            // current time. The result is the last such frame in list order, or the first frame if
-            // none is earlier. Example: times 0, 10, 20 at time 15 pick the frame at 10. A frame
-            // at exactly 15 is picked only if it is first.
+            // Starts with the first frame and replaces it with any frame whose Time is at or
+            // before the current time. The result is the last such frame in list order, or the
+            // first frame if none is earlier. Example: times 0, 10, 20 at time 15 pick the frame
+            // at 10. A frame at exactly 15 is picked as well.
             for (int Loop = 0; Loop < NewSprite.Count; Loop++)
             {
-                if (Active == null || NewSprite[Loop].Time < LocalChange.Get(MyMovie).Time)
+                if (Active == null || NewSprite[Loop].Time <= LocalChange.Get(MyMovie).Time)
                 {
                     Active = NewSprite[Loop];
                 }
