@@ -154,7 +154,6 @@ namespace DalraNia.Controls
 				break;
 			case "Delete":
 				OptionList.Remove(CurrentIndex);
-				SelectNearest(CurrentIndex);
 				break;
 			case "MoveToStart":
 				OptionList.MoveToTop(CurrentIndex);
@@ -172,6 +171,10 @@ namespace DalraNia.Controls
 			GlobalChange.ChangeValue(OptionList, NewId);
 			Reload();
 			Refresh();
+			if (NewId == "Delete")
+			{
+				SelectNearest(CurrentIndex);
+			}
 		}
 
 		void OptionListViewer_OnMenu(NestItem Item)
@@ -203,7 +206,7 @@ namespace DalraNia.Controls
 		
 		/// <summary>
 		/// Reload only tests Library for null. Until one is set, the viewer shows no rows even when
-		/// the list has items.
+		/// the list has items; setting it rebuilds the rows.
 		/// </summary>
 		public Library Library
 		{
@@ -216,6 +219,8 @@ namespace DalraNia.Controls
 				if (MyLibrary != value)
 				{
 					MyLibrary = value;
+					Reload();
+					Refresh();
 				}
 			}
 		}
