@@ -105,11 +105,11 @@ namespace DalraNia.Controls
 
             // The name must not be in use by another scene
             Found = false;
-            // The check compares with every scene's Name, including the scene being renamed, so
-            // re-entering its own name is treated as taken and returns the old text.
+            // The check compares with every scene's Name and temporary name, including the scene
+            // being renamed, so re-entering its own name is treated as taken and returns the old text.
             for (int X = 0; X < MySceneList.Count; X++)
             {
-                if (MySceneList[X].Name == NewName)
+                if (MySceneList[X].Name == NewName || MySceneList.GetTempName(MySceneList[X]) == NewName)
                 {
                     Found = true;
                     break;
