@@ -102,21 +102,25 @@ namespace DalraNia.Controls
 			if (Index > -1)
 			{
 				int SubIndex = Index - 200;
+				string Prefix = "", Suffix = "";
 				if (SubIndex < 0)
 				{
 					SubIndex = 0;
 				}
 				else
 				{
-					Value = "..." + Value;
+					Prefix = "...";
 				}
 				int SubEnd = (SubIndex + 400);
-				if (SubEnd > Value.Length)
+				if (SubEnd >= Value.Length)
 				{
 					SubEnd = Value.Length;
-					Value = Value + "...";
 				}
-				return Value.Substring(SubIndex, SubEnd - SubIndex);
+				else
+				{
+					Suffix = "...";
+				}
+				return Prefix + Value.Substring(SubIndex, SubEnd - SubIndex) + Suffix;
 			}
 
 			return Value;
@@ -239,10 +243,14 @@ namespace DalraNia.Controls
 			string Description = GetSource();
 			if (!String.IsNullOrEmpty(Name))
 			{
-				// These types show Name as the description under the localized type title; every
-				// other type replaces the title with Name.
+				// These types show Name as the description under the localized type title, or under
+				// the Sprite's name for Timeline; every other type replaces the title with Name.
 				if ((Type == SearchResultTypes.ScriptFrame) || (Type == SearchResultTypes.Layer) || (Type == SearchResultTypes.Frames) || (Type == SearchResultTypes.Timeline) || (Type == SearchResultTypes.Frame))
+				{
 					Description = Name;
+					if (Type == SearchResultTypes.Timeline)
+						Title = ((Sprite)Value).ItemName;
+				}
 				else
 					Title = Name;
 			}
@@ -252,11 +260,17 @@ namespace DalraNia.Controls
 				float IconSize = (Size - 2) * (float) Scale;
 				HCFont SmallFont = Art.GetFont(16f * Scale);
 				int Left = 1, Right = 1;
+				bool HasIcon = (Value is IEditableObject) || (Item is IEditableObject) || (Type == SearchResultTypes.Layer) || (Type == SearchResultTypes.Frames) || (Type == SearchResultTypes.ScriptFrame) || (Type == SearchResultTypes.Help) || (Type == SearchResultTypes.Script);
 				if (RTL)
-					Right += Tools.RoundDouble(Size * Scale);
-				else
-					Left += Tools.RoundDouble(Size * Scale);
-				Left += Tools.RoundDouble(6 * Scale);
+					Right = Width - 1;
+				if (HasIcon)
+				{
+					if (RTL)
+						Right -= Tools.RoundDouble(Size * Scale);
+					else
+						Left += Tools.RoundDouble(Size * Scale);
+					Left += Tools.RoundDouble(6 * Scale);
+				}
 				int X = Right, Y = 1;
 				if (!String.IsNullOrEmpty(Title))
 					HelpArt.MeasureText(Canvas, Title, Art.GetFontBold(16.0f * Scale), 1, Width - 2, ref X, ref Y);
@@ -268,7 +282,7 @@ namespace DalraNia.Controls
 				if (!String.IsNullOrEmpty(ScriptId))
 				{
 					HelpArt.MeasureDot(0, Width, ref X, ref Y, (int) (8 * Scale), (int) SmallFont.Size);
-					HelpArt.MeasureScriptId(Canvas, ScriptId, Art.GetFontBold(16.0f * Scale), Right, Width, ref X, ref Y);
+					HelpArt.MeasureScriptId(Canvas, ScriptId, Art.GetFontBold(16.0f * Scale), 0, Width, ref X, ref Y);
 				}
 
 				// Example: if NestItemHeight is 24 the icon is 22 high, so a one-line result with
