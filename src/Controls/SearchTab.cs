@@ -243,10 +243,44 @@ namespace DalraNia.Controls
                             case "Drarevex.Common.CustomValues.WebFont":
                                 ItemValue = p[i].GetValue(Item, null);
                                 ResultValue = ((Drarevex.Common.CustomValues.WebFont)ItemValue).GetFontName();
+                                Matches = Contains(ResultValue, Query);
+                                if (Matches > 0)
+                                {
+                                    if (CurrentItem != null)
+                                        CurrentItem.AddProperty(p[i].Name, ResultValue);
+                                    else
+                                    {
+                                        MyResult = new SearchResult(Query, SearchResultTypes.Item, (object)Item, p[i].Name, ResultValue);
+                                        MyResult.References = Matches;
+                                        MyResults.Add(MyResult);
+                                        CurrentItem = MyResult;
+                                        if (Item is ILibraryItem)
+                                            MyResult.Name = Movie.Library.GetName((ILibraryItem)Item);
+                                        else if (Item is Drarevex.Common.Animation.Movie)
+                                            MyResult.Name = Lang.Get("Movie");
+                                    }
+                                }
                                 break;
                             case "Drarevex.Core.HCColor":
                                 ItemValue = p[i].GetValue(Item, null);
                                 ResultValue = Tools.FromColor((HCColor)ItemValue);
+                                Matches = Contains(ResultValue, Query);
+                                if (Matches > 0)
+                                {
+                                    if (CurrentItem != null)
+                                        CurrentItem.AddProperty(p[i].Name, ResultValue);
+                                    else
+                                    {
+                                        MyResult = new SearchResult(Query, SearchResultTypes.Item, (object)Item, p[i].Name, ResultValue);
+                                        MyResult.References = Matches;
+                                        MyResults.Add(MyResult);
+                                        CurrentItem = MyResult;
+                                        if (Item is ILibraryItem)
+                                            MyResult.Name = Movie.Library.GetName((ILibraryItem)Item);
+                                        else if (Item is Drarevex.Common.Animation.Movie)
+                                            MyResult.Name = Lang.Get("Movie");
+                                    }
+                                }
                                 break;
                             // The four source-text types share one path. Each match gets its own
                             // result typed after the property type, and that result becomes the
@@ -442,12 +476,12 @@ namespace DalraNia.Controls
         }
         /// <summary>
         /// Counts occurrences of Query in Value; case is ignored only if Query is already
-        /// lowercase, and a null or empty Value gives 0. The next search starts one past the last
+        /// lowercase, and a null or empty Value or an empty Query gives 0. The next search starts one past the last
         /// hit, so overlapping hits count: "aaaa" with "aa" matches at 0, 1 and 2, giving 3.
         /// </summary>
         private int Contains(string Value, string Query)
         {
-            if (string.IsNullOrEmpty(Value))
+            if (string.IsNullOrEmpty(Value) || Query.Length == 0)
                 return 0;
             Value = Value.ToLower();
             int Skimmer = 0;
