@@ -42,9 +42,11 @@ namespace DalraNia.Controls
         List<HCControl> MyButtons = new List<HCControl>();
 
         /// <summary>
-        /// News items added by TLoadBlog; they are laid out to the right of the button columns.
+        /// News items built by TLoadBlog; they are laid out to the right of the button columns.
         /// </summary>
         List<HCControl> MyBlog = new List<HCControl>();
+
+        volatile int BlogGeneration = 0;
 
         HCButton MyMore = new HCButton();
         PopupMenu MyMenu = new PopupMenu();
@@ -123,6 +125,7 @@ namespace DalraNia.Controls
         /// </summary>
         void DrarevexSettings_OnLanguageChanged() {
             Rendering = false;
+            BlogGeneration++;
             Loaded = false;
             Controls.Clear();
             MyButtons.Clear();
@@ -306,6 +309,7 @@ namespace DalraNia.Controls
         /// Download errors are swallowed.
         /// </summary>
         void TLoadBlog() {
+            int gen = BlogGeneration;
             try {
             string c = null;
 
@@ -349,10 +353,10 @@ namespace DalraNia.Controls
             // Each RSS "item" element becomes one StartBlog control in feed order.
             List<XmlNode> nl = x.GetElementsByTagName("item");
             StartBlog mb;
+            List<HCControl> items = new List<HCControl>();
             for (int a = 0; a < nl.Count; a++) {
                 mb = new StartBlog(nl[a]);
-                MyBlog.Add(mb);
-                Controls.Add(mb);
+                items.Add(mb);
                 // Only items with a reference get a click handler.
                 if (!string.IsNullOrEmpty(mb.Reference)) {
                     mb.OnClickReference += SB_OnClickReference;
@@ -360,11 +364,11 @@ namespace DalraNia.Controls
             }
 
 
-            // Layout and repaint run on the UI thread once all items have been added.
+            // The items are added, laid out and repainted on the UI thread.
             if (InvokeRequired) {
-                Invoke((VEmpty)Arrange);
+                Invoke((VEmpty)(() => AddBlog(items, gen)));
             } else {
-                Arrange();
+                AddBlog(items, gen);
             }
             } catch (ObjectDisposedException) {
             } catch (Exception Error) {
@@ -437,6 +441,17 @@ namespace DalraNia.Controls
             };
             MyNewsButtons.Add(Button);
             Controls.Add(Button);
+        }
+
+        private void AddBlog(List<HCControl> items, int gen) {
+            if (gen != BlogGeneration || MyBlog.Count > 0) {
+                return;
+            }
+            for (int a = 0; a < items.Count; a++) {
+                MyBlog.Add(items[a]);
+                Controls.Add(items[a]);
+            }
+            Arrange();
         }
 
         /// <summary>
