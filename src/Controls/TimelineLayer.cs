@@ -604,6 +604,7 @@ namespace DalraNia.Controls
         public override void Dispose()
         {
             GlobalChange.OnValueChanged -= GlobalChange_OnValueChanged;
+            Art.OnInterfaceSizeChanged -= Art_OnInterfaceSizeChanged;
             MyMenuButton.Click -= MyMenuButton_Click;
             base.Dispose();
         }
@@ -1057,6 +1058,7 @@ namespace DalraNia.Controls
             }
             else if (DragObject is Layer)
             {
+                ShowInsertDrop = false;
                 Layer SelectedLayer = (Layer)DragObject;
                 int OldIndex = -1, NewIndex = -1;
                 for (int I = 0; I < MyMovie.CurrentScene.LayerCount; I++)
@@ -1232,6 +1234,10 @@ namespace DalraNia.Controls
         /// </summary>
         public override void OnMouseDown(HCMouseEvent e)
         {
+            if (e != null)
+            {
+                GrabPoint = new HCPoint(e.X, e.Y);
+            }
             if (!Focused)
             {
                 LocalChange.Get(MyMovie).SelectedLayer = Layer;
@@ -1578,6 +1584,10 @@ namespace DalraNia.Controls
             {
                 case "Duplicate":
                     {
+                        if (LocalChange.Get(MyMovie).SelectedLayer == null)
+                        {
+                            return false;
+                        }
                         MyHost.Rendering = false;
                         Layer NewLayer = LocalChange.Get(MyMovie).SelectedLayer.Duplicate(false);
                         LocalChange.Get(MyMovie).Undo.AddItem(MyMovie.CurrentScene, 0, NewLayer);
