@@ -118,8 +118,17 @@ namespace DalraNia.Controls
                                     }
                                 }
                             }
+                            bool InChain = false;
+                            for (TimelineBackLink Seen = BackLink; Seen != null; Seen = Seen.BackLink)
+                            {
+                                if (Seen.TimeLine == MyTimeline)
+                                {
+                                    InChain = true;
+                                    break;
+                                }
+                            }
                             // This will recursively cause FindChains to be called on itself!
-                            if (FindChains(MyMovie, TA, MyTimeline.TimelineData, NewLink, MySubTimelines))
+                            if (!InChain && FindChains(MyMovie, TA, MyTimeline.TimelineData, NewLink, MySubTimelines))
                             {
                                 return true;
                             }
@@ -140,10 +149,11 @@ namespace DalraNia.Controls
             // We're looking for any timelines that are held inside a timeline.
 
             // Avoid having 2 of the same timelines in our list, soooo:
-            if (!MyTimelines.ContainsKey(TA))
+            if (MyTimelines.ContainsKey(TA))
             {
-                MyTimelines.Add(TA, true);
+                return;
             }
+            MyTimelines.Add(TA, true);
 
             // Over all layers in the current scene:
 
