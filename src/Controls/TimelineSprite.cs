@@ -427,7 +427,7 @@ namespace DalraNia.Controls
 			Sprite T = Sprite;
 			Layer f = T.Parent;
 			Layer H = MyMovie.CurrentScene[I];
-			LocalChange.Get(MyMovie).Undo.MoveFolderItem(f, H, I, 0, T);
+			LocalChange.Get(MyMovie).Undo.MoveFolderItem(f, H, Index, 0, T);
 			f.RemoveSprite(T);
 			T.ParentItem = H;
 			H.AddSprite(0, T);
@@ -1053,6 +1053,10 @@ namespace DalraNia.Controls
 			if (e == null || e.Button != System.Windows.Forms.MouseButtons.Right)
 			{
 				Pressed = true;
+				if (e != null)
+				{
+					GrabPoint = new HCPoint(e.X, e.Y);
+				}
 			}
 			else if (e.Button == System.Windows.Forms.MouseButtons.Right)
 			{
