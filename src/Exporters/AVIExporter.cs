@@ -156,6 +156,7 @@ namespace DalraNia.Exporters
                     Scene CurrentScene = MyMovie[scene];
 
                     SceneSmallFrame = 0;
+                    LastSoundFrame = -1;
 
                     MyMovie.MoveToScene(CurrentScene);
 
@@ -171,9 +172,9 @@ namespace DalraNia.Exporters
                             MyMovie.Render(NewGraphics, new HCRectangle(0, 0, Width, Height), Frame, null, false, false, false, true);
 
                             // Sounds are queued before the image is added. Each sound's start time
-                            // comes from SceneFrame, not from the writer's position.
+                            // comes from SceneFrame measured from StartFrame, not from the writer's position.
                             MyDetails.Update(Time * MyMovie.Speed, MyMovie.Speed);
-                            AVIExporter.Animate(MyAVI, MyMovie, SceneFrame, SceneSmallFrame, Time, MyMovie.Speed);
+                            AVIExporter.Animate(MyAVI, MyMovie, SceneFrame - StartFrame, SceneSmallFrame, Time, MyMovie.Speed);
                             NewGraphics.Dispose();
                             MyAVI.AddImage(NewImage);
                             NewImage.Dispose();
@@ -268,7 +269,7 @@ namespace DalraNia.Exporters
 
         /// <summary>
         /// Queues the sounds of keyframes reached in the current scene since the last call, then
-        /// recurses into visible timelines. Frame is the caller's whole-movie position and sets
+        /// recurses into visible timelines. Frame is the caller's position from StartFrame and sets
         /// every sound's start as Frame / MovieSpeed / 12, so position 24 at speed 1 starts at 2.
         /// SceneFrame, the position within the scene, picks the keyframes.
         /// </summary>
@@ -462,6 +463,10 @@ namespace DalraNia.Exporters
                                             k = MyTimeline.TimelineData.CurrentScene.LastTime;
                                         }
                                     }
+                                    else if (k < 0 || k > MyTimeline.TimelineData.CurrentScene.LastTime)
+                                    {
+                                        break;
+                                    }
 
                                     // Cleared on each step so the previous step's next keyframe
                                     // cannot carry over.
@@ -502,10 +507,9 @@ namespace DalraNia.Exporters
                                                 }
                                             }
 
-                                            // Rate here is ToAVI's 12 / FrameRate, so the last
-                                            // divisor equals FrameRate. For example, 4 units at
-                                            // speed 1 and 24 fps give about 0.167.
-                                            NextFraction = Seconds / Math.Abs((MovieSpeed * MyTimeline.Speed)) / (12 / Rate);
+                                            // Timeline units run at 12 per second, as in Animate.
+                                            // For example, 4 units at speed 1 give about 0.333.
+                                            NextFraction = Seconds / Math.Abs((MovieSpeed * MyTimeline.Speed)) / 12;
                                             Writer.AddSound(Time, NextFraction, SingleFrame.Loop, MySound.GetWaveFile());
                                         }
                                         else
