@@ -346,7 +346,7 @@ namespace DalraNia.Exporters
                 // at 22050 Hz the rate written is 44100.
                 dWordOut(waveSamplesPerSecond * FormatSize);//data rate of the data
                 dWordOut(0);		        //start time of the audio data
-                dWordOut(waveBufferSize * waveFrameCount);  //length of the audio data
+                dWordOut(waveBufferSize * waveFrameCount / FormatSize);  //length of the audio data
                 dWordOut(waveBufferSize);			        //suggested buffer size for reading the audio stream
                 dWordOut(0);    //quality - undefined
                 // Each sample is 2 bytes: one 16-bit mono channel.
