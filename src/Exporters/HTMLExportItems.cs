@@ -343,6 +343,8 @@ namespace DalraNia.Exporters
             // up.
             SB.Append(".Loader{width:" + Width + "px;}");
 
+            if (Font != null) Font.Dispose();
+            if (PFont != null) PFont.Dispose();
             GR.Dispose();
             Bmp.Dispose();
 
@@ -368,14 +370,17 @@ namespace DalraNia.Exporters
         /// </summary>
         public static List<int> GetWaveData(SoundItem Item)
         {
-            // Repeat calls return the stored list, which is null while collection is pending.
-            if (MySounds.ContainsKey(Item))
+            lock (typeof(HTMLExportItems))
             {
-                return MySounds[Item];
+                // Repeat calls return the stored list, which is null while collection is pending.
+                if (MySounds.ContainsKey(Item))
+                {
+                    return MySounds[Item];
+                }
+                // The placeholder is added before the thread starts, so later calls do not start a
+                // second collection.
+                MySounds.Add(Item, null);
             }
-            // The placeholder is added before the thread starts, so later calls do not start a
-            // second collection.
-            MySounds.Add(Item, null);
 
             // The first call returns null at once, so callers must ask again later.
             HCSafeThread.Start(new VObject(CollectWaveData), Item);
