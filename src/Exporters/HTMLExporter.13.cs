@@ -618,7 +618,7 @@ namespace DalraNia.Exporters
 											}
 											if (!ImageStyleFound)
 											{
-												if (ImageGridStyleEnumerator.Current.Key.EndsWith("ImageStyle"))
+												if (ImageGridStyleEnumerator.Current.Key.EndsWith("ImageStyle") && (ImageGridStyleEnumerator.Current.Value.BorderImageWidth > 0) == (MyImageGrid.BorderImageWidth > 0))
 												{
 													RepeatStyle.Add(MySprite.ItemName + "ImageStyle", ImageGridStyleEnumerator.Current.Key);
 													ImageStyleFound = true;
