@@ -67,7 +67,7 @@ namespace DalraNia.Exporters
 			for (int i = 0; i < MyMovie.SceneCount; i++)
 			{
 				if (i > 0) { Script.Append(","); }
-				Script.Append("\\\"" + MyMovie[i].Name.Replace("\"", "\\\"\\\"") + "\\\"");
+				Script.Append("\\\"" + MyMovie[i].Name.Replace("\"", "\\\\\\\"") + "\\\"");
 			}
 			Script.Append(");" + HED.ER + "\";" + HED.E);
 			Script.Append("B+=\"var " + ObjectList + ";" + HED.ER + "\";" + HED.E);
