@@ -127,9 +127,10 @@ internal partial class HTMLExporter {
             if (CS[Index1].HasVisibleSprites()) {
                 for (int Index2 = CS[Index1].Count - 1; Index2 >= 0; Index2--) {
                     Sprite CSprite = CS[Index1][Index2];
-                    // A sprite is processed only if its ItemName is not a key in FunctionAdded,
-                    // its Count is greater than zero and its ItemName is non-empty.
-                    if (!FunctionAdded.ContainsKey(CSprite.ItemName) && CSprite.Count > 0 && !string.IsNullOrEmpty(CSprite.ItemName)) {
+                    // A sprite is processed only if its ItemName is non-empty, its Count is
+                    // greater than zero and its ItemName is not yet a key in FunctionAdded.
+                    if (!string.IsNullOrEmpty(CSprite.ItemName) && CSprite.Count > 0 && !FunctionAdded.ContainsKey(CSprite.ItemName)) {
+                        FunctionAdded[CSprite.ItemName] = true;
                         // A sprite whose ItemName is not in the library is skipped without any
                         // error.
                         if (MyMovie.Library.Contains(CSprite.ItemName)) {
