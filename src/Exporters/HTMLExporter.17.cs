@@ -390,7 +390,7 @@ namespace DalraNia.Exporters
                                 if (ScriptI < Script.Length - 1
                                     && Script[ScriptI + 1] == '"')
                                 {
-                                    Body.Append("\"");
+                                    Body.Append("\\\"");
                                     ScriptI++;
                                 }
                             }
@@ -584,6 +584,10 @@ namespace DalraNia.Exporters
                                 Body.Append("\\\"");
                                 State = AddScriptStates.None;
                             }
+                            else
+                            {
+                                Body.Append("\\\"");
+                            }
                             break;
                         case '\'':
                             LastCharWasWhitespace = false;
@@ -596,6 +600,10 @@ namespace DalraNia.Exporters
                             {
                                 Body.Append("'");
                                 State = AddScriptStates.None;
+                            }
+                            else
+                            {
+                                Body.Append("'");
                             }
                             break;
                         // Line breaks are dropped and also reset any open quote state, so an
@@ -618,7 +626,7 @@ namespace DalraNia.Exporters
                                 if (ScriptI < Script.Length - 1
                                     && Script[ScriptI + 1] == '"')
                                 {
-                                    Body.Append("\"");
+                                    Body.Append("\\\"");
                                     ScriptI++;
                                 }
                             }
@@ -631,6 +639,10 @@ namespace DalraNia.Exporters
                                     Body.Append("'");
                                     ScriptI++;
                                 }
+                            }
+                            else
+                            {
+                                Body.Append("\\\\");
                             }
                             break;
                         // Printable characters are copied, with runs of spaces outside quotes cut

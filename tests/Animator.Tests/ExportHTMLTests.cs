@@ -60,6 +60,7 @@ namespace Animator.Tests {
 				}
 			Assert.Equal(4, Sprites);
 			((Button)MyMovie.Library["Button1"]).OnClick.Value = "document.title = 'ClickedGo';";
+			MyMovie.OnClick.Value = "document.title = \"Clicked \\\"Movie\\\"\";";
 
 			string Folder = Path.Combine(Path.GetTempPath(), "AnimatorExport" + System.Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Folder);
@@ -101,6 +102,8 @@ namespace Animator.Tests {
 			// The button's press calls a function that holds its click script, and its rules at rest
 			// and pressed carry the colours of its Color fill, with no other fill's look.
 			Assert.Contains("(){document.title = 'ClickedGo';}", Page);
+			// An escaped quote in the movie's click script stays escaped inside the page's string.
+			Assert.Contains("document.title = \\\"Clicked \\\\\\\"Movie\\\\\\\"\\\";", Page);
 			Assert.Contains("{pointer-events:auto;background-color:#337AB7;", Page);
 			Assert.Contains("{pointer-events:auto;background-color:#204D74;", Page);
 			Assert.DoesNotContain("gradient", Page);
