@@ -55,7 +55,7 @@ namespace DalraNia.Exporters
                             // emitted, using this sprite's id as their prefix.
                             if (libItem.Type == LibraryItemTypes.Scene)
                             {
-                                ValueBuilder.Append(GetElements(((Timeline)libItem).TimelineData, "C" + i + "L" + l + "S" + j, HED));
+                                ValueBuilder.Append(GetElements(((Timeline)libItem).TimelineData, ParentId + "C" + i + "L" + l + "S" + j, HED));
                             }
                             else if ((libItem.Type != LibraryItemTypes.TextItem) && (libItem.Type != LibraryItemTypes.ScrollBar))
                             {
