@@ -74,12 +74,12 @@ namespace DalraNia.Exporters
             while (Enumerator.MoveNext())
             {
                 // A key that is not itself in the library but ends in "_Thumb" stands for a
-                // thumbnail of another item, so every "_Thumb" is removed to find the source:
+                // thumbnail of another item, so the trailing "_Thumb" is removed to find the source:
                 // "Logo_Thumb" looks up "Logo". Any other key must exist in the library as
                 // written.
                 if (SceneHolder.Library.Items.ContainsKey(Enumerator.Current.Key) == false && Enumerator.Current.Key.EndsWith("_Thumb"))
                 {
-                    I = SceneHolder.Library.Items[Enumerator.Current.Key.Replace("_Thumb", "")];
+                    I = SceneHolder.Library.Items[Enumerator.Current.Key.Substring(0, Enumerator.Current.Key.Length - "_Thumb".Length)];
                 }
                 else
                 {
@@ -692,8 +692,9 @@ namespace DalraNia.Exporters
 
                             string FileLocation = ImageFolder + "Sound_" + SoundEnumerator.Current.Key + "Temp.mp3";
 
-                            // Each stage has its own empty catch. A failed save is ignored, and
-                            // compression is still attempted on whatever file exists.
+                            // Each stage has its own catch. A failed save is ignored, and
+                            // compression is still attempted on whatever file exists; a failed
+                            // compression only removes the temporary file.
                             try
                             {
                                 HCIO.SaveBytes(FileLocation, M);
@@ -708,13 +709,20 @@ namespace DalraNia.Exporters
                                 // Sound_ plus the key plus ".mp3".
                                 Lame.CompressMP3(FileLocation, MP3FileLocation, SI.ExportQuality);
 
-                                // The temporary file is removed and the MP3 listed in Files only
-                                // when compression returns without throwing.
+                                // The MP3 is listed in Files only when compression returns
+                                // without throwing. The temporary file is removed either way.
                                 File.Delete(FileLocation);
 
                                 Files.Add("Sound_" + SoundEnumerator.Current.Key + ".mp3");
                             }
-                            catch { }
+                            catch
+                            {
+                                try
+                                {
+                                    File.Delete(FileLocation);
+                                }
+                                catch { }
+                            }
 
                             // When the sound names a companion Ogg item, its bytes are written
                             // unchanged beside the MP3, so the page has a second audio format.
