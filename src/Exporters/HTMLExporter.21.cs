@@ -281,16 +281,28 @@ namespace DalraNia.Exporters
                     // Each Graphics is disposed before the image is saved, so drawing is complete
                     // first.
                     G.Dispose();
-                    Image.SaveICO(ImageFolder + "Icon16.ico");
-                    Image.Dispose();
+                    try
+                    {
+                        Image.SaveICO(ImageFolder + "Icon16.ico");
+                    }
+                    finally
+                    {
+                        Image.Dispose();
+                    }
                     Builder.Append("<link rel=\"shortcut icon\" href=\"" + Tools.AttEncode(ImageFolderName + "Icon16.ico") + "\" />" + HED.E);
 
                     HCImage Image2 = new HCImage(144, 144);
                     G = HCGraphics.FromImage(Image2);
                     Art.DrawImageInCentre(G, (HCImage)Icon.Value, new HCRectangle(0, 0, 144, 144));
                     G.Dispose();
-                    ImageCompress.SaveHCImage(Image2, ImageFolder + "Icon144.png", ImageExport.Normal, false);
-                    Image2.Dispose();
+                    try
+                    {
+                        ImageCompress.SaveHCImage(Image2, ImageFolder + "Icon144.png", ImageExport.Normal, false);
+                    }
+                    finally
+                    {
+                        Image2.Dispose();
+                    }
                     Builder.Append("<link rel=\"apple-touch-icon\" href=\"" + Tools.AttEncode(ImageFolderName + "Icon144.png") + "\" />" + HED.E);
                     return Builder.ToString();
                 }
@@ -336,7 +348,7 @@ namespace DalraNia.Exporters
                     "(event);var X=m.X,Y=m.Y,MouseButton=" + GetFunctionName("GetButton") +
                     "(event);" + GetMouseButtonFunction("Movie_OnRelease", MyMovie.OnRelease) + "\\\"");
             }
-            else if (!string.IsNullOrEmpty((string)MyMovie.OnClick))
+            else if (!MyMovie.UseRelease && !string.IsNullOrEmpty((string)MyMovie.OnClick))
             {
                 Builder.Append(" \"+MouseUp+\"=\\\"var m=" + GetFunctionName("GetMouse") +
                     "(event);var X=m.X,Y=m.Y,MouseButton=" + GetFunctionName("GetButton") +
