@@ -376,7 +376,7 @@ namespace DalraNia.Exporters {
           if (MyResult.ShowErrors) {
             // The error alert fires only for error codes greater than 1, and it uses the error's
             // message when one is present.
-            MyScriptB.Append("function " + GetFunctionName("OnPluginError") + "(error){if(error.code>1){if(error.message){alert('" + Lang.Get("Error").Replace("'", "'") + " (Plugin) : '+error.message+' '+error.code);}else{alert('" + Lang.Get("Error").Replace("'", "'") + " (Plugin) : '+error+' '+error.code);}}};" + MyResult.E);
+            MyScriptB.Append("function " + GetFunctionName("OnPluginError") + "(error){if(error.code>1){if(error.message){alert('" + Lang.Get("Error").Replace("'", "\\'") + " (Plugin) : '+error.message+' '+error.code);}else{alert('" + Lang.Get("Error").Replace("'", "\\'") + " (Plugin) : '+error+' '+error.code);}}};" + MyResult.E);
           } else {
             MyScriptB.Append("function " + GetFunctionName("OnPluginError") + "(error){};" + MyResult.E);
           }
