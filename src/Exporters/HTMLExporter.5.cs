@@ -146,10 +146,10 @@ namespace DalraNia.Exporters
 		/// Converts the angle to degrees, nice and clean
 		/// </summary>
 		private static int ToNinety(double Angle) {
-			// The int cast truncates toward zero, so the result is always a multiple of 90. For
-			// example, 180 gives (135/90 = 1.5) → 1 → 90, 100 gives 0, and -60 gives (-105/90) →
+			// The angle snaps down to a multiple of 90, as the page's ToNinety does. For example,
+			// 180 gives 180, 100 gives (100/90) → 1 → 90, and -60 gives (-60/90) →
 			// -1 → -90.
-			return 90 * (int)((Angle - 45) / 90);
+			return 90 * (int)Math.Floor(Angle / 90);
 		}
 		
 		#endregion
