@@ -246,13 +246,14 @@ namespace DalraNia.Exporters
                 }
                 // UpdateVideoJS is written with a literal name rather than through
                 // GetFunctionName, so it keeps exactly that name in the output. It finds Details
-                // by appending Details to the given id and overwrites Position, Duration and
-                // Volume.
+                // by appending Details to the given id and overwrites Position, Duration, Volume
+                // and Buffer.
                 MyCode.Append("B+=\"function UpdateVideoJS(Id,Position,Duration,Volume,Buffer){" + HED.ER + "\";" + HED.E);
                 MyCode.Append("B+=\"var Details=window[Id+\\\"Details\\\"];" + HED.ER + "\";" + HED.E);
                 MyCode.Append("B+=\"Details.Position=Position;" + HED.ER + "\";" + HED.E);
                 MyCode.Append("B+=\"Details.Duration=Duration;" + HED.ER + "\";" + HED.E);
                 MyCode.Append("B+=\"Details.Volume=Volume;" + HED.ER + "\";" + HED.E);
+                MyCode.Append("B+=\"Details.Buffer=Buffer;" + HED.ER + "\";" + HED.E);
                 MyCode.Append("B+=\"}" + HED.ER + "\";" + HED.E);
             }
 
@@ -322,7 +323,7 @@ namespace DalraNia.Exporters
                             for (CurrentSpriteIndex = MyScene[CurrentLayerIndex].Count - 1; CurrentSpriteIndex >= 0; CurrentSpriteIndex--)
                             {
                                 MySprite = MyScene[CurrentLayerIndex][CurrentSpriteIndex];
-                                if (MySprite.Count > 0)
+                                if (MySprite.Count > 0 && !String.IsNullOrEmpty(MySprite.ItemName) && MySceneHolder.Library.Contains(MySprite.ItemName))
                                 {
                                     MyLibraryItem = MySceneHolder.Library[MySprite.ItemName];
                                     if (MyLibraryItem.Type == LibraryItemTypes.Sound || MyLibraryItem.Type == LibraryItemTypes.Music)
@@ -1138,8 +1139,8 @@ namespace DalraNia.Exporters
                                     MyCode.Append("B+=\"InnerB.style.width=(InnerWidth* Tran)+" + GetVariableName("PX") + ";" + HED.ER + "\";" + HED.E);
                                     MyCode.Append("B+=\"InnerA.style.left=(" + MyImageViewer.Padding + "+(InnerWidth*Tran))+" + GetVariableName("PX") + ";" + HED.ER + "\";" + HED.E);
                                     MyCode.Append("B+=\"InnerA.style.width=(InnerWidth* (1-Tran))+" + GetVariableName("PX") + ";" + HED.ER + "\";" + HED.E);
-                                    MyCode.Append("B+=\"" + GetFunctionName("SizeImg" + MyImageViewer.ImageScale) + "(ImgB,Details.ImgAWidth,Details.ImgAHeight,InnerWidth* Tran,InnerHeight);" + HED.ER + "\";" + HED.E);
-                                    MyCode.Append("B+=\"" + GetFunctionName("SizeImg" + MyImageViewer.ImageScale) + "(ImgA,Details.ImgBWidth,Details.ImgBHeight,InnerWidth* (1-Tran),InnerHeight);" + HED.ER + "\";" + HED.E);
+                                    MyCode.Append("B+=\"" + GetFunctionName("SizeImg" + MyImageViewer.ImageScale) + "(ImgB,Details.ImgBWidth,Details.ImgBHeight,InnerWidth* Tran,InnerHeight);" + HED.ER + "\";" + HED.E);
+                                    MyCode.Append("B+=\"" + GetFunctionName("SizeImg" + MyImageViewer.ImageScale) + "(ImgA,Details.ImgAWidth,Details.ImgAHeight,InnerWidth* (1-Tran),InnerHeight);" + HED.ER + "\";" + HED.E);
                                     MyCode.Append("B+=\"}" + HED.ER + "\";" + HED.E);
                                     break;
                                 // SlideUpApart is the vertical form of SlideApart: moving next, A
@@ -1161,8 +1162,8 @@ namespace DalraNia.Exporters
                                     MyCode.Append("B+=\"InnerB.style.height=(InnerHeight* Tran)+" + GetVariableName("PX") + ";" + HED.ER + "\";" + HED.E);
                                     MyCode.Append("B+=\"InnerA.style.top=(" + MyImageViewer.Padding + "+(InnerHeight*Tran))+" + GetVariableName("PX") + ";" + HED.ER + "\";" + HED.E);
                                     MyCode.Append("B+=\"InnerA.style.height=(InnerHeight* (1-Tran))+" + GetVariableName("PX") + ";" + HED.ER + "\";" + HED.E);
-                                    MyCode.Append("B+=\"" + GetFunctionName("SizeImg" + MyImageViewer.ImageScale) + "(ImgB,Details.ImgAWidth,Details.ImgAHeight,InnerWidth,InnerHeight* Tran);" + HED.ER + "\";" + HED.E);
-                                    MyCode.Append("B+=\"" + GetFunctionName("SizeImg" + MyImageViewer.ImageScale) + "(ImgA,Details.ImgBWidth,Details.ImgBHeight,InnerWidth,InnerHeight* (1-Tran));" + HED.ER + "\";" + HED.E);
+                                    MyCode.Append("B+=\"" + GetFunctionName("SizeImg" + MyImageViewer.ImageScale) + "(ImgB,Details.ImgBWidth,Details.ImgBHeight,InnerWidth,InnerHeight* Tran);" + HED.ER + "\";" + HED.E);
+                                    MyCode.Append("B+=\"" + GetFunctionName("SizeImg" + MyImageViewer.ImageScale) + "(ImgA,Details.ImgAWidth,Details.ImgAHeight,InnerWidth,InnerHeight* (1-Tran));" + HED.ER + "\";" + HED.E);
                                     MyCode.Append("B+=\"}" + HED.ER + "\";" + HED.E);
                                     break;
                             }
