@@ -306,7 +306,7 @@ namespace DalraNia.Exporters {
                                         if (State.EasingType != EasingTypes.Normal && (int)State.EasingStrength == 100) {
                                             B.Append("Pos=" + GetFunctionName(State.EasingType.ToString()) + "(Pos);");
                                         } else if (State.EasingType != EasingTypes.Normal && (int)State.EasingStrength > 0) {
-                                            B.Append("Pos=(" + (1d - 0.01d * (int)State.EasingStrength) + "*Pos)+(" + (0.01d * (int)State.EasingStrength) + "*" + GetFunctionName(State.EasingType.ToString()) + "(Pos));");
+                                            B.Append("Pos=(" + ToDoubleString(1d - 0.01d * (int)State.EasingStrength) + "*Pos)+(" + ToDoubleString(0.01d * (int)State.EasingStrength) + "*" + GetFunctionName(State.EasingType.ToString()) + "(Pos));");
                                         }
                                     }
                                 } else if (State.Time == 0) {
@@ -471,14 +471,14 @@ namespace DalraNia.Exporters {
                                         // which matches the constant branch above.
                                         if (HasSkew && (LibraryItem.Type != LibraryItemTypes.Timeline)) {
                                             if (NextState.SkewX == State.SkewX) {
-                                                B.Append("," + State.SkewX);
+                                                B.Append("," + ToDoubleString(State.SkewX));
                                             } else {
-                                                B.Append("," + State.SkewX + "+(Pos*" + ((double)NextState.SkewX - (double)State.SkewX) + ")");
+                                                B.Append("," + ToDoubleString(State.SkewX) + "+(Pos*" + ToDoubleString((double)NextState.SkewX - (double)State.SkewX) + ")");
                                             }
                                             if (NextState.SkewY == State.SkewY) {
-                                                B.Append("," + State.SkewY);
+                                                B.Append("," + ToDoubleString(State.SkewY));
                                             } else {
-                                                B.Append("," + State.SkewY + "+(Pos*" + ((double)NextState.SkewY - (double)State.SkewY) + ")");
+                                                B.Append("," + ToDoubleString(State.SkewY) + "+(Pos*" + ToDoubleString((double)NextState.SkewY - (double)State.SkewY) + ")");
                                             }
                                         }
                                         // The pivot angle and radius pair is blended last, when
