@@ -146,11 +146,10 @@ namespace DalraNia.Exporters
                                         // build up by concatenation.
                                         SpriteId = 'C' + SceneId.ToString() + 'L' + LayerId.ToString() + 'S' + SpriteCount.ToString();
 
-                                        // For buttons DepthCountV is zero, so every height
-                                        // argument emitted for them evaluates to CH*0, which is
-                                        // zero.
+                                        // Buttons use the same vertical scale of 100 as every
+                                        // other item.
                                         if (MyItem.Type == LibraryItemTypes.Button) {
-                                            DepthCountV = 0;
+                                            DepthCountV = 100;
                                         } else {
                                             DepthCountV = 100;
                                         }
