@@ -334,7 +334,7 @@ namespace DalraNia.Exporters
             if (!HED.IsHTML5)
             {
                 B.Append("if(IE>-1&&IE<9){" + HED.E);
-                B.Append("B+=\"<xml:namespace ns=\\\"urn:schemas-microsoft-com:vml\\\" " + GetVariableName("Prefix") + "=\\\"v\\\" />" + HED.ER + "\";" + HED.E);
+                B.Append("B+=\"<xml:namespace ns=\\\"urn:schemas-microsoft-com:vml\\\" prefix=\\\"v\\\" />" + HED.ER + "\";" + HED.E);
                 B.Append("}" + HED.E);
             }
 
