@@ -112,7 +112,7 @@ namespace DalraNia.Exporters
             }
             catch (System.Exception ex)
             {
-                MessageForm.Show(NewParent, Lang.Get("ErrorOutputFolder") + "\r\n\r\n" + Folder + "\r\n\r\n" + ex.Message, Lang.Get("Export"), "Export");
+                MessageForm.Show(NewParent, Lang.Get("ErrorOutputFolder") + "\r\n\r\n" + OutputFolder + "\r\n\r\n" + ex.Message, Lang.Get("Export"), "Export");
                 return false;
             }
 
@@ -123,18 +123,19 @@ namespace DalraNia.Exporters
 
             Scene OriginalScene = MyMovie.CurrentScene;
 
+            HCImage NewImage = null;
+            HCGraphics NewGraphics = null;
+            double Frame = 0;
+
             try
             {
-                HCImage NewImage = null;
-                HCGraphics NewGraphics = null;
-
                 int ExportQuality = 100;
                 int Width = (int)Math.Ceiling(ExportQuality / 100F * MyMovie.Width);
                 int Height = (int)Math.Ceiling(ExportQuality / 100F * MyMovie.Height);
 
                 // Whole-movie position across scenes, used both for the range test and in file
                 // names.
-                double Frame = 0;
+                Frame = 0;
 
                 int FrameCount = 0;
 
@@ -194,10 +195,12 @@ namespace DalraNia.Exporters
                             MyDetails.Update(IncTime * MyMovie.Speed, MyMovie.Speed);
 
                             NewGraphics.Dispose();
+                            NewGraphics = null;
                             // Frame is a double, so the name carries its text form, for example
                             // Walk12.png.
                             NewImage.Save(OutputFolder + Name + Frame.ToString() + ".png", HCImageFormats.Png);
                             NewImage.Dispose();
+                            NewImage = null;
 
                             if (NewParent != null)
                             {
@@ -211,7 +214,17 @@ namespace DalraNia.Exporters
             }
             catch (System.Exception ex)
             {
-                MessageForm.Show(NewParent, Lang.Get("ErrorSaveImage") + "\r\n\r\n" + OutputFolder + Name + Time.ToString() + ".png\r\n\r\n" + ex.Message, Lang.Get("Export"), "Export");
+                if (NewGraphics != null)
+                {
+                    NewGraphics.Dispose();
+                }
+                if (NewImage != null)
+                {
+                    NewImage.Dispose();
+                }
+                MessageForm.Show(NewParent, Lang.Get("ErrorSaveImage") + "\r\n\r\n" + OutputFolder + Name + Frame.ToString() + ".png\r\n\r\n" + ex.Message, Lang.Get("Export"), "Export");
+                MyDetails.Reset();
+                MyMovie.MoveToScene(OriginalScene);
                 return false;
             }
 
