@@ -416,6 +416,7 @@ namespace DalraNia.Exporters
 			{
 				FileName = "splash-" + W + ".9.png";
 			}
+			Canvas.Dispose();
 			Img.Save(Folder + FileName);
 			Img.Dispose();
 
