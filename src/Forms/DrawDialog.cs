@@ -34,6 +34,7 @@ namespace DalraNia.Forms
 			HCSizeD Size = e.Graphics.MeasureString(Text, Art.GetFontBold(Art.TextHeight), Bounds.Width, Art.SFormat);
 			e.Graphics.DrawString(Text, Art.GetFontBold(Art.TextHeight), ArtColors.TextBrush, Bounds.Right - Border - (int)Size.Width, Bounds.Top + 53, Art.SFormat);
 
+			e.Graphics.RestoreState();
 			return MenuBounds(Bounds);
 		}
 
