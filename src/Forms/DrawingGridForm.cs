@@ -109,6 +109,7 @@ namespace DalraNia.Forms
       // width; the same sizing runs again whenever the interface size changes.
       SetInnerSize(new HCSize(300, LM.GetFormHeight(300)));
       Art.OnInterfaceSizeChanged += new VEmpty(Art_OnInterfaceSizeChanged);
+      Disposed += delegate { Art.OnInterfaceSizeChanged -= new VEmpty(Art_OnInterfaceSizeChanged); };
       Rendering = true;
     }
 
