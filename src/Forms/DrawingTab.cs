@@ -311,7 +311,7 @@ namespace DalraNia.Forms
           // The scroll bar width plus 4 pixels is subtracted from the visible width before
           // dividing by the scene width. For example, with a width of 821, a bar of 17 and a scene
           // 400 wide: 800 / 400 gives 200%.
-          int NewWidthZoom = (int)Math.Floor((100) * (double)((MyScrollImage.Width - (SystemInformation.VerticalScrollBarWidth + 4)) / (double)MyMovie.Width));
+          int NewWidthZoom = MyMovie.Width > 0 ? (int)Math.Floor((100) * (double)((MyScrollImage.Width - (SystemInformation.VerticalScrollBarWidth + 4)) / (double)MyMovie.Width)) : MyDrawViewer.Zoom;
           MyDrawViewer.Zoom = NewWidthZoom;
           MyDrawing.DrawingData.Zoom = MyDrawViewer.Zoom;
           MyScrollImage.Invalidate();
@@ -518,6 +518,10 @@ namespace DalraNia.Forms
       MyDrawViewer.ShowTracing = MyMovie.Trace;
       // The trace image is the whole scene rendered at the current local time; when the scene has
       // no positive size there is no trace image.
+      if (MyTrace != null)
+      {
+        MyTrace.Dispose();
+      }
       if (NewMovie.Width > 0 && NewMovie.Height > 0)
       {
         MyTrace = new HCImage(NewMovie.Width, NewMovie.Height);
