@@ -486,6 +486,10 @@ namespace DalraNia.Forms
             // change how tall the HTML layout measures.
             Art.OnInterfaceSizeChanged += Art_OnInterfaceSizeChanged;
             DrarevexSettings.OnLanguageChanged += DrarevexSettings_OnLanguageChanged;
+            Disposed += delegate {
+                Art.OnInterfaceSizeChanged -= Art_OnInterfaceSizeChanged;
+                DrarevexSettings.OnLanguageChanged -= DrarevexSettings_OnLanguageChanged;
+            };
             Rendering = true;
 		}
 		
