@@ -882,7 +882,7 @@ namespace DalraNia.Forms
             {
                 if (HCClipboard.ContainsImage())
                 {
-                    // A paste that throws is swallowed, and the key still counts as handled.
+                    // A paste that throws is shown, and the key still counts as handled.
                     try
                     {
                         HCImage NewImage = HCClipboard.GetImage();
@@ -892,7 +892,10 @@ namespace DalraNia.Forms
                         MyLibrary.Select(NewItem, true);
                         return true;
                     }
-                    catch { }
+                    catch (Exception Ex)
+                    {
+                        MessageForm.Show(this, Lang.Get("ErrorImage") + "\r\n\r\n" + Ex.Message, Lang.Get("Import"), "Import");
+                    }
                     return true;
                 }
             }
