@@ -57,7 +57,7 @@ namespace DalraNia {
                 ReplaceText = OnlyFilename;
                 ReplaceName = OnlyFilename + "_Media";
 
-                SaveLocation = System.IO.Path.GetDirectoryName(Filename) + System.IO.Path.DirectorySeparatorChar + "ExportHTML";
+                SaveLocation = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(Filename)) + System.IO.Path.DirectorySeparatorChar + "ExportHTML";
 
                 HTMLExporter.ToHtml(null, MyMovie, ReplaceText, SaveLocation, ReplaceName
                     , "DynamicFrameRate"
