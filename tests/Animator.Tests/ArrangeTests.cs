@@ -1,5 +1,5 @@
 /*
- * J6, J7: the Align entries line up, size and space the selected items with one undo step; the
+ * The Align entries line up, size and space the selected items with one undo step; the
  * grid dialog turns the grid on and a dragged item snaps to it; the transform dialog moves and
  * turns the selection to typed values; behind the licence check, the guide dialog adds a guide
  * that Clear guides takes away, and Show rulers shows the rulers, hidden at the start, from which a

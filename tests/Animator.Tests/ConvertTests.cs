@@ -1,7 +1,7 @@
 /*
  * A drawing of the library, as an SVG import or the drawing editor adds it, becomes through the
- * library's Convert to image an image of the drawing's own size, named as images are (issue 8).
- * An SVG's circles, ellipses and lines come in as shapes of their own (issue 16).
+ * library's Convert to image an image of the drawing's own size, named as images are.
+ * An SVG's circles, ellipses and lines come in as shapes of their own.
  */
 using System;
 using System.IO;

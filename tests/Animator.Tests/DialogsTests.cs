@@ -1,5 +1,5 @@
 /*
- * The library's dialogs, the text editor tabs and dropped files (issue 8): an SVG import asks
+ * The library's dialogs, the text editor tabs and dropped files: an SVG import asks
  * its quality, a shape becomes an image of the size asked, Swap puts the chosen item on a sprite,
  * a button's click script and a style sheet edited in their tabs come back when the saved movie is
  * dropped on the window, and the Edit menu's line commands and the search work on the text.

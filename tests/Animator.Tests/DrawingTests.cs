@@ -1,5 +1,5 @@
 /*
- * J11: the Drawing command adds a drawing, its Edit button opens the drawing editor, a box drawn
+ * The Drawing command adds a drawing, its Edit button opens the drawing editor, a box drawn
  * there with the mouse goes into the drawing and shows on the stage, and undo takes it out again.
  */
 using System.IO;

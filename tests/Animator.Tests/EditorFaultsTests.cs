@@ -1,5 +1,5 @@
 /*
- * Issue 7: a new line layer of the drawing editor takes the next line, an erase and its undo
+ * A new line layer of the drawing editor takes the next line, an erase and its undo
  * leave the earlier steps to undo one by one, erasing in a line layer leaves a gap, and an
  * option renamed in the option list keeps its new name on OK.
  */

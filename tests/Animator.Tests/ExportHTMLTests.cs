@@ -1,5 +1,5 @@
 /*
- * J2: a small movie made in the program (a text, a circle, a button and an image, each placed on
+ * A small movie made in the program (a text, a circle, a button and an image, each placed on
  * the stage and moved to a second key frame) is saved, and `Animator.exe ExportHTML <file>`
  * writes the page and its media into an ExportHTML folder beside the file, with no window. The
  * button's click script and the colours of its Color fill reach the page.

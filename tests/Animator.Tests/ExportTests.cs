@@ -1,5 +1,5 @@
 /*
- * J16: the Export dialog writes an animated GIF that a reader takes frame by frame, each frame a
+ * The Export dialog writes an animated GIF that a reader takes frame by frame, each frame a
  * twelfth of a second long, refuses an empty output folder and a reversed range with its own
  * messages, and keeps the widget tab closed in the free version; behind the licence check (set
  * paid here, among the tests alone) it writes a widget zip holding the page and its media. The

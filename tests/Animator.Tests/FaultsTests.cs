@@ -1,7 +1,8 @@
 /*
- * Faults of issue 6 where a rule can break: a movie saved with Save As is listed as a usable
- * recent movie; the library panel shows the items of a movie that is opened; an error that a
- * handler of the window's thread lets escape is shown and saving is offered.
+ * Faults where a rule can break: a movie saved with Save As is listed as a usable
+ * recent movie; a save that fails at the unsaved-changes prompt keeps the movie; the library
+ * panel shows the items of a movie that is opened; an error that a handler of the window's
+ * thread lets escape is shown and saving is offered.
  */
 using System;
 using System.IO;

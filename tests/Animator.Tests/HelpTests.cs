@@ -1,5 +1,5 @@
 /*
- * J14 and J21: the toolbar search lists what a movie holds and a click on a result reaches it;
+ * The toolbar search lists what a movie holds and a click on a result reaches it;
  * the help tab shows its pages, follows links and searches them; About names the free version;
  * a text changed in the language editor is the text that Lang gives; Print and Print all, answered
  * OK in the print dialog, print the shown page and every page to the printer stand-in (CUPS-PDF).

@@ -1,5 +1,5 @@
 /*
- * J12: a library image opens in its tab from the Edit button of the property panel; a filter and
+ * A library image opens in its tab from the Edit button of the property panel; a filter and
  * a paint stroke change the library's bitmap, and undo takes them back one at a time. Also the
  * rule flood fill rests on: the fill stops where the colour changes.
  */

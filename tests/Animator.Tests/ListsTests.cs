@@ -1,5 +1,5 @@
 /*
- * J13: the Edit button of an image sequence's property panel opens the image list; images picked
+ * The Edit button of an image sequence's property panel opens the image list; images picked
  * from the library there, then reordered through the list's menu, become the sequence's images
  * on OK, while the list it had is left alone.
  */

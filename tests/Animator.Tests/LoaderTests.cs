@@ -1,5 +1,5 @@
 /*
- * J20: the Edit button of the movie's loader in the property panel opens the Loader tab, a
+ * The Edit button of the movie's loader in the property panel opens the Loader tab, a
  * setting changed there reaches the movie's loader, and Undo takes it back.
  */
 using System.Linq;

@@ -1,5 +1,5 @@
 /*
- * J15: Play opens the player window, which plays a movie with a moving star over time and
+ * Play opens the player window, which plays a movie with a moving star over time and
  * pauses and resumes from its control bar; a movie's start script controls playback, and a
  * movie that does not loop stops at its last frame. The editor stays on its scene when the
  * player has gone on to another.

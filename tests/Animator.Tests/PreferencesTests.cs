@@ -1,5 +1,5 @@
 /*
- * J18: Preferences opens from the menu command, a changed value is stored and shown again after
+ * Preferences opens from the menu command, a changed value is stored and shown again after
  * a restart, and an entry the page refuses leaves the stored value alone.
  */
 using System.Linq;

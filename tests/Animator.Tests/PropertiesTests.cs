@@ -1,5 +1,5 @@
 /*
- * J9: the property panel shows the movie; a width typed into it changes the movie and the stage,
+ * The property panel shows the movie; a width typed into it changes the movie and the stage,
  * a width the panel refuses changes nothing, and Undo brings the old width back into the movie
  * and the panel. A font is edited in its own rows, and undo gives the old font back.
  */

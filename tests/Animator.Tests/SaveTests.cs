@@ -1,5 +1,5 @@
 /*
- * J3: a movie saved from the File menu opens again from its file with its settings and library.
+ * A movie saved from the File menu opens again from its file with its settings and library.
  */
 using System.IO;
 using System.Linq;

@@ -1,5 +1,5 @@
 /*
- * J8: the Scenes command (a paid-version entry: the test sets the licence state to paid) opens the scene list; a scene added, renamed, moved and deleted there
+ * The Scenes command (a paid-version entry: the test sets the licence state to paid) opens the scene list; a scene added, renamed, moved and deleted there
  * through the list's button, rename box and menu becomes the movie's scenes on OK.
  */
 using System;

@@ -1,5 +1,5 @@
 /*
- * J14: the toolbar search labels the movie's results with their scene (and finds scene names),
+ * The toolbar search labels the movie's results with their scene (and finds scene names),
  * a click on the movie's own result shows the movie's properties, and a click on a frame's result
  * moves the movie to that frame's time.
  */

@@ -1,5 +1,5 @@
 /*
- * J4 and J16, sounds: a WAV imported through the Import command is kept as MP3 bytes that decode
+ * Sounds: a WAV imported through the Import command is kept as MP3 bytes that decode
  * to the WAV's format, and the Edit button of the property panel opens the sound dialog with its
  * wave; a sound whose key frame plays is mixed into the AVI's audio stream, and the web page gets
  * the sound re-encoded at its export quality. Then the rules these rest on: WAV files of 8 and 16

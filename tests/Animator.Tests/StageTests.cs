@@ -1,5 +1,5 @@
 /*
- * J6: the stage draws the movie's sprites as their frames place them, turned ones included; after
+ * The stage draws the movie's sprites as their frames place them, turned ones included; after
  * a sprite is deleted on the stage, Undo and Redo leave nothing deleted selected.
  */
 using System.Drawing;

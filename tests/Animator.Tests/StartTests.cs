@@ -1,5 +1,5 @@
 /*
- * J1 and J22: the main window opens on the start page, in English, as the free version, and a
+ * The main window opens on the start page, in English, as the free version, and a
  * start-page button runs its command.
  */
 using System.Linq;

@@ -1,5 +1,5 @@
 /*
- * J7, J10: the time part of the timeline. A double click there gives a sprite a key frame at a
+ * The time part of the timeline. A double click there gives a sprite a key frame at a
  * later time (the stage shows the sprite between its key frames) or adds a frame script, which
  * is saved with the movie and deleted with Delete; frames copied on one sprite's row paste on
  * another's at the current time; a curved path runs along an arc.

@@ -1,5 +1,5 @@
 /*
- * J14-J22's web part: the update check, the start page's news, the demos and the clip art (behind
+ * The program's web parts: the update check, the start page's news, the demos and the clip art (behind
  * the licence check, set to paid here by reflection) answer from the stand-in web server
  * stubs/vendor.py, started on a free port for these tests, with the program's Address settings
  * pointed at it; it is stopped after them.
