@@ -46,6 +46,9 @@ namespace DalraNia.Controls
         /// </summary>
         List<HCControl> MyBlog = new List<HCControl>();
 
+        /// <summary>
+        /// Counts language changes, so a news load started before one adds nothing.
+        /// </summary>
         volatile int BlogGeneration = 0;
 
         HCButton MyMore = new HCButton();
@@ -296,9 +299,9 @@ namespace DalraNia.Controls
         void LoadBlog() {
             if (!Loaded) {
                 Loaded = true;
-                ThreadStart ts = new ThreadStart(TLoadBlog);
-                Thread t = new Thread(ts);
-                t.Start();
+                ThreadStart Start = new ThreadStart(TLoadBlog);
+                Thread Loader = new Thread(Start);
+                Loader.Start();
             }
         }
 
@@ -309,66 +312,66 @@ namespace DalraNia.Controls
         /// Download errors are swallowed.
         /// </summary>
         void TLoadBlog() {
-            int gen = BlogGeneration;
+            int Generation = BlogGeneration;
             try {
-            string c = null;
+            string Feed = null;
 
-            string cfn = SoftwareSettings.AppDirectory + "Bloga" + DrarevexSettings.Language + ".xml";
-            if (File.Exists(cfn)) {
-                FileInfo fi = new FileInfo(cfn);
-                DateTime n = DateTime.Now;
-                if (n > fi.LastWriteTime.AddHours(6)) {
+            string CacheFile = SoftwareSettings.AppDirectory + "Bloga" + DrarevexSettings.Language + ".xml";
+            if (File.Exists(CacheFile)) {
+                FileInfo CacheInfo = new FileInfo(CacheFile);
+                DateTime Now = DateTime.Now;
+                if (Now > CacheInfo.LastWriteTime.AddHours(6)) {
                     try {
                         Console.WriteLine("Download Blog");
-                        c = Tools.DownloadText("http://www.vendor.example/?S=RSS&P=News&Language=" + DrarevexSettings.Language);
-                        HCIO.Save(cfn, c);
+                        Feed = Tools.DownloadText("http://www.vendor.example/?S=RSS&P=News&Language=" + DrarevexSettings.Language);
+                        HCIO.Save(CacheFile, Feed);
                     } catch {
                     }
                 }
             } else {
                 try {
                     Console.WriteLine("Download Blog");
-                    c = Tools.DownloadText("http://www.vendor.example/?S=RSS&P=News&Language=" + DrarevexSettings.Language);
-                    HCIO.Save(cfn, c);
+                    Feed = Tools.DownloadText("http://www.vendor.example/?S=RSS&P=News&Language=" + DrarevexSettings.Language);
+                    HCIO.Save(CacheFile, Feed);
                 } catch {
                 }
             }
 
             // When nothing was downloaded, either because the cache is fresh or the download
             // failed, the cache file is read even if it is stale.
-            if (c == null || c.Length == 0) {
-                if (File.Exists(cfn)) {
+            if (Feed == null || Feed.Length == 0) {
+                if (File.Exists(CacheFile)) {
                     Console.WriteLine("Cached Blog");
-                    c = HCIO.Load(cfn);
+                    Feed = HCIO.Load(CacheFile);
                 }
             }
 
             // With no feed text there is nothing to add, and the layout is left unchanged.
-            if (c == null || c.Length == 0) {
+            if (Feed == null || Feed.Length == 0) {
                 return;
             }
 
-            XmlDocument x = new XmlDocument();
-            x.LoadXml(c);
+            XmlDocument Document = new XmlDocument();
+            Document.LoadXml(Feed);
             // Each RSS "item" element becomes one StartBlog control in feed order.
-            List<XmlNode> nl = x.GetElementsByTagName("item");
-            StartBlog mb;
-            List<HCControl> items = new List<HCControl>();
-            for (int a = 0; a < nl.Count; a++) {
-                mb = new StartBlog(nl[a]);
-                items.Add(mb);
+            List<XmlNode> Items = Document.GetElementsByTagName("item");
+            StartBlog Blog;
+            List<HCControl> Blogs = new List<HCControl>();
+            for (int a = 0; a < Items.Count; a++) {
+                Blog = new StartBlog(Items[a]);
+                Blogs.Add(Blog);
                 // Only items with a reference get a click handler.
-                if (!string.IsNullOrEmpty(mb.Reference)) {
-                    mb.OnClickReference += SB_OnClickReference;
+                if (!string.IsNullOrEmpty(Blog.Reference)) {
+                    Blog.OnClickReference += SB_OnClickReference;
                 }
             }
 
 
             // The items are added, laid out and repainted on the UI thread.
             if (InvokeRequired) {
-                Invoke((VEmpty)(() => AddBlog(items, gen)));
+                Invoke((VEmpty)(() => AddBlog(Blogs, Generation)));
             } else {
-                AddBlog(items, gen);
+                AddBlog(Blogs, Generation);
             }
             } catch (ObjectDisposedException) {
             } catch (Exception Error) {
@@ -443,13 +446,17 @@ namespace DalraNia.Controls
             Controls.Add(Button);
         }
 
-        private void AddBlog(List<HCControl> items, int gen) {
-            if (gen != BlogGeneration || MyBlog.Count > 0) {
+        /// <summary>
+        /// Adds the news items of the load that Generation started, unless the language changed
+        /// since or an earlier load already added its items, and lays them out.
+        /// </summary>
+        private void AddBlog(List<HCControl> Blogs, int Generation) {
+            if (Generation != BlogGeneration || MyBlog.Count > 0) {
                 return;
             }
-            for (int a = 0; a < items.Count; a++) {
-                MyBlog.Add(items[a]);
-                Controls.Add(items[a]);
+            for (int a = 0; a < Blogs.Count; a++) {
+                MyBlog.Add(Blogs[a]);
+                Controls.Add(Blogs[a]);
             }
             Arrange();
         }
