@@ -29,39 +29,39 @@ namespace DalraNia.Exporters
         {
 
             Button btn = null;
-            InputCheckbox ch = null;
-            ILibraryItem li;
-            Sprite sp;
-            // eid holds the entry last returned or created for an image; the background branch and
+            InputCheckbox checkbox = null;
+            ILibraryItem item;
+            Sprite sprite;
+            // imageRecord holds the entry last returned or created for an image; the background branch and
             // the shape branch read it back, while the cursor branches only capture the result.
-            ExporterImageDetails eid;
+            ExporterImageDetails imageRecord;
 
             //check if we need to add any background images in the library
             if (SceneHolder is Movie)
             {
                 // Background, cursor, loader and key handler settings are read only from a Movie,
                 // so nested timeline holders skip this block and go straight to the scene walk.
-                Movie mv = (Movie)SceneHolder;
+                Movie movie = (Movie)SceneHolder;
                 if (!string.IsNullOrEmpty(SceneHolder.BackgroundImage))
                 {
                     // The sixth argument, which the bitmap branch below fills from an item's
                     // Preload setting, is true here. Embedding is passed only when CanEmbedImage
                     // finds a bitmap marked Embed under that name. The returned entry can be null,
                     // hence the check before marking it as the background.
-                    eid = AddImageEI(mv, null, mv.BackgroundImage, ImageDetails,false,true ,CanEmbedImage(SceneHolder, SceneHolder.BackgroundImage));
-                    if (eid != null)
+                    imageRecord = AddImageEI(movie, null, movie.BackgroundImage, ImageDetails,false,true ,CanEmbedImage(SceneHolder, SceneHolder.BackgroundImage));
+                    if (imageRecord != null)
                     {
-                        eid.BackgroundImage = true;
+                        imageRecord.BackgroundImage = true;
                     }
                 }
 
                 // A custom cursor needs both the Custom mode and a non-empty image name; with
                 // Custom but an empty name nothing is registered and no flag is set.
-                if (mv.Cursor == MovieCursors.Custom && !string.IsNullOrEmpty(mv.CustomCursor))
+                if (movie.Cursor == MovieCursors.Custom && !string.IsNullOrEmpty(movie.CustomCursor))
                 {
-                    eid = AddImageEI(mv, null, mv.CustomCursor, ImageDetails, false, false);
+                    imageRecord = AddImageEI(movie, null, movie.CustomCursor, ImageDetails, false, false);
                 }
-                else if (mv.Cursor == MovieCursors.None)
+                else if (movie.Cursor == MovieCursors.None)
                 {
                     HasCursorNone = true;
                 }
@@ -69,14 +69,14 @@ namespace DalraNia.Exporters
                 // The loader image is skipped for widgets and registered only when all four
                 // conditions hold; for example, an Image loader with ShowLoaderImage off adds
                 // nothing. Its fifth argument is true, unlike every other AddImageEI call here.
-                if (!HED.IsWidget && mv.Loader.LoaderType == LoaderTypes.Image && mv.Loader.ShowLoaderImage && !string.IsNullOrEmpty(mv.Loader.LoaderImage))
+                if (!HED.IsWidget && movie.Loader.LoaderType == LoaderTypes.Image && movie.Loader.ShowLoaderImage && !string.IsNullOrEmpty(movie.Loader.LoaderImage))
                 {
-                    eid = AddImageEI(SceneHolder, null, mv.Loader.LoaderImage, ImageDetails,true , false, CanEmbedImage(mv, mv.Loader.LoaderImage));
+                    imageRecord = AddImageEI(SceneHolder, null, movie.Loader.LoaderImage, ImageDetails,true , false, CanEmbedImage(movie, movie.Loader.LoaderImage));
                 }
 
                 // The key handler values are cast to string before the empty test, and either
                 // handler alone is enough to turn on keyboard support.
-                if (!string.IsNullOrEmpty((string)mv.OnKeyPress) || !string.IsNullOrEmpty((string)mv.OnKeyRelease))
+                if (!string.IsNullOrEmpty((string)movie.OnKeyPress) || !string.IsNullOrEmpty((string)movie.OnKeyRelease))
                 {
                     HasKeys = true;
                 }
@@ -88,29 +88,29 @@ namespace DalraNia.Exporters
             // The Timelines dictionary above is local to this call, so it stops the same timeline
             // being walked twice only within this holder's scenes; each nested call starts with an
             // empty one.
-            Scene sc;
+            Scene scene;
             // Scenes are walked forward, but layers and sprites run from the last index to the
             // first, which sets the order in which names first reach the collections.
             for (int s = 0;s <SceneHolder.SceneCount;s ++){
-                sc = SceneHolder[s];
-                for (int l = sc.LayerCount - 1; l >= 0; l--)
+                scene = SceneHolder[s];
+                for (int l = scene.LayerCount - 1; l >= 0; l--)
                 {
-                    for (int i = sc[l].Count - 1; i >= 0; i--)
+                    for (int i = scene[l].Count - 1; i >= 0; i--)
                     {
-                        sp=sc[l][i];
+                        sprite=scene[l][i];
                         // Sprites with a Count of zero are skipped entirely, and so are sprites
                         // whose ItemName has no library entry; neither adds images nor flags.
-                        if (sp.Count > 0)
+                        if (sprite.Count > 0)
                         {
-                            li = SceneHolder.Library[sp.ItemName];
-                            if (li != null)
+                            item = SceneHolder.Library[sprite.ItemName];
+                            if (item != null)
                             {
                                 // A sprite driven by states rather than its timeline, with a state
                                 // frame and a script id, turns on every transform and style flag
                                 // at once, because nothing here inspects which properties the
                                 // states change. This runs before the type branch, so it applies
                                 // to any item type.
-                                if (!sp.UseTimeline && sp.StateFrame != null && !string.IsNullOrEmpty(sp.ScriptId))
+                                if (!sprite.UseTimeline && sprite.StateFrame != null && !string.IsNullOrEmpty(sprite.ScriptId))
                                 {
                                     HasStates = true;
                                     HasFlipH = true;
@@ -121,39 +121,39 @@ namespace DalraNia.Exporters
                                     HasCustomStyles = true;
                                     HasPivot = true;
                                 }
-                                if (li.Type == LibraryItemTypes.BitmapItem)
+                                if (item.Type == LibraryItemTypes.BitmapItem)
                                 {
                                     // The bitmap's own Preload and Embed settings are passed
                                     // through. The cursor check below uses the same item, so one
                                     // bitmap can contribute both its image and a separate cursor
                                     // image.
-                                    AddImageEI(SceneHolder, sp, sp.ItemName, ImageDetails,false,((BitmapItem)li).Preload, ((BitmapItem)li).Embed);
-                                    BitmapItem bi = (BitmapItem)li;
-                                    if (bi.Cursor == MovieCursors.Custom && !string.IsNullOrEmpty(bi.CustomCursor))
+                                    AddImageEI(SceneHolder, sprite, sprite.ItemName, ImageDetails,false,((BitmapItem)item).Preload, ((BitmapItem)item).Embed);
+                                    BitmapItem bitmap = (BitmapItem)item;
+                                    if (bitmap.Cursor == MovieCursors.Custom && !string.IsNullOrEmpty(bitmap.CustomCursor))
                                     {
-                                        eid = AddImageEI(SceneHolder, null, bi.CustomCursor, ImageDetails, false, false);
+                                        imageRecord = AddImageEI(SceneHolder, null, bitmap.CustomCursor, ImageDetails, false, false);
                                     }
-                                    else if (bi.Cursor == MovieCursors.None)
+                                    else if (bitmap.Cursor == MovieCursors.None)
                                     {
                                         HasCursorNone = true;
                                     }
                                 }
-                                else if (li.Type == LibraryItemTypes.GIFItem)
+                                else if (item.Type == LibraryItemTypes.GIFItem)
                                 {
                                     // GIF items pass Preload but no embed argument, so they take
                                     // whatever default AddImageEI uses for that parameter.
-                                    AddImageEI(SceneHolder, sp, sp.ItemName, ImageDetails, false, ((GIFItem)li).Preload);
-                                    GIFItem bi = (GIFItem)li;
-                                    if (bi.Cursor == MovieCursors.Custom && !string.IsNullOrEmpty(bi.CustomCursor))
+                                    AddImageEI(SceneHolder, sprite, sprite.ItemName, ImageDetails, false, ((GIFItem)item).Preload);
+                                    GIFItem gif = (GIFItem)item;
+                                    if (gif.Cursor == MovieCursors.Custom && !string.IsNullOrEmpty(gif.CustomCursor))
                                     {
-                                        eid = AddImageEI(SceneHolder, null, bi.CustomCursor, ImageDetails, false, false);
+                                        imageRecord = AddImageEI(SceneHolder, null, gif.CustomCursor, ImageDetails, false, false);
                                     }
-                                    else if (bi.Cursor == MovieCursors.None)
+                                    else if (gif.Cursor == MovieCursors.None)
                                     {
                                         HasCursorNone = true;
                                     }
                                 }
-                                else if (li.Type == LibraryItemTypes.ImageViewer)
+                                else if (item.Type == LibraryItemTypes.ImageViewer)
                                 {
                                     // Each listed image is looked up on its own. A name that is
                                     // missing or not a bitmap is registered without an embed
@@ -161,56 +161,56 @@ namespace DalraNia.Exporters
                                     // example, a viewer listing a bitmap with Embed set and a GIF
                                     // sends true for the first and the default for the second.
                                     HasImageViewer = true;
-                                    ImageViewer iv = (ImageViewer)li;
-                                    ILibraryItem iiv = null;
-                                    for (int idx = 0; idx < iv.ImageList.Count; idx++)
+                                    ImageViewer viewer = (ImageViewer)item;
+                                    ILibraryItem listedItem = null;
+                                    for (int idx = 0; idx < viewer.ImageList.Count; idx++)
                                     {
-                                        iiv = SceneHolder.Library[iv.ImageList[idx].Name];
-                                        if (iiv == null || iiv.Type != LibraryItemTypes.BitmapItem)
+                                        listedItem = SceneHolder.Library[viewer.ImageList[idx].Name];
+                                        if (listedItem == null || listedItem.Type != LibraryItemTypes.BitmapItem)
                                         {
-                                                AddImageEI(SceneHolder, sp, iv.ImageList[idx].Name, ImageDetails,false, true);
+                                                AddImageEI(SceneHolder, sprite, viewer.ImageList[idx].Name, ImageDetails,false, true);
                                         }
                                         else
                                         {
-                                            AddImageEI(SceneHolder, sp, iv.ImageList[idx].Name, ImageDetails,false, true, ((BitmapItem)iiv).Embed);
+                                            AddImageEI(SceneHolder, sprite, viewer.ImageList[idx].Name, ImageDetails,false, true, ((BitmapItem)listedItem).Embed);
                                         }
                                     }
-                                    AddSpriteEI(sp);
+                                    AddSpriteEI(sprite);
                                 }
-                                else if (li.Type == LibraryItemTypes.ImageSequence)
+                                else if (item.Type == LibraryItemTypes.ImageSequence)
                                 {
                                     // The same per-image rule as the image viewer applies, and the
                                     // sprite itself is registered once after its images.
                                     HasImageSequence = true;
-                                    ImageSequence iseq = (ImageSequence)li;
-                                    ILibraryItem iiv = null;
-                                    for (int idx = 0; idx < iseq.ImageList.Count; idx++)
+                                    ImageSequence sequence = (ImageSequence)item;
+                                    ILibraryItem listedItem = null;
+                                    for (int idx = 0; idx < sequence.ImageList.Count; idx++)
                                     {
-                                        iiv = SceneHolder.Library[iseq.ImageList[idx].Name];
-                                        if (iiv == null || iiv.Type != LibraryItemTypes.BitmapItem)
+                                        listedItem = SceneHolder.Library[sequence.ImageList[idx].Name];
+                                        if (listedItem == null || listedItem.Type != LibraryItemTypes.BitmapItem)
                                         {
-                                                AddImageEI(SceneHolder, sp, iseq.ImageList[idx].Name, ImageDetails,false, true);
+                                                AddImageEI(SceneHolder, sprite, sequence.ImageList[idx].Name, ImageDetails,false, true);
                                         }
                                         else
                                         {
-                                            AddImageEI(SceneHolder, sp, iseq.ImageList[idx].Name, ImageDetails,false, true, ((BitmapItem)iiv).Embed);
+                                            AddImageEI(SceneHolder, sprite, sequence.ImageList[idx].Name, ImageDetails,false, true, ((BitmapItem)listedItem).Embed);
                                         }
                                     }
-                                    AddSpriteEI(sp);
+                                    AddSpriteEI(sprite);
                                 }
-                                else if (li.Type == LibraryItemTypes.ImageGrid)
+                                else if (item.Type == LibraryItemTypes.ImageGrid)
                                 {
                                     // Grid images go through AddGridImage, and every cell of one
                                     // grid is passed the grid's shared ImageWidth and ImageHeight.
                                     HasImageGrid = true;
-                                    ImageGrid ig = (ImageGrid)li;
-                                    for (int idx = 0; idx < ig.ImageList.Count; idx++)
+                                    ImageGrid grid = (ImageGrid)item;
+                                    for (int idx = 0; idx < grid.ImageList.Count; idx++)
                                     {
-                                        AddGridImage(SceneHolder, sp,ig.ImageList[idx].Name, ImageDetails,ig.ImageWidth,ig.ImageHeight);
+                                        AddGridImage(SceneHolder, sprite,grid.ImageList[idx].Name, ImageDetails,grid.ImageWidth,grid.ImageHeight);
                                     }
-                                    AddSpriteEI(sp);
+                                    AddSpriteEI(sprite);
                                 }
-                                else if (li.Type == LibraryItemTypes.Timeline)
+                                else if (item.Type == LibraryItemTypes.Timeline)
                                 {
                                     // The timeline is marked as seen before its SceneCount is
                                     // checked, so an empty timeline is also skipped for later
@@ -218,46 +218,46 @@ namespace DalraNia.Exporters
                                     // recurses with its TimelineData as the holder, sharing all
                                     // collections and HED. Its images, fonts, sounds and flags
                                     // therefore join the same export.
-                                    Timeline tl = (Timeline)li;
-                                    if (!Timelines.ContainsKey(tl))
+                                    Timeline timeline = (Timeline)item;
+                                    if (!Timelines.ContainsKey(timeline))
                                     {
-                                        Timelines.Add(tl, true);
-                                        if (tl.TimelineData.SceneCount > 0)
+                                        Timelines.Add(timeline, true);
+                                        if (timeline.TimelineData.SceneCount > 0)
                                         {
                                             HasTimeline = true;
-                                            AddSpriteEI(sp);
-                                            System.Console.WriteLine("save timeline media " + sp.ItemName);
-                                            SaveMedia(tl.TimelineData, ImageFolder, ImageDetails, GoogleFonts, ScriptsUsed,RepeatButtons, Files,HED);
+                                            AddSpriteEI(sprite);
+                                            System.Console.WriteLine("save timeline media " + sprite.ItemName);
+                                            SaveMedia(timeline.TimelineData, ImageFolder, ImageDetails, GoogleFonts, ScriptsUsed,RepeatButtons, Files,HED);
                                         }
                                     }
                                 }
-                                else if (li.Type == LibraryItemTypes.HotSpot)
+                                else if (item.Type == LibraryItemTypes.HotSpot)
                                 {
                                     // A hot spot registers no image of its own; it only turns on
                                     // button support and may add a cursor image.
                                     HasButton = true;
-                                    HotSpot hot = (HotSpot)li;
+                                    HotSpot hot = (HotSpot)item;
                                     if (hot.Cursor == MovieCursors.Custom && !string.IsNullOrEmpty(hot.CustomCursor))
                                     {
-                                        eid = AddImageEI(SceneHolder, null, hot.CustomCursor, ImageDetails, false, false);
+                                        imageRecord = AddImageEI(SceneHolder, null, hot.CustomCursor, ImageDetails, false, false);
                                     }
                                     else if (hot.Cursor == MovieCursors.None)
                                     {
                                         HasCursorNone = true;
                                     }
                                 }
-                                else if (li.Type == LibraryItemTypes.Button || li.Type == LibraryItemTypes.Toggle)
+                                else if (item.Type == LibraryItemTypes.Button || item.Type == LibraryItemTypes.Toggle)
                                 {
                                     // Toggles are read through the Button type and share all the
                                     // button handling; they only add HasToggle on top.
-                                    if (li.Type == LibraryItemTypes.Toggle)
+                                    if (item.Type == LibraryItemTypes.Toggle)
                                     {
                                         HasToggle = true;
                                     }
                                     HasButton = true;
-                                    btn = (Button)li;                                 
+                                    btn = (Button)item;                                 
                                     if (btn.Cursor == MovieCursors.Custom && !string.IsNullOrEmpty(btn.CustomCursor)){
-                                        eid = AddImageEI(SceneHolder, null,  btn.CustomCursor, ImageDetails, false, false);
+                                        imageRecord = AddImageEI(SceneHolder, null,  btn.CustomCursor, ImageDetails, false, false);
                                     }else if (btn.Cursor == MovieCursors.None){
                                         HasCursorNone = true;
                                     }
@@ -270,40 +270,40 @@ namespace DalraNia.Exporters
                                     {
                                         if (btn.FillType != ButtonFillTypes.Images)
                                         {
-                                                AddImageEI(SceneHolder, sp, sp.ItemName, ImageDetails,false, true, btn.Embed);
+                                                AddImageEI(SceneHolder, sprite, sprite.ItemName, ImageDetails,false, true, btn.Embed);
                                         }
                                         else
                                         {
-                                            AddImageEI(SceneHolder, sp, btn.Image, ImageDetails,false,true, CanEmbedImage(SceneHolder,btn.Image));
+                                            AddImageEI(SceneHolder, sprite, btn.Image, ImageDetails,false,true, CanEmbedImage(SceneHolder,btn.Image));
                                             if (btn.UseMouseOver)
                                             {
-                                                AddImageEI(SceneHolder, sp, btn.OverImage, ImageDetails,false, true, CanEmbedImage(SceneHolder, btn.OverImage));
+                                                AddImageEI(SceneHolder, sprite, btn.OverImage, ImageDetails,false, true, CanEmbedImage(SceneHolder, btn.OverImage));
                                             }
-                                            AddImageEI(SceneHolder, sp, btn.PressImage, ImageDetails, false,true, CanEmbedImage(SceneHolder, btn.PressImage));
+                                            AddImageEI(SceneHolder, sprite, btn.PressImage, ImageDetails, false,true, CanEmbedImage(SceneHolder, btn.PressImage));
                                         }
                                     }
                                 }
-                                else if (li.Type == LibraryItemTypes.InputCheckbox || li.Type == LibraryItemTypes.InputRadio)
+                                else if (item.Type == LibraryItemTypes.InputCheckbox || item.Type == LibraryItemTypes.InputRadio)
                                 {
                                     // Checkboxes and radios are both read as InputCheckbox and
                                     // both turn on key handling; an image is registered only when
                                     // the native style is off.
                                     HasCheckbox = true;
                                     HasKeys = true;
-                                    ch = (InputCheckbox)li;
-                                    if (!ch.UseNativeStyle)
+                                    checkbox = (InputCheckbox)item;
+                                    if (!checkbox.UseNativeStyle)
                                     {
-                                        AddImageEI(SceneHolder, sp, sp.ItemName, ImageDetails,false, true, ch.Embed);
+                                        AddImageEI(SceneHolder, sprite, sprite.ItemName, ImageDetails,false, true, checkbox.Embed);
                                     }
                                 }
-                                else if (li.Type == LibraryItemTypes.Text)
+                                else if (item.Type == LibraryItemTypes.Text)
                                 {
                                     HasText = true;
-                                    AddSpriteEI(sp);
+                                    AddSpriteEI(sprite);
                                 }
-                                else if (li.Type == LibraryItemTypes.TextBlock)
+                                else if (item.Type == LibraryItemTypes.TextBlock)
                                 {
-                                    Text text = (Text)li;
+                                    Text text = (Text)item;
                                     // A Google font is recorded once by name regardless of the
                                     // text's other settings, so a text block converted to an image
                                     // still adds its font.
@@ -315,30 +315,30 @@ namespace DalraNia.Exporters
                                     // HasText; otherwise the block is handled as a text sprite.
                                     if (text.ConvertToImage)
                                     {
-                                        AddImageEI(SceneHolder, sp, sp.ItemName, ImageDetails,false, true, text.Embed);
+                                        AddImageEI(SceneHolder, sprite, sprite.ItemName, ImageDetails,false, true, text.Embed);
                                     }
                                     else
                                     {
                                         HasText = true;
-                                        AddSpriteEI(sp);
+                                        AddSpriteEI(sprite);
                                     }
                                 }
 
-                                else if (li.Type == LibraryItemTypes.TextBox)
+                                else if (item.Type == LibraryItemTypes.TextBox)
                                 {
-                                    TextBox text = (TextBox)li;
+                                    TextBox text = (TextBox)item;
                                     if (text.Font.FontType == FontTypes.GoogleFont && !GoogleFonts.ContainsKey(text.Font.GoogleFont))
                                     {
                                         GoogleFonts.Add(text.Font.GoogleFont, true);
                                     }
                                     HasText = true;
-                                    AddSpriteEI(sp);
+                                    AddSpriteEI(sprite);
                                 }
-                                else if (li.Type == LibraryItemTypes.InputText || li.Type == LibraryItemTypes.InputPassword || li.Type == LibraryItemTypes.InputTextArea)
+                                else if (item.Type == LibraryItemTypes.InputText || item.Type == LibraryItemTypes.InputPassword || item.Type == LibraryItemTypes.InputTextArea)
                                 {
                                     HasText = true;
                                     HasKeys = true;
-                                    InputText text = (InputText)li;
+                                    InputText text = (InputText)item;
                                     if (text.Font.FontType == FontTypes.GoogleFont && !GoogleFonts.ContainsKey(text.Font.GoogleFont))
                                     {
                                         GoogleFonts.Add(text.Font.GoogleFont, true);
@@ -357,56 +357,56 @@ namespace DalraNia.Exporters
                                         HasFocus = true;
                                         HasOuterBorder = true;
                                     }
-                                    AddSpriteEI(sp);
+                                    AddSpriteEI(sprite);
                                 }
-                                else if (li.Type == LibraryItemTypes.InputSelect)
+                                else if (item.Type == LibraryItemTypes.InputSelect)
                                 {
                                     HasText = true;
                                     HasKeys = true;
-                                    InputSelect text = (InputSelect)li;
-                                    if (text.Font.FontType == FontTypes.GoogleFont && !GoogleFonts.ContainsKey(text.Font.GoogleFont))
+                                    InputSelect selectBox = (InputSelect)item;
+                                    if (selectBox.Font.FontType == FontTypes.GoogleFont && !GoogleFonts.ContainsKey(selectBox.Font.GoogleFont))
                                     {
-                                        GoogleFonts.Add(text.Font.GoogleFont, true);
+                                        GoogleFonts.Add(selectBox.Font.GoogleFont, true);
                                     }
-                                    if (text.UseFocus || text.UseMouseOver)
+                                    if (selectBox.UseFocus || selectBox.UseMouseOver)
                                     {
                                         HasFocus = true;
                                         HasOuterBorder = true;
                                     }
-                                    AddSpriteEI(sp);
+                                    AddSpriteEI(sprite);
                                 }
-                                else if (li is Shape || li is Shapes)
+                                else if (item is Shape || item is Shapes)
                                 {
                                     // Every shape gets an ImageDetails entry under the sprite's
                                     // item name. An existing entry is reused, so several sprites
                                     // of the same shape share one, and that entry is then passed
                                     // with the sprite to the overload of AddImageEI.
                                     HasSVG = true;
-                                    if (ImageDetails.ContainsKey(sp.ItemName))
+                                    if (ImageDetails.ContainsKey(sprite.ItemName))
                                     {
-                                        eid = ImageDetails[sp.ItemName];
+                                        imageRecord = ImageDetails[sprite.ItemName];
                                     }
                                     else
                                     {
-                                        eid = new ExporterImageDetails();
-                                        ImageDetails.Add(sp.ItemName, eid);
+                                        imageRecord = new ExporterImageDetails();
+                                        ImageDetails.Add(sprite.ItemName, imageRecord);
                                     }
-                                    AddImageEI(SceneHolder, eid, sp);
+                                    AddImageEI(SceneHolder, imageRecord, sprite);
                                 }
-                                else if (li.Type == LibraryItemTypes.YouTubeItem)
+                                else if (item.Type == LibraryItemTypes.YouTubeItem)
                                 {
                                     HasYouTube = true;
                                 }
-                                else if (li.Type == LibraryItemTypes.Video)
+                                else if (item.Type == LibraryItemTypes.Video)
                                 {
                                     HasVideo = true;
-                                    Video vid = (Video)li;
+                                    Video vid = (Video)item;
                                     // The preview image is only checked for presence in the
                                     // library; the name registered is the sprite's own item name,
                                     // not the PreviewImage name.
                                     if (!string.IsNullOrEmpty(vid.PreviewImage) && SceneHolder.Library.Contains(vid.PreviewImage))
                                     {
-                                        AddImageEI(SceneHolder, sp, sp.ItemName, ImageDetails,false, true);
+                                        AddImageEI(SceneHolder, sprite, sprite.ItemName, ImageDetails,false, true);
                                     }
                                     // Each non-empty source URL sets its own flag, independently
                                     // of the others.
@@ -423,15 +423,15 @@ namespace DalraNia.Exporters
                                         HasWebMUrl = true;
                                     }
                                 }
-                                else if (li.Type == LibraryItemTypes.VimeoItem)
+                                else if (item.Type == LibraryItemTypes.VimeoItem)
                                 {
                                     HasVimeo = true;
                                 }
-                                else if (li.Type == LibraryItemTypes.Page)
+                                else if (item.Type == LibraryItemTypes.Page)
                                 {
                                     HasPage = true;
                                 }
-                                else if (li.Type == LibraryItemTypes.Sound || li.Type == LibraryItemTypes.SoundLink)
+                                else if (item.Type == LibraryItemTypes.Sound || item.Type == LibraryItemTypes.SoundLink)
                                 {
                                     // The flag depends on the holder: when its ChangeName is
                                     // ISceneNames.Scene the sound sets HasMovieTimelineSounds,
@@ -449,15 +449,15 @@ namespace DalraNia.Exporters
                                     // linked sound needs OggUrl and a file sound needs OggFile;
                                     // for example, a file sound with only OggUrl set does not set
                                     // HasOggAudio.
-                                    if (!HED.SoundsUsed.ContainsKey(sp.ItemName))
+                                    if (!HED.SoundsUsed.ContainsKey(sprite.ItemName))
                                     {
-                                        SoundItem si = (SoundItem)li;
-                                        HED.SoundsUsed.Add(sp.ItemName, si.IsLink);
-                                        if (si.IsLink && !string.IsNullOrEmpty(si.OggUrl))
+                                        SoundItem sound = (SoundItem)item;
+                                        HED.SoundsUsed.Add(sprite.ItemName, sound.IsLink);
+                                        if (sound.IsLink && !string.IsNullOrEmpty(sound.OggUrl))
                                         {
                                             HasOggAudio = true;
                                         }
-                                        else if (!si.IsLink && !string.IsNullOrEmpty(si.OggFile))
+                                        else if (!sound.IsLink && !string.IsNullOrEmpty(sound.OggFile))
                                         {
                                             HasOggAudio = true;
                                         }
@@ -467,7 +467,7 @@ namespace DalraNia.Exporters
                                 {
                                     // Any other item type only registers the sprite, with no media
                                     // and no flags.
-                                    AddSpriteEI(sp);
+                                    AddSpriteEI(sprite);
                                 }
                             }
                         }
@@ -485,8 +485,8 @@ namespace DalraNia.Exporters
         /// </summary>
         static bool CanEmbedImage(ISceneHolder SceneHolder, string Name)
         {
-            ILibraryItem li = SceneHolder.Library[Name];
-            return (li != null && li.Type == LibraryItemTypes.BitmapItem && ((BitmapItem)li).Embed);
+            ILibraryItem item = SceneHolder.Library[Name];
+            return (item != null && item.Type == LibraryItemTypes.BitmapItem && ((BitmapItem)item).Embed);
         }
     }
 }
