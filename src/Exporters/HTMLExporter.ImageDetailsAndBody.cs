@@ -25,40 +25,40 @@ namespace DalraNia.Exporters
     {
         #region Exporter Methods
         /// <summary>
-        /// Walks every frame of the sprite and folds its zoom into EI. It also raises the effect
+        /// Walks every frame of the sprite and folds its zoom into ImageRecord. It also raises the effect
         /// flags: per image and class-wide for opacity and rotation, class-wide only for skew,
         /// pivot and flips. Button and checkbox items are both cast to Button, so a checkbox item
         /// must be a Button instance.
         /// </summary>
-        static void AddImageEI(ISceneHolder MyMovie, ExporterImageDetails EI, Sprite S)
+        static void AddImageEI(ISceneHolder SceneHolder, ExporterImageDetails ImageRecord, Sprite MySprite)
         {
-            EI.ItemType = MyMovie.Library[S.ItemName].Type;
-            ILibraryItem Item = MyMovie.Library[S.ItemName];
-            if (Item is Shape || Item is Shapes) EI.IsShape = true;
+            ImageRecord.ItemType = SceneHolder.Library[MySprite.ItemName].Type;
+            ILibraryItem Item = SceneHolder.Library[MySprite.ItemName];
+            if (Item is Shape || Item is Shapes) ImageRecord.IsShape = true;
 
             if (Item.Type == LibraryItemTypes.Button ||
                 Item.Type == LibraryItemTypes.Checkbox)
             {
-                EI.HasMouseOver = ((Button)Item).UseMouseOver;
+                ImageRecord.HasMouseOver = ((Button)Item).UseMouseOver;
             }
 
-            for (int a = 0; a < S.Count; a++)
+            for (int a = 0; a < MySprite.Count; a++)
             {
-                Frame F = S[a];
-                if (F.Opacity < 100)
+                Frame MyFrame = MySprite[a];
+                if (MyFrame.Opacity < 100)
                 {
                     HasOpacity = true;
-                    EI.HasOpacity = true;
+                    ImageRecord.HasOpacity = true;
                 }
                 // A frame needs rotation support if it has any angle or at least one full
                 // rotation.
-                if ((double)F.Angle != 0f || F.Rotations > 0)
+                if ((double)MyFrame.Angle != 0f || MyFrame.Rotations > 0)
                 {
                     HasRotate = true;
-                    EI.HasRotate = true;
+                    ImageRecord.HasRotate = true;
                 }
-                if ((double)F.SkewX != 0f || (double)F.SkewY != 0f) HasSkew = true;
-                if (F.CRadius > 0f) HasPivot = true;
+                if ((double)MyFrame.SkewX != 0f || (double)MyFrame.SkewY != 0f) HasSkew = true;
+                if (MyFrame.CRadius > 0f) HasPivot = true;
 
                 // Fixed export sizes take priority over frame zoom: sizes are in hundredths, so an
                 // ExportWidth of 150 and ExportHeight of 80 give MaxZoomX 1.5, MaxZoomY 0.8 and
@@ -68,27 +68,27 @@ namespace DalraNia.Exporters
                     Item.Type == LibraryItemTypes.Checkbox) &&
                     ((Button)Item).ExportSize == ExportSizeTypes.Zoom)
                 {
-                    Button But = (Button)Item;
-                    EI.MaxZoom = Math.Max((double)But.ExportWidth * .01, (double)But.ExportHeight * .01);
-                    EI.MaxZoomX = (double)But.ExportWidth * .01;
-                    EI.MaxZoomY = (double)But.ExportHeight * .01;
-                    EI.AddAverageSize((double)But.ExportWidth * .01, (double)But.ExportHeight * .01);
+                    Button ButtonItem = (Button)Item;
+                    ImageRecord.MaxZoom = Math.Max((double)ButtonItem.ExportWidth * .01, (double)ButtonItem.ExportHeight * .01);
+                    ImageRecord.MaxZoomX = (double)ButtonItem.ExportWidth * .01;
+                    ImageRecord.MaxZoomY = (double)ButtonItem.ExportHeight * .01;
+                    ImageRecord.AddAverageSize((double)ButtonItem.ExportWidth * .01, (double)ButtonItem.ExportHeight * .01);
                 }
                 else if (Item.Type == LibraryItemTypes.Bitmap && ((BitmapItem)Item).ExportSize == ImageExportSizeTypes.Zoom)
                 {
-                    BitmapItem BI = (BitmapItem)Item;
-                    EI.MaxZoom = Math.Max((double)BI.ExportWidth * .01, (double)BI.ExportHeight * .01);
-                    EI.MaxZoomX = (double)BI.ExportWidth * .01;
-                    EI.MaxZoomY = (double)BI.ExportHeight * .01;
-                    EI.AddAverageSize((double)BI.ExportWidth * .01, (double)BI.ExportHeight * .01);
+                    BitmapItem ImageItem = (BitmapItem)Item;
+                    ImageRecord.MaxZoom = Math.Max((double)ImageItem.ExportWidth * .01, (double)ImageItem.ExportHeight * .01);
+                    ImageRecord.MaxZoomX = (double)ImageItem.ExportWidth * .01;
+                    ImageRecord.MaxZoomY = (double)ImageItem.ExportHeight * .01;
+                    ImageRecord.AddAverageSize((double)ImageItem.ExportWidth * .01, (double)ImageItem.ExportHeight * .01);
                 }
                 else if (Item.Type == LibraryItemTypes.Bitmap && ((BitmapItem)Item).ExportSize == ImageExportSizeTypes.Original)
                 {
-                    BitmapItem BI = (BitmapItem)Item;
-                    EI.MaxZoom = Math.Max((double)BI.Size.X * .01, (double)BI.Size.Y * .01);
-                    EI.MaxZoomX = (double)BI.Size.X * .01;
-                    EI.MaxZoomY = (double)BI.Size.Y * .01;
-                    EI.AddAverageSize((double)BI.Size.X * .01, (double)BI.Size.Y * .01);
+                    BitmapItem ImageItem = (BitmapItem)Item;
+                    ImageRecord.MaxZoom = Math.Max((double)ImageItem.Size.X * .01, (double)ImageItem.Size.Y * .01);
+                    ImageRecord.MaxZoomX = (double)ImageItem.Size.X * .01;
+                    ImageRecord.MaxZoomY = (double)ImageItem.Size.Y * .01;
+                    ImageRecord.AddAverageSize((double)ImageItem.Size.X * .01, (double)ImageItem.Size.Y * .01);
                 }
                 else
                 {
@@ -96,16 +96,16 @@ namespace DalraNia.Exporters
                     // receives the signed values. ZoomX -1.5 and ZoomY 0.8 raise MaxZoom and
                     // MaxZoomX to at least 1.5 and MaxZoomY to at least 0.8, and then HasFlipH is
                     // set below.
-                    if ((double)Math.Abs(F.ZoomX) > EI.MaxZoom) EI.MaxZoom = (double)Math.Abs(F.ZoomX);
-                    if ((double)Math.Abs(F.ZoomY) > EI.MaxZoom) EI.MaxZoom = (double)Math.Abs(F.ZoomY);
+                    if ((double)Math.Abs(MyFrame.ZoomX) > ImageRecord.MaxZoom) ImageRecord.MaxZoom = (double)Math.Abs(MyFrame.ZoomX);
+                    if ((double)Math.Abs(MyFrame.ZoomY) > ImageRecord.MaxZoom) ImageRecord.MaxZoom = (double)Math.Abs(MyFrame.ZoomY);
 
-                    if ((double)Math.Abs(F.ZoomX) > EI.MaxZoomX) EI.MaxZoomX = (double)Math.Abs(F.ZoomX);
-                    if ((double)Math.Abs(F.ZoomY) > EI.MaxZoomY) EI.MaxZoomY = (double)Math.Abs(F.ZoomY);
-                    EI.AddAverageSize((double)F.ZoomX, (double)F.ZoomY);
+                    if ((double)Math.Abs(MyFrame.ZoomX) > ImageRecord.MaxZoomX) ImageRecord.MaxZoomX = (double)Math.Abs(MyFrame.ZoomX);
+                    if ((double)Math.Abs(MyFrame.ZoomY) > ImageRecord.MaxZoomY) ImageRecord.MaxZoomY = (double)Math.Abs(MyFrame.ZoomY);
+                    ImageRecord.AddAverageSize((double)MyFrame.ZoomX, (double)MyFrame.ZoomY);
                 }
-                if (F.ZoomX < 0) HasFlipH = true;
-                // A vertical flip also turns on the class-wide rotate flag, but not EI.HasRotate.
-                if (F.ZoomY < 0)
+                if (MyFrame.ZoomX < 0) HasFlipH = true;
+                // A vertical flip also turns on the class-wide rotate flag, but not ImageRecord.HasRotate.
+                if (MyFrame.ZoomY < 0)
                 {
                     HasFlipV = true;
                     HasRotate = true;
@@ -116,89 +116,89 @@ namespace DalraNia.Exporters
         /// <summary>
         /// Same as the seven-argument form with Embed left false.
         /// </summary>
-        static ExporterImageDetails AddImageEI(ISceneHolder MyMovie, Sprite S, string ItemName, Dictionary<string, ExporterImageDetails> ImageDetails, bool InLoader, bool Preload)
+        static ExporterImageDetails AddImageEI(ISceneHolder SceneHolder, Sprite MySprite, string ItemName, Dictionary<string, ExporterImageDetails> ImageDetails, bool InLoader, bool Preload)
         {
-            return AddImageEI(MyMovie, S, ItemName, ImageDetails, InLoader, Preload, false);
+            return AddImageEI(SceneHolder, MySprite, ItemName, ImageDetails, InLoader, Preload, false);
         }
         /// <summary>
         /// Returns the shared record for ItemName, creating it on first use, then adds size data
-        /// from S, or from the scene or loader when S is null. If the name is empty or not in the
+        /// from MySprite, or from the scene or loader when MySprite is null. If the name is empty or not in the
         /// library, only the sprite's effect flags are recorded and null is returned.
         /// </summary>
-        static ExporterImageDetails AddImageEI(ISceneHolder MyMovie, Sprite S, string ItemName, Dictionary<string, ExporterImageDetails> ImageDetails, bool InLoader, bool Preload, bool Embed)
+        static ExporterImageDetails AddImageEI(ISceneHolder SceneHolder, Sprite MySprite, string ItemName, Dictionary<string, ExporterImageDetails> ImageDetails, bool InLoader, bool Preload, bool Embed)
         {
-            ExporterImageDetails ED = null;
-            if (!string.IsNullOrEmpty(ItemName) && MyMovie.Library.Contains(ItemName))
+            ExporterImageDetails ImageRecord = null;
+            if (!string.IsNullOrEmpty(ItemName) && SceneHolder.Library.Contains(ItemName))
             {
                 // On reuse, Preload and Embed can only be switched on, never back off, so any one
                 // caller asking for preload or embedding keeps it for the item.
                 if (ImageDetails.ContainsKey(ItemName))
                 {
-                    ED = ImageDetails[ItemName];
-                    if (Preload) ED.Preload = true;
-                    if (Embed) ED.Embed = true;
+                    ImageRecord = ImageDetails[ItemName];
+                    if (Preload) ImageRecord.Preload = true;
+                    if (Embed) ImageRecord.Embed = true;
                 }
                 else
                 {
-                    ED = new ExporterImageDetails();
-                    ED.Preload = Preload;
-                    ED.Embed = Embed;
-                    ILibraryItem Item = MyMovie.Library[ItemName];
+                    ImageRecord = new ExporterImageDetails();
+                    ImageRecord.Preload = Preload;
+                    ImageRecord.Embed = Embed;
+                    ILibraryItem Item = SceneHolder.Library[ItemName];
                     // Only bitmaps carry export format and JPEG quality; other items keep the
                     // record's defaults.
                     if (Item is BitmapItem)
                     {
-                        ED.ImageExport = ((BitmapItem)Item).Export;
-                        ED.ImageQuality = (int)((BitmapItem)Item).JpegQuality;
+                        ImageRecord.ImageExport = ((BitmapItem)Item).Export;
+                        ImageRecord.ImageQuality = (int)((BitmapItem)Item).JpegQuality;
                     }
-                    ImageDetails.Add(ItemName, ED);
+                    ImageDetails.Add(ItemName, ImageRecord);
                 }
-                if (S == null) AddImageEI(MyMovie, ED, InLoader);
-                else AddImageEI(MyMovie, ED, S);
+                if (MySprite == null) AddImageEI(SceneHolder, ImageRecord, InLoader);
+                else AddImageEI(SceneHolder, ImageRecord, MySprite);
             }
-            else if (S != null) AddSpriteEI(S);
-            return ED;
+            else if (MySprite != null) AddSpriteEI(MySprite);
+            return ImageRecord;
         }
 
         /// <summary>
         /// Thumbnails are stored under the name plus "_Thumb" so they get their own size record,
-        /// separate from the full image. An existing thumbnail record is returned untouched. S must
+        /// separate from the full image. An existing thumbnail record is returned untouched. MySprite must
         /// be non-null and name an ImageGrid in the library, because its item is cast to that type.
         /// </summary>
-        static ExporterImageDetails AddGridImage(ISceneHolder MyMovie, Sprite S, string ItemName, Dictionary<string, ExporterImageDetails> ImageDetails, int Width, int Height)
+        static ExporterImageDetails AddGridImage(ISceneHolder SceneHolder, Sprite MySprite, string ItemName, Dictionary<string, ExporterImageDetails> ImageDetails, int Width, int Height)
         {
-            ExporterImageDetails ED = null;
-            if (!string.IsNullOrEmpty(ItemName) && MyMovie.Library.Contains(ItemName))
+            ExporterImageDetails ImageRecord = null;
+            if (!string.IsNullOrEmpty(ItemName) && SceneHolder.Library.Contains(ItemName))
             {
-                if (ImageDetails.ContainsKey(ItemName + "_Thumb")) ED = ImageDetails[ItemName + "_Thumb"];
+                if (ImageDetails.ContainsKey(ItemName + "_Thumb")) ImageRecord = ImageDetails[ItemName + "_Thumb"];
                 else
                 {
-                    ED = new ExporterImageDetails();
+                    ImageRecord = new ExporterImageDetails();
 
-                    ILibraryItem Item = MyMovie.Library[ItemName];
+                    ILibraryItem Item = SceneHolder.Library[ItemName];
                     if (Item is BitmapItem)
                     {
-                        ED.ImageExport = ((BitmapItem)Item).Export;
-                        ED.ImageQuality = (int)((BitmapItem)Item).JpegQuality;
-                        ED.Embed = ((BitmapItem)Item).Embed;
+                        ImageRecord.ImageExport = ((BitmapItem)Item).Export;
+                        ImageRecord.ImageQuality = (int)((BitmapItem)Item).JpegQuality;
+                        ImageRecord.Embed = ((BitmapItem)Item).Embed;
                     }
-                    ED.Preload = false;
-                    ImageDetails.Add(ItemName + "_Thumb", ED);
+                    ImageRecord.Preload = false;
+                    ImageDetails.Add(ItemName + "_Thumb", ImageRecord);
 
                     // The thumbnail size comes from the grid cell: ImageWidth 80 and ImageHeight
                     // 60 give MaxZoom 0.8, MaxZoomX 0.8 and MaxZoomY 0.6. Preload follows the grid
                     // setting, replacing the false set just above.
-                    ImageGrid IG = (ImageGrid)MyMovie.Library[S.ItemName];
-                    ED.Preload = IG.Preload;
-                    if ((double)IG.ImageWidth * .01 > ED.MaxZoom) ED.MaxZoom = (double)IG.ImageWidth * .01;
-                    if ((double)IG.ImageHeight * .01 > ED.MaxZoom) ED.MaxZoom = (double)IG.ImageHeight * .01;
+                    ImageGrid GridItem = (ImageGrid)SceneHolder.Library[MySprite.ItemName];
+                    ImageRecord.Preload = GridItem.Preload;
+                    if ((double)GridItem.ImageWidth * .01 > ImageRecord.MaxZoom) ImageRecord.MaxZoom = (double)GridItem.ImageWidth * .01;
+                    if ((double)GridItem.ImageHeight * .01 > ImageRecord.MaxZoom) ImageRecord.MaxZoom = (double)GridItem.ImageHeight * .01;
 
-                    if ((double)IG.ImageWidth * .01 > ED.MaxZoomX) ED.MaxZoomX = (double)IG.ImageWidth * .01;
-                    if ((double)IG.ImageHeight * .01 > ED.MaxZoomY) ED.MaxZoomY = (double)IG.ImageHeight * .01;
-                    ED.AddAverageSize((double)IG.ImageWidth * .01, (double)IG.ImageHeight * .01);
+                    if ((double)GridItem.ImageWidth * .01 > ImageRecord.MaxZoomX) ImageRecord.MaxZoomX = (double)GridItem.ImageWidth * .01;
+                    if ((double)GridItem.ImageHeight * .01 > ImageRecord.MaxZoomY) ImageRecord.MaxZoomY = (double)GridItem.ImageHeight * .01;
+                    ImageRecord.AddAverageSize((double)GridItem.ImageWidth * .01, (double)GridItem.ImageHeight * .01);
                 }
             }
-            return ED;
+            return ImageRecord;
         }
 
         /// <summary>
@@ -206,7 +206,7 @@ namespace DalraNia.Exporters
         /// width, or to 120 when no bar is shown, so 120 gives 1.2. Any other image is sized to the
         /// whole scene, such as 800 by 600 giving 8.0 and 6.0.
         /// </summary>
-        static void AddImageEI(ISceneHolder SceneHolder, ExporterImageDetails EI, bool InLoader)
+        static void AddImageEI(ISceneHolder SceneHolder, ExporterImageDetails ImageRecord, bool InLoader)
         {
             if (InLoader && SceneHolder.ChangeName == ISceneNames.Scene)
             {
@@ -216,38 +216,38 @@ namespace DalraNia.Exporters
                 Movie MyMovie = (Movie)SceneHolder;
                 if (MyMovie.Loader.ShowLoaderBar)
                     Size = (int)MyMovie.Loader.LoaderBarSize.X;
-                if ((double)Size * .01 > EI.MaxZoom) EI.MaxZoom = (double)Size * .01;
-                if ((double)Size * .01 > EI.MaxZoom) EI.MaxZoom = (double)Size * .01;
+                if ((double)Size * .01 > ImageRecord.MaxZoom) ImageRecord.MaxZoom = (double)Size * .01;
+                if ((double)Size * .01 > ImageRecord.MaxZoom) ImageRecord.MaxZoom = (double)Size * .01;
 
-                if ((double)Size * .01 > EI.MaxZoomX) EI.MaxZoomX = (double)Size * .01;
-                if ((double)Size * .01 > EI.MaxZoomY) EI.MaxZoomY = (double)Size * .01;
+                if ((double)Size * .01 > ImageRecord.MaxZoomX) ImageRecord.MaxZoomX = (double)Size * .01;
+                if ((double)Size * .01 > ImageRecord.MaxZoomY) ImageRecord.MaxZoomY = (double)Size * .01;
                 // Marks the record as a loader image; other branches never clear this flag.
-                EI.Loader = true;
+                ImageRecord.Loader = true;
             }
             else
             {
-                if ((double)SceneHolder.Width * .01 > EI.MaxZoom) EI.MaxZoom = (double)SceneHolder.Width * .01;
-                if ((double)SceneHolder.Height * .01 > EI.MaxZoom) EI.MaxZoom = (double)SceneHolder.Height * .01;
+                if ((double)SceneHolder.Width * .01 > ImageRecord.MaxZoom) ImageRecord.MaxZoom = (double)SceneHolder.Width * .01;
+                if ((double)SceneHolder.Height * .01 > ImageRecord.MaxZoom) ImageRecord.MaxZoom = (double)SceneHolder.Height * .01;
 
-                if ((double)SceneHolder.Width * .01 > EI.MaxZoomX) EI.MaxZoomX = (double)SceneHolder.Width * .01;
-                if ((double)SceneHolder.Height * .01 > EI.MaxZoomY) EI.MaxZoomY = (double)SceneHolder.Height * .01;
+                if ((double)SceneHolder.Width * .01 > ImageRecord.MaxZoomX) ImageRecord.MaxZoomX = (double)SceneHolder.Width * .01;
+                if ((double)SceneHolder.Height * .01 > ImageRecord.MaxZoomY) ImageRecord.MaxZoomY = (double)SceneHolder.Height * .01;
             }
         }
         /// <summary>
         /// Flag-only version of the frame walk, used when the sprite's item has no image record.
         /// </summary>
-        static void AddSpriteEI(Sprite S)
+        static void AddSpriteEI(Sprite MySprite)
         {
-            for (int a = 0; a < S.Count; a++)
+            for (int a = 0; a < MySprite.Count; a++)
             {
-                Frame F = S[a];
-                if (F.Opacity < 100) HasOpacity = true;
-                if ((double)F.Angle != 0f || F.Rotations > 0) HasRotate = true;
-                if ((double)F.SkewX != 0f || (double)F.SkewY != 0f) HasSkew = true;
-                if (F.CRadius > 0f) HasPivot = true;
+                Frame MyFrame = MySprite[a];
+                if (MyFrame.Opacity < 100) HasOpacity = true;
+                if ((double)MyFrame.Angle != 0f || MyFrame.Rotations > 0) HasRotate = true;
+                if ((double)MyFrame.SkewX != 0f || (double)MyFrame.SkewY != 0f) HasSkew = true;
+                if (MyFrame.CRadius > 0f) HasPivot = true;
 
-                if (F.ZoomX < 0) HasFlipH = true;
-                if (F.ZoomY < 0)
+                if (MyFrame.ZoomX < 0) HasFlipH = true;
+                if (MyFrame.ZoomY < 0)
                 {
                     HasFlipV = true;
                     HasRotate = true;
@@ -275,33 +275,33 @@ namespace DalraNia.Exporters
                     // The slash is added only to a non-empty folder name, so an empty name yields
                     // a bare file name in the href.
                     if (!string.IsNullOrEmpty(ImageFolderName)) ImageFolderName += "/";
-                    HCImage Image = new HCImage(16, 16);
-                    HCGraphics G = HCGraphics.FromImage(Image);
+                    HCImage SmallIcon = new HCImage(16, 16);
+                    HCGraphics G = HCGraphics.FromImage(SmallIcon);
                     Art.DrawImageInCentre(G, (HCImage)Icon.Value, new HCRectangle(0, 0, 16, 16));
                     // Each Graphics is disposed before the image is saved, so drawing is complete
                     // first.
                     G.Dispose();
                     try
                     {
-                        Image.SaveICO(ImageFolder + "Icon16.ico");
+                        SmallIcon.SaveICO(ImageFolder + "Icon16.ico");
                     }
                     finally
                     {
-                        Image.Dispose();
+                        SmallIcon.Dispose();
                     }
                     Builder.Append("<link rel=\"shortcut icon\" href=\"" + Tools.AttEncode(ImageFolderName + "Icon16.ico") + "\" />" + HED.E);
 
-                    HCImage Image2 = new HCImage(144, 144);
-                    G = HCGraphics.FromImage(Image2);
+                    HCImage LargeIcon = new HCImage(144, 144);
+                    G = HCGraphics.FromImage(LargeIcon);
                     Art.DrawImageInCentre(G, (HCImage)Icon.Value, new HCRectangle(0, 0, 144, 144));
                     G.Dispose();
                     try
                     {
-                        ImageCompress.SaveHCImage(Image2, ImageFolder + "Icon144.png", ImageExport.Normal, false);
+                        ImageCompress.SaveHCImage(LargeIcon, ImageFolder + "Icon144.png", ImageExport.Normal, false);
                     }
                     finally
                     {
-                        Image2.Dispose();
+                        LargeIcon.Dispose();
                     }
                     Builder.Append("<link rel=\"apple-touch-icon\" href=\"" + Tools.AttEncode(ImageFolderName + "Icon144.png") + "\" />" + HED.E);
                     return Builder.ToString();
@@ -357,10 +357,10 @@ namespace DalraNia.Exporters
 
             // Stays null when gestures are allowed, so joining it into the handlers adds nothing.
             // When gestures are off, each handler ends by returning StopBubble(event).
-            string AllowGestures = null;
+            string GestureStopper = null;
             if (MyMovie.AllowGestures == Gestures.Off)
             {
-                AllowGestures = "return " + GetFunctionName("StopBubble") + "(event);";
+                GestureStopper = "return " + GetFunctionName("StopBubble") + "(event);";
             }
             // When the movie uses keys, the mouse-down handler calls focus() first. Apart from
             // that, the two branches are the same.
@@ -371,12 +371,12 @@ namespace DalraNia.Exporters
                     Builder.Append(" \"+MouseDown+\"=\\\"focus();var m=" + GetFunctionName("GetMouse") +
                         "(event);var X=m.X,Y=m.Y,MouseButton=" + GetFunctionName("GetButton") +
                         "(event);" + GetMouseButtonFunction("Movie_OnClick", MyMovie.OnClick) +
-                        AllowGestures + "\\\"");
+                        GestureStopper + "\\\"");
                 }
                 else
                 {
                     Builder.Append(" \"+MouseDown+\"=\\\"focus();var m=" + GetFunctionName("GetMouse") +
-                        "(event);" + AllowGestures + "\\\"");
+                        "(event);" + GestureStopper + "\\\"");
                 }
             }
             else
@@ -386,12 +386,12 @@ namespace DalraNia.Exporters
                     Builder.Append(" \"+MouseDown+\"=\\\"var m=" + GetFunctionName("GetMouse") +
                         "(event);var X=m.X,Y=m.Y,MouseButton=" + GetFunctionName("GetButton") +
                         "(event);" + GetMouseButtonFunction("Movie_OnClick", MyMovie.OnClick) +
-                        AllowGestures + "\\\"");
+                        GestureStopper + "\\\"");
                 }
                 else
                 {
                     Builder.Append(" \"+MouseDown+\"=\\\"var m=" + GetFunctionName("GetMouse") +
-                        "(event);" + AllowGestures + "\\\"");
+                        "(event);" + GestureStopper + "\\\"");
                 }
             }
 
@@ -402,16 +402,16 @@ namespace DalraNia.Exporters
                 Builder.Append(" \"+MouseMove+\"=\\\"var m=" + GetFunctionName("GetMouse") +
                     "(event);var X=m.X,Y=m.Y,MouseButton=" + GetFunctionName("GetButton") +
                     "(event);" + GetMouseButtonFunction("Movie_OnMove", MyMovie.OnMove) +
-                    AllowGestures + "\\\"");
+                    GestureStopper + "\\\"");
             }
             else if (HasMouseButton)
             {
                 Builder.Append(" \"+MouseMove+\"=\\\"var m=" + GetFunctionName("GetMouse") +
-                    "(event);" + AllowGestures + "\\\"");
+                    "(event);" + GestureStopper + "\\\"");
             }
-            else if (AllowGestures != null)
+            else if (GestureStopper != null)
             {
-                Builder.Append(" \"+MouseMove+\"=\\\"" + AllowGestures + "\\\"");
+                Builder.Append(" \"+MouseMove+\"=\\\"" + GestureStopper + "\\\"");
             }
 
             if (!string.IsNullOrEmpty((string)MyMovie.OnOver))
