@@ -82,29 +82,29 @@ namespace DalraNia.Exporters
                         float ImgZoom = 1;
                         if (showLoaderImage)
                         {
-                            ILibraryItem LI = Lib[MyLoader.LoaderImage];
+                            ILibraryItem LoaderItem = Lib[MyLoader.LoaderImage];
                             // Only image items add a row; other item types produce no image.
-                            if (LI.Type == LibraryItemTypes.Image)
+                            if (LoaderItem.Type == LibraryItemTypes.Image)
                             {
-                                BitmapItem I = (BitmapItem)LI;
+                                BitmapItem ImageItem = (BitmapItem)LoaderItem;
 
                                 // The file name is worked out before the embed test, but only the
                                 // linked branch uses it.
-                                string Filename = GetImageFilename(MyLoader.LoaderImage, I.Export);
-                                if (I.Bitmap != null)
+                                string Filename = GetImageFilename(MyLoader.LoaderImage, ImageItem.Export);
+                                if (ImageItem.Bitmap != null)
                                 {
-                                    Img = I.Bitmap;
+                                    Img = ImageItem.Bitmap;
 
                                     int W = 120;
                                     // The default 120 matches the default width in LoaderToCSS;
                                     // when the bar is visible, the bar width is used instead.
                                     if (showLoaderBar) W = (int)MyLoader.LoaderBarSize.X;
                                     // The image is scaled to LoaderImageSize percent of that
-                                    // width. With W=200 and size 50, NS=100; a 400 by 300 bitmap
+                                    // width. With W=200 and size 50, ScaledWidth=100; a 400 by 300 bitmap
                                     // gets ImgZoom 0.25, so it shows at 100 by 75, and
                                     // padding-left (200-100)/2 = 50 centres it.
-                                    float NS = W * MyLoader.LoaderImageSize.Value * 0.01F;
-                                    ImgZoom = NS / Img.Width;
+                                    float ScaledWidth = W * MyLoader.LoaderImageSize.Value * 0.01F;
+                                    ImgZoom = ScaledWidth / Img.Width;
 
                                     ILibraryItem LItem = Lib[MyLoader.LoaderImage];
 
@@ -116,7 +116,7 @@ namespace DalraNia.Exporters
                                         SB.Append("<tr><td ><img src=\\\"\"+" + HTMLExporter.GetBase64VariableName(MyLoader.LoaderImage) + "+\"" +
                                               "\\\" style=\\\"width:" + (int)Math.Round(Img.Width * ImgZoom) + "px;" +
                                               "height:" + (int)Math.Round(Img.Height * ImgZoom) + "px;position:relative;padding-bottom:" + MyLoader.LoaderImageBorderWidth + "px;" +
-                                              "padding-left:" + (W - NS) / 2 + "px;display:block;\\\" " + "/></td></tr>");
+                                              "padding-left:" + (W - ScaledWidth) / 2 + "px;display:block;\\\" " + "/></td></tr>");
                                     }
                                     else
                                     {
@@ -126,7 +126,7 @@ namespace DalraNia.Exporters
                                         SB.Append("<tr><td ><img src=\\\"\"+MF+\"" +
                                             Tools.AttEncode(Filename) + "\\\" style=\\\"width:" + (int)Math.Round(Img.Width * ImgZoom) +
                                             "px;height:" + (int)Math.Round(Img.Height * ImgZoom) + "px;position:relative;padding-bottom:" + MyLoader.LoaderImageBorderWidth + "px;" +
-                                            "padding-left:" + (W - NS) / 2 + "px;display:block;\\\" " + "/></td></tr>");
+                                            "padding-left:" + (W - ScaledWidth) / 2 + "px;display:block;\\\" " + "/></td></tr>");
                                     }
                                 }
                             }
@@ -203,18 +203,18 @@ namespace DalraNia.Exporters
                 }
                 else
                 {
-                    ILibraryItem LI = Lib[MyLoader.LoaderImage];
-                    if (LI.Type == LibraryItemTypes.Image)
+                    ILibraryItem LoaderItem = Lib[MyLoader.LoaderImage];
+                    if (LoaderItem.Type == LibraryItemTypes.Image)
                     {
-                        BitmapItem I = (BitmapItem)LI;
-                        if (I.Bitmap != null)
+                        BitmapItem ImageItem = (BitmapItem)LoaderItem;
+                        if (ImageItem.Bitmap != null)
                         {
-                            Img = I.Bitmap;
+                            Img = ImageItem.Bitmap;
 
                             // Uses the same scaling as LoaderToHTML, but from the rounded and
                             // clamped Width.
-                            float NS = Width * MyLoader.LoaderImageSize.Value * 0.01F;
-                            ImgZoom = NS / Img.Width;
+                            float ScaledWidth = Width * MyLoader.LoaderImageSize.Value * 0.01F;
+                            ImgZoom = ScaledWidth / Img.Width;
                             Height += (int)(ImgZoom * Img.Height) + MyLoader.LoaderImageBorderWidth;
                         }
                     }
@@ -230,7 +230,7 @@ namespace DalraNia.Exporters
 
                 Font = new HCFont(MyLoader.LoaderTextFont.GetFontName(), MyLoader.LoaderTextFont.FontSize, MyLoader.LoaderTextFont.GetFontStyle());
                 // The text is measured wrapped to Width, so long text counts all its lines.
-                HCSizeD STR = GR.MeasureString(MyLoader.LoaderText, Font, Width, Art.SFormat);
+                HCSizeD TextSize = GR.MeasureString(MyLoader.LoaderText, Font, Width, Art.SFormat);
                 if (MyLoader.LoaderTextFont.Align != HAligns.Left)
                 {
                     SB.Append("text-align:" + Tools.StringToLower(MyLoader.LoaderTextFont.Align.ToString()) + ";");
@@ -243,13 +243,13 @@ namespace DalraNia.Exporters
                 switch (MyLoader.LoaderTextFont.VerticalAlign)
                 {
                     case VAligns.Top:
-                        TextHeight = (int)STR.Height;
+                        TextHeight = (int)TextSize.Height;
                         break;
                     case VAligns.Center:
-                        TextHeight = (int)(STR.Height * 2);
+                        TextHeight = (int)(TextSize.Height * 2);
                         break;
                     case VAligns.Bottom:
-                        TextHeight = (int)(STR.Height * 3);
+                        TextHeight = (int)(TextSize.Height * 3);
                         break;
                 }
                 SB.Append("vertical-align:top;padding:0;");
@@ -258,15 +258,15 @@ namespace DalraNia.Exporters
                 Height += TextHeight;
             }
             int PercentHeight = 0;
-            HCFont PFont = null;
+            HCFont PercentFont = null;
             if (showLoaderPercentage)
             {
                 SB.Append(".LoaderPercent{" + MyLoader.LoaderPercentageFont.ToFontCSS() + "color:" + Tools.FromColor(MyLoader.LoaderPercentageColor) + ";");
 
-                PFont = new HCFont(MyLoader.LoaderPercentageFont.GetFontName(), MyLoader.LoaderPercentageFont.FontSize, MyLoader.LoaderPercentageFont.GetFontStyle());
+                PercentFont = new HCFont(MyLoader.LoaderPercentageFont.GetFontName(), MyLoader.LoaderPercentageFont.FontSize, MyLoader.LoaderPercentageFont.GetFontStyle());
                 // "100%" is measured as the widest value the cell will show, so every percentage
                 // fits.
-                HCSizeD STR = GR.MeasureString("100%", PFont, Width, Art.SFormat);
+                HCSizeD PercentSize = GR.MeasureString("100%", PercentFont, Width, Art.SFormat);
                 if (MyLoader.LoaderPercentageFont.Align != HAligns.Left)
                 {
                     SB.Append("text-align:" + Tools.StringToLower(MyLoader.LoaderPercentageFont.Align.ToString()) + ";");
@@ -277,13 +277,13 @@ namespace DalraNia.Exporters
                 switch (MyLoader.LoaderPercentageFont.VerticalAlign)
                 {
                     case VAligns.Bottom:
-                        PercentHeight = (int)STR.Height;
+                        PercentHeight = (int)PercentSize.Height;
                         break;
                     case VAligns.Center:
-                        PercentHeight = (int)(STR.Height * 2);
+                        PercentHeight = (int)(PercentSize.Height * 2);
                         break;
                     case VAligns.Top:
-                        PercentHeight = (int)(STR.Height * 3);
+                        PercentHeight = (int)(PercentSize.Height * 3);
                         break;
                 }
                 SB.Append("vertical-align:bottom;padding:0;");
@@ -331,10 +331,10 @@ namespace DalraNia.Exporters
                 // its border width is above 0, and then uses that width.
                 if (MyLoader.LoaderType == LoaderTypes.Wait || MyLoader.LoaderBarBorderWidth > 0)
                 {
-                    int tt = 2;
-                    if (MyLoader.LoaderType == LoaderTypes.Custom) tt = MyLoader.LoaderBarBorderWidth;
+                    int BorderWidth = 2;
+                    if (MyLoader.LoaderType == LoaderTypes.Custom) BorderWidth = MyLoader.LoaderBarBorderWidth;
 
-                    SB.Append("border:" + tt + "px solid " + Tools.FromColor(LoaderBarBorderColor) + ";padding:0;font-size:1px;");
+                    SB.Append("border:" + BorderWidth + "px solid " + Tools.FromColor(LoaderBarBorderColor) + ";padding:0;font-size:1px;");
                 }
                 // The bar starts at 0% width and fills the full height of its cell.
                 SB.Append("}.LoaderBar{position:relative;background-color:" + Tools.FromColor(LoaderBarColor) + ";font-size:1px;width:0%;height:100%;margin:0;display:block;}");
@@ -344,7 +344,7 @@ namespace DalraNia.Exporters
             SB.Append(".Loader{width:" + Width + "px;}");
 
             if (Font != null) Font.Dispose();
-            if (PFont != null) PFont.Dispose();
+            if (PercentFont != null) PercentFont.Dispose();
             GR.Dispose();
             Bmp.Dispose();
 
@@ -413,9 +413,9 @@ namespace DalraNia.Exporters
         {
             SoundItem Item = (SoundItem)Obj;
             // If Value is null nothing is done and the entry stays null.
-            byte[] DataB = (byte[])Item.Value;
+            byte[] SoundData = (byte[])Item.Value;
 
-            if (DataB != null)
+            if (SoundData != null)
             {
                 Item.OnDisposed += new VObject(SoundOnDisposed);
 
@@ -424,12 +424,12 @@ namespace DalraNia.Exporters
                     double Seconds = Item.Seconds;
                     // Every call uses the same two temp file names; the lock below makes saving,
                     // converting and reading happen one call at a time.
-                    string File = SystemInformation.TempFolder + System.IO.Path.DirectorySeparatorChar;
-                    string TempFile = File + "Temp.mp3";
-                    string TempFileWav = File + "Temp.wav";
+                    string TempFolder = SystemInformation.TempFolder + System.IO.Path.DirectorySeparatorChar;
+                    string TempFile = TempFolder + "Temp.mp3";
+                    string TempFileWav = TempFolder + "Temp.wav";
                     lock (typeof(HTMLExportItems))
                     {
-                        HCIO.SaveBytes(TempFile, DataB);
+                        HCIO.SaveBytes(TempFile, SoundData);
                         Lame.MP3ToWav(TempFile, TempFileWav);
                         WaveFile Wav = new WaveFile(TempFileWav);
                         // GetDrawData may change Seconds through the ref argument, and the new
@@ -460,38 +460,38 @@ namespace DalraNia.Exporters
         public static string Base64ToString(string Source, string Quote)
         {
             HCStringBuilder SB = new HCStringBuilder();
-            HCStringBuilder Cnt = new HCStringBuilder();
-            // If Source starts with this character, Cnt is still empty and the character simply
+            HCStringBuilder Run = new HCStringBuilder();
+            // If Source starts with this character, Run is still empty and the character simply
             // begins the first run.
-            char c = '?';
+            char RunChar = '?';
             for (int T = 0; T < Source.Length; T++)
             {
-                char Ch1 = Source[T];
-                if (Ch1 != c)
+                char SourceChar = Source[T];
+                if (SourceChar != RunChar)
                 {
-                    if (Cnt.Length > 0)
+                    if (Run.Length > 0)
                     {
-                        if (Cnt.Length > 30)
+                        if (Run.Length > 30)
                         {
-                            SB.Append(Quote + "+new Array(" + (Cnt.Length + 1) + ").join('" + c + "')+" + Quote);
+                            SB.Append(Quote + "+new Array(" + (Run.Length + 1) + ").join('" + RunChar + "')+" + Quote);
                         }
-                        else SB.Append(Cnt);
-                        Cnt.Length = 0;
+                        else SB.Append(Run);
+                        Run.Length = 0;
                     }
-                    c = Ch1;
+                    RunChar = SourceChar;
                 }
-                Cnt.Append(Ch1);
+                Run.Append(SourceChar);
             }
             // The last run has no following character to trigger it, so it is flushed here under
             // the same 30-character rule.
-            if (Cnt.Length > 0)
+            if (Run.Length > 0)
             {
-                if (Cnt.Length > 30)
+                if (Run.Length > 30)
                 {
-                    SB.Append(Quote + "+new Array(" + (Cnt.Length + 1) + ").join('" + c + "')+" + Quote);
+                    SB.Append(Quote + "+new Array(" + (Run.Length + 1) + ").join('" + RunChar + "')+" + Quote);
                 }
-                else SB.Append(Cnt);
-                Cnt.Length = 0;
+                else SB.Append(Run);
+                Run.Length = 0;
             }
             return SB.ToString();
         }
