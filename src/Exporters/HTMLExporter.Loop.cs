@@ -30,73 +30,73 @@ namespace DalraNia.Exporters {
             // Quotes meant for the final script are written here as \\\" because they pass through
             // a C# literal and then through the emitted JavaScript string literal before they
             // reach the page.
-            HCStringBuilder B = new HCStringBuilder();
+            HCStringBuilder Code = new HCStringBuilder();
             // Update is emitted only when the movie has OnUpdate script, and the call to it near
             // the end of Loop is guarded by the same test, so the two must stay in step.
             if (!string.IsNullOrEmpty((string)MyMovie.OnUpdate)) {
-                B.Append("B+=\"function " + GetFunctionName("Update") + "(TimeChange,SecondsChange){" + HED.ER + "\";" + HED.E);
-                AddScriptToB(B, (string)MyMovie.OnUpdate, "~OnUpdate", HED);
-                B.Append("B+=\"}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"function " + GetFunctionName("Update") + "(TimeChange,SecondsChange){" + HED.ER + "\";" + HED.E);
+                AddScriptToB(Code, (string)MyMovie.OnUpdate, "~OnUpdate", HED);
+                Code.Append("B+=\"}" + HED.ER + "\";" + HED.E);
             }
             // Resize is emitted from OnResize in the same way as Update; the Loop code in this
             // method never calls it by this name.
             if (!string.IsNullOrEmpty((string)MyMovie.OnResize)) {
-                B.Append("B+=\"function " + GetFunctionName("Resize") + "(){" + HED.ER + "\";" + HED.E);
-                AddScriptToB(B, (string)MyMovie.OnResize, "~OnResize", HED);
-                B.Append("B+=\"}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"function " + GetFunctionName("Resize") + "(){" + HED.ER + "\";" + HED.E);
+                AddScriptToB(Code, (string)MyMovie.OnResize, "~OnResize", HED);
+                Code.Append("B+=\"}" + HED.ER + "\";" + HED.E);
             }
             // Keyed by library item name, so each timeline's code is generated once however many
             // sprites use it. It is filled while the sprites are scanned and handed to
             // LoopTimeline at the very end.
             Dictionary<string, TimelineData> SubTimelineNames = new Dictionary<string, TimelineData>();
-            B.Append("B+=\"function " + GetFunctionName("Loop") + "(){" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"function " + GetFunctionName("Loop") + "(){" + HED.ER + "\";" + HED.E);
             // With ShowErrors set, StackTrace holds "Loop" while a tick runs and is set to "Event"
             // just before the function schedules the next tick.
-            if (HED.ShowErrors) B.Append("B+=\"" + GetVariableName("StackTrace") + "=\\\"Loop\\\";" + HED.ER + "\";" + HED.E);
+            if (HED.ShowErrors) Code.Append("B+=\"" + GetVariableName("StackTrace") + "=\\\"Loop\\\";" + HED.ER + "\";" + HED.E);
             // FitToWidth and FitToHeight movies poll the page size on every tick and call OnResize
             // when it differs from the stored PageWidth or PageHeight; other scale modes skip this
             // check.
             if (MyMovie.Scale == MovieScale.FitToWidth) {
-                B.Append("B+=\"if(" + GetFunctionName("GetPageWidth") + "()!=" + GetVariableName("PageWidth") + "){" + GetFunctionName("OnResize") + "();}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"if(" + GetFunctionName("GetPageWidth") + "()!=" + GetVariableName("PageWidth") + "){" + GetFunctionName("OnResize") + "();}" + HED.ER + "\";" + HED.E);
             } else if (MyMovie.Scale == MovieScale.FitToHeight) {
-                B.Append("B+=\"if(" + GetFunctionName("GetPageHeight") + "()!=" + GetVariableName("PageHeight") + "){" + GetFunctionName("OnResize") + "();}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"if(" + GetFunctionName("GetPageHeight") + "()!=" + GetVariableName("PageHeight") + "){" + GetFunctionName("OnResize") + "();}" + HED.ER + "\";" + HED.E);
             }
             // ResizedLoop runs whenever the Resized flag is set, before any timing is measured for
             // this tick.
-            B.Append("B+=\"if(" + GetVariableName("Resized") + "){" + GetFunctionName("ResizedLoop") + "();}" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"if(" + GetVariableName("Resized") + "){" + GetFunctionName("ResizedLoop") + "();}" + HED.ER + "\";" + HED.E);
 
             // TSpan is the real time in milliseconds since the previous tick, measured against
             // LTime. LTime is then moved forward, so the next tick measures from here.
-            B.Append("B+=\"var CTime=new Date();" + HED.ER + "\";" + HED.E);
-            B.Append("B+=\"var TSpan=CTime.getTime()-" + GetVariableName("LTime") + ".getTime();" + HED.ER + "\";" + HED.E);
-            B.Append("B+=\"" + GetVariableName("LTime") + "=CTime;" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"var CTime=new Date();" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"var TSpan=CTime.getTime()-" + GetVariableName("LTime") + ".getTime();" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"" + GetVariableName("LTime") + "=CTime;" + HED.ER + "\";" + HED.E);
             // SpanGap is the setTimeout delay used at the end of Loop. Rate 1 fixes it at 1 ms,
             // Rate -1 reads the target from the FrameRate variable at run time, and any other Rate
             // is written in as a number. The formula shortens the delay after a late tick: with
             // Rate 30, LastSpanGap 30 and TSpan 35, 30-35+30 gives 25. The result is always kept
             // between 1 and the rate.
             if (HED.Rate == 1) {
-                B.Append("B+=\"var SpanGap=1;" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"var SpanGap=1;" + HED.ER + "\";" + HED.E);
             } else if (HED.Rate == -1) {
-                B.Append("B+=\"var SpanGap=Math.min(" + GetVariableName("FrameRate") + ",Math.max(1," + GetVariableName("FrameRate") + "-TSpan+" + GetVariableName("LastSpanGap") + "));" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"var SpanGap=Math.min(" + GetVariableName("FrameRate") + ",Math.max(1," + GetVariableName("FrameRate") + "-TSpan+" + GetVariableName("LastSpanGap") + "));" + HED.ER + "\";" + HED.E);
             } else {
-                B.Append("B+=\"var SpanGap=Math.min(" + HED.Rate + ",Math.max(1," + HED.Rate + "-TSpan+" + GetVariableName("LastSpanGap") + "));" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"var SpanGap=Math.min(" + HED.Rate + ",Math.max(1," + HED.Rate + "-TSpan+" + GetVariableName("LastSpanGap") + "));" + HED.ER + "\";" + HED.E);
             }
-            B.Append("B+=\"" + GetVariableName("LastSpanGap") + "=SpanGap;" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"" + GetVariableName("LastSpanGap") + "=SpanGap;" + HED.ER + "\";" + HED.E);
             // Converts milliseconds into time units at 12 units per second, so TSpan 50 gives Span
             // 0.6. The clamp to ±1 means a stalled page advances at most one unit per tick: TSpan
             // 250 would give 3 but becomes 1.
-            B.Append("B+=\"var Span=(TSpan/1000)*12;" + HED.ER + "\";" + HED.E);
-            B.Append("B+=\"if(Span>1){Span=1;};if(Span<-1){Span=-1;};" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"var Span=(TSpan/1000)*12;" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"if(Span>1){Span=1;};if(Span<-1){Span=-1;};" + HED.ER + "\";" + HED.E);
             // Time moves only while Playing and is scaled by Speed, so a negative Speed plays
             // backwards.
-            B.Append("B+=\"if(" + GetVariableName("Playing") + "){" + GetVariableName("Time") + "+=Span*" + GetVariableName("Speed") + ";}" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"if(" + GetVariableName("Playing") + "){" + GetVariableName("Time") + "+=Span*" + GetVariableName("Speed") + ";}" + HED.ER + "\";" + HED.E);
             // InClip plays until EndTime and then stops there, while InLoop jumps back to
             // StartTime on reaching EndTime. Both compare in the direction of Speed, so with a
             // negative Speed EndTime is reached from above.
             if (HasScripts) {
-                B.Append("B+=\"if(" + GetVariableName("InClip") + "&&((" + GetVariableName("Speed") + ">0&&" + GetVariableName("Time") + ">=" + GetVariableName("EndTime") + ")||(" + GetVariableName("Speed") + "<0&&" + GetVariableName("Time") + "<=" + GetVariableName("EndTime") + "))){" + GetVariableName("Time") + "=" + GetVariableName("EndTime") + ";" + GetVariableName("Playing") + "=false;}" + HED.ER + "\";" + HED.E);
-                B.Append("B+=\"if(" + GetVariableName("InLoop") + "&&((" + GetVariableName("Speed") + ">0&&" + GetVariableName("Time") + ">=" + GetVariableName("EndTime") + ")||(" + GetVariableName("Speed") + "<0&&" + GetVariableName("Time") + "<=" + GetVariableName("EndTime") + "))){" + GetVariableName("Time") + "=" + GetVariableName("StartTime") + ";}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"if(" + GetVariableName("InClip") + "&&((" + GetVariableName("Speed") + ">0&&" + GetVariableName("Time") + ">=" + GetVariableName("EndTime") + ")||(" + GetVariableName("Speed") + "<0&&" + GetVariableName("Time") + "<=" + GetVariableName("EndTime") + "))){" + GetVariableName("Time") + "=" + GetVariableName("EndTime") + ";" + GetVariableName("Playing") + "=false;}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"if(" + GetVariableName("InLoop") + "&&((" + GetVariableName("Speed") + ">0&&" + GetVariableName("Time") + ">=" + GetVariableName("EndTime") + ")||(" + GetVariableName("Speed") + "<0&&" + GetVariableName("Time") + "<=" + GetVariableName("EndTime") + "))){" + GetVariableName("Time") + "=" + GetVariableName("StartTime") + ";}" + HED.ER + "\";" + HED.E);
             }
             // When HasScripts is false this stays null, and the C# concatenations below insert
             // nothing. Otherwise scene-end handling waits while playback is paused or while a clip
@@ -109,101 +109,101 @@ namespace DalraNia.Exporters {
                 // return stops the current call before it schedules a timer, so only the nested
                 // call's setTimeout stays active.
                 if (MyMovie.SceneCount > 1) {
-                    B.Append("B+=\"if(((" + GetVariableName("Speed") + ">0&&" + GetVariableName("Time") + ">" + GetVariableName("CurrentSceneLength") + ")||(" + GetVariableName("Speed") + "<0&&" + GetVariableName("Time") + "<0))" + ScriptsCondition + "){" + GetFunctionName("NextScene") + "();" + GetVariableName("Time") + "=0;" + GetFunctionName("Loop") + "();return;}" + HED.ER + "\";" + HED.E);
+                    Code.Append("B+=\"if(((" + GetVariableName("Speed") + ">0&&" + GetVariableName("Time") + ">" + GetVariableName("CurrentSceneLength") + ")||(" + GetVariableName("Speed") + "<0&&" + GetVariableName("Time") + "<0))" + ScriptsCondition + "){" + GetFunctionName("NextScene") + "();" + GetVariableName("Time") + "=0;" + GetFunctionName("Loop") + "();return;}" + HED.ER + "\";" + HED.E);
                 } else {
                     // A single looping scene simply wraps Time back to 0, whichever direction it
                     // left the scene in.
-                    B.Append("B+=\"if(((" + GetVariableName("Speed") + ">0&&" + GetVariableName("Time") + ">" + GetVariableName("CurrentSceneLength") + ")||(" + GetVariableName("Speed") + "<0&&" + GetVariableName("Time") + "<0))" + ScriptsCondition + "){" + GetVariableName("Time") + "=0;}" + HED.ER + "\";" + HED.E);
+                    Code.Append("B+=\"if(((" + GetVariableName("Speed") + ">0&&" + GetVariableName("Time") + ">" + GetVariableName("CurrentSceneLength") + ")||(" + GetVariableName("Speed") + "<0&&" + GetVariableName("Time") + "<0))" + ScriptsCondition + "){" + GetVariableName("Time") + "=0;}" + HED.ER + "\";" + HED.E);
                 }
             } else if (!MyMovie.Loop) {
                 // Without looping, running forward past the end opens a block. With several scenes
                 // it moves to the next scene unless this is the last one; the else branch for the
                 // last scene is opened here and closed by the double brace below.
-                B.Append("B+=\"if(" + GetVariableName("Speed") + ">0&&" + GetVariableName("Time") + ">" + GetVariableName("CurrentSceneLength") + ScriptsCondition + "){" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"if(" + GetVariableName("Speed") + ">0&&" + GetVariableName("Time") + ">" + GetVariableName("CurrentSceneLength") + ScriptsCondition + "){" + HED.ER + "\";" + HED.E);
                 if (MyMovie.SceneCount > 1) {
-                    B.Append("B+=\"if(" + GetVariableName("Scene") + "<" + GetVariableName("Scenes") + "-1){" + GetFunctionName("NextScene") + "();" + GetVariableName("Time") + "=0;" + GetFunctionName("Loop") + "();return;}else{" + HED.ER + "\";" + HED.E);
+                    Code.Append("B+=\"if(" + GetVariableName("Scene") + "<" + GetVariableName("Scenes") + "-1){" + GetFunctionName("NextScene") + "();" + GetVariableName("Time") + "=0;" + GetFunctionName("Loop") + "();return;}else{" + HED.ER + "\";" + HED.E);
                 }
                 // At the real end Playing is cleared once, and OnEnd runs inside that same guard,
                 // so it fires only on the tick that stops playback.
                 if (!string.IsNullOrEmpty((string)MyMovie.OnEnd)) {
-                    AddScriptToB(B, "if(" + GetVariableName("Playing") + "){" + GetVariableName("Playing") + "=false;" + (string)MyMovie.OnEnd + "}", "~OnEnd", HED);
+                    AddScriptToB(Code, "if(" + GetVariableName("Playing") + "){" + GetVariableName("Playing") + "=false;" + (string)MyMovie.OnEnd + "}", "~OnEnd", HED);
                 } else {
-                    B.Append("B+=\"if(" + GetVariableName("Playing") + "){" + GetVariableName("Playing") + "=false;}" + HED.ER + "\";" + HED.E);
+                    Code.Append("B+=\"if(" + GetVariableName("Playing") + "){" + GetVariableName("Playing") + "=false;}" + HED.ER + "\";" + HED.E);
                 }
                 if (MyMovie.SceneCount > 1) {
-                    B.Append("B+=\"}}" + HED.ER + "\";" + HED.E);
+                    Code.Append("B+=\"}}" + HED.ER + "\";" + HED.E);
                 } else {
-                    B.Append("B+=\"}" + HED.ER + "\";" + HED.E);
+                    Code.Append("B+=\"}" + HED.ER + "\";" + HED.E);
                 }
                 // Playing backwards below 0 mirrors the forward case. With several scenes,
                 // PreviousScene runs and Time is set to CurrentSceneLength; on the first scene,
                 // playback stops with Time reset to 0.
-                B.Append("B+=\"if(" + GetVariableName("Speed") + "<0&&" + GetVariableName("Time") + "<0" + ScriptsCondition + "){" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"if(" + GetVariableName("Speed") + "<0&&" + GetVariableName("Time") + "<0" + ScriptsCondition + "){" + HED.ER + "\";" + HED.E);
                 if (MyMovie.SceneCount > 1) {
-                    B.Append("B+=\"if(" + GetVariableName("Scene") + ">0){" + GetFunctionName("PreviousScene") + "();" + GetVariableName("Time") + "=" + GetVariableName("CurrentSceneLength") + ";" + GetFunctionName("Loop") + "();return;}else{" + HED.ER + "\";" + HED.E);
+                    Code.Append("B+=\"if(" + GetVariableName("Scene") + ">0){" + GetFunctionName("PreviousScene") + "();" + GetVariableName("Time") + "=" + GetVariableName("CurrentSceneLength") + ";" + GetFunctionName("Loop") + "();return;}else{" + HED.ER + "\";" + HED.E);
                 }
-                B.Append("B+=\"if(" + GetVariableName("Playing") + "){" + GetVariableName("Playing") + "=false;" + GetVariableName("Time") + "=0;}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"if(" + GetVariableName("Playing") + "){" + GetVariableName("Playing") + "=false;" + GetVariableName("Time") + "=0;}" + HED.ER + "\";" + HED.E);
                 if (MyMovie.SceneCount > 1) {
-                    B.Append("B+=\"}}" + HED.ER + "\";" + HED.E);
+                    Code.Append("B+=\"}}" + HED.ER + "\";" + HED.E);
                 } else {
-                    B.Append("B+=\"}" + HED.ER + "\";" + HED.E);
+                    Code.Append("B+=\"}" + HED.ER + "\";" + HED.E);
                 }
             }
             // CountTime sums Span for the frame-rate readout emitted near the end of Loop.
             if (CountFrames) {
-                B.Append("B+=\"CountTime+=Span;" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"CountTime+=Span;" + HED.ER + "\";" + HED.E);
             }
             // Scratch values shared by every keyframe block in this tick: Pos is the blend
             // fraction, NX and NY are the blended position, and NA is an arc angle.
-            B.Append("B+=\"var Pos=0,NX,NY,NA;" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"var Pos=0,NX,NY,NA;" + HED.ER + "\";" + HED.E);
             // State entries for the current scene are applied before the keyframe switch. Timeline
             // entries call their own Function1 with Span and Speed first, then ObjectId and the
             // geometry. Other entries go through ShowSprite with type 0 and the element found as
             // window[ObjectId], then call Function1 with ObjectId first. Hidden entries use
             // Function2 or HideSprite instead.
             if (HasStates) {
-                B.Append("B+=\"for(var i=0;i<" + GetVariableName("States") + ".length;i++){" + HED.ER + "\";" + HED.E);
-                B.Append("B+=\"if(" + GetVariableName("States") + "[i].Scene==" + GetVariableName("Scene") + "){" + HED.ER + "\";" + HED.E);
-                B.Append("B+=\"if(" + GetVariableName("States") + "[i].Type==" + (int)LibraryItemTypes.Timeline + "){" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"for(var i=0;i<" + GetVariableName("States") + ".length;i++){" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"if(" + GetVariableName("States") + "[i].Scene==" + GetVariableName("Scene") + "){" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"if(" + GetVariableName("States") + "[i].Type==" + (int)LibraryItemTypes.Timeline + "){" + HED.ER + "\";" + HED.E);
                 // The Appends from here up to the closing parenthesis build one B+= statement in
                 // pieces, and only the last of them closes the string, so a complete statement
                 // must not be inserted between them.
-                B.Append("B+=\"if(!" + GetVariableName("States") + "[i].Visible){" + GetVariableName("States") + "[i].Function2.call(this," + GetVariableName("States") + "[i].ObjectId);}else{");
-                B.Append(GetVariableName("States") + "[i].Function1.call(this,Span," + GetVariableName("Speed") + "," + GetVariableName("States") + "[i].ObjectId");
-                B.Append("," + GetVariableName("States") + "[i].X," + GetVariableName("States") + "[i].Y");
-                B.Append("," + GetVariableName("States") + "[i].Width," + GetVariableName("States") + "[i].Height");
-                B.Append("," + GetVariableName("States") + "[i].Opacity");
-                B.Append("," + GetVariableName("States") + "[i].Angle");
+                Code.Append("B+=\"if(!" + GetVariableName("States") + "[i].Visible){" + GetVariableName("States") + "[i].Function2.call(this," + GetVariableName("States") + "[i].ObjectId);}else{");
+                Code.Append(GetVariableName("States") + "[i].Function1.call(this,Span," + GetVariableName("Speed") + "," + GetVariableName("States") + "[i].ObjectId");
+                Code.Append("," + GetVariableName("States") + "[i].X," + GetVariableName("States") + "[i].Y");
+                Code.Append("," + GetVariableName("States") + "[i].Width," + GetVariableName("States") + "[i].Height");
+                Code.Append("," + GetVariableName("States") + "[i].Opacity");
+                Code.Append("," + GetVariableName("States") + "[i].Angle");
                 // The timeline call gets no skew arguments, only the optional pivot pair, so its
                 // argument positions differ from the ShowSprite call below.
                 if (HasPivot) {
-                    B.Append("," + GetVariableName("States") + "[i].CAngle");
-                    B.Append("," + GetVariableName("States") + "[i].CRadius");
+                    Code.Append("," + GetVariableName("States") + "[i].CAngle");
+                    Code.Append("," + GetVariableName("States") + "[i].CRadius");
                 }
-                B.Append(");}" + HED.ER + "\";" + HED.E);
-                B.Append("B+=\"}else{" + HED.ER + "\";" + HED.E);
-                B.Append("B+=\"if(!" + GetVariableName("States") + "[i].Visible){" + GetFunctionName("HideSprite") + "(0,window[" + GetVariableName("States") + "[i].ObjectId]);}else{");
-                B.Append(GetFunctionName("ShowSprite") + "(0,window[" + GetVariableName("States") + "[i].ObjectId]");
-                B.Append("," + GetVariableName("States") + "[i].X," + GetVariableName("States") + "[i].Y");
-                B.Append("," + GetVariableName("States") + "[i].Width," + GetVariableName("States") + "[i].Height");
-                B.Append("," + GetVariableName("States") + "[i].Opacity");
-                B.Append("," + GetVariableName("States") + "[i].Angle");
+                Code.Append(");}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"}else{" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"if(!" + GetVariableName("States") + "[i].Visible){" + GetFunctionName("HideSprite") + "(0,window[" + GetVariableName("States") + "[i].ObjectId]);}else{");
+                Code.Append(GetFunctionName("ShowSprite") + "(0,window[" + GetVariableName("States") + "[i].ObjectId]");
+                Code.Append("," + GetVariableName("States") + "[i].X," + GetVariableName("States") + "[i].Y");
+                Code.Append("," + GetVariableName("States") + "[i].Width," + GetVariableName("States") + "[i].Height");
+                Code.Append("," + GetVariableName("States") + "[i].Opacity");
+                Code.Append("," + GetVariableName("States") + "[i].Angle");
                 if (HasSkew) {
-                    B.Append("," + GetVariableName("States") + "[i].SkewX");
-                    B.Append("," + GetVariableName("States") + "[i].SkewY");
+                    Code.Append("," + GetVariableName("States") + "[i].SkewX");
+                    Code.Append("," + GetVariableName("States") + "[i].SkewY");
                 }
                 if (HasPivot) {
-                    B.Append("," + GetVariableName("States") + "[i].CAngle");
-                    B.Append("," + GetVariableName("States") + "[i].CRadius");
+                    Code.Append("," + GetVariableName("States") + "[i].CAngle");
+                    Code.Append("," + GetVariableName("States") + "[i].CRadius");
                 }
                 // FontSize and BorderWidth always end the ShowSprite argument list, after the
                 // optional skew and pivot pairs.
-                B.Append("," + GetVariableName("States") + "[i].FontSize," + GetVariableName("States") + "[i].BorderWidth");
-                B.Append(");" + HED.ER + "\";" + HED.E);
+                Code.Append("," + GetVariableName("States") + "[i].FontSize," + GetVariableName("States") + "[i].BorderWidth");
+                Code.Append(");" + HED.ER + "\";" + HED.E);
                 // For non-timeline entries Function1 is optional and is called only when it is
                 // set.
-                B.Append("B+=\"if(" + GetVariableName("States") + "[i].Function1){" + GetVariableName("States") + "[i].Function1.call(this," + GetVariableName("States") + "[i].ObjectId,Span," + GetVariableName("Speed") + ");}" + HED.ER + "\";" + HED.E);
-                B.Append("B+=\"}}}}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"if(" + GetVariableName("States") + "[i].Function1){" + GetVariableName("States") + "[i].Function1.call(this," + GetVariableName("States") + "[i].ObjectId,Span," + GetVariableName("Speed") + ");}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"}}}}" + HED.ER + "\";" + HED.E);
             }
             // Zoom factors are multiplied by these to give percentages, so ZoomX 1.5 becomes 150.
             // MultiY is reset for every sprite below and is 0 for items of the Shape kind.
@@ -211,11 +211,11 @@ namespace DalraNia.Exporters {
             int MultiY = 100;
             // One case per scene index; only the case for the current Scene runs, so each tick
             // handles only that scene's sprites.
-            B.Append("B+=\"switch(" + GetVariableName("Scene") + "){" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"switch(" + GetVariableName("Scene") + "){" + HED.ER + "\";" + HED.E);
             string CurrentVariableName = null;
             for (int c = 0; c < MyMovie.SceneCount; c++) {
                 Scene MyScene = MyMovie[c];
-                B.Append("B+=\"case " + c + ":" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"case " + c + ":" + HED.ER + "\";" + HED.E);
                 // Layers and sprites are walked from the last index down, and the emitted calls
                 // run in that order. Layers with no visible sprites emit nothing.
                 for (int i = MyScene.LayerCount - 1; i >= 0; i--) {
@@ -264,9 +264,9 @@ namespace DalraNia.Exporters {
                             // it.
                             if (MySprite[0].Time > 0) {
                                 if (LibraryItem.Type == LibraryItemTypes.Timeline) {
-                                    B.Append("B+=\"if(" + GetVariableName("Time") + "<" + MySprite[0].Time + "){" + GetFunctionName("HideTimeline" + MySprite.ItemName) + "(\\\"" + CurrentVariableName + "\\\");}" + HED.ER + "\";" + HED.E);
+                                    Code.Append("B+=\"if(" + GetVariableName("Time") + "<" + MySprite[0].Time + "){" + GetFunctionName("HideTimeline" + MySprite.ItemName) + "(\\\"" + CurrentVariableName + "\\\");}" + HED.ER + "\";" + HED.E);
                                 } else {
-                                    B.Append("B+=\"if(" + GetVariableName("Time") + "<" + MySprite[0].Time + "){" + GetFunctionName("HideSprite") + "(" + (int)GetShowHideType(LibraryItem) + "," + CurrentVariableName + ");}" + HED.ER + "\";" + HED.E);
+                                    Code.Append("B+=\"if(" + GetVariableName("Time") + "<" + MySprite[0].Time + "){" + GetFunctionName("HideSprite") + "(" + (int)GetShowHideType(LibraryItem) + "," + CurrentVariableName + ");}" + HED.ER + "\";" + HED.E);
                                 }
                             }
                             // Every keyframe emits one guarded block. Between two keys the guard
@@ -287,9 +287,9 @@ namespace DalraNia.Exporters {
                                         // This opens a B+= statement that stays open through the
                                         // position, show or hide calls, and the Append at the end
                                         // of the loop body closes it.
-                                        B.Append("B+=\"if(" + GetVariableName("Time") + "<" + NextState.Time + "){");
+                                        Code.Append("B+=\"if(" + GetVariableName("Time") + "<" + NextState.Time + "){");
                                     } else {
-                                        B.Append("B+=\"if(" + GetVariableName("Time") + ">=" + State.Time + "&&" + GetVariableName("Time") + "<" + NextState.Time + "){");
+                                        Code.Append("B+=\"if(" + GetVariableName("Time") + ">=" + State.Time + "&&" + GetVariableName("Time") + "<" + NextState.Time + "){");
                                     }
 
                                     // Pos is the fraction of the way to the next key. With keys at
@@ -297,51 +297,51 @@ namespace DalraNia.Exporters {
                                     // computed only for transitions where HasMoved reports a
                                     // change.
                                     if (State.Transition && HasMoved(State, NextState)) {
-                                        B.Append("Pos=(" + GetVariableName("Time") + "-" + State.Time + ")/" + (NextState.Time - State.Time) + ";");
+                                        Code.Append("Pos=(" + GetVariableName("Time") + "-" + State.Time + ")/" + (NextState.Time - State.Time) + ";");
                                         // Easing at full strength replaces Pos with the easing
                                         // function's value, and partial strength mixes the two. At
                                         // strength 40 the emitted code is
                                         // Pos=(0.6*Pos)+(0.4*Ease(Pos)). Strength 0 or the Normal
                                         // type leaves Pos linear.
                                         if (State.EasingType != EasingTypes.Normal && (int)State.EasingStrength == 100) {
-                                            B.Append("Pos=" + GetFunctionName(State.EasingType.ToString()) + "(Pos);");
+                                            Code.Append("Pos=" + GetFunctionName(State.EasingType.ToString()) + "(Pos);");
                                         } else if (State.EasingType != EasingTypes.Normal && (int)State.EasingStrength > 0) {
-                                            B.Append("Pos=(" + ToDoubleString(1d - 0.01d * (int)State.EasingStrength) + "*Pos)+(" + ToDoubleString(0.01d * (int)State.EasingStrength) + "*" + GetFunctionName(State.EasingType.ToString()) + "(Pos));");
+                                            Code.Append("Pos=(" + ToDoubleString(1d - 0.01d * (int)State.EasingStrength) + "*Pos)+(" + ToDoubleString(0.01d * (int)State.EasingStrength) + "*" + GetFunctionName(State.EasingType.ToString()) + "(Pos));");
                                         }
                                     }
                                 } else if (State.Time == 0) {
-                                    B.Append("B+=\"if(true){");
+                                    Code.Append("B+=\"if(true){");
                                 } else {
-                                    B.Append("B+=\"if(" + GetVariableName("Time") + ">=" + State.Time + "){");
+                                    Code.Append("B+=\"if(" + GetVariableName("Time") + ">=" + State.Time + "){");
                                 }
 
                                 if (State.Visible) {
                                     if(NextState != null && State.Transition) {
-                                        CurveDetails CD;
+                                        CurveDetails MyCurve;
                                         // A non-zero Curve on a moving timeline sprite follows an
                                         // arc instead of a line. NA runs from StartAngle through
                                         // SweepAngle as Pos goes from 0 to 1 and is multiplied by
                                         // the Rad variable. NX and NY then come from the arc's
                                         // center and radius via cos and sin.
                                         if ((double)State.Curve != 0 && NextState != null && State.UseTimeline && (State.X != NextState.X || State.Y != NextState.Y)) {
-                                            CD = CurveDetails.GetCurve(State.X, State.Y, NextState.X, NextState.Y, (double)State.Curve);
-                                            B.Append("NA=(" + ToDoubleString(CD.StartAngle) + "+(Pos*" + ToDoubleString(CD.SweepAngle) + "))*" + GetVariableName("Rad") + ";");
-                                            B.Append("NX=" + ToDoubleString(CD.Center.X) + "+(" + ToDoubleString(CD.Radius) + "*Math.cos(NA));");
-                                            B.Append("NY=" + ToDoubleString(CD.Center.Y) + "+(" + ToDoubleString(CD.Radius) + "*Math.sin(NA));");
+                                            MyCurve = CurveDetails.GetCurve(State.X, State.Y, NextState.X, NextState.Y, (double)State.Curve);
+                                            Code.Append("NA=(" + ToDoubleString(MyCurve.StartAngle) + "+(Pos*" + ToDoubleString(MyCurve.SweepAngle) + "))*" + GetVariableName("Rad") + ";");
+                                            Code.Append("NX=" + ToDoubleString(MyCurve.Center.X) + "+(" + ToDoubleString(MyCurve.Radius) + "*Math.cos(NA));");
+                                            Code.Append("NY=" + ToDoubleString(MyCurve.Center.Y) + "+(" + ToDoubleString(MyCurve.Radius) + "*Math.sin(NA));");
                                         } else {
                                             // Straight moves blend each axis on its own, and an
                                             // unchanged axis is written as a plain constant. X
                                             // from 100 to 300 gives NX=100+(Pos*200), so Pos 0.3
                                             // gives 160.
                                             if (State.X == NextState.X) {
-                                                B.Append("NX=" + ToDoubleString(State.X) + ";");
+                                                Code.Append("NX=" + ToDoubleString(State.X) + ";");
                                             } else {
-                                                B.Append("NX=" + ToDoubleString(State.X) + "+(Pos*" + ToDoubleString(NextState.X - State.X) + ");");
+                                                Code.Append("NX=" + ToDoubleString(State.X) + "+(Pos*" + ToDoubleString(NextState.X - State.X) + ");");
                                             }
                                             if (State.Y == NextState.Y) {
-                                                B.Append("NY=" + ToDoubleString(State.Y) + ";");
+                                                Code.Append("NY=" + ToDoubleString(State.Y) + ";");
                                             } else {
-                                                B.Append("NY=" + ToDoubleString(State.Y) + "+(Pos*" + ToDoubleString(NextState.Y - State.Y) + ");");
+                                                Code.Append("NY=" + ToDoubleString(State.Y) + "+(Pos*" + ToDoubleString(NextState.Y - State.Y) + ");");
                                             }
                                         }
                                     }
@@ -349,39 +349,39 @@ namespace DalraNia.Exporters {
                                     // which receives Span and Speed. Other items use ShowSprite
                                     // with their show/hide type number and sprite variable.
                                     if (LibraryItem.Type == LibraryItemTypes.Timeline) {
-                                        B.Append(GetFunctionName("ShowTimeline" + MySprite.ItemName) + "(Span," + GetVariableName("Speed") + ",\\\"" + CurrentVariableName + "\\\"");
+                                        Code.Append(GetFunctionName("ShowTimeline" + MySprite.ItemName) + "(Span," + GetVariableName("Speed") + ",\\\"" + CurrentVariableName + "\\\"");
                                     } else {
-                                        B.Append(GetFunctionName("ShowSprite") + "(" + (int)GetShowHideType(LibraryItem) + "," + CurrentVariableName);
+                                        Code.Append(GetFunctionName("ShowSprite") + "(" + (int)GetShowHideType(LibraryItem) + "," + CurrentVariableName);
                                     }
                                     // Without a transition, or on the last key, every argument is
                                     // a constant taken from this key.
                                     if (NextState == null || !State.Transition) {
-                                        B.Append("," + ToDoubleString(State.X) + "," + ToDoubleString(State.Y));
+                                        Code.Append("," + ToDoubleString(State.X) + "," + ToDoubleString(State.Y));
                                         // Items that may not flip get absolute zoom values, so a
                                         // negative zoom is passed as positive.
                                         if (!LibraryItem.AllowFlip) {
-                                            B.Append("," + ToDoubleString(Math.Abs(State.ZoomX) * MultiX) + "," + ToDoubleString(Math.Abs(State.ZoomY) * MultiY));
+                                            Code.Append("," + ToDoubleString(Math.Abs(State.ZoomX) * MultiX) + "," + ToDoubleString(Math.Abs(State.ZoomY) * MultiY));
                                         } else {
-                                            B.Append("," + ToDoubleString(State.ZoomX * MultiX) + "," + ToDoubleString(State.ZoomY * MultiY));
+                                            Code.Append("," + ToDoubleString(State.ZoomX * MultiX) + "," + ToDoubleString(State.ZoomY * MultiY));
                                         }
-                                        B.Append("," + State.Opacity);
+                                        Code.Append("," + State.Opacity);
                                         // RotateDivision 360 passes angle 0, and 90 passes the
                                         // angle through ToNinety at export time. Any other value
                                         // passes the angle unchanged.
                                         if (LibraryItem.RotateDivision == 360) {
-                                            B.Append(",0");
+                                            Code.Append(",0");
                                         } else if (LibraryItem.RotateDivision == 90) {
-                                            B.Append("," + ToNinety((double)State.Angle));
+                                            Code.Append("," + ToNinety((double)State.Angle));
                                         } else {
-                                            B.Append("," + ToDoubleString((double)State.Angle));
+                                            Code.Append("," + ToDoubleString((double)State.Angle));
                                         }
                                         if (HasSkew && (LibraryItem.Type != LibraryItemTypes.Timeline)) {
-                                            B.Append("," + State.SkewX);
-                                            B.Append("," + State.SkewY);
+                                            Code.Append("," + State.SkewX);
+                                            Code.Append("," + State.SkewY);
                                         }
                                         if (HasPivot) {
-                                            B.Append("," + ToDoubleString(State.CAngle));
-                                            B.Append("," + ToDoubleString(State.CRadius));
+                                            Code.Append("," + ToDoubleString(State.CAngle));
+                                            Code.Append("," + ToDoubleString(State.CRadius));
                                         }
                                     } else {
                                         // With a transition, position uses NX and NY. Each other
@@ -389,62 +389,62 @@ namespace DalraNia.Exporters {
                                         // otherwise an expression in Pos running from this key's
                                         // value toward the next. Opacity going from 100 to 40
                                         // becomes 100+(Pos*-60), which gives 70 at Pos 0.5.
-                                        B.Append(",NX,NY");
+                                        Code.Append(",NX,NY");
                                         if (!LibraryItem.AllowFlip) {
                                             if (State.ZoomX == NextState.ZoomX) {
-                                                B.Append("," + ToDoubleString(Math.Abs(State.ZoomX) * MultiX));
+                                                Code.Append("," + ToDoubleString(Math.Abs(State.ZoomX) * MultiX));
                                             } else {
-                                                B.Append("," + ToDoubleString(Math.Abs(State.ZoomX) * MultiX) + "+(Pos*" + ToDoubleString(Math.Abs(NextState.ZoomX) * MultiX - Math.Abs(State.ZoomX) * MultiX) + ")");
+                                                Code.Append("," + ToDoubleString(Math.Abs(State.ZoomX) * MultiX) + "+(Pos*" + ToDoubleString(Math.Abs(NextState.ZoomX) * MultiX - Math.Abs(State.ZoomX) * MultiX) + ")");
                                             }
                                             if (State.ZoomY == NextState.ZoomY) {
-                                                B.Append("," + ToDoubleString(Math.Abs(State.ZoomY) * MultiY));
+                                                Code.Append("," + ToDoubleString(Math.Abs(State.ZoomY) * MultiY));
                                             } else {
-                                                B.Append("," + ToDoubleString(Math.Abs(State.ZoomY) * MultiY) + "+(Pos*" + ToDoubleString(Math.Abs(NextState.ZoomY) * MultiY - Math.Abs(State.ZoomY) * MultiY) + ")");
+                                                Code.Append("," + ToDoubleString(Math.Abs(State.ZoomY) * MultiY) + "+(Pos*" + ToDoubleString(Math.Abs(NextState.ZoomY) * MultiY - Math.Abs(State.ZoomY) * MultiY) + ")");
                                             }
                                         } else {
                                             if (State.ZoomX == NextState.ZoomX) {
-                                                B.Append("," + ToDoubleString(State.ZoomX * MultiX));
+                                                Code.Append("," + ToDoubleString(State.ZoomX * MultiX));
                                             } else {
-                                                B.Append("," + ToDoubleString(State.ZoomX * MultiX) + "+(Pos*" + ToDoubleString(NextState.ZoomX * MultiX - State.ZoomX * MultiX) + ")");
+                                                Code.Append("," + ToDoubleString(State.ZoomX * MultiX) + "+(Pos*" + ToDoubleString(NextState.ZoomX * MultiX - State.ZoomX * MultiX) + ")");
                                             }
                                             if (State.ZoomY == NextState.ZoomY) {
-                                                B.Append("," + ToDoubleString(State.ZoomY * MultiY));
+                                                Code.Append("," + ToDoubleString(State.ZoomY * MultiY));
                                             } else {
-                                                B.Append("," + ToDoubleString(State.ZoomY * MultiY) + "+(Pos*" + ToDoubleString(NextState.ZoomY * MultiY - State.ZoomY * MultiY) + ")");
+                                                Code.Append("," + ToDoubleString(State.ZoomY * MultiY) + "+(Pos*" + ToDoubleString(NextState.ZoomY * MultiY - State.ZoomY * MultiY) + ")");
                                             }
                                         }
                                         if (State.Opacity == NextState.Opacity) {
-                                            B.Append("," + State.Opacity);
+                                            Code.Append("," + State.Opacity);
                                         } else {
-                                            B.Append("," + State.Opacity + "+(Pos*" + ToDoubleString((int)NextState.Opacity - (int)State.Opacity) + ")");
+                                            Code.Append("," + State.Opacity + "+(Pos*" + ToDoubleString((int)NextState.Opacity - (int)State.Opacity) + ")");
                                         }
                                         // CalculateRotate takes both angles by reference and may
                                         // change them. Its returned flag decides whether extra
-                                        // whole turns are added or subtracted, and afterwards Val1
+                                        // whole turns are added or subtracted, and afterwards EndAngle
                                         // is the target angle used below.
-                                        double Val1 = (double)NextState.Angle;
-                                        double Val2 = (double)State.Angle;
-                                        bool Rotate = CalculateRotate(State.RotateDir, ref Val2, ref Val1);
+                                        double EndAngle = (double)NextState.Angle;
+                                        double StartAngle = (double)State.Angle;
+                                        bool Rotate = CalculateRotate(State.RotateDir, ref StartAngle, ref EndAngle);
                                         // A scrolling text box always gets angle 0 while it is
                                         // blending.
                                         if ((LibraryItem.Type == LibraryItemTypes.TextBox) && ((TextBox)LibraryItem).Scroll) {
-                                            B.Append(",0");
+                                            Code.Append(",0");
                                         } else if (LibraryItem.RotateDivision == 0) {
                                             // RotateDivision 0 blends the raw angle, and Rotations
                                             // adds whole turns. From 30 to a target of 90 with 2
                                             // turns, the expression is 30+(Pos*780) when Rotate is
                                             // true, or 30+(Pos*-660) otherwise.
                                             if (State.Rotations == 0) {
-                                                if ((double)State.Angle == Val1) {
-                                                    B.Append("," + ToDoubleString((double)State.Angle));
+                                                if ((double)State.Angle == EndAngle) {
+                                                    Code.Append("," + ToDoubleString((double)State.Angle));
                                                 } else {
-                                                    B.Append("," + ToDoubleString((double)State.Angle) + "+(Pos*" + ToDoubleString(Val1 - (double)State.Angle) + ")");
+                                                    Code.Append("," + ToDoubleString((double)State.Angle) + "+(Pos*" + ToDoubleString(EndAngle - (double)State.Angle) + ")");
                                                 }
                                             } else {
                                                 if (Rotate) {
-                                                    B.Append("," + ToDoubleString((double)State.Angle) + "+(Pos*" + ToDoubleString(Val1 + (State.Rotations * 360) - (double)State.Angle) + ")");
+                                                    Code.Append("," + ToDoubleString((double)State.Angle) + "+(Pos*" + ToDoubleString(EndAngle + (State.Rotations * 360) - (double)State.Angle) + ")");
                                                 } else {
-                                                    B.Append("," + ToDoubleString((double)State.Angle) + "+(Pos*" + ToDoubleString(Val1 - (State.Rotations * 360) - (double)State.Angle) + ")");
+                                                    Code.Append("," + ToDoubleString((double)State.Angle) + "+(Pos*" + ToDoubleString(EndAngle - (State.Rotations * 360) - (double)State.Angle) + ")");
                                                 }
                                             }
                                         } else {
@@ -454,16 +454,16 @@ namespace DalraNia.Exporters {
                                             // from RotateDir being CC instead of from the Rotate
                                             // flag.
                                             if (State.Rotations == 0) {
-                                                if ((double)State.Angle == Val1) {
-                                                    B.Append("," + ToNinety((double)State.Angle));
+                                                if ((double)State.Angle == EndAngle) {
+                                                    Code.Append("," + ToNinety((double)State.Angle));
                                                 } else {
-                                                    B.Append("," + GetFunctionName("ToNinety") + "(" + State.Angle + "+(Pos*" + ToDoubleString(Val1 - (double)State.Angle) + "))");
+                                                    Code.Append("," + GetFunctionName("ToNinety") + "(" + State.Angle + "+(Pos*" + ToDoubleString(EndAngle - (double)State.Angle) + "))");
                                                 }
                                             } else {
                                                 if (State.RotateDir == RotationDirection.CC) {
-                                                    B.Append("," + GetFunctionName("ToNinety") + "(" + State.Angle + "+(Pos*" + ToDoubleString(Val1 + (State.Rotations * 360) - (double)State.Angle) + "))");
+                                                    Code.Append("," + GetFunctionName("ToNinety") + "(" + State.Angle + "+(Pos*" + ToDoubleString(EndAngle + (State.Rotations * 360) - (double)State.Angle) + "))");
                                                 } else {
-                                                    B.Append("," + GetFunctionName("ToNinety") + "(" + State.Angle + "+(Pos*" + ToDoubleString(Val1 - (State.Rotations * 360) - (double)State.Angle) + "))");
+                                                    Code.Append("," + GetFunctionName("ToNinety") + "(" + State.Angle + "+(Pos*" + ToDoubleString(EndAngle - (State.Rotations * 360) - (double)State.Angle) + "))");
                                                 }
                                             }
                                         }
@@ -471,114 +471,114 @@ namespace DalraNia.Exporters {
                                         // which matches the constant branch above.
                                         if (HasSkew && (LibraryItem.Type != LibraryItemTypes.Timeline)) {
                                             if (NextState.SkewX == State.SkewX) {
-                                                B.Append("," + ToDoubleString(State.SkewX));
+                                                Code.Append("," + ToDoubleString(State.SkewX));
                                             } else {
-                                                B.Append("," + ToDoubleString(State.SkewX) + "+(Pos*" + ToDoubleString((double)NextState.SkewX - (double)State.SkewX) + ")");
+                                                Code.Append("," + ToDoubleString(State.SkewX) + "+(Pos*" + ToDoubleString((double)NextState.SkewX - (double)State.SkewX) + ")");
                                             }
                                             if (NextState.SkewY == State.SkewY) {
-                                                B.Append("," + ToDoubleString(State.SkewY));
+                                                Code.Append("," + ToDoubleString(State.SkewY));
                                             } else {
-                                                B.Append("," + ToDoubleString(State.SkewY) + "+(Pos*" + ToDoubleString((double)NextState.SkewY - (double)State.SkewY) + ")");
+                                                Code.Append("," + ToDoubleString(State.SkewY) + "+(Pos*" + ToDoubleString((double)NextState.SkewY - (double)State.SkewY) + ")");
                                             }
                                         }
                                         // The pivot angle and radius pair is blended last, when
                                         // HasPivot is set.
                                         if (HasPivot) {
                                             if (NextState.CAngle == State.CAngle) {
-                                                B.Append("," + ToDoubleString(State.CAngle));
+                                                Code.Append("," + ToDoubleString(State.CAngle));
                                             } else {
-                                                B.Append("," + ToDoubleString(State.CAngle) + "+(Pos*" + ToDoubleString(NextState.CAngle - State.CAngle) + ")");
+                                                Code.Append("," + ToDoubleString(State.CAngle) + "+(Pos*" + ToDoubleString(NextState.CAngle - State.CAngle) + ")");
                                             }
                                             if (NextState.CRadius == State.CRadius) {
-                                                B.Append("," + ToDoubleString(State.CRadius));
+                                                Code.Append("," + ToDoubleString(State.CRadius));
                                             } else {
-                                                B.Append("," + ToDoubleString(State.CRadius) + "+(Pos*" + ToDoubleString(NextState.CRadius - State.CRadius) + ")");
+                                                Code.Append("," + ToDoubleString(State.CRadius) + "+(Pos*" + ToDoubleString(NextState.CRadius - State.CRadius) + ")");
                                             }
                                         }
                                     }
                                     // Font and border arguments from FontBorderParams end every
                                     // show call, whether its values are constant or blended.
-                                    B.Append(FontBorderParams(LibraryItem, CurrentVariableName));
-                                    B.Append(");");
+                                    Code.Append(FontBorderParams(LibraryItem, CurrentVariableName));
+                                    Code.Append(");");
                                     // Interactive video, image and gallery items then emit an
                                     // update call for their instance with Span and Speed. That
                                     // call is passed through IsSpriteVisible together with the
                                     // Time variable name.
                                     if (LibraryItem.Type == LibraryItemTypes.InteractiveVideo) {
-                                        B.Append(IsSpriteVisible(MySprite, GetVariableName("Time"), GetFunctionName("IVUpdate" + MySprite.ItemName) + "(\\\"" + CurrentVariableName + "\\\",Span," + GetVariableName("Speed") + ");"));
+                                        Code.Append(IsSpriteVisible(MySprite, GetVariableName("Time"), GetFunctionName("IVUpdate" + MySprite.ItemName) + "(\\\"" + CurrentVariableName + "\\\",Span," + GetVariableName("Speed") + ");"));
                                     } else if (LibraryItem.Type == LibraryItemTypes.InteractiveImage) {
-                                        B.Append(IsSpriteVisible(MySprite, GetVariableName("Time"), GetFunctionName("ISUpdate" + MySprite.ItemName) + "(\\\"" + CurrentVariableName + "\\\",Span," + GetVariableName("Speed") + ");"));
+                                        Code.Append(IsSpriteVisible(MySprite, GetVariableName("Time"), GetFunctionName("ISUpdate" + MySprite.ItemName) + "(\\\"" + CurrentVariableName + "\\\",Span," + GetVariableName("Speed") + ");"));
                                     } else if (LibraryItem.Type == LibraryItemTypes.InteractiveGallery) {
-                                        B.Append(IsSpriteVisible(MySprite, GetVariableName("Time"), GetFunctionName("IGUpdate" + MySprite.ItemName) + "(\\\"" + CurrentVariableName + "\\\",Span," + GetVariableName("Speed") + ");"));
+                                        Code.Append(IsSpriteVisible(MySprite, GetVariableName("Time"), GetFunctionName("IGUpdate" + MySprite.ItemName) + "(\\\"" + CurrentVariableName + "\\\",Span," + GetVariableName("Speed") + ");"));
                                     }
                                 } else if (LibraryItem.Type == LibraryItemTypes.Timeline) {
                                     // A hidden key hides the sprite for its whole interval, and
                                     // timelines use their own HideTimeline function for this.
-                                    B.Append(GetFunctionName("HideTimeline" + MySprite.ItemName) + "(\\\"" + CurrentVariableName + "\\\");");
+                                    Code.Append(GetFunctionName("HideTimeline" + MySprite.ItemName) + "(\\\"" + CurrentVariableName + "\\\");");
                                 } else {
-                                    B.Append(GetFunctionName("HideSprite") + "(" + (int)GetShowHideType(LibraryItem) + "," + CurrentVariableName + ");");
+                                    Code.Append(GetFunctionName("HideSprite") + "(" + (int)GetShowHideType(LibraryItem) + "," + CurrentVariableName + ");");
                                 }
 
                                 // Closes the keyframe's if block and the B+= statement opened
                                 // above.
-                                B.Append("}" + HED.ER + "\";" + HED.E);
+                                Code.Append("}" + HED.ER + "\";" + HED.E);
                             }
                         }
                     }
                 }
-                B.Append("B+=\"break;" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"break;" + HED.ER + "\";" + HED.E);
             }
-            B.Append("B+=\"}" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"}" + HED.ER + "\";" + HED.E);
             // IntTime is the whole-number part of Time, and everything up to the matching closing
             // brace runs only when it differs from the last tick's value. Span is at most 1, so
             // with Speed between -1 and 1 no whole-number value is skipped by a single step.
-            B.Append("B+=\"var IntTime=parseInt(" + GetVariableName("Time") + ");if(IntTime!=" + GetVariableName("LastIntTime") + "){" + GetVariableName("LastIntTime") + "=IntTime;" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"var IntTime=parseInt(" + GetVariableName("Time") + ");if(IntTime!=" + GetVariableName("LastIntTime") + "){" + GetVariableName("LastIntTime") + "=IntTime;" + HED.ER + "\";" + HED.E);
 
             // Frame scripts are matched to the whole-number time of each script frame. A scene
             // with no scripts gets no case, and empty scripts are left out.
             if (HasFrameScripts) {
-                B.Append("B+=\"switch(" + GetVariableName("Scene") + "){" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"switch(" + GetVariableName("Scene") + "){" + HED.ER + "\";" + HED.E);
                 for (int SceneIndex = 0; SceneIndex < MyMovie.SceneCount; SceneIndex++) {
                     Scene CurrentScene = MyMovie[SceneIndex];
                     if (CurrentScene.Scripts.Count > 0) {
-                        B.Append("B+=\"case " + SceneIndex + ":" + HED.ER + "\";" + HED.E);
+                        Code.Append("B+=\"case " + SceneIndex + ":" + HED.ER + "\";" + HED.E);
                         for (int m = 0; m < CurrentScene.Scripts.Count; m++) {
-                            ScriptFrame SF = CurrentScene.Scripts[m];
-                            if (!string.IsNullOrEmpty((string)SF.Script)) {
-                                B.Append("B+=\"if(IntTime==" + SF.Time + "){" + GetFunctionName("Frame_" + SceneIndex + "_" + m) + "();}" + HED.ER + "\";" + HED.E);
+                            ScriptFrame MyScriptFrame = CurrentScene.Scripts[m];
+                            if (!string.IsNullOrEmpty((string)MyScriptFrame.Script)) {
+                                Code.Append("B+=\"if(IntTime==" + MyScriptFrame.Time + "){" + GetFunctionName("Frame_" + SceneIndex + "_" + m) + "();}" + HED.ER + "\";" + HED.E);
                             }
                         }
-                        B.Append("B+=\"break;" + HED.ER + "\";" + HED.E);
+                        Code.Append("B+=\"break;" + HED.ER + "\";" + HED.E);
                     }
                 }
-                B.Append("B+=\"}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"}" + HED.ER + "\";" + HED.E);
             }
 
             // Sound and voice-over sprites get a cue for every keyframe, keyed by the sprite's
             // item name. Play keys start the sound, with the key's Loop flag as the second
             // argument, and all other keys stop it.
             if (HasMovieTimelineSounds) {
-                B.Append("B+=\"switch(" + GetVariableName("Scene") + "){" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"switch(" + GetVariableName("Scene") + "){" + HED.ER + "\";" + HED.E);
                 for (int SceneIndex = 0; SceneIndex < MyMovie.SceneCount; SceneIndex++) {
                     Scene MyScene = MyMovie[SceneIndex];
-                    B.Append("B+=\"case " + SceneIndex + ":" + HED.ER + "\";" + HED.E);
+                    Code.Append("B+=\"case " + SceneIndex + ":" + HED.ER + "\";" + HED.E);
                     for (int i = MyScene.LayerCount - 1; i >= 0; i--) {
                         for (int j = MyScene[i].Count - 1; j >= 0; j--) {
                             Sprite MySprite = MyScene[i][j];
                             if (MySprite.Count > 0) {
                                 if (MyMovie.Library[MySprite.ItemName] != null) {
-                                    LibraryItemTypes T = MyMovie.Library[MySprite.ItemName].Type;
-                                    if (T == LibraryItemTypes.Sound || T == LibraryItemTypes.VoiceOver) {
+                                    LibraryItemTypes ItemType = MyMovie.Library[MySprite.ItemName].Type;
+                                    if (ItemType == LibraryItemTypes.Sound || ItemType == LibraryItemTypes.VoiceOver) {
                                         for (int m = 0; m < MySprite.Count; m++) {
                                             Frame State = MySprite[m];
                                             if (State.Play) {
                                                 if (State.Loop) {
-                                                    B.Append("B+=\"if(IntTime==" + State.Time + "){SoundPlay(\\\"" + MySprite.ItemName + "\\\",true);}" + HED.ER + "\";" + HED.E);
+                                                    Code.Append("B+=\"if(IntTime==" + State.Time + "){SoundPlay(\\\"" + MySprite.ItemName + "\\\",true);}" + HED.ER + "\";" + HED.E);
                                                 } else {
-                                                    B.Append("B+=\"if(IntTime==" + State.Time + "){SoundPlay(\\\"" + MySprite.ItemName + "\\\",false);}" + HED.ER + "\";" + HED.E);
+                                                    Code.Append("B+=\"if(IntTime==" + State.Time + "){SoundPlay(\\\"" + MySprite.ItemName + "\\\",false);}" + HED.ER + "\";" + HED.E);
                                                 }
                                             } else {
-                                                B.Append("B+=\"if(IntTime==" + State.Time + "){SoundStop(\\\"" + MySprite.ItemName + "\\\");}" + HED.ER + "\";" + HED.E);
+                                                Code.Append("B+=\"if(IntTime==" + State.Time + "){SoundStop(\\\"" + MySprite.ItemName + "\\\");}" + HED.ER + "\";" + HED.E);
                                             }
                                         }
                                     }
@@ -586,36 +586,36 @@ namespace DalraNia.Exporters {
                             }
                         }
                     }
-                    B.Append("B+=\"break;" + HED.ER + "\";" + HED.E);
+                    Code.Append("B+=\"break;" + HED.ER + "\";" + HED.E);
                 }
-                B.Append("B+=\"}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"}" + HED.ER + "\";" + HED.E);
             }
 
 			
             // Closes the block opened by the IntTime test.
-            B.Append("B+=\"}" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"}" + HED.ER + "\";" + HED.E);
             // Update receives the time-unit step Span and the elapsed real time in seconds.
             if (!string.IsNullOrEmpty((string)MyMovie.OnUpdate)) {
-                B.Append("B+=\"" + GetFunctionName("Update") + "(Span,TSpan*.001);" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"" + GetFunctionName("Update") + "(Span,TSpan*.001);" + HED.ER + "\";" + HED.E);
             }
             // The readout goes to the element with id Debug. It shows the frame count, the time
             // units and 12*frames/units, the measured frames per second, and updates only while
             // CountTime is under 100 units, about 8.3 seconds of unclamped running.
             if (CountFrames) {
-                B.Append("B+=\"CountFrames++;" + HED.ER + "\";" + HED.E);
-                B.Append("B+=\"if(" + GetVariableName("Time") + "!=0&&CountTime<100){document.getElementById(\\\"Debug\\\").innerHTML=CountFrames+\\\" \\\"+CountTime.toFixed(2)+\\\" = \\\"+(12*CountFrames/CountTime).toFixed(4);}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"CountFrames++;" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"if(" + GetVariableName("Time") + "!=0&&CountTime<100){document.getElementById(\\\"Debug\\\").innerHTML=CountFrames+\\\" \\\"+CountTime.toFixed(2)+\\\" = \\\"+(12*CountFrames/CountTime).toFixed(4);}" + HED.ER + "\";" + HED.E);
             }
             // Schedules the next tick after SpanGap milliseconds and keeps the handle in Timer.
             // The early returns after scene changes skip this line, so the nested call's timer is
             // the only one left.
-            B.Append("B+=\"" + GetVariableName("Timer") + "=window.setTimeout(\\\"" + GetFunctionName("Loop") + "();\\\",SpanGap);" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"" + GetVariableName("Timer") + "=window.setTimeout(\\\"" + GetFunctionName("Loop") + "();\\\",SpanGap);" + HED.ER + "\";" + HED.E);
             if (HED.ShowErrors) {
-                B.Append("B+=\"" + GetVariableName("StackTrace") + "=\\\"Event\\\";" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"" + GetVariableName("StackTrace") + "=\\\"Event\\\";" + HED.ER + "\";" + HED.E);
             }
-            B.Append("B+=\"}" + HED.ER + "\";" + HED.E);
+            Code.Append("B+=\"}" + HED.ER + "\";" + HED.E);
             // Code for every collected timeline is appended after the Loop function.
-            B.Append(LoopTimeline(SubTimelineNames, HED));
-            return B.ToString();
+            Code.Append(LoopTimeline(SubTimelineNames, HED));
+            return Code.ToString();
 	    }
 	}
 }
