@@ -34,71 +34,71 @@ namespace DalraNia.Exporters
         {
             // HasStates is a shared static flag; when it is false nothing is emitted and the empty
             // builder yields an empty string.
-            HCStringBuilder B = new HCStringBuilder();
+            HCStringBuilder Code = new HCStringBuilder();
             if (HasStates)
             {
                 // Declares the array that every state is pushed onto and a counter starting at 0;
                 // this must come before the per-sprite lines below, which push into that array.
                 // The double quote after HED.ER closes the string literal opened by B+=\".
-                B.Append(
+                Code.Append(
                     "B+=\"var " + GetVariableName("States")
                     + "=new Array()," + GetVariableName("StateId") + "=0;" + HED.ER + "\";" + HED.E);
 
-                Scene S;
-                ILibraryItem LI;
-                Sprite Sp;
+                Scene MyScene;
+                ILibraryItem MyItem;
+                Sprite MySprite;
                 // Visits scenes, then layers, then sprites in ascending index order; these three
                 // indices also form the location tag written into each state.
                 for (int SceneI = 0; SceneI < NewMovie.SceneCount; SceneI++)
                 {
-                    S = NewMovie[SceneI];
-                    for (int LayerI = 0; LayerI < S.LayerCount; LayerI++)
+                    MyScene = NewMovie[SceneI];
+                    for (int LayerI = 0; LayerI < MyScene.LayerCount; LayerI++)
                     {
-                        for (int SpriteI = 0; SpriteI < S[LayerI].Count; SpriteI++)
+                        for (int SpriteI = 0; SpriteI < MyScene[LayerI].Count; SpriteI++)
                         {
-                            Sp = S[LayerI][SpriteI];
-                            // Library lookup by item name; LI is null when no library item has
+                            MySprite = MyScene[LayerI][SpriteI];
+                            // Library lookup by item name; MyItem is null when no library item has
                             // that name, and such sprites are skipped by the test below.
-                            LI = NewMovie.Library[Sp.ItemName];
+                            MyItem = NewMovie.Library[MySprite.ItemName];
                             // Only sprites that do not follow the timeline and carry a ScriptId
                             // get a saved state, because ScriptId becomes the name of the
                             // generated variable; a sprite whose StateFrame is null is skipped as
                             // well.
-                            if (!Sp.UseTimeline
-                                && LI != null 
-                                && !string.IsNullOrEmpty(Sp.ScriptId))
+                            if (!MySprite.UseTimeline
+                                && MyItem != null 
+                                && !string.IsNullOrEmpty(MySprite.ScriptId))
                             {
-                                Frame F = Sp.StateFrame;
-                                if (F != null)
+                                Frame StateFrame = MySprite.StateFrame;
+                                if (StateFrame != null)
                                 {
-                                    B.Append("B+=\"var ");
+                                    Code.Append("B+=\"var ");
 
                                     // The literal text null is passed for the update and hide
                                     // callbacks unless the item type supplies its own; only
                                     // Timeline items get both a show and a hide function.
                                     string UpdateFunction = "null";
                                     string HideFunction = "null";
-                                    if (LI.Type == LibraryItemTypes.ImageViewer)
+                                    if (MyItem.Type == LibraryItemTypes.ImageViewer)
                                     {
-                                        UpdateFunction = GetFunctionName("IVUpdate" + Sp.ItemName);
+                                        UpdateFunction = GetFunctionName("IVUpdate" + MySprite.ItemName);
                                     }
-                                    else if (LI.Type == LibraryItemTypes.SWFplayer)
+                                    else if (MyItem.Type == LibraryItemTypes.SWFplayer)
                                     {
-                                        UpdateFunction = GetFunctionName("ISUpdate" + Sp.ItemName);
+                                        UpdateFunction = GetFunctionName("ISUpdate" + MySprite.ItemName);
                                     }
-                                    else if (LI.Type == LibraryItemTypes.GIFplayer)
+                                    else if (MyItem.Type == LibraryItemTypes.GIFplayer)
                                     {
-                                        UpdateFunction = GetFunctionName("IGUpdate" + Sp.ItemName);
+                                        UpdateFunction = GetFunctionName("IGUpdate" + MySprite.ItemName);
                                     }
-                                    else if (LI.Type == LibraryItemTypes.Timeline)
+                                    else if (MyItem.Type == LibraryItemTypes.Timeline)
                                     {
-                                        UpdateFunction = GetFunctionName("ShowTimeline" + Sp.ItemName);
-                                        HideFunction = GetFunctionName("HideTimeline" + Sp.ItemName);
+                                        UpdateFunction = GetFunctionName("ShowTimeline" + MySprite.ItemName);
+                                        HideFunction = GetFunctionName("HideTimeline" + MySprite.ItemName);
                                     }
                                     // When FontBorderParams yields nothing, two zero arguments are
                                     // used instead, so the scene index and the arguments after it
                                     // are not shifted to other positions.
-                                    string FontBorder = FontBorderParams(LI, null);
+                                    string FontBorder = FontBorderParams(MyItem, null);
                                     if (string.IsNullOrEmpty(FontBorder))
                                     {
                                         FontBorder = ",0,0";
@@ -113,35 +113,35 @@ namespace DalraNia.Exporters
                                     // the output, a quote escaped inside the outer B+= string, so
                                     // ScriptId and the tag end up quoted; sprite 5 of layer 2 in
                                     // scene 0 gets the tag C0L2S5.
-                                    B.Append(
-                                        Sp.ScriptId + "=" + GetFunctionName("GetState") + "("
-                                        + Tools.ToDoubleOrInt(F.X) + ","
-                                        + Tools.ToDoubleOrInt(F.Y) + ","
-                                        + Tools.ToDoubleOrInt(F.ZoomX * 100.0) + ","
-                                        + Tools.ToDoubleOrInt(F.ZoomY * 100.0) + ","
-                                        + Tools.ToDoubleOrInt(F.Angle) + ","
-                                        + Tools.ToDoubleOrInt(F.Opacity) + ","
-                                        + Tools.StringToLower(F.Visible.ToString()) + ","
-                                        + Tools.ToDoubleOrInt(F.SkewX) + ","
-                                        + Tools.ToDoubleOrInt(F.SkewY) + ","
-                                        + Tools.ToDoubleOrInt(F.CAngle) + ","
-                                        + Tools.ToDoubleOrInt(F.CRadius)
+                                    Code.Append(
+                                        MySprite.ScriptId + "=" + GetFunctionName("GetState") + "("
+                                        + Tools.ToDoubleOrInt(StateFrame.X) + ","
+                                        + Tools.ToDoubleOrInt(StateFrame.Y) + ","
+                                        + Tools.ToDoubleOrInt(StateFrame.ZoomX * 100.0) + ","
+                                        + Tools.ToDoubleOrInt(StateFrame.ZoomY * 100.0) + ","
+                                        + Tools.ToDoubleOrInt(StateFrame.Angle) + ","
+                                        + Tools.ToDoubleOrInt(StateFrame.Opacity) + ","
+                                        + Tools.StringToLower(StateFrame.Visible.ToString()) + ","
+                                        + Tools.ToDoubleOrInt(StateFrame.SkewX) + ","
+                                        + Tools.ToDoubleOrInt(StateFrame.SkewY) + ","
+                                        + Tools.ToDoubleOrInt(StateFrame.CAngle) + ","
+                                        + Tools.ToDoubleOrInt(StateFrame.CRadius)
                                         + FontBorder
                                         + "," + SceneI + ","
-                                        + (int)LI.Type + ",\\\""
-                                        + (string)F.ScriptId + "\\\",\\\"C" + SceneI + "L" + LayerI + "S" + SpriteI
+                                        + (int)MyItem.Type + ",\\\""
+                                        + (string)StateFrame.ScriptId + "\\\",\\\"C" + SceneI + "L" + LayerI + "S" + SpriteI
                                         + "\\\"," + UpdateFunction + "," + HideFunction + ")");
                                     // Each state variable is pushed as soon as it is created, so
                                     // the array order follows the scene, layer and sprite loop
                                     // order.
-                                    B.Append(";" + GetVariableName("States") + ".push(" + Sp.ScriptId + ");" + HED.ER + "\";" + HED.E);
+                                    Code.Append(";" + GetVariableName("States") + ".push(" + MySprite.ScriptId + ");" + HED.ER + "\";" + HED.E);
                                 }
                             }
                         }
                     }
                 }
             }
-            return B.ToString();
+            return Code.ToString();
         }
 
         #endregion AddStates
@@ -185,16 +185,16 @@ namespace DalraNia.Exporters
                 }
                 // audio
                 string SoundKey;
-                ILibraryItem LI;
+                ILibraryItem MyItem;
                 // Library[int] returns the item name at that index and Library[string] returns the
                 // item itself, so every library entry is examined and only the two sound types go
                 // further.
                 for (int LibraryI = 0; LibraryI < MyMovie.Library.Count; LibraryI++)
                 {
                     SoundKey = MyMovie.Library[LibraryI];
-                    LI = MyMovie.Library[SoundKey];
-                    if (LI.Type == LibraryItemTypes.Sound
-                        || LI.Type == LibraryItemTypes.OggSound)
+                    MyItem = MyMovie.Library[SoundKey];
+                    if (MyItem.Type == LibraryItemTypes.Sound
+                        || MyItem.Type == LibraryItemTypes.OggSound)
                     {
                         Key = Tools.StringToLower(SoundKey);
                         // A sound counts as used only when its exact name appears in double or
@@ -208,15 +208,15 @@ namespace DalraNia.Exporters
                             // The cast relies on the sound-type test above. The first use of a
                             // sound turns on HasOggAudio when it has the Ogg source that matches
                             // IsLink: a URL for links, a file otherwise.
-                            SoundItem SI = (SoundItem)LI;
-                            HED.SoundsUsed.Add(SoundKey, SI.IsLink);
-                            if (SI.IsLink
-                                && !string.IsNullOrEmpty(SI.OggUrl))
+                            SoundItem MySound = (SoundItem)MyItem;
+                            HED.SoundsUsed.Add(SoundKey, MySound.IsLink);
+                            if (MySound.IsLink
+                                && !string.IsNullOrEmpty(MySound.OggUrl))
                             {
                                 HasOggAudio = true;
                             }
-                            else if (!SI.IsLink
-                                && !string.IsNullOrEmpty(SI.OggFile))
+                            else if (!MySound.IsLink
+                                && !string.IsNullOrEmpty(MySound.OggFile))
                             {
                                 HasOggAudio = true;
                             }
@@ -289,12 +289,12 @@ namespace DalraNia.Exporters
                 Body.Append("B+=\"");
                 // states
                 AddScriptStates State = AddScriptStates.None;
-                char C;
+                char CurrentChar;
                 char LastChar;
                 for (int ScriptI = 0; ScriptI < Script.Length; ScriptI++)
                 {
-                    C = Script[ScriptI];
-                    switch (C)
+                    CurrentChar = Script[ScriptI];
+                    switch (CurrentChar)
                     {
                         // Double quotes toggle the double-quoted string state and are always
                         // written as \" because the output sits inside a double-quoted literal.
@@ -477,19 +477,19 @@ namespace DalraNia.Exporters
                                 // comments ignore these
                                 break;
                             }
-                            if (C == ' '
+                            if (CurrentChar == ' '
                                 && State == AddScriptStates.None)
                             {
                                 if (!LastCharWasWhitespace)
                                 {
                                     LastCharWasWhitespace = true;
-                                    Body.Append(C);
+                                    Body.Append(CurrentChar);
                                 }
                             }
                             else
                             {
                                 LastCharWasWhitespace = false;
-                                Body.Append(C);
+                                Body.Append(CurrentChar);
                             }
                             break;
                         }
@@ -497,7 +497,7 @@ namespace DalraNia.Exporters
                         // are copied unless they are inside a comment, and outside strings a run
                         // of spaces is cut to its first space.
                         default:
-                            if (C >= ' ')
+                            if (CurrentChar >= ' ')
                             {
                                 if (State == AddScriptStates.InComment
                                     || State == AddScriptStates.InMultiComment)
@@ -506,19 +506,19 @@ namespace DalraNia.Exporters
                                 }
                                 else
                                 {
-                                    if (C == ' '
+                                    if (CurrentChar == ' '
                                     && State == AddScriptStates.None)
                                     {
                                         if (!LastCharWasWhitespace)
                                         {
                                             LastCharWasWhitespace = true;
-                                            Body.Append(C);
+                                            Body.Append(CurrentChar);
                                         }
                                     }
                                     else
                                     {
                                         LastCharWasWhitespace = false;
-                                        Body.Append(C);
+                                        Body.Append(CurrentChar);
                                     }
                                 }
                             }
@@ -558,11 +558,11 @@ namespace DalraNia.Exporters
                 Body.Append("B+=\"");
                 // states
                 AddScriptStates State = AddScriptStates.None;
-                char C;
+                char CurrentChar;
                 for (int ScriptI = 0; ScriptI < Script.Length; ScriptI++)
                 {
-                    C = Script[ScriptI];
-                    switch (C)
+                    CurrentChar = Script[ScriptI];
+                    switch (CurrentChar)
                     {
                         // The marker closes the current literal, adds a concatenation and reopens
                         // it, so the two pieces are joined again when the generated code runs.
@@ -648,21 +648,21 @@ namespace DalraNia.Exporters
                         // Printable characters are copied, with runs of spaces outside quotes cut
                         // to one; control characters below a space are dropped.
                         default:
-                            if (C >= ' ')
+                            if (CurrentChar >= ' ')
                             {
-                                if (C == ' '
+                                if (CurrentChar == ' '
                                     && State == AddScriptStates.None)
                                 {
                                     if (!LastCharWasWhitespace)
                                     {
                                         LastCharWasWhitespace = true;
-                                        Body.Append(C);
+                                        Body.Append(CurrentChar);
                                     }
                                 }
                                 else
                                 {
                                     LastCharWasWhitespace = false;
-                                    Body.Append(C);
+                                    Body.Append(CurrentChar);
                                 }
                             }
                             break;
@@ -689,19 +689,19 @@ namespace DalraNia.Exporters
             Dictionary<EasingTypes, bool> Easings = new Dictionary<EasingTypes, bool>();
             // scan for easings used
             AddEasing(MyMovie, Easings);
-            HCStringBuilder B = new HCStringBuilder();
+            HCStringBuilder Code = new HCStringBuilder();
             string FunctionBody = null;
             
             // easings
-            foreach (KeyValuePair<EasingTypes, bool> KVP in Easings)
+            foreach (KeyValuePair<EasingTypes, bool> UsedEasing in Easings)
             {
                 // AddEasing can add None like any other type; no function is written for it.
-                if (KVP.Key != EasingTypes.None)
+                if (UsedEasing.Key != EasingTypes.None)
                 {
                     // Each body is written in terms of Pos with start 0, change 1 and duration 1
                     // built in, so Pos runs from 0 to 1 and the result is the eased progress. For
                     // example, QuadraticEaseOut at 0.5 gives -0.5 * (0.5 - 2) = 0.75.
-                    switch (KVP.Key)
+                    switch (UsedEasing.Key)
                     {
                         case EasingTypes.QuadraticEaseIn:
                             FunctionBody = "return Pos * Pos;";
@@ -837,8 +837,8 @@ namespace DalraNia.Exporters
                     }
                     // Each function is named through GetFunctionName from the enum member's name
                     // and takes the single parameter Pos.
-                    B.Append("B+=\"function "
-                        + GetFunctionName(KVP.Key.ToString()) + "(Pos){" + FunctionBody + "}" + HED.ER + "\";" + HED.E);
+                    Code.Append("B+=\"function "
+                        + GetFunctionName(UsedEasing.Key.ToString()) + "(Pos){" + FunctionBody + "}" + HED.ER + "\";" + HED.E);
                 }
             }
             // The helpers are emitted once, however many bounce easings use them. They come after
@@ -847,11 +847,11 @@ namespace DalraNia.Exporters
             if (HasBounce)
             {
                 // InBounce is OutBounce mirrored: 1 - OutBounce(1 - Pos).
-                B.Append("B+=\"function " + GetFunctionName("InBounceF") + "(Pos){return 1 - " + GetFunctionName("OutBounceF") + "(1 - Pos);}" + HED.ER + "\";" + HED.E);
+                Code.Append("B+=\"function " + GetFunctionName("InBounceF") + "(Pos){return 1 - " + GetFunctionName("OutBounceF") + "(1 - Pos);}" + HED.ER + "\";" + HED.E);
                 // OutBounce is four parabolas joined at 1/2.75, 2/2.75 and 2.5/2.75, each scaled
                 // by 7.5625, which is 2.75 squared. The first reaches 1 at Pos 1/2.75, and at Pos
                 // 1 the last gives 7.5625 * (0.125 / 2.75) squared = 0.015625, plus .984375 = 1.
-                B.Append("B+=\"function " + GetFunctionName("OutBounceF") + "(Pos){"
+                Code.Append("B+=\"function " + GetFunctionName("OutBounceF") + "(Pos){"
                     + "if ((Pos /= 1) < (1 / 2.75)){"
                     + "return (7.5625 * Pos * Pos);"
                     + "}else if (Pos < (2 / 2.75)){"
@@ -863,7 +863,7 @@ namespace DalraNia.Exporters
                     + "}"
                     + "}" + HED.ER + "\";" + HED.E);
             }
-            return B.ToString();
+            return Code.ToString();
         }
 
         /// <summary>
@@ -912,33 +912,33 @@ namespace DalraNia.Exporters
         private static void AddEasing(ISceneHolder SceneHolder, Dictionary<EasingTypes, bool> Easings)
         {
             Sprite SpriteItem;
-            Scene S;
-            ILibraryItem LI;
-            ImageViewer IV;
+            Scene MyScene;
+            ILibraryItem MyItem;
+            ImageViewer MyViewer;
             // Works on any ISceneHolder, so the same walk serves the movie and, through recursion,
             // each timeline's data. Results go into Easings, which is used as a set.
             for (int SceneI = 0; SceneI < SceneHolder.SceneCount; SceneI++)
             {
-                S = SceneHolder[SceneI];
+                MyScene = SceneHolder[SceneI];
                 // Layers and sprites are walked from last to first; this does not change which
                 // types are collected.
-                for (int LayerI = S.LayerCount - 1; LayerI >= 0; LayerI--)
+                for (int LayerI = MyScene.LayerCount - 1; LayerI >= 0; LayerI--)
                 {
-                    for (int SpriteInstanceI = S[LayerI].Count - 1; SpriteInstanceI >= 0; SpriteInstanceI--)
+                    for (int SpriteInstanceI = MyScene[LayerI].Count - 1; SpriteInstanceI >= 0; SpriteInstanceI--)
                     {
-                        SpriteItem = S[LayerI][SpriteInstanceI];
-                        LI = SceneHolder.Library[SpriteItem.ItemName];
+                        SpriteItem = MyScene[LayerI][SpriteInstanceI];
+                        MyItem = SceneHolder.Library[SpriteItem.ItemName];
                         // An image viewer adds its own easing type, but only when the sprite has
                         // at least one frame.
-                        if (LI != null
-                            && LI.Type == LibraryItemTypes.ImageViewer
+                        if (MyItem != null
+                            && MyItem.Type == LibraryItemTypes.ImageViewer
                             && SpriteItem.Count > 0)
                         {
-                            IV = (ImageViewer)LI;
+                            MyViewer = (ImageViewer)MyItem;
                             // image viewers check later
-                            if (!Easings.ContainsKey(IV.EasingType))
+                            if (!Easings.ContainsKey(MyViewer.EasingType))
                             {
-                                Easings.Add(IV.EasingType, true);
+                                Easings.Add(MyViewer.EasingType, true);
                             }
                         }
                         for (int ID = 0; ID < SpriteItem.Count; ID++)
@@ -957,10 +957,10 @@ namespace DalraNia.Exporters
                             // own scenes; repeat visits add nothing, because every add is guarded
                             // by ContainsKey.
                             if (SpriteItem[ID].Visible
-                                && LI != null
-                                && LI.Type == LibraryItemTypes.Timeline)
+                                && MyItem != null
+                                && MyItem.Type == LibraryItemTypes.Timeline)
                             {
-                                AddEasing(((Timeline)LI).TimelineData, Easings);
+                                AddEasing(((Timeline)MyItem).TimelineData, Easings);
                             }
                         }
                     }
