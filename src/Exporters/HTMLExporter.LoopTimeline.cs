@@ -79,10 +79,10 @@ namespace DalraNia.Exporters
                 String ItemName = TimelineEntry.Key;
                 TimelineData Data = TimelineEntry.Value;
 
-                // DepthCount scales ZoomX into the width argument and stays at 100. DepthCountV
+                // MultiX scales ZoomX into the width argument and stays at 100. MultiY
                 // scales ZoomY and is reset for every sprite below.
-                int DepthCount = 100;
-                int DepthCountV = 100;
+                int MultiX = 100;
+                int MultiY = 100;
                 
                 //Timeline Show Function Header
                 if (HasPivot) {
@@ -149,9 +149,9 @@ namespace DalraNia.Exporters
                                         // Buttons use the same vertical scale of 100 as every
                                         // other item.
                                         if (MyItem.Type == LibraryItemTypes.Button) {
-                                            DepthCountV = 100;
+                                            MultiY = 100;
                                         } else {
-                                            DepthCountV = 100;
+                                            MultiY = 100;
                                         }
 
                                         //Hide At Beginning or If Missing First Key
@@ -245,14 +245,14 @@ namespace DalraNia.Exporters
                                                             // variable. It then places the sprite at Center plus
                                                             // Radius in that direction, in timeline units scaled
                                                             // by CW and CH.
-                                                            CurveDetails Cur = CurveDetails.GetCurve(MyFrame.X, MyFrame.Y, NextFrame.X, NextFrame.Y, MyFrame.Curve);
+                                                            CurveDetails MyCurve = CurveDetails.GetCurve(MyFrame.X, MyFrame.Y, NextFrame.X, NextFrame.Y, MyFrame.Curve);
 
                                                             //Calculate Current Angle
-                                                            MyBuilder.Append("NA=(" + ToDoubleString(Cur.StartAngle) + "+(Pos*" + ToDoubleString(Cur.SweepAngle) + "))*" + GetVariableName("Rad") + ";");
+                                                            MyBuilder.Append("NA=(" + ToDoubleString(MyCurve.StartAngle) + "+(Pos*" + ToDoubleString(MyCurve.SweepAngle) + "))*" + GetVariableName("Rad") + ";");
 
                                                             //Calculate X/Y
-                                                            MyBuilder.Append("NX=CX+(CW*(" + ToDoubleString(Cur.Center.X) + "+(" + ToDoubleString(Cur.Radius) + "*Math.cos(NA))));");
-                                                            MyBuilder.Append("NY=CY+(CH*(" + ToDoubleString(Cur.Center.Y) + "+(" + ToDoubleString(Cur.Radius) + "*Math.sin(NA))));");
+                                                            MyBuilder.Append("NX=CX+(CW*(" + ToDoubleString(MyCurve.Center.X) + "+(" + ToDoubleString(MyCurve.Radius) + "*Math.cos(NA))));");
+                                                            MyBuilder.Append("NY=CY+(CH*(" + ToDoubleString(MyCurve.Center.Y) + "+(" + ToDoubleString(MyCurve.Radius) + "*Math.sin(NA))));");
 
                                                             CurveDone = true;
                                                         }
@@ -305,9 +305,9 @@ namespace DalraNia.Exporters
                                                     // the sprite without mirroring it. A zoom of 1.5
                                                     // gives CW*150 as the width.
                                                     if (!MyItem.AllowFlip) {
-                                                        MyBuilder.Append(",CW*" + ToDoubleString(Math.Abs(MyFrame.ZoomX) * DepthCount) + ",CH*" + ToDoubleString(Math.Abs(MyFrame.ZoomY) * DepthCountV));
+                                                        MyBuilder.Append(",CW*" + ToDoubleString(Math.Abs(MyFrame.ZoomX) * MultiX) + ",CH*" + ToDoubleString(Math.Abs(MyFrame.ZoomY) * MultiY));
                                                     } else {
-                                                        MyBuilder.Append(",CW*" + ToDoubleString(MyFrame.ZoomX * DepthCount) + ",CH*" + ToDoubleString(MyFrame.ZoomY * DepthCountV));
+                                                        MyBuilder.Append(",CW*" + ToDoubleString(MyFrame.ZoomX * MultiX) + ",CH*" + ToDoubleString(MyFrame.ZoomY * MultiY));
                                                     }
 
                                                     MyBuilder.Append(",Opacity*" + MyFrame.Opacity);
@@ -352,27 +352,27 @@ namespace DalraNia.Exporters
                                                     // 100.
                                                     if (!MyItem.AllowFlip) {
                                                         if (MyFrame.ZoomX == NextFrame.ZoomX) {
-                                                            MyBuilder.Append(",CW*" + ToDoubleString(Math.Abs(MyFrame.ZoomX) * DepthCount));
+                                                            MyBuilder.Append(",CW*" + ToDoubleString(Math.Abs(MyFrame.ZoomX) * MultiX));
                                                         } else {
-                                                            MyBuilder.Append(",CW*(" + ToDoubleString(Math.Abs(MyFrame.ZoomX) * DepthCount) + "+(Pos*" + ToDoubleString(Math.Abs(NextFrame.ZoomX) * DepthCount - Math.Abs(MyFrame.ZoomX) * DepthCount) + "))");
+                                                            MyBuilder.Append(",CW*(" + ToDoubleString(Math.Abs(MyFrame.ZoomX) * MultiX) + "+(Pos*" + ToDoubleString(Math.Abs(NextFrame.ZoomX) * MultiX - Math.Abs(MyFrame.ZoomX) * MultiX) + "))");
                                                         }
 
                                                         if (MyFrame.ZoomY == NextFrame.ZoomY) {
-                                                            MyBuilder.Append(",CH*" + ToDoubleString(Math.Abs(MyFrame.ZoomY) * DepthCountV));
+                                                            MyBuilder.Append(",CH*" + ToDoubleString(Math.Abs(MyFrame.ZoomY) * MultiY));
                                                         } else {
-                                                            MyBuilder.Append(",CH*(" + ToDoubleString(Math.Abs(MyFrame.ZoomY) * DepthCountV) + "+(Pos*" + ToDoubleString(Math.Abs(NextFrame.ZoomY) * DepthCountV - Math.Abs(MyFrame.ZoomY) * DepthCountV) + "))");
+                                                            MyBuilder.Append(",CH*(" + ToDoubleString(Math.Abs(MyFrame.ZoomY) * MultiY) + "+(Pos*" + ToDoubleString(Math.Abs(NextFrame.ZoomY) * MultiY - Math.Abs(MyFrame.ZoomY) * MultiY) + "))");
                                                         }
                                                     } else {
                                                         if (MyFrame.ZoomX == NextFrame.ZoomX) {
-                                                            MyBuilder.Append(",CW*" + ToDoubleString(MyFrame.ZoomX * DepthCount));
+                                                            MyBuilder.Append(",CW*" + ToDoubleString(MyFrame.ZoomX * MultiX));
                                                         } else {
-                                                            MyBuilder.Append(",CW*(" + ToDoubleString(MyFrame.ZoomX * DepthCount) + "+(Pos*" + ToDoubleString((NextFrame.ZoomX * DepthCount) - (MyFrame.ZoomX * DepthCount)) + "))");
+                                                            MyBuilder.Append(",CW*(" + ToDoubleString(MyFrame.ZoomX * MultiX) + "+(Pos*" + ToDoubleString((NextFrame.ZoomX * MultiX) - (MyFrame.ZoomX * MultiX)) + "))");
                                                         }
 
                                                         if (MyFrame.ZoomY == NextFrame.ZoomY) {
-                                                            MyBuilder.Append(",CH*" + ToDoubleString(MyFrame.ZoomY * DepthCountV));
+                                                            MyBuilder.Append(",CH*" + ToDoubleString(MyFrame.ZoomY * MultiY));
                                                         } else {
-                                                            MyBuilder.Append(",CH*(" + ToDoubleString(MyFrame.ZoomY * DepthCountV) + "+(Pos*" + ToDoubleString((NextFrame.ZoomY * DepthCountV) - (MyFrame.ZoomY * DepthCountV)) + "))");
+                                                            MyBuilder.Append(",CH*(" + ToDoubleString(MyFrame.ZoomY * MultiY) + "+(Pos*" + ToDoubleString((NextFrame.ZoomY * MultiY) - (MyFrame.ZoomY * MultiY)) + "))");
                                                         }
                                                     }
 
