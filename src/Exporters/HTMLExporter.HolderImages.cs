@@ -26,7 +26,7 @@ namespace DalraNia.Exporters
         /// </summary>
         static string SetHolderImages(ISceneHolder Holder, string ParentId, Dictionary<string, string> RepeatButtons, Dictionary<string, string> RepeatCheckboxes, HTMLExporterDetails HED)
         {
-            HCStringBuilder sb = new HCStringBuilder();
+            HCStringBuilder code = new HCStringBuilder();
             Sprite sprite;
             Drarevex.Common.Animation.Scene scene;
             ILibraryItem Item;
@@ -63,7 +63,7 @@ namespace DalraNia.Exporters
                                 switch (Item.Type)
                                 {
                                     case LibraryItemTypes.BitmapItem:
-                                        BitmapItem BI = (BitmapItem)Item;
+                                        BitmapItem MyBitmap = (BitmapItem)Item;
                                         // Embedded bitmaps point src at the script variable named
                                         // by GetBase64VariableName; the others point it at MF plus
                                         // the exported file name. Inner quotes carry a backslash
@@ -71,48 +71,48 @@ namespace DalraNia.Exporters
                                         // appended to B. For example, an external bitmap X with
                                         // file f.png yields B+="X.src=MF+\"f.png\"; then HED.ER,
                                         // then "; and then HED.E.
-                                        if (BI.Embed)
+                                        if (MyBitmap.Embed)
                                         {
-                                            sb.Append("B+=\"" + spritename + ".src=" + GetBase64VariableName(sprite.ItemName) + ";" + HED.ER + "\";" + HED.E);
+                                            code.Append("B+=\"" + spritename + ".src=" + GetBase64VariableName(sprite.ItemName) + ";" + HED.ER + "\";" + HED.E);
                                         }
                                         else
                                         {
-                                            sb.Append("B+=\"" + spritename + ".src=MF+\\\"" + GetImageFilename(sprite.ItemName, FindExport(Holder, sprite.ItemName)) + "\\\";" + HED.ER + "\";" + HED.E);
+                                            code.Append("B+=\"" + spritename + ".src=MF+\\\"" + GetImageFilename(sprite.ItemName, FindExport(Holder, sprite.ItemName)) + "\\\";" + HED.ER + "\";" + HED.E);
                                         }
                                         break;
                                     case LibraryItemTypes.Text:
-                                        Text TI = (Text)Item;
+                                        Text MyText = (Text)Item;
                                         // Text gets a source only when it is converted to an
                                         // image; otherwise this case emits nothing. Its external
                                         // file name carries a Text_ prefix.
-                                        if (TI.ConvertToImage)
+                                        if (MyText.ConvertToImage)
                                         {
-                                            if (TI.Embed)
+                                            if (MyText.Embed)
                                             {
-                                                sb.Append("B+=\"" + spritename + ".src=" + GetBase64VariableName(sprite.ItemName) + ";" + HED.ER + "\";" + HED.E);
+                                                code.Append("B+=\"" + spritename + ".src=" + GetBase64VariableName(sprite.ItemName) + ";" + HED.ER + "\";" + HED.E);
                                             }
                                             else
                                             {
-                                                sb.Append("B+=\"" + spritename + ".src=MF+\\\"Text_" + GetImageFilename(sprite.ItemName, FindExport(Holder, sprite.ItemName)) + "\\\";" + HED.ER + "\";" + HED.E);
+                                                code.Append("B+=\"" + spritename + ".src=MF+\\\"Text_" + GetImageFilename(sprite.ItemName, FindExport(Holder, sprite.ItemName)) + "\\\";" + HED.ER + "\";" + HED.E);
                                             }
                                         }
                                         break;
                                     case LibraryItemTypes.Button:
                                     case LibraryItemTypes.InputButton:
-                                        Button BT = (Button)Item;
+                                        Button MyButton = (Button)Item;
                                         // CSS3-styled buttons take no image source, so the whole
                                         // sprite is skipped.
-                                        if (BT.FillType == ButtonFillTypes.CSS3Style)
+                                        if (MyButton.FillType == ButtonFillTypes.CSS3Style)
                                         {
                                             continue;
                                         }
                                         // For fills other than Image, the picture is the
                                         // repeat-button image that GetRepeatButtonImage finds in
-                                        // RepeatButtons, with a Button_ prefix. BT.Embed chooses
+                                        // RepeatButtons, with a Button_ prefix. MyButton.Embed chooses
                                         // between the script variable and the external file.
-                                        if (BT.FillType != ButtonFillTypes.Image)
+                                        if (MyButton.FillType != ButtonFillTypes.Image)
                                         {
-                                            if (BT.Embed)
+                                            if (MyButton.Embed)
                                             {
                                                 string Image = null;
                                                 Image = "Button_" + GetBase64VariableName(GetRepeatButtonImage(RepeatButtons, sprite.ItemName));
@@ -120,7 +120,7 @@ namespace DalraNia.Exporters
                                                 {
                                                     continue;
                                                 }
-                                                sb.Append("B+=\"" + spritename + ".src=" + Tools.AttEncode(Image) + ";" + HED.ER + "\";" + HED.E);
+                                                code.Append("B+=\"" + spritename + ".src=" + Tools.AttEncode(Image) + ";" + HED.ER + "\";" + HED.E);
                                             }
                                             else
                                             {
@@ -130,132 +130,132 @@ namespace DalraNia.Exporters
                                                 {
                                                     continue;
                                                 }
-                                                sb.Append("B+=\"" + spritename + ".src=MF+\\\"" + Tools.AttEncode(Image) + "\\\";" + HED.ER + "\";" + HED.E);
+                                                code.Append("B+=\"" + spritename + ".src=MF+\\\"" + Tools.AttEncode(Image) + "\\\";" + HED.ER + "\";" + HED.E);
                                             }
                                         }
                                         else
                                         {
-                                            // With an Image fill, the button's own BT.Image
+                                            // With an Image fill, the button's own MyButton.Image
                                             // library item is used, and CanEmbedImage, not
-                                            // BT.Embed, picks variable or file. When BT.Image is
+                                            // MyButton.Embed, picks variable or file. When MyButton.Image is
                                             // empty or missing from the library, Image stays null
                                             // and the sprite is skipped.
-                                            if (CanEmbedImage(Holder, BT.Image))
+                                            if (CanEmbedImage(Holder, MyButton.Image))
                                             {
                                                 string Image = null;
-                                                if (!string.IsNullOrEmpty(BT.Image) && Holder.Library.Contains(BT.Image))
+                                                if (!string.IsNullOrEmpty(MyButton.Image) && Holder.Library.Contains(MyButton.Image))
                                                 {
-                                                    Image = GetBase64VariableName(BT.Image);
+                                                    Image = GetBase64VariableName(MyButton.Image);
                                                 }
                                                 if (Image == null)
                                                 {
                                                     continue;
                                                 }
-                                                sb.Append("B+=\"" + spritename + ".src=" + Tools.AttEncode(Image) + ";" + HED.ER + "\";" + HED.E);
+                                                code.Append("B+=\"" + spritename + ".src=" + Tools.AttEncode(Image) + ";" + HED.ER + "\";" + HED.E);
                                             }
                                             else
                                             {
                                                 string Image = null;
-                                                if (!string.IsNullOrEmpty(BT.Image) && Holder.Library.Contains(BT.Image))
+                                                if (!string.IsNullOrEmpty(MyButton.Image) && Holder.Library.Contains(MyButton.Image))
                                                 {
-                                                    Image = GetImageFilename(BT.Image, FindExport(Holder, BT.Image));
+                                                    Image = GetImageFilename(MyButton.Image, FindExport(Holder, MyButton.Image));
                                                 }
                                                 if (Image == null)
                                                 {
                                                     continue;
                                                 }
-                                                sb.Append("B+=\"" + spritename + ".src=MF+\\\"" + Tools.AttEncode(Image) + "\\\";" + HED.ER + "\";" + HED.E);
+                                                code.Append("B+=\"" + spritename + ".src=MF+\\\"" + Tools.AttEncode(Image) + "\\\";" + HED.ER + "\";" + HED.E);
                                             }
                                         }
                                         break;
                                     case LibraryItemTypes.YouTube:
-                                        YouTube YT = (YouTube)Item;
+                                        YouTube MyYouTube = (YouTube)Item;
                                         // A YouTube sprite without a video id is skipped.
                                         // Otherwise the id is trimmed, each enabled option appends
                                         // its flag, and the element's title is then copied from
                                         // its own src.
-                                        if (string.IsNullOrEmpty(YT.VideoId))
+                                        if (string.IsNullOrEmpty(MyYouTube.VideoId))
                                         {
                                             continue;
                                         }
-                                        url = "http://www.youtube.com/embed/" + YT.VideoId.Trim() + "?version=3&iv_load_policy=3&rel=0&showinfo=0&showsearch=0&modestbranding=1";
-                                        if (YT.Loop)
+                                        url = "http://www.youtube.com/embed/" + MyYouTube.VideoId.Trim() + "?version=3&iv_load_policy=3&rel=0&showinfo=0&showsearch=0&modestbranding=1";
+                                        if (MyYouTube.Loop)
                                         {
                                             // Looping also passes the same id as a one-item
                                             // playlist; for example, id "abc" appends
                                             // "&loop=1&playlist=abc".
-                                            url += "&loop=1&playlist=" + YT.VideoId.Trim();
+                                            url += "&loop=1&playlist=" + MyYouTube.VideoId.Trim();
                                         }
-                                        if (YT.AutoPlay)
+                                        if (MyYouTube.AutoPlay)
                                         {
                                             url += "&autoplay=1";
                                         }
-                                        if (!YT.ShowControls)
+                                        if (!MyYouTube.ShowControls)
                                         {
                                             url += "&controls=0";
                                         }
-                                        sb.Append("B+=\"" + spritename + ".src=\\\"" + url + "\\\";" + HED.ER + "\";" + HED.E);
-                                        sb.Append("B+=\"" + spritename + ".title=" + spritename + ".src;" + HED.ER + "\";" + HED.E);
+                                        code.Append("B+=\"" + spritename + ".src=\\\"" + url + "\\\";" + HED.ER + "\";" + HED.E);
+                                        code.Append("B+=\"" + spritename + ".title=" + spritename + ".src;" + HED.ER + "\";" + HED.E);
                                         break;
                                     case LibraryItemTypes.Vimeo:
-                                        Vimeo VM = (Vimeo)Item;
+                                        Vimeo MyVimeo = (Vimeo)Item;
                                         // Vimeo follows the YouTube pattern but has no controls
                                         // option, and the id goes into the URL untrimmed.
-                                        if (string.IsNullOrEmpty(VM.VideoId))
+                                        if (string.IsNullOrEmpty(MyVimeo.VideoId))
                                         {
                                             continue;
                                         }
-                                        url = "http://player.vimeo.com/video/" + VM.VideoId + "?title=0&byline=0&portrait=0";
-                                        if (VM.Loop)
+                                        url = "http://player.vimeo.com/video/" + MyVimeo.VideoId + "?title=0&byline=0&portrait=0";
+                                        if (MyVimeo.Loop)
                                         {
                                             url += "&loop=1";
                                         }
-                                        if (VM.AutoPlay)
+                                        if (MyVimeo.AutoPlay)
                                         {
                                             url += "&autoplay=1";
                                         }
-                                        sb.Append("B+=\"" + spritename + ".src=\\\"" + url + "\\\";" + HED.ER + "\";" + HED.E);
-                                        sb.Append("B+=\"" + spritename + ".title=" + spritename + ".src;" + HED.ER + "\";" + HED.E);
+                                        code.Append("B+=\"" + spritename + ".src=\\\"" + url + "\\\";" + HED.ER + "\";" + HED.E);
+                                        code.Append("B+=\"" + spritename + ".title=" + spritename + ".src;" + HED.ER + "\";" + HED.E);
                                         break;
                                     case LibraryItemTypes.Page:
-                                        Page PI = (Page)Item;
+                                        Page MyPage = (Page)Item;
                                         // Pages marked Preload, or with no URL, get no source
                                         // here. All other pages get src set to the URL as given,
                                         // and title copied from src.
-                                        if (PI.Preload == true || string.IsNullOrEmpty(PI.Url))
+                                        if (MyPage.Preload == true || string.IsNullOrEmpty(MyPage.Url))
                                         {
                                             continue;
                                         }
-                                        sb.Append("B+=\"" + spritename + ".src=\\\"" + PI.Url + "\\\";" + HED.ER + "\";" + HED.E);
-                                        sb.Append("B+=\"" + spritename + ".title=" + spritename + ".src;" + HED.ER + "\";" + HED.E);
+                                        code.Append("B+=\"" + spritename + ".src=\\\"" + MyPage.Url + "\\\";" + HED.ER + "\";" + HED.E);
+                                        code.Append("B+=\"" + spritename + ".title=" + spritename + ".src;" + HED.ER + "\";" + HED.E);
                                         break;
                                     case LibraryItemTypes.IVideo:
                                         // Video and sound items emit a call to the function named
                                         // by GetFunctionName. The call passes the element name as
                                         // a string and the element itself, then 0, and for video
                                         // only a fourth argument, true.
-                                        sb.Append("B+=\"" + GetFunctionName("IVSetImg") + "(\\\"" + spritename + "\\\"," + spritename + ",0,true);" + HED.ER + "\";" + HED.E);
+                                        code.Append("B+=\"" + GetFunctionName("IVSetImg") + "(\\\"" + spritename + "\\\"," + spritename + ",0,true);" + HED.ER + "\";" + HED.E);
                                         break;
                                     case LibraryItemTypes.ISound:
-                                        sb.Append("B+=\"" + GetFunctionName("ISSetImg") + "(\\\"" + spritename + "\\\"," + spritename + ",0);" + HED.ER + "\";" + HED.E);
+                                        code.Append("B+=\"" + GetFunctionName("ISSetImg") + "(\\\"" + spritename + "\\\"," + spritename + ",0);" + HED.ER + "\";" + HED.E);
                                         break;
                                     case LibraryItemTypes.GIF:
                                         // GIF items always reference an external file from
                                         // GetGIFFilename; there is no embedded variant.
-                                        sb.Append("B+=\"" + spritename + ".src=MF+\\\"" + GetGIFFilename(sprite.ItemName) + "\\\";" + HED.ER + "\";" + HED.E);
+                                        code.Append("B+=\"" + spritename + ".src=MF+\\\"" + GetGIFFilename(sprite.ItemName) + "\\\";" + HED.ER + "\";" + HED.E);
                                         break;
                                     case LibraryItemTypes.ImageGrid:
-                                        ImageGrid IG = (ImageGrid)Item;
+                                        ImageGrid MyGrid = (ImageGrid)Item;
                                         // Each grid image p is found by element id spritename +
                                         // "i" + p, for example "TC1L2S0i3". Only images that
                                         // CanEmbedImage allows get a line, using the variable
                                         // named from the image name plus "Thumb"; the rest get no
                                         // source here.
-                                        for (int p = 0; p < IG.ImageList.Count; p++)
+                                        for (int p = 0; p < MyGrid.ImageList.Count; p++)
                                         {
-                                            if (CanEmbedImage(Holder, IG.ImageList[p].Name))
+                                            if (CanEmbedImage(Holder, MyGrid.ImageList[p].Name))
                                             {
-                                                sb.Append("B+=\"document.getElementById(\\\"" + spritename + "i" + p + "\\\").src=" + GetBase64VariableName(IG.ImageList[p].Name + "Thumb") + ";" + HED.ER + "\";" + HED.E);
+                                                code.Append("B+=\"document.getElementById(\\\"" + spritename + "i" + p + "\\\").src=" + GetBase64VariableName(MyGrid.ImageList[p].Name + "Thumb") + ";" + HED.ER + "\";" + HED.E);
                                             }
                                         }
                                         break;
@@ -265,18 +265,18 @@ namespace DalraNia.Exporters
                                             // Radio buttons share this case and are read as
                                             // InputCheckbox. Natively styled ones are skipped
                                             // entirely.
-                                            InputCheckbox IC = (InputCheckbox)Item;
-                                            if (IC.UseNativeStyle)
+                                            InputCheckbox MyCheckbox = (InputCheckbox)Item;
+                                            if (MyCheckbox.UseNativeStyle)
                                             {
                                                 continue;
                                             }
-                                            if (IC.Embed)
+                                            if (MyCheckbox.Embed)
                                             {
                                                 string Image = null;
                                                 // The checked state picks either the
                                                 // CheckboxChecked_ or the Checkbox_ form of the
                                                 // repeat-checkbox image found in RepeatCheckboxes.
-                                                if (IC.Checked)
+                                                if (MyCheckbox.Checked)
                                                 {
                                                     Image = "CheckboxChecked_" + GetBase64VariableName(GetRepeatCheckboxImage(RepeatCheckboxes, sprite.ItemName));
                                                 }
@@ -286,20 +286,20 @@ namespace DalraNia.Exporters
                                                 }
                                                 if (Image != null)
                                                 {
-                                                    sb.Append("B+=\"" + spritename + ".src=" + Tools.AttEncode(Image) + ";" + HED.ER + "\";" + HED.E);
+                                                    code.Append("B+=\"" + spritename + ".src=" + Tools.AttEncode(Image) + ";" + HED.ER + "\";" + HED.E);
                                                 }
                                                 // An option that belongs to a named group also gets
                                                 // its alt set to the unchecked image. This line is
                                                 // written after src, so both values end up in the
                                                 // output.
-                                                if (IC.Option && !string.IsNullOrEmpty(IC.OptionGroup))
+                                                if (MyCheckbox.Option && !string.IsNullOrEmpty(MyCheckbox.OptionGroup))
                                                 {
                                                     Image = "Checkbox_" + GetBase64VariableName(GetRepeatCheckboxImage(RepeatCheckboxes, sprite.ItemName));
                                                     if (Image == null)
                                                     {
                                                         continue;
                                                     }
-                                                    sb.Append("B+=\"" + spritename + ".alt=" + Tools.AttEncode(Image) + ";" + HED.ER + "\";" + HED.E);
+                                                    code.Append("B+=\"" + spritename + ".alt=" + Tools.AttEncode(Image) + ";" + HED.ER + "\";" + HED.E);
                                                 }
                                             }
                                             else
@@ -308,7 +308,7 @@ namespace DalraNia.Exporters
                                                 // alt point at MF plus the exported file name
                                                 // instead of a script variable.
                                                 string Image = null;
-                                                if (IC.Checked)
+                                                if (MyCheckbox.Checked)
                                                 {
                                                     Image = "CheckboxChecked_" + GetImageFilename(GetRepeatCheckboxImage(RepeatCheckboxes, sprite.ItemName), FindExport(Holder, GetRepeatCheckboxImage(RepeatCheckboxes, sprite.ItemName)));
                                                 }
@@ -318,16 +318,16 @@ namespace DalraNia.Exporters
                                                 }
                                                 if (Image != null)
                                                 {
-                                                    sb.Append("B+=\"" + spritename + ".src=MF+\\\"" + Tools.AttEncode(Image) + "\\\";" + HED.ER + "\";" + HED.E);
+                                                    code.Append("B+=\"" + spritename + ".src=MF+\\\"" + Tools.AttEncode(Image) + "\\\";" + HED.ER + "\";" + HED.E);
                                                 }
-                                                if (IC.Option && !string.IsNullOrEmpty(IC.OptionGroup))
+                                                if (MyCheckbox.Option && !string.IsNullOrEmpty(MyCheckbox.OptionGroup))
                                                 {
                                                     Image = "Checkbox_" + GetImageFilename(GetRepeatCheckboxImage(RepeatCheckboxes, sprite.ItemName), FindExport(Holder, GetRepeatCheckboxImage(RepeatCheckboxes, sprite.ItemName)));
                                                     if (Image == null)
                                                     {
                                                         continue;
                                                     }
-                                                    sb.Append("B+=\"" + spritename + ".alt=MF+\\\"" + Tools.AttEncode(Image) + "\\\";" + HED.ER + "\";" + HED.E);
+                                                    code.Append("B+=\"" + spritename + ".alt=MF+\\\"" + Tools.AttEncode(Image) + "\\\";" + HED.ER + "\";" + HED.E);
                                                 }
                                             }
                                             break;
@@ -337,7 +337,7 @@ namespace DalraNia.Exporters
                                         // with this sprite's name as the parent id. Sprite
                                         // "TC1L2S0" thus yields children such as "TC1L2S0C0L0S3",
                                         // and their lines are spliced in at this point.
-                                        sb.Append(SetHolderImages(((Timeline)Item).TimelineData, spritename, RepeatButtons, RepeatCheckboxes, HED));
+                                        code.Append(SetHolderImages(((Timeline)Item).TimelineData, spritename, RepeatButtons, RepeatCheckboxes, HED));
                                         break;
                                     default:
                                         // Other item types produce output only in non-HTML5
@@ -353,12 +353,12 @@ namespace DalraNia.Exporters
                                             if (Item is Shapes)
                                             {
                                                 Shapes shape = (Shapes)Item;
-                                                sb.Append("if(IE==-1&&!HasSVG)" + "{" + "B+=\"" + spritename + ".src=MF+\\\"" + shape.Type + "_" + GetImageFilename(sprite.ItemName, FindExport(Holder, sprite.ItemName)) + "\\\";" + HED.ER + "\";" + "}" + HED.E);
+                                                code.Append("if(IE==-1&&!HasSVG)" + "{" + "B+=\"" + spritename + ".src=MF+\\\"" + shape.Type + "_" + GetImageFilename(sprite.ItemName, FindExport(Holder, sprite.ItemName)) + "\\\";" + HED.ER + "\";" + "}" + HED.E);
                                             }
                                             else if (Item is Shape)
                                             {
                                                 Shape shape = (Shape)Item;
-                                                sb.Append("if(IE==-1&&!HasSVG)" + "{" + "B+=\"" + spritename + ".src=MF+\\\"" + shape.Type + "_" + GetImageFilename(sprite.ItemName, FindExport(Holder, sprite.ItemName)) + "\\\";" + HED.ER + "\";" + "}" + HED.E);
+                                                code.Append("if(IE==-1&&!HasSVG)" + "{" + "B+=\"" + spritename + ".src=MF+\\\"" + shape.Type + "_" + GetImageFilename(sprite.ItemName, FindExport(Holder, sprite.ItemName)) + "\\\";" + HED.ER + "\";" + "}" + HED.E);
                                             }
                                         }
                                         break;
@@ -369,7 +369,7 @@ namespace DalraNia.Exporters
                 }
             }
             // In a recursive call, the returned text becomes part of the parent holder's output.
-            return sb.ToString();
+            return code.ToString();
         }
 
         /// <summary>
