@@ -24,12 +24,12 @@ namespace DalraNia.Exporters
             // Because && binds tighter than ||, the Default loader type always shows the bar; a
             // Custom loader shows it only when enabled and both sizes are at least 1. For example,
             // a Custom bar sized 0 by 5 gives false.
-            bool b = (MyMovie.Loader.ShowLoaderBar && MyMovie.Loader.LoaderType==LoaderTypes.Custom) && ((MyMovie.Loader.LoaderBarSize.X >= 1) && (MyMovie.Loader.LoaderBarSize.Y >= 1)) || (MyMovie.Loader.LoaderType == LoaderTypes.Default);
-            bool num = (MyMovie.Loader.ShowLoaderPercentage && MyMovie.Loader.LoaderType==LoaderTypes.Custom);
-            bool text = (MyMovie.Loader.ShowLoaderText && MyMovie.Loader.LoaderType == LoaderTypes.Custom) && !string.IsNullOrEmpty(MyMovie.Loader.LoaderText);
+            bool ShowBar = (MyMovie.Loader.ShowLoaderBar && MyMovie.Loader.LoaderType==LoaderTypes.Custom) && ((MyMovie.Loader.LoaderBarSize.X >= 1) && (MyMovie.Loader.LoaderBarSize.Y >= 1)) || (MyMovie.Loader.LoaderType == LoaderTypes.Default);
+            bool ShowPercent = (MyMovie.Loader.ShowLoaderPercentage && MyMovie.Loader.LoaderType==LoaderTypes.Custom);
+            bool ShowText = (MyMovie.Loader.ShowLoaderText && MyMovie.Loader.LoaderType == LoaderTypes.Custom) && !string.IsNullOrEmpty(MyMovie.Loader.LoaderText);
             // The image counts as shown when Loader.ShowDrarevex is set, whatever the loader type, or
             // when a Custom loader names an image that is in the library.
-            bool image = (Loader.ShowDrarevex || (MyMovie.Loader.ShowLoaderImage && MyMovie.Loader.LoaderType == LoaderTypes.Custom && !string.IsNullOrEmpty(MyMovie.Loader.LoaderImage) && MyMovie.Library.Contains(MyMovie.Loader.LoaderImage)));
+            bool ShowImage = (Loader.ShowDrarevex || (MyMovie.Loader.ShowLoaderImage && MyMovie.Loader.LoaderType == LoaderTypes.Custom && !string.IsNullOrEmpty(MyMovie.Loader.LoaderImage) && MyMovie.Library.Contains(MyMovie.Loader.LoaderImage)));
             HCStringBuilder LoaderScript = new HCStringBuilder();
             // Widgets and movies whose loader type is None get no preloader, and the method
             // returns an empty string.
@@ -47,33 +47,33 @@ namespace DalraNia.Exporters
                 }
                 // The enumerator is taken here and used in the first image pass, then taken again
                 // for the second pass, because the first pass uses it up.
-                Dictionary <string,ExporterImageDetails>.Enumerator IDID=ImageDetails.GetEnumerator();
+                Dictionary <string,ExporterImageDetails>.Enumerator ImageEnumerator=ImageDetails.GetEnumerator();
                 //Variables
                 LoaderScript.Append("T=0;" + HED.E);
                 if (HED.SoundsUsed.Count > 0)
                 {
-                    Dictionary<string,bool>.Enumerator SoundUsedID = HED.SoundsUsed.GetEnumerator();
-                    while (SoundUsedID.MoveNext())
+                    Dictionary<string,bool>.Enumerator SoundEnumerator = HED.SoundsUsed.GetEnumerator();
+                    while (SoundEnumerator.MoveNext())
                     {
-                        if (MyMovie.Library.Contains(SoundUsedID.Current.Key))
+                        if (MyMovie.Library.Contains(SoundEnumerator.Current.Key))
                         {
                             // Total++ is a plain statement, so counting happens at run time, and
                             // only sounds found in the library are counted or loaded.
                             LoaderScript.Append(GetVariableName("Total")+"++;" + HED.E);
                             // Every library entry named in SoundsUsed must be a SoundItem, or the
                             // cast throws.
-                            SoundItem SI = (SoundItem)MyMovie.Library[SoundUsedID.Current.Key];
-                            if (!SoundUsedID.Current.Value)
+                            SoundItem MySound = (SoundItem)MyMovie.Library[SoundEnumerator.Current.Key];
+                            if (!SoundEnumerator.Current.Value)
                             {
                                 // A false entry passes a flag for whether an Ogg file exists and a
                                 // timeout in milliseconds, so an AudioTimeout of 5 becomes 5000.
-                                LoaderScript.Append("B+=\"" + GetFunctionName("LoadSound") + "(\\\"" + SoundUsedID.Current.Key + "\\\"," + (!string.IsNullOrEmpty(SI.OggFile)).ToString().ToLower() + ",null,null," + (MyMovie.Loader.AudioTimeout * 1000).ToString() + ");" + HED.ER + "\";" + HED.E);
+                                LoaderScript.Append("B+=\"" + GetFunctionName("LoadSound") + "(\\\"" + SoundEnumerator.Current.Key + "\\\"," + (!string.IsNullOrEmpty(MySound.OggFile)).ToString().ToLower() + ",null,null," + (MyMovie.Loader.AudioTimeout * 1000).ToString() + ");" + HED.ER + "\";" + HED.E);
                             }
                             else
                             {
                                 // A true entry passes the MP3 and Ogg URLs and a fixed timeout of
                                 // 10000, with the Ogg flag taken from whether OggUrl is set.
-                                LoaderScript.Append("B+=\"" + GetFunctionName("LoadSound") + "(\\\"" + SoundUsedID.Current.Key + "\\\"," + (!string.IsNullOrEmpty(SI.OggUrl)).ToString().ToLower() + ",\\\"" + SI.MP3Url + "\\\",\\\"" + SI.OggUrl + "\\\",10000);" + HED.ER + "\";" + HED.E);
+                                LoaderScript.Append("B+=\"" + GetFunctionName("LoadSound") + "(\\\"" + SoundEnumerator.Current.Key + "\\\"," + (!string.IsNullOrEmpty(MySound.OggUrl)).ToString().ToLower() + ",\\\"" + MySound.MP3Url + "\\\",\\\"" + MySound.OggUrl + "\\\",10000);" + HED.ER + "\";" + HED.E);
                             }
                         }
                     }
@@ -83,14 +83,14 @@ namespace DalraNia.Exporters
                 // button-state pass below runs in both cases.
                 if (!HED.IsHTML5)
                 {
-                    while (IDID.MoveNext())
+                    while (ImageEnumerator.MoveNext())
                     {
-                        if (IDID.Current.Value.Preload)
+                        if (ImageEnumerator.Current.Value.Preload)
                         {
                             // HasSVG is reset for each item so that the closing brace added below
                             // only closes a guard opened for that same item.
                             HasSVG = false;
-                            if (IDID.Current.Value.IsShape)
+                            if (ImageEnumerator.Current.Value.IsShape)
                             {
                                 HasSVG = true;
                                 // Shapes are counted and loaded only when IE is -1 and HasSVG is
@@ -98,19 +98,19 @@ namespace DalraNia.Exporters
                                 // started.
                                 LoaderScript.Append("if(IE==-1&&!HasSVG){" + HED.E);
                             }
-                            ILibraryItem LI = MyMovie.Library[IDID.Current.Key];
+                            ILibraryItem MyItem = MyMovie.Library[ImageEnumerator.Current.Key];
                             // Button or SVG details whose library item is neither a bitmap nor a
                             // GIF load the Button_ file; entries in RepeatButtons are skipped
                             // entirely and are not counted.
-                            if ((IDID.Current.Value.ItemType == LibraryItemTypes.Button || IDID.Current.Value.ItemType == LibraryItemTypes.SVG) && (LI.Type!=LibraryItemTypes.Bitmap && LI.Type!=LibraryItemTypes.GIF))
+                            if ((ImageEnumerator.Current.Value.ItemType == LibraryItemTypes.Button || ImageEnumerator.Current.Value.ItemType == LibraryItemTypes.SVG) && (MyItem.Type!=LibraryItemTypes.Bitmap && MyItem.Type!=LibraryItemTypes.GIF))
                             {
-                                if (!RepeatButtons.ContainsKey(IDID.Current.Key))
+                                if (!RepeatButtons.ContainsKey(ImageEnumerator.Current.Key))
                                 {
                                     LoaderScript.Append(GetVariableName("Total") + "++;" + HED.E);
                                     // The second argument, Wait, is true, so this load raises
                                     // LoaderIndex when it finishes, matching the Total++ just
                                     // before it.
-                                    LoaderScript.Append("B+=\"" + GetFunctionName("LoadImage") + "(MF+\\\"Button_" + GetImageFilename(IDID.Current.Key, IDID.Current.Value.ImageExport) + "\\\",true,false);" + HED.ER + "\";" + HED.E);
+                                    LoaderScript.Append("B+=\"" + GetFunctionName("LoadImage") + "(MF+\\\"Button_" + GetImageFilename(ImageEnumerator.Current.Key, ImageEnumerator.Current.Value.ImageExport) + "\\\",true,false);" + HED.ER + "\";" + HED.E);
                                 }
                             }
                             else
@@ -118,13 +118,13 @@ namespace DalraNia.Exporters
                                 LoaderScript.Append(GetVariableName("Total") + "++;" + HED.E);
                                 // Shapes and vectors use a file name prefixed with the item type
                                 // and an underscore; GIFs use their own file name.
-                                if (HasSVG || IDID.Current.Value.ItemType==LibraryItemTypes.Vector)
+                                if (HasSVG || ImageEnumerator.Current.Value.ItemType==LibraryItemTypes.Vector)
                                 {
-                                    LoaderScript.Append("B+=\"" + GetFunctionName("LoadImage") + "(MF+\\\"" + IDID.Current.Value.ItemType + "_" + GetImageFilename(IDID.Current.Key, IDID.Current.Value.ImageExport) + "\\\",true,false);" + HED.ER + "\";" + HED.E);
+                                    LoaderScript.Append("B+=\"" + GetFunctionName("LoadImage") + "(MF+\\\"" + ImageEnumerator.Current.Value.ItemType + "_" + GetImageFilename(ImageEnumerator.Current.Key, ImageEnumerator.Current.Value.ImageExport) + "\\\",true,false);" + HED.ER + "\";" + HED.E);
                                 }
-                                else if (IDID.Current.Value.ItemType == LibraryItemTypes.GIF)
+                                else if (ImageEnumerator.Current.Value.ItemType == LibraryItemTypes.GIF)
                                 {
-                                    LoaderScript.Append("B+=\"" + GetFunctionName("LoadImage") + "(MF+\\\"" + GetGIFFilename(IDID.Current.Key) + "\\\",true,false);" + HED.ER + "\";" + HED.E);
+                                    LoaderScript.Append("B+=\"" + GetFunctionName("LoadImage") + "(MF+\\\"" + GetGIFFilename(ImageEnumerator.Current.Key) + "\\\",true,false);" + HED.ER + "\";" + HED.E);
                                 }
                                 else
                                 {
@@ -132,7 +132,7 @@ namespace DalraNia.Exporters
                                     // background image on the loader and this image is that
                                     // background, so LoadImage applies it to the page when it
                                     // arrives.
-                                    LoaderScript.Append("B+=\"" + GetFunctionName("LoadImage") + "(MF+\\\"" + GetImageFilename(IDID.Current.Key, IDID.Current.Value.ImageExport) + "\\\",true," + Tools.StringToLower((MyMovie.Loader.ShowBackgroundImage && IDID.Current.Value.BackgroundImage).ToString()) + ");" + HED.ER + "\";" + HED.E);
+                                    LoaderScript.Append("B+=\"" + GetFunctionName("LoadImage") + "(MF+\\\"" + GetImageFilename(ImageEnumerator.Current.Key, ImageEnumerator.Current.Value.ImageExport) + "\\\",true," + Tools.StringToLower((MyMovie.Loader.ShowBackgroundImage && ImageEnumerator.Current.Value.BackgroundImage).ToString()) + ");" + HED.ER + "\";" + HED.E);
                                 }
                             }
                             if (HasSVG)
@@ -144,21 +144,21 @@ namespace DalraNia.Exporters
                 }
                 // Second pass over all preloaded button images: their over and press states load
                 // with Wait false, so they are neither counted nor waited for.
-                IDID = ImageDetails.GetEnumerator();
-                while (IDID.MoveNext())
+                ImageEnumerator = ImageDetails.GetEnumerator();
+                while (ImageEnumerator.MoveNext())
                 {
-                    if (IDID.Current.Value.Preload)
+                    if (ImageEnumerator.Current.Value.Preload)
                     {
-                        ILibraryItem LI = MyMovie.Library[IDID.Current.Key];
-                        if ((IDID.Current.Value.ItemType == LibraryItemTypes.Button || IDID.Current.Value.ItemType== LibraryItemTypes.SVG) && (LI.Type != LibraryItemTypes.Bitmap && LI.Type != LibraryItemTypes.GIF) && !RepeatButtons.ContainsKey(IDID.Current.Key))
+                        ILibraryItem MyItem = MyMovie.Library[ImageEnumerator.Current.Key];
+                        if ((ImageEnumerator.Current.Value.ItemType == LibraryItemTypes.Button || ImageEnumerator.Current.Value.ItemType== LibraryItemTypes.SVG) && (MyItem.Type != LibraryItemTypes.Bitmap && MyItem.Type != LibraryItemTypes.GIF) && !RepeatButtons.ContainsKey(ImageEnumerator.Current.Key))
                         {
-                            if (IDID.Current.Value.HasMouseOver)
+                            if (ImageEnumerator.Current.Value.HasMouseOver)
                             {
                                 // The over state is loaded only for images with a mouse-over; the
                                 // press state is always loaded.
-                                LoaderScript.Append("B+=\"" + GetFunctionName("LoadImage") + "(MF+\\\"ButtonOver_" + GetImageFilename(IDID.Current.Key, IDID.Current.Value.ImageExport) + "\\\",false,false);" + HED.ER + "\";" + HED.E);
+                                LoaderScript.Append("B+=\"" + GetFunctionName("LoadImage") + "(MF+\\\"ButtonOver_" + GetImageFilename(ImageEnumerator.Current.Key, ImageEnumerator.Current.Value.ImageExport) + "\\\",false,false);" + HED.ER + "\";" + HED.E);
                             }
-                            LoaderScript.Append("B+=\"" + GetFunctionName("LoadImage") + "(MF+\\\"ButtonPress_" + GetImageFilename(IDID.Current.Key, IDID.Current.Value.ImageExport) + "\\\",false,false);" + HED.ER + "\";" + HED.E);
+                            LoaderScript.Append("B+=\"" + GetFunctionName("LoadImage") + "(MF+\\\"ButtonPress_" + GetImageFilename(ImageEnumerator.Current.Key, ImageEnumerator.Current.Value.ImageExport) + "\\\",false,false);" + HED.ER + "\";" + HED.E);
                         }
                     }
                 }
@@ -229,24 +229,24 @@ namespace DalraNia.Exporters
                 // Plain statement: the progress display code goes into B only when Total is above
                 // zero at run time, which also keeps the percentage from dividing by zero.
                 LoaderScript.Append("if(" + GetVariableName("Total") + ">0){" + HED.E);
-                if (b || num)
+                if (ShowBar || ShowPercent)
                 {
                     // Total is inserted into the quoted text as its run-time value. With Total 4
                     // and LoaderIndex 3 the result is 75, and Math.min caps it at 100 if
                     // LoaderIndex ever passes Total.
                     LoaderScript.Append("B+=\"var Percent=Math.round(Math.min(100,(" + GetVariableName("LoaderIndex") + "*100)/\"+" + GetVariableName("Total") + "+\"));" + HED.ER + "\";" + HED.E);
                 }
-                if (b)
+                if (ShowBar)
                 {
                     LoaderScript.Append("B+=\"" + GetVariableName("LoaderBar") + ".style.width=Percent+\\\"%\\\";" + HED.ER + "\";" + HED.E);
                 }
-                if (num)
+                if (ShowPercent)
                 {
                     LoaderScript.Append("B+=\"" + GetVariableName("LoaderPercent") + ".innerHTML=Percent+\\\"%\\\";" + HED.ER + "\";" + HED.E);
                 }
                 // The loader box is shown and placed on every tick only if it has a bar,
                 // percentage, text or image to show.
-                if (b || num || text || image)
+                if (ShowBar || ShowPercent || ShowText || ShowImage)
                 {
                     LoaderScript.Append("B+=\"" + GetVariableName("Loader") + ".style.display=" + GetVariableName("Visible") + ";" + HED.ER + "\";" + HED.E);
                     // The free space, PageWidth minus the width of L, is scaled by CenterX/100. A
@@ -264,7 +264,7 @@ namespace DalraNia.Exporters
                 // Loading is complete once LoaderIndex reaches the Total count inserted here. With
                 // no loads, Total is 0 and playback starts on the first tick.
                 LoaderScript.Append("B+=\"if(" + GetVariableName("LoaderIndex") + ">=\"+" + GetVariableName("Total") + "+\"){" + HED.ER + "\";" + HED.E);
-                if (b || text || num || image)
+                if (ShowBar || ShowText || ShowPercent || ShowImage)
                 {
                     LoaderScript.Append("B+=\"" + GetVariableName("Loader") + ".style.display=" + GetVariableName("Hidden") + ";" + HED.ER + "\";" + HED.E);
                 }
