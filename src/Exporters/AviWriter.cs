@@ -97,16 +97,16 @@ namespace DalraNia.Exporters
             bitCount         = 24;    //3 bytes per pixel
 
             //Avi Main Header constants:
-            int TotalFrames = 2064;
+            int MainHeaderFlags = 2064;
             // 192 = 'hdrl' (4) + the avih chunk (8 + 56) + the video strl list (8 + 116), as
             // written below.
             int HeaderSize  = 192;  //hdrl LIST chunk size
 
             //Number of streams:
-            int DataType = 1;
+            int StreamCount = 1;
             // Bytes per audio sample: one 16-bit channel; it scales the sample rate into a byte
             // rate.
-            int FormatSize = 2;
+            int BytesPerSample = 2;
 
             //Check for legitimate picture data format:
             if ( ( (frameWidth & 3) != 0) || ((frameHeight & 1) != 0) ) { throw new Exception("Bad frame format. Width must be divisible by 4, and height by 2"); }
@@ -132,7 +132,7 @@ namespace DalraNia.Exporters
                 // 12 fps gives ceil(2.083) = 3 seconds.
                 NewWav = new WavCreator((int)Math.Ceiling((double)nFrames / (double)framesPerSecond), SamplesPerSecond);
                 // Stream count written into the main header: video plus audio.
-                DataType = 2;
+                StreamCount = 2;
 
                 //Prepare audio AVI header data:
                 waveSamplesPerSecond = NewWav.SamplesPerSecond;
@@ -169,7 +169,7 @@ namespace DalraNia.Exporters
             else
             {
                 //Avi Main Header constants:
-                TotalFrames = 2064;
+                MainHeaderFlags = 2064;
                 HeaderSize = 192;  //hdrl LIST chunk size
             }
 
@@ -192,7 +192,7 @@ namespace DalraNia.Exporters
                 IdxSize = IdxSize + waveFrameCount * 16;  //16 bytes per index entry
                 MoviSize = MoviSize + (waveBufferSize + waveBufferPadding + 8) * waveFrameCount;  //size of the wave data
                 HDRLSize += 100;
-                TotalFrames = 272;
+                MainHeaderFlags = 272;
                 // Grows by the audio strl list: 8 header bytes plus the 92 declared for it below.
                 HeaderSize = 292;
             }
@@ -224,11 +224,11 @@ namespace DalraNia.Exporters
             dWordOut(0);		            //maximum data rate
             dWordOut(0);                    //length of the block
 
-            dWordOut(TotalFrames);          //flags
+            dWordOut(MainHeaderFlags);          //flags
             // Counts video frames only; audio chunks are not included.
             dWordOut(frameCount);           //total number of frames
             dWordOut(0);		            //initial frames
-            dWordOut(DataType);		        //the number of streams. 1 for video, 1 for audio
+            dWordOut(StreamCount);		        //the number of streams. 1 for video, 1 for audio
 
             // Suggested read buffer: the bytes of one frame.
             dWordOut(frameBufferSize); //size of frame buffer in the file (only the data)
@@ -344,9 +344,9 @@ namespace DalraNia.Exporters
 
                 // Rate divided by scale is waveSamplesPerSecond*2/2, that is, samples per second;
                 // at 22050 Hz the rate written is 44100.
-                dWordOut(waveSamplesPerSecond * FormatSize);//data rate of the data
+                dWordOut(waveSamplesPerSecond * BytesPerSample);//data rate of the data
                 dWordOut(0);		        //start time of the audio data
-                dWordOut(waveBufferSize * waveFrameCount / FormatSize);  //length of the audio data
+                dWordOut(waveBufferSize * waveFrameCount / BytesPerSample);  //length of the audio data
                 dWordOut(waveBufferSize);			        //suggested buffer size for reading the audio stream
                 dWordOut(0);    //quality - undefined
                 // Each sample is 2 bytes: one 16-bit mono channel.
@@ -369,7 +369,7 @@ namespace DalraNia.Exporters
                 wordOut(1);			//number of channels
 
                 dWordOut(waveSamplesPerSecond);  	//sample rate
-                dWordOut(waveSamplesPerSecond * FormatSize);	//data rate
+                dWordOut(waveSamplesPerSecond * BytesPerSample);	//data rate
 
                 // Two bytes per block: one channel times two bytes per sample.
                 wordOut(2);		        //block alignment
@@ -498,44 +498,44 @@ namespace DalraNia.Exporters
         /// Writes the low 16 bits least significant byte first; higher bits are dropped, e.g.
         /// 0x12345 writes 45 23.
         /// </summary>
-        public void wordOut(int i)
+        public void wordOut(int value)
         {
-            int i1, i2;
+            int byte1, byte2;
 		
-            i1 = i & 0xFF;
-            i >>= 8;
-            i2 = i & 0xFF;
+            byte1 = value & 0xFF;
+            value >>= 8;
+            byte2 = value & 0xFF;
 
-            fileOutputStream.WriteByte((byte)i1);
-            fileOutputStream.WriteByte((byte)i2);
+            fileOutputStream.WriteByte((byte)byte1);
+            fileOutputStream.WriteByte((byte)byte2);
             posInFile += 2;
         }
 
         /// <summary>
         /// Writes a value in 4 octets, least significant byte first
         /// </summary>
-        /// <param name="i"> the value to be written </param>
-        public void dWordOut(int i)
+        /// <param name="value"> the value to be written </param>
+        public void dWordOut(int value)
         {
-            int i1, i2, i3, i4;
+            int byte1, byte2, byte3, byte4;
 		
             // Only the low byte is kept at each step, so a negative value writes its
             // two's-complement bytes, e.g. -1 gives FF FF FF FF.
-            i1 = i & 0xFF;
-            i >>= 8;
+            byte1 = value & 0xFF;
+            value >>= 8;
 
-            i2 = i & 0xFF;
-            i >>= 8;
+            byte2 = value & 0xFF;
+            value >>= 8;
 
-            i3 = i & 0xFF;
-            i >>= 8;
+            byte3 = value & 0xFF;
+            value >>= 8;
 
-            i4 = i & 0xFF;
+            byte4 = value & 0xFF;
 
-            fileOutputStream.WriteByte((byte)i1);
-            fileOutputStream.WriteByte((byte)i2);
-            fileOutputStream.WriteByte((byte)i3);
-            fileOutputStream.WriteByte((byte)i4);
+            fileOutputStream.WriteByte((byte)byte1);
+            fileOutputStream.WriteByte((byte)byte2);
+            fileOutputStream.WriteByte((byte)byte3);
+            fileOutputStream.WriteByte((byte)byte4);
 		
             posInFile += 4;
         }
@@ -561,34 +561,34 @@ namespace DalraNia.Exporters
             // follow the video chunks in the layout sized by the constructor.
             if (hasAudio)
             {
-                int WaveBufferSizeTemp = 0;
-                short[] TempWaveData = null;
-                TempWaveData = NewWav.Data;
+                int WaveBufferPosition = 0;
+                short[] WaveSamples = null;
+                WaveSamples = NewWav.Data;
 
                 // Sized for all the chunks; bytes beyond the samples stay zero, giving silence at
                 // the end.
                 waveBuffer = new byte[waveFrameCount * waveBufferSize];
 
-                for (int i = 0; i < TempWaveData.Length; i++)
+                for (int i = 0; i < WaveSamples.Length; i++)
                 {
                     // GetBytes uses machine byte order; the branch below stores each sample
                     // little-endian either way, e.g. 0x0102 becomes 02 01.
-                    byte[] TempVal = BitConverter.GetBytes(TempWaveData[i]);
+                    byte[] SampleBytes = BitConverter.GetBytes(WaveSamples[i]);
 
                     if (BitConverter.IsLittleEndian)
                     {
-                        waveBuffer[i * 2] = TempVal[0];
-                        waveBuffer[(i * 2) + 1] = TempVal[1];
+                        waveBuffer[i * 2] = SampleBytes[0];
+                        waveBuffer[(i * 2) + 1] = SampleBytes[1];
                     }
                     else
                     {
-                        waveBuffer[(i * 2) + 1] = TempVal[0];
-                        waveBuffer[(i * 2)] = TempVal[1];
+                        waveBuffer[(i * 2) + 1] = SampleBytes[0];
+                        waveBuffer[(i * 2)] = SampleBytes[1];
                     }
 
                 }
 
-                Console.WriteLine("close " + waveFrameCount + " * " + waveBufferSize + " data " + TempWaveData.Length);
+                Console.WriteLine("close " + waveFrameCount + " * " + waveBufferSize + " data " + WaveSamples.Length);
                 //End of the wave data:
                 for (int x = 0; x < waveFrameCount; x++)
                 {
@@ -603,12 +603,12 @@ namespace DalraNia.Exporters
                     dWordOut(waveBufferSize);  //size of the audio chunk
 
                     //Write data directly to a file, no need to create a separate copy of a frame data:
-                    fileOutputStream.Write(waveBuffer, WaveBufferSizeTemp, waveBufferSize); 
+                    fileOutputStream.Write(waveBuffer, WaveBufferPosition, waveBufferSize); 
                     posInFile += waveBufferSize;
 
                     // Read position in waveBuffer; chunk x covers the bytes from x*waveBufferSize
                     // onward.
-                    WaveBufferSizeTemp += waveBufferSize;
+                    WaveBufferPosition += waveBufferSize;
                     dataOffset += 8 + waveBufferSize;
 
                     // The padding byte is counted in dataOffset so that later index offsets still
@@ -616,7 +616,7 @@ namespace DalraNia.Exporters
                     if (waveBufferPadding != 0) { fileOutputStream.WriteByte(0); dataOffset++; posInFile++; }
                 }
 
-                Console.WriteLine("Done " + (WaveBufferSizeTemp) + " " + waveBuffer.Length);
+                Console.WriteLine("Done " + (WaveBufferPosition) + " " + waveBuffer.Length);
             }
             //Write the index table at the end of the file:
             //Index is another list chunk that contains indexes for the data chunks stored in the file.
@@ -683,12 +683,12 @@ namespace DalraNia.Exporters
 
 		        // Three bytes per pixel and no row padding: x=2, y=479 at width 640 lands at
 		        // (479*640+2)*3 = 919686.
-		        int Temp = (y * (this.frameWidth) + x)*3;
+		        int PixelOffset = (y * (this.frameWidth) + x)*3;
 
 		        //Pixels are stored in BGR order:
-		        frameBuffer[Temp+0] = (byte)b;
-		        frameBuffer[Temp+1] = (byte)g;
-		        frameBuffer[Temp+2] = (byte)r;
+		        frameBuffer[PixelOffset+0] = (byte)b;
+		        frameBuffer[PixelOffset+1] = (byte)g;
+		        frameBuffer[PixelOffset+2] = (byte)r;
 
 	        }
 
@@ -709,11 +709,11 @@ namespace DalraNia.Exporters
 	        }
 
 	        /// <summary>
-	        /// Shows s in a message form with an OK button.
+	        /// Shows message in a message form with an OK button.
 	        /// </summary>
-	        public void errMessage(string s) 
+	        public void errMessage(string message) 
 	        {
-                MessageForm.Show(s, "~Error", "Error", MessageBoxButtons.OK);
+                MessageForm.Show(message, "~Error", "Error", MessageBoxButtons.OK);
 	        }
 
     }
