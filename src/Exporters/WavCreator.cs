@@ -72,11 +72,11 @@ namespace DalraNia.Exporters
                 return;
             // The rate counts interleaved values per second, so multi-channel data still gives a
             // duration in seconds; this overload plays the clip once, for its full length.
-            int SamplesPerSecond = (int)Wav.Format.SamplesPerSec * Wav.Format.Channels;
+            int ValuesPerSecond = (int)Wav.Format.SamplesPerSec * Wav.Format.Channels;
 
-            double Duration1 = ((double)Values.Length) / SamplesPerSecond;
+            double ClipDuration = ((double)Values.Length) / ValuesPerSecond;
 
-            AddSound(Time, Duration1, false, Wav);
+            AddSound(Time, ClipDuration, false, Wav);
         }
 
         public void AddSound(double Time, double Duration, bool Loop, WaveFile Wav)
@@ -84,47 +84,47 @@ namespace DalraNia.Exporters
             short[] Values = Wav.GetData();
             if (Values == null || Values.Length == 0)
                 return;
-            int SamplesPerSecond = (int)Wav.Format.SamplesPerSec * Wav.Format.Channels;
+            int ValuesPerSecond = (int)Wav.Format.SamplesPerSec * Wav.Format.Channels;
 
-            double Duration1 = ((double)Values.Length) / SamplesPerSecond;
+            double ClipDuration = ((double)Values.Length) / ValuesPerSecond;
             // The start index and both lengths are counted in output samples; for example, at
             // 11025 Hz a 2 s clip starting at 1 s begins at index 11025 and spans 22050 samples.
             int CurrentIndex = (int)Math.Round(Time * MySamplesPerSecond);
-            double Frames1 = Math.Round(Duration1 * MySamplesPerSecond);
-            double Frames2 = Math.Round(Duration * MySamplesPerSecond);
+            double ClipSamples = Math.Round(ClipDuration * MySamplesPerSecond);
+            double DurationSamples = Math.Round(Duration * MySamplesPerSecond);
             // Writing stops at the requested duration or at the end of the buffer, whichever comes
             // first.
-            for (int i1 = CurrentIndex; i1 < CurrentIndex + Frames2 && i1 < MyData.Length; i1 ++)
+            for (int i1 = CurrentIndex; i1 < CurrentIndex + DurationSamples && i1 < MyData.Length; i1 ++)
             {
                 // Maps the output position to a fractional source index in proportion to the
                 // clip's length; looping wraps it back by whole clip lengths, and otherwise the
                 // clip ends once the index passes its last value.
-                double j1 = ((i1 - CurrentIndex) / Frames1) * Values.Length;
+                double SourcePosition = ((i1 - CurrentIndex) / ClipSamples) * Values.Length;
                 if (Loop)
-                    while (j1 >= Values.Length)
-                        j1 -= Values.Length;
-                else if (j1 >= Values.Length)
+                    while (SourcePosition >= Values.Length)
+                        SourcePosition -= Values.Length;
+                else if (SourcePosition >= Values.Length)
                     break;
 
-                int j2 = (int)Math.Floor(j1);
-                int j3 = j2 + 1;
-                short V1 = Values[j2];
-                short V2;
-                if (j3 < Values.Length)
-                    V2 = Values[j3];
+                int SourceIndex = (int)Math.Floor(SourcePosition);
+                int NextIndex = SourceIndex + 1;
+                short Sample = Values[SourceIndex];
+                short NextSample;
+                if (NextIndex < Values.Length)
+                    NextSample = Values[NextIndex];
                 else
-                    V2 = V1;
+                    NextSample = Sample;
                 // Interpolates only when both neighbours have the same sign; when the pair crosses
                 // zero or includes zero, the nearer sample is used. For example, 100 and 200 at a
                 // fraction of 0.25 give 125.
-                if (V1 > 0 && V2 > 0 || V1 < 0 && V2 < 0)
+                if (Sample > 0 && NextSample > 0 || Sample < 0 && NextSample < 0)
                 {
-                    SetSample(i1, (short)Math.Round(V1 + (V2 - V1) * (j1 - j2)));
+                    SetSample(i1, (short)Math.Round(Sample + (NextSample - Sample) * (SourcePosition - SourceIndex)));
                 }
-                else if (j1 - j2 < 0.5)
-                    SetSample(i1, V1);
+                else if (SourcePosition - SourceIndex < 0.5)
+                    SetSample(i1, Sample);
                 else
-                    SetSample(i1, V2);
+                    SetSample(i1, NextSample);
             }
         }
 
