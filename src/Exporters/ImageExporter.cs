@@ -61,13 +61,13 @@ namespace DalraNia.Exporters
         /// </summary>
         public void AddAverageSize(double NewWidth, double NewHeight)
         {
-            double CurWidth = AveWidth * TotalAve + NewWidth;
-            double CurHeight = AveHeight * TotalAve + NewHeight;
+            double TotalWidth = AveWidth * TotalAve + NewWidth;
+            double TotalHeight = AveHeight * TotalAve + NewHeight;
 
             TotalAve++;
 
-            AveWidth = CurWidth / TotalAve;
-            AveHeight = CurHeight / TotalAve;
+            AveWidth = TotalWidth / TotalAve;
+            AveHeight = TotalHeight / TotalAve;
         }
     }
 
