@@ -76,7 +76,7 @@ namespace DalraNia.Exporters
                 int Width = (int)Math.Ceiling(ExportQuality / 100F * MyMovie.Width);
                 int Height = (int)Math.Ceiling(ExportQuality / 100F * MyMovie.Height);
 
-                double Frame = 0;
+                double FrameCount = 0;
 
                 // Runs on across scenes, so the range uses whole-movie positions; two scenes with
                 // LastTime 9 at speed 1 give positions 0 to 19.
@@ -94,7 +94,7 @@ namespace DalraNia.Exporters
                     {
                         if (SceneFrame >= StartFrame && SceneFrame <= EndFrame)
                         {
-                            Frame++;
+                            FrameCount++;
                         }
                         SceneFrame += 1 * MyMovie.Speed;
                         Time += IncTime * MyMovie.Speed;
@@ -103,7 +103,7 @@ namespace DalraNia.Exporters
 
                 if (NewParent != null)
                 {
-                    NewParent.DialogExportTotal = (int)Frame;
+                    NewParent.DialogExportTotal = (int)FrameCount;
                 }
 
                 // Fixed block written once, straight after the first frame's lead-in.
@@ -139,10 +139,10 @@ namespace DalraNia.Exporters
                 MiddleIntro[6] = 0xFF;	// Transparent Index
                 MiddleIntro[7] = 0x00;	// Block Terminator
 
-                byte[] TempData;
+                byte[] FrameBytes;
 
                 BinaryWriter OutputStream;
-                MemoryStream TempMemoryStream;
+                MemoryStream FrameStream;
 
                 stream = HCIO.FileOpenWrite(OutputFolder + Name + ".gif");
 
@@ -150,7 +150,7 @@ namespace DalraNia.Exporters
 
                 // One buffer is reused for every frame and emptied after each, so ToArray holds
                 // only the current frame.
-                TempMemoryStream = new MemoryStream();
+                FrameStream = new MemoryStream();
 
                 SceneFrame = 0;
 
@@ -174,16 +174,16 @@ namespace DalraNia.Exporters
                             MyDetails.Update(IncTime * MyMovie.Speed, MyMovie.Speed);
 
                             NewGraphics.Dispose();
-                            NewImage.Save(TempMemoryStream, HCImageFormats.Gif);
+                            NewImage.Save(FrameStream, HCImageFormats.Gif);
 
-                            TempData = TempMemoryStream.ToArray();
+                            FrameBytes = FrameStream.ToArray();
 
                             // Only the frame whose position equals StartFrame exactly contributes
                             // the lead-in: the first 781 bytes of its encoding, which every later
                             // frame skips.
                             if (SceneFrame == StartFrame)
                             {
-                                OutputStream.Write(TempData, 0, 781);
+                                OutputStream.Write(FrameBytes, 0, 781);
                                 OutputStream.Write(MiddleHeaders, 0, 19);
                             }
 
@@ -191,9 +191,9 @@ namespace DalraNia.Exporters
 
                             // Copies from the fixed offset up to, but not including, the
                             // encoding's last byte, so the pieces join into one stream.
-                            OutputStream.Write(TempData, 781, TempData.Length - 782);
+                            OutputStream.Write(FrameBytes, 781, FrameBytes.Length - 782);
 
-                            TempMemoryStream.SetLength(0);
+                            FrameStream.SetLength(0);
 
                             NewImage.Dispose();
 
