@@ -88,7 +88,7 @@ namespace DalraNia.Exporters
 
                 // Timeline units advanced per output frame, before speed is applied. FrameRate
                 // frames always span 12 units, so 24 fps gives a step of 0.5.
-                double Time = ((double)12 / FrameRate);
+                double IncTime = ((double)12 / FrameRate);
 
                 NewTestPage = OutputFolder + Name + ".avi";
 
@@ -104,7 +104,7 @@ namespace DalraNia.Exporters
 
                     double Frame = 0;
 
-                    // For example, with LastTime 23, Time 0.5 and speed 1, Frame takes the values
+                    // For example, with LastTime 23, IncTime 0.5 and speed 1, Frame takes the values
                     // 0, 0.5 … 23, giving 47 frames.
                     while (Frame <= CurrentScene.LastTime)
                     {
@@ -114,8 +114,8 @@ namespace DalraNia.Exporters
                         {
                             Frames++;
                         }
-                        SceneFrame += Time * MyMovie.Speed;
-                        Frame += Time * MyMovie.Speed;
+                        SceneFrame += IncTime * MyMovie.Speed;
+                        Frame += IncTime * MyMovie.Speed;
                     }
                 }
 
@@ -173,8 +173,8 @@ namespace DalraNia.Exporters
 
                             // Sounds are queued before the image is added. Each sound's start time
                             // comes from SceneFrame measured from StartFrame, not from the writer's position.
-                            MyDetails.Update(Time * MyMovie.Speed, MyMovie.Speed);
-                            AVIExporter.Animate(MyAVI, MyMovie, SceneFrame - StartFrame, SceneSmallFrame, Time, MyMovie.Speed);
+                            MyDetails.Update(IncTime * MyMovie.Speed, MyMovie.Speed);
+                            AVIExporter.Animate(MyAVI, MyMovie, SceneFrame - StartFrame, SceneSmallFrame, IncTime, MyMovie.Speed);
                             NewGraphics.Dispose();
                             MyAVI.AddImage(NewImage);
                             NewImage.Dispose();
@@ -187,9 +187,9 @@ namespace DalraNia.Exporters
 
                         // All three counters step by the same amount; with speed 2 and 12 fps,
                         // each output frame moves two units.
-                        SceneFrame += Time * MyMovie.Speed;
-                        SceneSmallFrame += Time * MyMovie.Speed;
-                        Frame += Time * MyMovie.Speed;
+                        SceneFrame += IncTime * MyMovie.Speed;
+                        SceneSmallFrame += IncTime * MyMovie.Speed;
+                        Frame += IncTime * MyMovie.Speed;
                     }
                 }
 
@@ -217,7 +217,7 @@ namespace DalraNia.Exporters
         {
             // remember sound rate needs to be the lowest out of all sound objects, and if none of them
             // are, make it the default 48000
-            uint CurRate = 0xbb80;
+            uint LowestRate = 0xbb80;
 
             for (int scene = 0; scene < MyMovie.SceneCount; scene++)
             {
@@ -244,9 +244,9 @@ namespace DalraNia.Exporters
                             if (MySound != null)
                             {
                                 uint NewRate = MySound.GetWaveFile().Format.SamplesPerSec;
-                                if (NewRate < CurRate)
+                                if (NewRate < LowestRate)
                                 {
-                                    CurRate = NewRate;
+                                    LowestRate = NewRate;
                                 }
                             }
                         }
@@ -255,16 +255,16 @@ namespace DalraNia.Exporters
                             // A timeline's own scenes are searched the same way, however deep the
                             // nesting goes.
                             uint NewRate = MinSoundRate(((Timeline)MyObject).TimelineData);
-                            if (NewRate < CurRate)
+                            if (NewRate < LowestRate)
                             {
-                                CurRate = NewRate;
+                                LowestRate = NewRate;
                             }
                         }
                     }
                 }
             }
 
-            return CurRate;
+            return LowestRate;
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace DalraNia.Exporters
             // and also has at least one visible child, then add all visible child sounds
 
             double BaseTime = ((double)Frame / MovieSpeed) / 12;
-            double LastTime = 0;
+            double Duration = 0;
 
             if (MyMovie.CurrentScene != null)
             {
@@ -334,9 +334,9 @@ namespace DalraNia.Exporters
                                             // The sound's length is the gap to the next keyframe,
                                             // in the same units as BaseTime; keyframes at 12 and
                                             // 36 at speed 1 give 2.
-                                            LastTime = NextFrame.Time - SingleFrame.Time;
-                                            LastTime = LastTime / MovieSpeed / 12;
-                                            Writer.AddSound(BaseTime, LastTime, SingleFrame.Loop, MySound.GetWaveFile());
+                                            Duration = NextFrame.Time - SingleFrame.Time;
+                                            Duration = Duration / MovieSpeed / 12;
+                                            Writer.AddSound(BaseTime, Duration, SingleFrame.Loop, MySound.GetWaveFile());
                                         }
                                         else
                                         {
@@ -477,40 +477,40 @@ namespace DalraNia.Exporters
                                         SoundItem MySound = (SoundItem)MyObject;
                                         if (NextFrame != null)
                                         {
-                                            double Seconds = 0;
-                                            double NextFraction = 0;
+                                            double FrameGap = 0;
+                                            double Duration = 0;
 
                                             if ((MyTimeline.Speed * MovieSpeed) > 0)
                                             {
                                                 if (NextFrame.Time > SingleFrame.Time)
                                                 {
-                                                    Seconds = NextFrame.Time - SingleFrame.Time;
+                                                    FrameGap = NextFrame.Time - SingleFrame.Time;
                                                 }
                                                 else
                                                 {
                                                     // The next keyframe wrapped to the start of the
                                                     // loop. For example, LastTime 20, keyframe 18 and
                                                     // next keyframe 2 give 2 + 20 - 18 = 4.
-                                                    Seconds = NextFrame.Time + MyTimeline.TimelineData.CurrentScene.LastTime - SingleFrame.Time;
+                                                    FrameGap = NextFrame.Time + MyTimeline.TimelineData.CurrentScene.LastTime - SingleFrame.Time;
                                                 }
                                             }
                                             else
                                             {
                                                 if (NextFrame.Time < SingleFrame.Time)
                                                 {
-                                                    Seconds = SingleFrame.Time - NextFrame.Time;
+                                                    FrameGap = SingleFrame.Time - NextFrame.Time;
                                                 }
                                                 else
                                                 {
                                                     // Mirror of the forward wrap, for reverse play.
-                                                    Seconds = SingleFrame.Time - NextFrame.Time + MyTimeline.TimelineData.CurrentScene.LastTime;
+                                                    FrameGap = SingleFrame.Time - NextFrame.Time + MyTimeline.TimelineData.CurrentScene.LastTime;
                                                 }
                                             }
 
                                             // Timeline units run at 12 per second, as in Animate.
                                             // For example, 4 units at speed 1 give about 0.333.
-                                            NextFraction = Seconds / Math.Abs((MovieSpeed * MyTimeline.Speed)) / 12;
-                                            Writer.AddSound(Time, NextFraction, SingleFrame.Loop, MySound.GetWaveFile());
+                                            Duration = FrameGap / Math.Abs((MovieSpeed * MyTimeline.Speed)) / 12;
+                                            Writer.AddSound(Time, Duration, SingleFrame.Loop, MySound.GetWaveFile());
                                         }
                                         else
                                         {
@@ -561,29 +561,29 @@ namespace DalraNia.Exporters
         /// keyframe sits at Time. Relies on ascending Time order: with keyframes 0, 12, 30 and Time
         /// 5, the scan stops at 12.
         /// </summary>
-        private static Frame GetSoundFrames(Sprite S, int Time, ref Frame NextFrame)
+        private static Frame GetSoundFrames(Sprite MySprite, int Time, ref Frame NextFrame)
         {
             Frame Found = null;
             NextFrame = null;
-            for (int i = 0; i < S.Count; i++)
+            for (int i = 0; i < MySprite.Count; i++)
             {
                 if (Found != null)
                 {
-                    NextFrame = S[i];
+                    NextFrame = MySprite[i];
                     break;
                 }
-                if (S[i].Time == Time)
+                if (MySprite[i].Time == Time)
                 {
-                    if (S[i].Play)
+                    if (MySprite[i].Play)
                     {
-                        Found = S[i];
+                        Found = MySprite[i];
                     }
                     else
                     {
                         return null;
                     }
                 }
-                else if (S[i].Time > Time)
+                else if (MySprite[i].Time > Time)
                 {
                     return null;
                 }
@@ -598,31 +598,31 @@ namespace DalraNia.Exporters
         /// timeline loops. Playing backward, it scans downward, NextFrame is the earlier keyframe,
         /// and it wraps to the last.
         /// </summary>
-        private static Frame GetTimelineSoundFrames(Sprite S, Timeline MyTimeline, int Time, double MovieSpeed, ref Frame NextFrame)
+        private static Frame GetTimelineSoundFrames(Sprite MySprite, Timeline MyTimeline, int Time, double MovieSpeed, ref Frame NextFrame)
         {
             Frame Found = null;
             NextFrame = null;
 
             if ((MyTimeline.Speed * MovieSpeed) > 0)
             {
-                for (int i = 0; i < S.Count; i++)
+                for (int i = 0; i < MySprite.Count; i++)
                 {
                     // check to see if next frame found already
                     if (Found != null)
                     {
-                        NextFrame = S[i];
+                        NextFrame = MySprite[i];
                         break;
                     }
-                    if (S[i].Time == Time)
+                    if (MySprite[i].Time == Time)
                     {
-                        if (S[i].Play)
+                        if (MySprite[i].Play)
                         {
-                            Found = S[i];
-                            if (i == (S.Count - 1))
+                            Found = MySprite[i];
+                            if (i == (MySprite.Count - 1))
                             {
                                 if (MyTimeline.Loop == true)
                                 {
-                                    NextFrame = S[0];
+                                    NextFrame = MySprite[0];
                                     break;
                                 }
                             }
@@ -632,7 +632,7 @@ namespace DalraNia.Exporters
                             return null;
                         }
                     }
-                    else if (S[i].Time > Time)
+                    else if (MySprite[i].Time > Time)
                     {
                         return null;
                     }
@@ -642,24 +642,24 @@ namespace DalraNia.Exporters
             {
                 // Scanning from the end, a keyframe below Time means none matches, mirroring the
                 // forward early exit.
-                for (int i = S.Count - 1; i >= 0; i--)
+                for (int i = MySprite.Count - 1; i >= 0; i--)
                 {
                     // check to see if next frame found already
                     if (Found != null)
                     {
-                        NextFrame = S[i];
+                        NextFrame = MySprite[i];
                         break;
                     }
-                    if (S[i].Time == Time)
+                    if (MySprite[i].Time == Time)
                     {
-                        if (S[i].Play)
+                        if (MySprite[i].Play)
                         {
-                            Found = S[i];
+                            Found = MySprite[i];
                             if (i == 0)
                             {
                                 if (MyTimeline.Loop == true)
                                 {
-                                    NextFrame = S[S.Count-1];
+                                    NextFrame = MySprite[MySprite.Count-1];
                                     break;
                                 }
                             }
@@ -669,7 +669,7 @@ namespace DalraNia.Exporters
                             return null;
                         }
                     }
-                    else if (S[i].Time < Time)
+                    else if (MySprite[i].Time < Time)
                     {
                         return null;
                     }
