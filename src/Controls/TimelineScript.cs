@@ -135,31 +135,31 @@ namespace DalraNia.Controls
             // Time Shifting
             if (LocalChange.Get(MyMovie).SelectedFrame != null && LocalChange.Get(MyMovie).SelectedFrame.IsScript)
             {
-                // The loop scans scripts in list order: prev ends as the last earlier frame seen,
-                // and next is the first later one, where the loop stops. Frames with the same Time
-                // as cur count as neither.
-                ITimelineFrame prev = null;
-                ITimelineFrame next = null;
+                // The loop scans scripts in list order: Previous ends as the last earlier frame seen,
+                // and Next is the first later one, where the loop stops. Frames with the same Time
+                // as Current count as neither.
+                ITimelineFrame Previous = null;
+                ITimelineFrame Next = null;
 
-                ITimelineFrame cur = LocalChange.Get(MyMovie).SelectedFrame;
-                FrameScripts fscripts = MyMovie.CurrentScene.Scripts;
-                for (int i = 0; i < fscripts.Count; i++)
+                ITimelineFrame Current = LocalChange.Get(MyMovie).SelectedFrame;
+                FrameScripts Scripts = MyMovie.CurrentScene.Scripts;
+                for (int i = 0; i < Scripts.Count; i++)
                 {
-                    if (cur != fscripts[i] && fscripts[i].Time < cur.Time)
-                        prev = fscripts[i];
-                    else if (cur != fscripts[i] && fscripts[i].Time > cur.Time)
+                    if (Current != Scripts[i] && Scripts[i].Time < Current.Time)
+                        Previous = Scripts[i];
+                    else if (Current != Scripts[i] && Scripts[i].Time > Current.Time)
                     {
-                        next = fscripts[i];
+                        Next = Scripts[i];
                         break;
                     }
                 }
 
-                // Increase needs cur.Time below TimeLineMaxFrame / 12 and no next script within
-                // 12/144 (about 0.083) after it; for example, cur at 2.0 with next at 2.05 hides
-                // the item. Decrease mirrors this, needing cur.Time above 0.001 and a previous
+                // Increase needs Current.Time below TimeLineMaxFrame / 12 and no next script within
+                // 12/144 (about 0.083) after it; for example, Current at 2.0 with Next at 2.05 hides
+                // the item. Decrease mirrors this, needing Current.Time above 0.001 and a previous
                 // script more than 12/144 earlier.
-                MySpriteMenu[2].Visible = (cur.Time < CommonSettings.TimeLineMaxFrame / 12) && (next == null || (next.Time > cur.Time + (12.0 / 144.0)));
-                MySpriteMenu[3].Visible = (cur.Time > 0.001) && (prev == null || (prev.Time < cur.Time - (12.0 / 144.0)));
+                MySpriteMenu[2].Visible = (Current.Time < CommonSettings.TimeLineMaxFrame / 12) && (Next == null || (Next.Time > Current.Time + (12.0 / 144.0)));
+                MySpriteMenu[3].Visible = (Current.Time > 0.001) && (Previous == null || (Previous.Time < Current.Time - (12.0 / 144.0)));
             }
             else
             {
@@ -178,12 +178,12 @@ namespace DalraNia.Controls
         /// </summary>
         void InsertTime()
         {
-            ScriptFrame[] fs = GetFramesAfterTime();
-            if (fs.Length > 0 && fs[fs.Length - 1].Time < CommonSettings.TimeLineMaxFrame)
+            ScriptFrame[] Frames = GetFramesAfterTime();
+            if (Frames.Length > 0 && Frames[Frames.Length - 1].Time < CommonSettings.TimeLineMaxFrame)
             {
-                LocalChange.Get(MyMovie).Undo.ChangeProperty(fs, "Time");
-                for (int i = 0; i < fs.Length; i++)
-                    fs[i].Time += 1;
+                LocalChange.Get(MyMovie).Undo.ChangeProperty(Frames, "Time");
+                for (int i = 0; i < Frames.Length; i++)
+                    Frames[i].Time += 1;
             }
         }
 
@@ -194,12 +194,12 @@ namespace DalraNia.Controls
         /// </summary>
         void RemoveTime()
         {
-            ScriptFrame[] fs = GetFramesAfterTime();
-            if (fs.Length > 0 && fs[0].Time > LocalChange.Get(MyMovie).Time)
+            ScriptFrame[] Frames = GetFramesAfterTime();
+            if (Frames.Length > 0 && Frames[0].Time > LocalChange.Get(MyMovie).Time)
             {
-                LocalChange.Get(MyMovie).Undo.ChangeProperty(fs, "Time");
-                for (int i = 0; i < fs.Length; i++)
-                    fs[i].Time -= 1;
+                LocalChange.Get(MyMovie).Undo.ChangeProperty(Frames, "Time");
+                for (int i = 0; i < Frames.Length; i++)
+                    Frames[i].Time -= 1;
             }
         }
 
@@ -210,18 +210,18 @@ namespace DalraNia.Controls
         /// </summary>
         ScriptFrame[] GetFramesAfterTime()
         {
-            List<ScriptFrame> fs = new List<ScriptFrame>();
+            List<ScriptFrame> Collected = new List<ScriptFrame>();
             for (int i = 0; i < MyMovie.CurrentScene.Scripts.Count; i++)
             {
                 if (MyMovie.CurrentScene.Scripts[i].Time >= LocalChange.Get(MyMovie).Time)
                 {
-                    fs.Add((ScriptFrame)MyMovie.CurrentScene.Scripts[i]);
+                    Collected.Add((ScriptFrame)MyMovie.CurrentScene.Scripts[i]);
                 }
             }
-            ScriptFrame[] res = new ScriptFrame[fs.Count];
-            for (int i = 0; i < fs.Count; i++)
-                res[i] = fs[i];
-            return res;
+            ScriptFrame[] Frames = new ScriptFrame[Collected.Count];
+            for (int i = 0; i < Collected.Count; i++)
+                Frames[i] = Collected[i];
+            return Frames;
         }
 
         #endregion
@@ -235,7 +235,7 @@ namespace DalraNia.Controls
         /// </summary>
         private void OnSpriteMenuPress(object Sender, string NewId)
         {
-            HCForm hcf = Controls.HostForm;
+            HCForm MyHost = Controls.HostForm;
 
             switch (NewId)
             {
@@ -272,12 +272,12 @@ namespace DalraNia.Controls
                     {
                         // Rendering is paused while the selected frame's Time is saved for undo,
                         // raised by one and OnFramesChanged fires, then it is turned back on.
-                        hcf.Rendering = false;
+                        MyHost.Rendering = false;
                         LocalChange.Get(MyMovie).Undo.ChangeProperty(LocalChange.Get(MyMovie).SelectedFrame, "Time");
                         LocalChange.Get(MyMovie).SelectedFrame.Time += 1;
                         if (OnFramesChanged != null)
                             OnFramesChanged();
-                        hcf.Rendering = true;
+                        MyHost.Rendering = true;
                     }
                     break;
                 case "DecreaseTime":
@@ -285,12 +285,12 @@ namespace DalraNia.Controls
                     {
                         // Mirrors IncreaseTime with one unit earlier; ShowSpriteMenu controls
                         // whether this item is visible.
-                        hcf.Rendering = false;
+                        MyHost.Rendering = false;
                         LocalChange.Get(MyMovie).Undo.ChangeProperty(LocalChange.Get(MyMovie).SelectedFrame, "Time");
                         LocalChange.Get(MyMovie).SelectedFrame.Time -= 1;
                         if (OnFramesChanged != null)
                             OnFramesChanged();
-                        hcf.Rendering = true;
+                        MyHost.Rendering = true;
                     }
                     break;
                 default:
@@ -420,14 +420,14 @@ namespace DalraNia.Controls
         public override void OnMouseUp(HCMouseEvent e)
         {
             Pressed = false;
-            HCForm hcf = null;
+            HCForm MyHost = null;
             if (Controls.HostForm != null)
             {
-                hcf = Controls.HostForm;
+                MyHost = Controls.HostForm;
             }
 
-            if (hcf != null)
-                hcf.Rendering = false;
+            if (MyHost != null)
+                MyHost.Rendering = false;
             Invalidate();
             if (e == null)
             {
@@ -437,8 +437,8 @@ namespace DalraNia.Controls
             {
                 ShowSpriteMenu(e.X, e.Y);
             }
-            if (hcf != null)
-                hcf.Rendering = true;
+            if (MyHost != null)
+                MyHost.Rendering = true;
 
         }
 
@@ -491,7 +491,7 @@ namespace DalraNia.Controls
         /// </summary>
         public override void OnRender(HCEvent e)
         {
-            int top = 0;
+            int OffsetX = 0;
             if (Pressed)
                 Drarevex.Core.Utilities.Art.DrawRecButton(e.Graphics, new HCRectangle(0, 0, Width - 1, Height - 1), PushButtonState.Pressed);
             else if (Focused)
@@ -502,10 +502,10 @@ namespace DalraNia.Controls
                 e.Graphics.FillFlatRectangle(Drarevex.Core.Utilities.ArtColors.WindowBrush, new HCRectangle(0, 0, Width - 1, Height - 1));
             e.Graphics.DrawLine(Drarevex.Core.Utilities.ArtColors.BorderPen, 0, Height - 1, Width, Height - 1);
             e.Graphics.DrawLine(Drarevex.Core.Utilities.ArtColors.BorderPen, Width - 1, 0, Width - 1, Height);
-            Drarevex.Core.Utilities.Art.DrawImageInCentre(e.Graphics, Drarevex.Core.Utilities.ImageManager.Get("Script", Drarevex.Core.Utilities.ArtColors.Interface == Drarevex.Core.Utilities.Interfaces.Color), new HCRectangle(top, 2, Height - 6, Height - 6), 2);
-            top += Height - 4;
+            Drarevex.Core.Utilities.Art.DrawImageInCentre(e.Graphics, Drarevex.Core.Utilities.ImageManager.Get("Script", Drarevex.Core.Utilities.ArtColors.Interface == Drarevex.Core.Utilities.Interfaces.Color), new HCRectangle(OffsetX, 2, Height - 6, Height - 6), 2);
+            OffsetX += Height - 4;
             Drarevex.Core.Utilities.Art.DrawTextInCenterLeft(e.Graphics, Core.Languages.Lang.Get("Script"), Drarevex.Core.Utilities.Art.TextHeight, Drarevex.Core.Utilities.ArtColors.GetTextBrush(MyOver || Focused, Pressed, false), new HCRectangle(Height, 0, Width - Height, Height));
-            top += Height - 2;
+            OffsetX += Height - 2;
             base.OnRender(e);
         }
 
