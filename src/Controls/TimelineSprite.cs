@@ -156,7 +156,7 @@ namespace DalraNia.Controls
 		/// </summary>
 		public bool RunShortcut(string NewId)
 		{
-			HCForm Par = Controls.HostForm;
+			HCForm MyHost = Controls.HostForm;
 			switch (NewId)
 			{
 				case "Copy":
@@ -183,47 +183,47 @@ namespace DalraNia.Controls
 				case "Delete":
 					// Rendering is suspended so that removing the sprite and clearing the
 					// selection redraw once.
-					Par.Rendering = false;
+					MyHost.Rendering = false;
 
-					Layer L = Sprite.Parent;
+					Layer SpriteLayer = Sprite.Parent;
 					// Undo is recorded before removal, while Index still gives the sprite's place
 					// in the layer.
-					LocalChange.Get(MyMovie).Undo.RemoveItem(L, Index, Sprite);
-					L.RemoveSprite(Sprite);
+					LocalChange.Get(MyMovie).Undo.RemoveItem(SpriteLayer, Index, Sprite);
+					SpriteLayer.RemoveSprite(Sprite);
 					// A selected frame belonging to the deleted sprite must not stay selected.
 					if (LocalChange.Get(MyMovie).SelectedFrame != null && LocalChange.Get(MyMovie).SelectedFrame.Parent == Sprite)
 					{
                         LocalChange.Get(MyMovie).SelectedFrame = null;
 					}
 
-					Par.Rendering = true;
+					MyHost.Rendering = true;
 					return true;
 
 				case "Duplicate":
-					Par.Rendering = false;
+					MyHost.Rendering = false;
 
 					// The copy is inserted at the top of the same layer (index 0), and MoveToTime
 					// brings the scene up to date at the current time.
-					Sprite C = Sprite.Duplicate(Sprite.Parent, false);
-					LocalChange.Get(MyMovie).Undo.AddItem(Sprite.Parent, 0, C);
-					Sprite.Parent.AddSprite(0, C);
+					Sprite NewSprite = Sprite.Duplicate(Sprite.Parent, false);
+					LocalChange.Get(MyMovie).Undo.AddItem(Sprite.Parent, 0, NewSprite);
+					Sprite.Parent.AddSprite(0, NewSprite);
 					MyMovie.MoveToTime(LocalChange.Get(MyMovie).Time);
 					// When a frame of the original was selected, selection moves to the copy's
 					// frame with the same time; if no time matches, the original frame stays
 					// selected.
 					if (LocalChange.Get(MyMovie).SelectedFrame != null && LocalChange.Get(MyMovie).SelectedFrame.Parent == Sprite)
 					{
-						for (int i = 0; i < C.Count; i++)
+						for (int i = 0; i < NewSprite.Count; i++)
 						{
-							if (C[i].Time == LocalChange.Get(MyMovie).SelectedFrame.Time)
+							if (NewSprite[i].Time == LocalChange.Get(MyMovie).SelectedFrame.Time)
 							{
-								LocalChange.Get(MyMovie).SelectedFrame = C[i];
+								LocalChange.Get(MyMovie).SelectedFrame = NewSprite[i];
 								break;
 							}
 						}
 					}
 
-					Par.Rendering = true;
+					MyHost.Rendering = true;
 					return true;
 			}
 			return false;
@@ -252,13 +252,13 @@ namespace DalraNia.Controls
 			}
 			// A copy is stripped so that keyData itself is not changed; the Control state is then
 			// read from the live keyboard, with the left Windows key counting as Control.
-			ShortcutKey Sk = (ShortcutKey)keyData.Duplicate();
-			Sk.RemoveModifiers();
-			Keys k = Sk.GetFirstKey();
+			ShortcutKey Clean = (ShortcutKey)keyData.Duplicate();
+			Clean.RemoveModifiers();
+			Keys FirstKey = Clean.GetFirstKey();
 
 			bool Control = KeyboardInfo.IsPressed(Keys.ControlKey) || KeyboardInfo.IsPressed(Keys.LWin);
 
-			switch (k)
+			switch (FirstKey)
 			{
 				case Keys.C:
 					if (Control)
@@ -337,15 +337,15 @@ namespace DalraNia.Controls
 			// Only the first data format is read; a drag is accepted only when it holds a
 			// NamedObject wrapping a Sprite other than this one.
 			string[] Formats = drgevent.GetFormats();
-			object O = drgevent.GetData(Formats[0]);
+			object Value = drgevent.GetData(Formats[0]);
 
-			object Ob = null;
-			if (O is NamedObject)
+			object DragObject = null;
+			if (Value is NamedObject)
 			{
-				Ob = ((NamedObject)O).Object;
+				DragObject = ((NamedObject)Value).Object;
 			}
 
-			if (Ob is Sprite && Ob != Sprite)
+			if (DragObject is Sprite && DragObject != Sprite)
 			{
 				drgevent.Effect = DragDropEffects.Move;
 				ShowDrop = true;
@@ -359,33 +359,33 @@ namespace DalraNia.Controls
 		/// </summary>
 		public override void OnDragDrop(HCDragEvent drgevent)
 		{
-			HCForm F = (HCForm)Controls.HostForm;
-			if (F != null)
+			HCForm MyHost = (HCForm)Controls.HostForm;
+			if (MyHost != null)
 			{
-				F.Rendering = false;
+				MyHost.Rendering = false;
 			}
 			ShowDrop = false;
 			string[] Formats = drgevent.GetFormats();
 			// Uses the same unwrapping as OnDragEnter, so only sprites dragged from other rows are
 			// moved.
-			object G = drgevent.GetData(Formats[0]);
+			object Value = drgevent.GetData(Formats[0]);
 
-			object GO = null;
-			if (G is NamedObject)
+			object DragObject = null;
+			if (Value is NamedObject)
 			{
-				GO = ((NamedObject)G).Object;
+				DragObject = ((NamedObject)Value).Object;
 			}
 
-			if (GO is Sprite && GO != Sprite)
+			if (DragObject is Sprite && DragObject != Sprite)
 			{
-                Sprite v = (Sprite)GO;
-                Layer old = v.Parent;
+                Sprite DraggedSprite = (Sprite)DragObject;
+                Layer OldParent = DraggedSprite.Parent;
                 int OldIndex = -1;
                 // Finds where the dragged sprite currently sits in its old layer, for the undo
                 // entry.
-                for (int i = 0; i < old.Count; i++)
+                for (int i = 0; i < OldParent.Count; i++)
                 {
-                    if (old[i] == v)
+                    if (OldParent[i] == DraggedSprite)
                     {
                         OldIndex = i;
                         break;
@@ -395,21 +395,21 @@ namespace DalraNia.Controls
                 // first shifts later items up by one; for example, a sprite at 1 dropped on the
                 // row at 3 gives 4 - 1 = 3.
                 int NewIndex = (Index + 1);
-                if (v.ParentItem == Sprite.Parent && NewIndex > OldIndex)
+                if (DraggedSprite.ParentItem == Sprite.Parent && NewIndex > OldIndex)
                 {
                     NewIndex--;
                 }
                 // Undo is recorded before the move; ParentItem is reassigned before the sprite is
                 // added to the target layer.
-                LocalChange.Get(MyMovie).Undo.MoveFolderItem(old, Sprite.Parent, OldIndex, NewIndex, v);
-                old.RemoveSprite(v);
-                v.ParentItem = Sprite.Parent;
-                Sprite.Parent.AddSprite(NewIndex, v);
+                LocalChange.Get(MyMovie).Undo.MoveFolderItem(OldParent, Sprite.Parent, OldIndex, NewIndex, DraggedSprite);
+                OldParent.RemoveSprite(DraggedSprite);
+                DraggedSprite.ParentItem = Sprite.Parent;
+                Sprite.Parent.AddSprite(NewIndex, DraggedSprite);
 			}
 
-			if (F != null)
+			if (MyHost != null)
 			{
-				F.Rendering = true;
+				MyHost.Rendering = true;
 			}
 			base.OnDragDrop(drgevent);
 		}
@@ -422,15 +422,15 @@ namespace DalraNia.Controls
 		/// </summary>
 		private void OnFolderMenuPress(object Sender, string NewId)
 		{
-			HCMenuItem M = (HCMenuItem)Sender;
-			int I = Tools.ToInt(M.Id);
-			Sprite T = Sprite;
-			Layer f = T.Parent;
-			Layer H = MyMovie.CurrentScene[I];
-			LocalChange.Get(MyMovie).Undo.MoveFolderItem(f, H, Index, 0, T);
-			f.RemoveSprite(T);
-			T.ParentItem = H;
-			H.AddSprite(0, T);
+			HCMenuItem ClickedItem = (HCMenuItem)Sender;
+			int LayerIndex = Tools.ToInt(ClickedItem.Id);
+			Sprite MovedSprite = Sprite;
+			Layer OldParent = MovedSprite.Parent;
+			Layer NewParent = MyMovie.CurrentScene[LayerIndex];
+			LocalChange.Get(MyMovie).Undo.MoveFolderItem(OldParent, NewParent, Index, 0, MovedSprite);
+			OldParent.RemoveSprite(MovedSprite);
+			MovedSprite.ParentItem = NewParent;
+			NewParent.AddSprite(0, MovedSprite);
 		}
 		#endregion
 
@@ -539,18 +539,18 @@ namespace DalraNia.Controls
 				{
 					if (Sprite.Count > 0)
 					{
-						Frame F = null;
+						Frame CurrentFrame = null;
 
 						// Find out which frame is most appropriate to make current
 						for (int i = 0; i < Sprite.Count; i++)
 						{
 							if (Sprite[i].Time <= LocalChange.Get(MyMovie).Time)
 							{
-								F = Sprite[i];
+								CurrentFrame = Sprite[i];
 							}
 						}
 
-						LocalChange.Get(MyMovie).SelectedFrame = F;
+						LocalChange.Get(MyMovie).SelectedFrame = CurrentFrame;
 						Invalidate();
 					}
 				}
@@ -585,7 +585,7 @@ namespace DalraNia.Controls
 
 			// Check if we're locked, some of the options below don't apply then
 			bool Lock = (Sprite == null || Sprite.Lock);
-			bool Hid = (Sprite == null || Sprite.Hidden);
+			bool Hidden = (Sprite == null || Sprite.Hidden);
 
 			// Fill in the values based on what we are
 			MySpriteMenu[0].Visible = !(Index == 0);
@@ -609,9 +609,9 @@ namespace DalraNia.Controls
 			}
 
 			// Insert and remove time show only for an unlocked sprite that uses the timeline.
-			bool Ut = Sprite != null && Sprite.UseTimeline;
-			MySpriteMenu[10].Visible = Lock ? false : Ut;
-			MySpriteMenu[11].Visible = Lock ? false : Ut;
+			bool UsesTimeline = Sprite != null && Sprite.UseTimeline;
+			MySpriteMenu[10].Visible = Lock ? false : UsesTimeline;
+			MySpriteMenu[11].Visible = Lock ? false : UsesTimeline;
 
 			// The clipboard check is wrapped because reading the clipboard can throw; on failure,
 			// paste is hidden.
@@ -632,30 +632,30 @@ namespace DalraNia.Controls
 			}
 			else
 			{
-				ITimelineFrame Prev = null;
+				ITimelineFrame Previous = null;
 				ITimelineFrame Next = null;
-				ITimelineFrame O = LocalChange.Get(MyMovie).SelectedFrame;
+				ITimelineFrame Current = LocalChange.Get(MyMovie).SelectedFrame;
 				// Finds the nearest earlier and the nearest later frame around the selected frame;
 				// the later search stops at the first later frame met in collection order.
-				for (int k = 0; k < O.Parent.Count; k++)
+				for (int k = 0; k < Current.Parent.Count; k++)
 				{
-					if (O != O.Parent[k] && O.Parent[k].Time < O.Time)
+					if (Current != Current.Parent[k] && Current.Parent[k].Time < Current.Time)
 					{
-						Prev = O.Parent[k];
+						Previous = Current.Parent[k];
 					}
-					else if (O != O.Parent[k] && O.Parent[k].Time > O.Time)
+					else if (Current != Current.Parent[k] && Current.Parent[k].Time > Current.Time)
 					{
-						Next = O.Parent[k];
+						Next = Current.Parent[k];
 						break;
 					}
 				}
 
 				// Increase shows only when the next frame is more than 1/12 ahead. For example,
-				// O.Time 2 with the next frame at 2.05 gives a gap below 0.083, so the item is
+				// Current.Time 2 with the next frame at 2.05 gives a gap below 0.083, so the item is
 				// hidden. Decrease needs a time above 1/1000 and a gap before it of more than
 				// 1/12.
-				MySpriteMenu[8].Visible = !Lock && Ut && O.Time < CommonSettings.TimeLineMaxFrame / 12 && (Next == null || Next.Time > O.Time + (1d / 12)); // Increase time
-				MySpriteMenu[9].Visible = !Lock && Ut && O.Time > (1d / 1000) && (Prev == null || Prev.Time < O.Time - (1d / 12)); // Decrease time
+				MySpriteMenu[8].Visible = !Lock && UsesTimeline && Current.Time < CommonSettings.TimeLineMaxFrame / 12 && (Next == null || Next.Time > Current.Time + (1d / 12)); // Increase time
+				MySpriteMenu[9].Visible = !Lock && UsesTimeline && Current.Time > (1d / 1000) && (Previous == null || Previous.Time < Current.Time - (1d / 12)); // Decrease time
 			}
 
 			MySpriteMenu[12].Visible = !Lock; // Swap
@@ -666,7 +666,7 @@ namespace DalraNia.Controls
 				MySpriteMenu[14].Checked = Lock;
 
 				MySpriteMenu[15].Visible = !Lock; // Hidden
-				MySpriteMenu[15].Checked = Hid; // Hidden
+				MySpriteMenu[15].Checked = Hidden; // Hidden
 
 				MySpriteMenu[16].Visible = !Lock; // Delete
 			}
@@ -675,7 +675,7 @@ namespace DalraNia.Controls
 				MySpriteMenu[13].Checked = Lock;
 
 				MySpriteMenu[14].Visible = !Lock; // Hidden
-				MySpriteMenu[14].Checked = Hid; // Hidden
+				MySpriteMenu[14].Checked = Hidden; // Hidden
 
 				MySpriteMenu[15].Visible = !Lock; // Delete
 			}
@@ -691,46 +691,46 @@ namespace DalraNia.Controls
 		/// <param name="Direction">String to pick off of</param>
 		public void SpriteMover(string Direction)
 		{
-			HCForm F = Controls.HostForm;
-			F.Rendering = false;
-			Layer L = LocalChange.Get(MyMovie).SelectedLayer;
+			HCForm MyHost = Controls.HostForm;
+			MyHost.Rendering = false;
+			Layer SpriteLayer = LocalChange.Get(MyMovie).SelectedLayer;
 
             switch (Direction)
             {
                 case "MoveForward":
                     if (Index > 0)
                     {
-                        LocalChange.Get(MyMovie).Undo.MoveItem(L, Index, Index - 1, Sprite);
-                        L.RemoveSprite(Sprite);
-                        L.AddSprite(Index - 1, Sprite);
+                        LocalChange.Get(MyMovie).Undo.MoveItem(SpriteLayer, Index, Index - 1, Sprite);
+                        SpriteLayer.RemoveSprite(Sprite);
+                        SpriteLayer.AddSprite(Index - 1, Sprite);
                     }
                     break;
                 case "MoveBackward":
-                    if (Index < L.Count - 1)
+                    if (Index < SpriteLayer.Count - 1)
                     {
-                        LocalChange.Get(MyMovie).Undo.MoveItem(L, Index, Index + 1, Sprite);
-                        L.RemoveSprite(Sprite);
-                        L.AddSprite(Index + 1, Sprite);
+                        LocalChange.Get(MyMovie).Undo.MoveItem(SpriteLayer, Index, Index + 1, Sprite);
+                        SpriteLayer.RemoveSprite(Sprite);
+                        SpriteLayer.AddSprite(Index + 1, Sprite);
                     }
                     break;
                 case "MoveToFront":
                     if (Index > 0)
                     {
-                        LocalChange.Get(MyMovie).Undo.MoveItem(L, Index, 0, Sprite);
-                        L.RemoveSprite(Sprite);
-                        L.AddSprite(0, Sprite);
+                        LocalChange.Get(MyMovie).Undo.MoveItem(SpriteLayer, Index, 0, Sprite);
+                        SpriteLayer.RemoveSprite(Sprite);
+                        SpriteLayer.AddSprite(0, Sprite);
                     }
                     break;
                 case "MoveToBack":
                     // The undo target is Count - 1 before removal; after removal, adding at Count
                     // puts the sprite at that same last position.
-                    LocalChange.Get(MyMovie).Undo.MoveItem(L, Index, L.Count - 1, Sprite);
-                    L.RemoveSprite(Sprite);
-                    L.AddSprite(L.Count, Sprite);
+                    LocalChange.Get(MyMovie).Undo.MoveItem(SpriteLayer, Index, SpriteLayer.Count - 1, Sprite);
+                    SpriteLayer.RemoveSprite(Sprite);
+                    SpriteLayer.AddSprite(SpriteLayer.Count, Sprite);
                     break;
             }
 
-			F.Rendering = true;
+			MyHost.Rendering = true;
 		}
 		#endregion
 
@@ -799,23 +799,23 @@ namespace DalraNia.Controls
 			}
 			else
 			{
-				List<Frame> rToReturn = new List<Frame>();
+				List<Frame> Collected = new List<Frame>();
 				for (int i = 0; i < Sprite.Count; i++)
 				{
 					// The test is inclusive, so a frame exactly at the current time is shifted
 					// too.
 					if (Sprite[i].Time >= LocalChange.Get(MyMovie).Time)
 					{
-						rToReturn.Add(Sprite[i]);
+						Collected.Add(Sprite[i]);
 					}
 				}
 
-				Frame[] V = new Frame[rToReturn.Count];
-				for (int i = 0; i < rToReturn.Count; i++)
+				Frame[] Frames = new Frame[Collected.Count];
+				for (int i = 0; i < Collected.Count; i++)
 				{
-					V[i] = rToReturn[i];
+					Frames[i] = Collected[i];
 				}
-				return V;
+				return Frames;
 			}
 		}
 		#endregion
@@ -823,9 +823,9 @@ namespace DalraNia.Controls
 		#region OnSpriteMenuPress
 		private void OnSpriteMenuPress(object Sender, string NewId)
 		{
-			// La is the layer that ShowSpriteMenu stored; Delete removes the sprite from it.
-			Layer La = LocalChange.Get(MyMovie).SelectedLayer;
-			HCForm Par = Controls.HostForm;
+			// SpriteLayer is the layer that ShowSpriteMenu stored; Delete removes the sprite from it.
+			Layer SpriteLayer = LocalChange.Get(MyMovie).SelectedLayer;
+			HCForm MyHost = Controls.HostForm;
 
 			switch (NewId)
 			{
@@ -876,7 +876,7 @@ namespace DalraNia.Controls
 					// OnFramesChanged then lets listeners refresh.
 					if (Sprite != null && Sprite.UseTimeline && LocalChange.Get(MyMovie).SelectedFrame != null)
 					{
-						Par.Rendering = false;
+						MyHost.Rendering = false;
 
 						LocalChange.Get(MyMovie).Undo.ChangeProperty(LocalChange.Get(MyMovie).SelectedFrame, "Time");
 						LocalChange.Get(MyMovie).SelectedFrame.Time++;
@@ -886,14 +886,14 @@ namespace DalraNia.Controls
 							OnFramesChanged();
 						}
 
-						Par.Rendering = true;
+						MyHost.Rendering = true;
 					}
 					break;
 
 				case "DecreaseTime":
 					if (Sprite != null && Sprite.UseTimeline && LocalChange.Get(MyMovie).SelectedFrame != null)
 					{
-						Par.Rendering = false;
+						MyHost.Rendering = false;
 
 						LocalChange.Get(MyMovie).Undo.ChangeProperty(LocalChange.Get(MyMovie).SelectedFrame, "Time");
 						LocalChange.Get(MyMovie).SelectedFrame.Time--;
@@ -903,50 +903,50 @@ namespace DalraNia.Controls
 							OnFramesChanged();
 						}
 
-						Par.Rendering = true;
+						MyHost.Rendering = true;
 					}
 					break;
 
 				case "Duplicate":
-					Par.Rendering = false;
+					MyHost.Rendering = false;
 
 					// Unlike the Duplicate shortcut, this path leaves the frame selection on the
 					// original sprite.
-					Sprite S = Sprite.Duplicate(Sprite.Parent, false);
-					LocalChange.Get(MyMovie).Undo.AddItem(Sprite.Parent, 0, S);
-					Sprite.Parent.AddSprite(0, S);
+					Sprite NewSprite = Sprite.Duplicate(Sprite.Parent, false);
+					LocalChange.Get(MyMovie).Undo.AddItem(Sprite.Parent, 0, NewSprite);
+					Sprite.Parent.AddSprite(0, NewSprite);
 					MyMovie.MoveToTime(LocalChange.Get(MyMovie).Time);
 
-					Par.Rendering = true;
+					MyHost.Rendering = true;
 					break;
 
 				case "Swap":
 					// The dialog is given the library, whether the current item is a sound, and
 					// whether the scene's change mode is Limited; the item is replaced, with undo,
 					// only on OK with a different name.
-					SwapForm f = SwapForm.Create(MyMovie.Library, MyMovie.Library.IsSound(Sprite.ItemName), MyMovie.ChangeName == ISceneNames.Limited);
-					if (f.ShowDialog(Controls.HostForm) == DialogResult.OK && Sprite.ItemName != f.Value)
+					SwapForm SwapDialog = SwapForm.Create(MyMovie.Library, MyMovie.Library.IsSound(Sprite.ItemName), MyMovie.ChangeName == ISceneNames.Limited);
+					if (SwapDialog.ShowDialog(Controls.HostForm) == DialogResult.OK && Sprite.ItemName != SwapDialog.Value)
 					{
 						LocalChange.Get(MyMovie).Undo.ChangeProperty(Sprite, "ItemName");
-						Sprite.ItemName = f.Value;
+						Sprite.ItemName = SwapDialog.Value;
 					}
 					break;
 
 				case "Delete":
-					Par.Rendering = false;
+					MyHost.Rendering = false;
 
-					LocalChange.Get(MyMovie).Undo.RemoveItem(La, Index, Sprite);
-					La.RemoveSprite(Sprite);
+					LocalChange.Get(MyMovie).Undo.RemoveItem(SpriteLayer, Index, Sprite);
+					SpriteLayer.RemoveSprite(Sprite);
 					if (LocalChange.Get(MyMovie).SelectedFrame != null && LocalChange.Get(MyMovie).SelectedFrame.Parent == Sprite)
 					{
                         LocalChange.Get(MyMovie).SelectedFrame = null;
 					}
 
-					Par.Rendering = true;
+					MyHost.Rendering = true;
 					break;
 
 				case "Lock":
-					Par.Rendering = false;
+					MyHost.Rendering = false;
 
 					// Locking or hiding clears a selected frame of this sprite, because locked or
 					// hidden sprites are not edited through their frames.
@@ -956,11 +956,11 @@ namespace DalraNia.Controls
                         LocalChange.Get(MyMovie).SelectedFrame = null;
 					}
 
-					Par.Rendering = true;
+					MyHost.Rendering = true;
 					break;
 
 				case "Hidden":
-					Par.Rendering = false;
+					MyHost.Rendering = false;
 
 					Sprite.Hidden = !Sprite.Hidden;
 					if (LocalChange.Get(MyMovie).SelectedFrame != null && LocalChange.Get(MyMovie).SelectedFrame.Parent == Sprite)
@@ -968,7 +968,7 @@ namespace DalraNia.Controls
                         LocalChange.Get(MyMovie).SelectedFrame = null;
 					}
 
-					Par.Rendering = true;
+					MyHost.Rendering = true;
 					break;
 			}
 		}
@@ -1030,18 +1030,18 @@ namespace DalraNia.Controls
 				{
 					if (Sprite.Count > 0)
 					{
-						Frame F = null;
+						Frame CurrentFrame = null;
 						
 						// Find out which frame is most appropriate to make current
 						for (int i = 0; i < Sprite.Count; i++)
 						{
 							if (Sprite[i].Time <= LocalChange.Get(MyMovie).Time)
 							{
-								F = Sprite[i];
+								CurrentFrame = Sprite[i];
 							}
 						}
 
-                        LocalChange.Get(MyMovie).SelectedFrame = F;
+                        LocalChange.Get(MyMovie).SelectedFrame = CurrentFrame;
 					}
 				}
 			}
@@ -1119,15 +1119,15 @@ namespace DalraNia.Controls
 		{
 			Pressed = false;
 
-			HCForm F = null;
+			HCForm MyHost = null;
 			if (Controls.HostForm != null)
 			{
-				F = (HCForm)Controls.HostForm;
+				MyHost = (HCForm)Controls.HostForm;
 			}
 
-			if (F != null)
+			if (MyHost != null)
 			{
-				F.Rendering = false;
+				MyHost.Rendering = false;
 			}
 			Invalidate();
 			// A null event comes from OnKeyUp when Return is released, and opens the menu at the
@@ -1141,9 +1141,9 @@ namespace DalraNia.Controls
 				ShowSpriteMenu(e.X, e.Y);
 			}
 
-			if (F != null)
+			if (MyHost != null)
 			{
-				F.Rendering = true;
+				MyHost.Rendering = true;
 			}
 		}
 		#endregion
@@ -1238,9 +1238,9 @@ namespace DalraNia.Controls
 		/// <param name="e">Arguments</param>
 		public override void OnRender(HCEvent e)
 		{
-			// C is the running x offset where the preview starts; each status or item icon drawn
+			// OffsetX is the running x offset where the preview starts; each status or item icon drawn
 			// advances it by Height - 4.
-			int C = 0;
+			int OffsetX = 0;
 
 			// Draw the rectangle
 			if (Pressed)
@@ -1263,67 +1263,67 @@ namespace DalraNia.Controls
 			e.Graphics.DrawLine(ArtColors.BorderPen, 0, Height - 1, Width, Height - 1);
 			e.Graphics.DrawLine(ArtColors.BorderPen, Width - 1, 0, Width - 1, Height);
 
-			HCImage R = null;
+			HCImage ItemIcon = null;
 
-			// Li is null when the library has no item under the sprite's name, and the
+			// EditableItem is null when the library has no item under the sprite's name, and the
 			// missing-item branch below draws for that case.
-			IEditableObject Li = (IEditableObject)MyMovie.Library[MySprite.ItemName];
+			IEditableObject EditableItem = (IEditableObject)MyMovie.Library[MySprite.ItemName];
 
 			// Lock takes precedence over hidden, and either one replaces the item icon.
 			if (Sprite.Lock)
 			{
-				Art.DrawImageInCentre(e.Graphics, ImageManager.Get("Lock"), new HCRectangle(C, 2, Height - 6, Height - 6), 2);
-				C += Height - 4;
+				Art.DrawImageInCentre(e.Graphics, ImageManager.Get("Lock"), new HCRectangle(OffsetX, 2, Height - 6, Height - 6), 2);
+				OffsetX += Height - 4;
 			}
 			else if (Sprite.Hidden)
 			{
-				Art.DrawImageInCentre(e.Graphics, ImageManager.Get("Eye"), new HCRectangle(C, 2, Height - 6, Height - 6), 2);
-				C += Height - 4;
+				Art.DrawImageInCentre(e.Graphics, ImageManager.Get("Eye"), new HCRectangle(OffsetX, 2, Height - 6, Height - 6), 2);
+				OffsetX += Height - 4;
 			}
-			else if (Li != null && Art.ShowNestIcons)
+			else if (EditableItem != null && Art.ShowNestIcons)
 			{
 				// The icon is requested in its second form only when the row is idle and the
 				// interface is Orng.
-				R = ImageManager.Get(Li.GetEditorImage(), (!MyOver && !Focused && !Pressed && ArtColors.Interface == Interfaces.Orng));
-				Art.DrawImageInCentre(e.Graphics, R, new HCRectangle(C, 2, Height - 6, Height - 6));
-				C += Height - 4;
+				ItemIcon = ImageManager.Get(EditableItem.GetEditorImage(), (!MyOver && !Focused && !Pressed && ArtColors.Interface == Interfaces.Orng));
+				Art.DrawImageInCentre(e.Graphics, ItemIcon, new HCRectangle(OffsetX, 2, Height - 6, Height - 6));
+				OffsetX += Height - 4;
 			}
 
-			if (Li == null)
+			if (EditableItem == null)
 			{
 				// Draw missing image rectangle
-				HCPen P = ArtColors.CurrentGUI.GetPen(100);
-				P.DashStyle = BorderTypes.Dot;
-				e.Graphics.DrawRectangle(P, new HCRectangle(2, 2, Height - 6, Height - 6));
-				P.Dispose();
+				HCPen OutlinePen = ArtColors.CurrentGUI.GetPen(100);
+				OutlinePen.DashStyle = BorderTypes.Dot;
+				e.Graphics.DrawRectangle(OutlinePen, new HCRectangle(2, 2, Height - 6, Height - 6));
+				OutlinePen.Dispose();
 
 				Art.DrawTextInCenterLeft(e.Graphics, MySprite.ItemName, Art.TextHeight, ArtColors.GetTextBrush((MyOver || Focused), Pressed, Sprite.Lock), new HCRectangle(Height, 0, Width - Height, Height));
 			}
 			else
 			{
-				ILibraryItem Item = (ILibraryItem)Li;
+				ILibraryItem Item = (ILibraryItem)EditableItem;
 
 				// Render Item
 				if (Sprite == null || string.IsNullOrEmpty(Sprite.ScriptId))
 				{
 					if (Item.ContainsImages)
 					{
-						Li.RenderPreview(e.Graphics, new HCRectangle(C, 1, Width - C - Height, Height - 3), Sprite.ItemName, null, ArtColors.GetTextBrush((MyOver || Focused), Pressed, Sprite.Lock), MyMovie.Library);
+						EditableItem.RenderPreview(e.Graphics, new HCRectangle(OffsetX, 1, Width - OffsetX - Height, Height - 3), Sprite.ItemName, null, ArtColors.GetTextBrush((MyOver || Focused), Pressed, Sprite.Lock), MyMovie.Library);
 					}
 					else
 					{
-						Li.RenderPreview(e.Graphics, new HCRectangle(C, 1, Width - C - Height, Height - 3), Sprite.ItemName, null, ArtColors.GetTextBrush((MyOver || Focused), Pressed, Sprite.Lock), null);
+						EditableItem.RenderPreview(e.Graphics, new HCRectangle(OffsetX, 1, Width - OffsetX - Height, Height - 3), Sprite.ItemName, null, ArtColors.GetTextBrush((MyOver || Focused), Pressed, Sprite.Lock), null);
 					}
 				}
 				else
 				{
 					if (Item.ContainsImages)
 					{
-						Li.RenderPreview(e.Graphics, new HCRectangle(C, 1, Width - C - Height, Height - 3), Sprite.ItemName, Sprite.ScriptId, ArtColors.GetTextBrush((MyOver || Focused), Pressed, Sprite.Lock), MyMovie.Library);
+						EditableItem.RenderPreview(e.Graphics, new HCRectangle(OffsetX, 1, Width - OffsetX - Height, Height - 3), Sprite.ItemName, Sprite.ScriptId, ArtColors.GetTextBrush((MyOver || Focused), Pressed, Sprite.Lock), MyMovie.Library);
 					}
 					else
 					{
-						Li.RenderPreview(e.Graphics, new HCRectangle(C, 1, Width - C - Height, Height - 3), Sprite.ItemName, Sprite.ScriptId, ArtColors.GetTextBrush((MyOver || Focused), Pressed, Sprite.Lock), null);
+						EditableItem.RenderPreview(e.Graphics, new HCRectangle(OffsetX, 1, Width - OffsetX - Height, Height - 3), Sprite.ItemName, Sprite.ScriptId, ArtColors.GetTextBrush((MyOver || Focused), Pressed, Sprite.Lock), null);
 					}
 				}
 			}
