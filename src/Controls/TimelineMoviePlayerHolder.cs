@@ -110,17 +110,17 @@ namespace DalraNia.Controls
                 {
                     case MovieScale.Fit:
                         // Example with a 400x200 control, a scroll width of 20 and a 640x480
-                        // movie: the player becomes 380 by 380*0.75 = 285, so dh is 85 and the bar
+                        // movie: the player becomes 380 by 380*0.75 = 285, so OverflowHeight is 85 and the bar
                         // scrolls 0..85.
-                        int vsb = Tools.VScrollWidth;
-                        MyControl.Size = new HCSize(Size.Width - vsb, (int)((Size.Width - vsb) * ((double)MyControl.Movie.Height / (double)MyControl.Movie.Width)));
-                        MyScroll.Bounds = new HCRectangle(Size.Width - vsb, 0, vsb, Size.Height);
-                        int dh = MyControl.Height - Size.Height;
+                        int BarWidth = Tools.VScrollWidth;
+                        MyControl.Size = new HCSize(Size.Width - BarWidth, (int)((Size.Width - BarWidth) * ((double)MyControl.Movie.Height / (double)MyControl.Movie.Width)));
+                        MyScroll.Bounds = new HCRectangle(Size.Width - BarWidth, 0, BarWidth, Size.Height);
+                        int OverflowHeight = MyControl.Height - Size.Height;
                         // When the player fits, Maximum drops to 0 and Top returns to 0, so a
                         // stale offset cannot leave a gap above it.
-                        if (dh > 0)
+                        if (OverflowHeight > 0)
                         {
-                            MyScroll.Maximum = dh;
+                            MyScroll.Maximum = OverflowHeight;
                         }
                         else
                         {
@@ -129,16 +129,16 @@ namespace DalraNia.Controls
                         }
                         break;
                     case MovieScale.FitWidth:
-                        int hsb = Tools.HScrollHeight;
+                        int BarHeight = Tools.HScrollHeight;
                         // Width is the usable height divided by the height/width ratio. Example
                         // with a 300x250 control, a bar of 20 and a 640x480 movie: 230/0.75 gives
                         // 306 wide, which overflows by 6 pixels.
-                        MyControl.Size = new HCSize((int)((Size.Height - hsb) / ((double)MyControl.Movie.Height / (double)MyControl.Movie.Width)), Size.Height - hsb);
-                        MyScroll.Bounds = new HCRectangle(0, Size.Height - hsb, Size.Width, hsb);
-                        int dw = MyControl.Width - Size.Width;
-                        if (dw > 0)
+                        MyControl.Size = new HCSize((int)((Size.Height - BarHeight) / ((double)MyControl.Movie.Height / (double)MyControl.Movie.Width)), Size.Height - BarHeight);
+                        MyScroll.Bounds = new HCRectangle(0, Size.Height - BarHeight, Size.Width, BarHeight);
+                        int OverflowWidth = MyControl.Width - Size.Width;
+                        if (OverflowWidth > 0)
                         {
-                            MyScroll.Maximum = dw;
+                            MyScroll.Maximum = OverflowWidth;
                         }
                         else
                         {
