@@ -69,44 +69,44 @@ namespace DalraNia.Controls
         {
             if (String.IsNullOrEmpty(Value))
                 return (string)Item.Text;
-            string v = "";
+            string NewName = "";
             // These are the characters Windows does not allow in file names; each one found is
             // dropped instead of rejecting the whole name.
             char[] nasties = new char[] { '\\', '/', ':', '*', '?', '"', '<', '>', '|' } ;
-            char ch;
-            bool redo = false;
+            char Character;
+            bool Dropped = false;
             // Only the first 50 input characters are examined, so the result is at most 50 long;
             // for example "a/b:c" becomes "abc".
             for (int i = 0; i < Value.Length && i < 50; i++)
             {
-                ch = Value[i];
-                redo = false;
+                Character = Value[i];
+                Dropped = false;
                 for (int n = 0; n < nasties.Length; n++)
                 {
                     if (Value[i] == nasties[n])
                     {
-                        redo = true;
+                        Dropped = true;
                         break;
                     }
                 }
-                if (!redo)
-                    v += ch;
+                if (!Dropped)
+                    NewName += Character;
             }
             // Input made only of dropped characters, such as "//", leaves the name as it was.
-            if (String.IsNullOrEmpty(v))
+            if (String.IsNullOrEmpty(NewName))
                 return (string)Item.Text;
 
             // Nothing is recorded or marked unsaved unless the drawing accepts the new name.
-            if (MyDrawing.DrawingData.RenameItem((string)Item.Text, v))
+            if (MyDrawing.DrawingData.RenameItem((string)Item.Text, NewName))
             {
-                Item.Id = v;
-                // The old name is read from Item.Text, which this method has not changed, and v is
+                Item.Id = NewName;
+                // The old name is read from Item.Text, which this method has not changed, and NewName is
                 // the new name.
-                UndoHistory.RenameItem(MyDrawing.DrawingData, (string)Item.Text, v);
+                UndoHistory.RenameItem(MyDrawing.DrawingData, (string)Item.Text, NewName);
                 LocalChange.Saved = false;
                 if (OnStyle != null)
-                    OnStyle(Item.Object, v);
-                return v;
+                    OnStyle(Item.Object, NewName);
+                return NewName;
             }
             return (string)Item.Text;
         }
@@ -160,7 +160,7 @@ namespace DalraNia.Controls
         /// </summary>
         void OnMenuPress(object Sender, string NewId)
         {
-            DrawingLayer D;
+            DrawingLayer DrawLayer;
             // An out-of-range index is only reported through TrackError; the switch still runs
             // afterwards.
             if (Index < 0 || Index >= MyDrawing.DrawingData.Count)
@@ -199,16 +199,16 @@ namespace DalraNia.Controls
                     case "Duplicate":
                         // The copy is appended at the end, which makes it the front layer and the
                         // top row.
-                        D = MyDrawing.DrawingData[Index].Duplicate();
-                        D.Name = MyDrawing.DrawingData.FindName(D.IsClosed);
-                        D.Refresh();
-                        MyDrawing.DrawingData.Add(D);
+                        DrawLayer = MyDrawing.DrawingData[Index].Duplicate();
+                        DrawLayer.Name = MyDrawing.DrawingData.FindName(DrawLayer.IsClosed);
+                        DrawLayer.Refresh();
+                        MyDrawing.DrawingData.Add(DrawLayer);
                         // Count - 1 is read after Add, so it is the copy's own index.
-                        UndoHistory.AddItem(MyDrawing.DrawingData, MyDrawing.DrawingData.Count - 1, D);
+                        UndoHistory.AddItem(MyDrawing.DrawingData, MyDrawing.DrawingData.Count - 1, DrawLayer);
                         Refresh();
                         if (OnStyle != null)
                         {
-                            OnStyle(D, D.Name);
+                            OnStyle(DrawLayer, DrawLayer.Name);
                         }
                         break;
                     case "Rename":
@@ -218,64 +218,64 @@ namespace DalraNia.Controls
                     case "MoveBackward": 
                         if (Index > 0)
                         {
-                            D = MyDrawing.DrawingData[Index];
+                            DrawLayer = MyDrawing.DrawingData[Index];
                             // The move is recorded with its from and to indices before the list
                             // changes.
-                            UndoHistory.MoveItem(MyDrawing.DrawingData, Index , Index - 1 , D);
+                            UndoHistory.MoveItem(MyDrawing.DrawingData, Index , Index - 1 , DrawLayer);
                             MyDrawing.DrawingData.Remove(Index);
                             // With [A,B,C] and Index 2, C is removed and inserted at 1, which
                             // gives [A,C,B].
-                            MyDrawing.DrawingData.Add(Index - 1, D);
+                            MyDrawing.DrawingData.Add(Index - 1, DrawLayer);
                             Refresh();
                             if (OnStyle != null)
                             {
-                                OnStyle(D, D.Name);
+                                OnStyle(DrawLayer, DrawLayer.Name);
                             }
                         }
                         break;
                     case "MoveForward":
                         if (Index < MyDrawing.DrawingData.Count - 1)
                         {
-                            D = MyDrawing.DrawingData[Index];
-                            UndoHistory.MoveItem(MyDrawing.DrawingData, Index , Index + 1 , D);
+                            DrawLayer = MyDrawing.DrawingData[Index];
+                            UndoHistory.MoveItem(MyDrawing.DrawingData, Index , Index + 1 , DrawLayer);
                             MyDrawing.DrawingData.Remove(Index);
                             // With [A,B,C] and Index 0, removal gives [B,C] and inserting at 1
                             // gives [B,A,C], a one-step move.
-                            MyDrawing.DrawingData.Add(Index + 1, D);
+                            MyDrawing.DrawingData.Add(Index + 1, DrawLayer);
                             Refresh();
                             if (OnStyle != null)
                             {
-                                OnStyle(D, D.Name);
+                                OnStyle(DrawLayer, DrawLayer.Name);
                             }
                         }
                         break;
                     case "MoveToBack":
                         if (Index > 0)
                         {
-                            D = MyDrawing.DrawingData[Index];
-                            UndoHistory.MoveItem(MyDrawing.DrawingData, Index , 0 , D);
+                            DrawLayer = MyDrawing.DrawingData[Index];
+                            UndoHistory.MoveItem(MyDrawing.DrawingData, Index , 0 , DrawLayer);
                             MyDrawing.DrawingData.Remove(Index);
-                            MyDrawing.DrawingData.Add(0, D);
+                            MyDrawing.DrawingData.Add(0, DrawLayer);
                             Refresh();
                             if (OnStyle != null)
                             {
-                                OnStyle(D, D.Name);
+                                OnStyle(DrawLayer, DrawLayer.Name);
                             }
                         }
                         break;
                     case "MoveToFront":
                         if (Index < MyDrawing.DrawingData.Count - 1)
                         {
-                            D = MyDrawing.DrawingData[Index];
+                            DrawLayer = MyDrawing.DrawingData[Index];
                             // Count - 1 is taken before removal and equals Count after removal, so
                             // the undo target and the append slot below are the same index.
-                            UndoHistory.MoveItem(MyDrawing.DrawingData, Index , MyDrawing.DrawingData.Count - 1 , D);
+                            UndoHistory.MoveItem(MyDrawing.DrawingData, Index , MyDrawing.DrawingData.Count - 1 , DrawLayer);
                             MyDrawing.DrawingData.Remove(Index);
-                            MyDrawing.DrawingData.Add(MyDrawing.DrawingData.Count, D);
+                            MyDrawing.DrawingData.Add(MyDrawing.DrawingData.Count, DrawLayer);
                             Refresh();
                             if (OnStyle != null)
                             {
-                                OnStyle(D, D.Name);
+                                OnStyle(DrawLayer, DrawLayer.Name);
                             }
                         }
                         break;
@@ -345,30 +345,30 @@ namespace DalraNia.Controls
             Clear();
             if (MyDrawing.DrawingData != null)
             {
-                NestItem NI;
-                DrawingLayer D;
+                NestItem Row;
+                DrawingLayer DrawLayer;
                 // The loop runs from the last layer down, so row 0 is the front layer; every
                 // row-to-index conversion in this class depends on this order.
                 for (int i = MyDrawing.DrawingData.Count - 1; i >= 0; i--)
                 {
-                    D = (DrawingLayer)MyDrawing.DrawingData[i];
+                    DrawLayer = (DrawingLayer)MyDrawing.DrawingData[i];
 
-                    NI = new NestItem(null, new LangText(D.Name));
-                    NI.Menu = true;
-                    NI.RenameAdjust = -32;
-                    NI.AllowedKeyTypes = KeyControlTypes.Keyboard | KeyControlTypes.Alpha | KeyControlTypes.Beta;
-                    NI.AllowDrop = true;
-                    NI.AllowDrag = true;
-                    NI.DragEnter += new VObjectDrag(NI_DragEnter);
-                    NI.DragDrop += new VObjectDrag(NI_DragDrop);
-                    NI.DragLeave += new VObject(NI_DragLeave);
+                    Row = new NestItem(null, new LangText(DrawLayer.Name));
+                    Row.Menu = true;
+                    Row.RenameAdjust = -32;
+                    Row.AllowedKeyTypes = KeyControlTypes.Keyboard | KeyControlTypes.Alpha | KeyControlTypes.Beta;
+                    Row.AllowDrop = true;
+                    Row.AllowDrag = true;
+                    Row.DragEnter += new VObjectDrag(NI_DragEnter);
+                    Row.DragDrop += new VObjectDrag(NI_DragDrop);
+                    Row.DragLeave += new VObject(NI_DragLeave);
                     // The layer object is stored on the row so that selection handlers can pass it
                     // to OnStyle.
-                    NI.Object = D;
+                    Row.Object = DrawLayer;
                     // The current layer's row is the selected one again.
-                    if (D.Chosen)
-                        NewChoice(D);
-                    Add(NI);
+                    if (DrawLayer.Chosen)
+                        NewChoice(DrawLayer);
+                    Add(Row);
                 }
             }
         }
@@ -385,25 +385,25 @@ namespace DalraNia.Controls
         void NI_DragDrop(object sender, HCDragEvent drgevent)
         {
             ((NestItem)sender).ShowDrop = false;
-            string[] drgs;
-            drgs = drgevent.GetFormats();
+            string[] Formats;
+            Formats = drgevent.GetFormats();
 
            // Only the first format offered by the drag is read.
-           object o = drgevent.GetData(drgs[0]);
-            object obj = null;
-            if (o is NamedObject)
+           object Data = drgevent.GetData(Formats[0]);
+            object DragObject = null;
+            if (Data is NamedObject)
             {
-                obj = ((NamedObject)o).Object;
+                DragObject = ((NamedObject)Data).Object;
             }
-            if (obj is DrawingLayer)
+            if (DragObject is DrawingLayer)
             {
-                DrawingLayer DA = (DrawingLayer)obj;
+                DrawingLayer DraggedLayer = (DrawingLayer)DragObject;
 
                 // X stays 0 if the dragged layer is not found in this drawing.
                 int X = 0;
                 for (int i = 0; i < MyDrawing.DrawingData.Count; i++)
                 {
-                    if ((DrawingLayer)MyDrawing.DrawingData[i] == DA)
+                    if ((DrawingLayer)MyDrawing.DrawingData[i] == DraggedLayer)
                     {
                         X = i;
                         break;
@@ -418,14 +418,14 @@ namespace DalraNia.Controls
                     // on C (2) inserts at 1, which gives [B,A,C,D].
                     if (Y < X)
                         Y++;
-                    UndoHistory.MoveItem(MyDrawing.DrawingData, X , Y - 1 , DA);
+                    UndoHistory.MoveItem(MyDrawing.DrawingData, X , Y - 1 , DraggedLayer);
                     MyDrawing.DrawingData.Remove(X);
-                    MyDrawing.DrawingData.Add(Y - 1, DA);
+                    MyDrawing.DrawingData.Add(Y - 1, DraggedLayer);
                     Refresh();
-                    Select(obj);
+                    Select(DragObject);
                     if (OnStyle != null)
                     {
-                        OnStyle(DA, DA.Name);
+                        OnStyle(DraggedLayer, DraggedLayer.Name);
                     }
                 }
                 // Layout is redone even when the layer was dropped on itself and nothing moved.
@@ -439,16 +439,16 @@ namespace DalraNia.Controls
         /// </summary>
         void NI_DragEnter(object sender, HCDragEvent drgevent)
         {
-            string[] drgs;
-            drgs = drgevent.GetFormats();
+            string[] Formats;
+            Formats = drgevent.GetFormats();
 
-            object o = drgevent.GetData(drgs[0]);
-            object obj = null;
-            if (o is NamedObject)
+            object Data = drgevent.GetData(Formats[0]);
+            object DragObject = null;
+            if (Data is NamedObject)
             {
-                obj = ((NamedObject)o).Object;
+                DragObject = ((NamedObject)Data).Object;
             }
-            if (obj is DrawingLayer)
+            if (DragObject is DrawingLayer)
             {
                 drgevent.Effect = DragDropEffects.Move;
                 ((NestItem)sender).ShowDrop = true;
@@ -464,7 +464,7 @@ namespace DalraNia.Controls
         {
             Index = FindIndexFromText(Item.Text.Value);
             Index = (MyDrawing.DrawingData.Count - 1) - Index;
-            DrawingLayer D;
+            DrawingLayer DrawLayer;
             switch (Value)
             {
                 case "Delete":
@@ -490,15 +490,15 @@ namespace DalraNia.Controls
                     }
                     break;
                 case "Duplicate":
-                    D = MyDrawing.DrawingData[Index].Duplicate();
-                    D.Name = MyDrawing.DrawingData.FindName(D.IsClosed);
-                    D.Refresh();
-                    MyDrawing.DrawingData.Add(D);
-                    UndoHistory.AddItem(MyDrawing.DrawingData, MyDrawing.DrawingData.Count - 1, D);
+                    DrawLayer = MyDrawing.DrawingData[Index].Duplicate();
+                    DrawLayer.Name = MyDrawing.DrawingData.FindName(DrawLayer.IsClosed);
+                    DrawLayer.Refresh();
+                    MyDrawing.DrawingData.Add(DrawLayer);
+                    UndoHistory.AddItem(MyDrawing.DrawingData, MyDrawing.DrawingData.Count - 1, DrawLayer);
                     Refresh();
                    if (OnStyle != null)
                     {
-                        OnStyle(D, D.Name);
+                        OnStyle(DrawLayer, DrawLayer.Name);
                     }
                     break;
                 case "Rename":
