@@ -172,25 +172,25 @@ namespace DalraNia.Controls
         {
             Type MyType = Item.GetType();
             SearchResult MyResult = null;
-            PropertyInfo[] p = MyType.GetProperties();
-            EditableAttribute[] EA;
+            PropertyInfo[] Properties = MyType.GetProperties();
+            EditableAttribute[] Attributes;
             object ItemValue;
             string ResultValue = null;
             int Matches = 0;
-            for (int i = 0; i < p.Length; i++)
+            for (int i = 0; i < Properties.Length; i++)
             {
                 // Inherited attributes count too, and only the first Editable attribute is read.
-                EA = (EditableAttribute[])p[i].GetCustomAttributes(typeof(EditableAttribute), true);
-                if (EA.Length > 0)
+                Attributes = (EditableAttribute[])Properties[i].GetCustomAttributes(typeof(EditableAttribute), true);
+                if (Attributes.Length > 0)
                 {
                     // A property whose Editable version is above the running major version is
                     // skipped, except on a debug PC.
-                    if (EA[0].Version <= Tools.Version.Major || Tools.IsDebugPC)
+                    if (Attributes[0].Version <= Tools.Version.Major || Tools.IsDebugPC)
                     {
                         // Switches on the full type name. The listed non-text types are never
                         // searched, and any type not listed falls to default and is only written
                         // to the console.
-                        switch (p[i].PropertyType.ToString())
+                        switch (Properties[i].PropertyType.ToString())
                         {
                             case "Drarevex.Common.CustomValues.Percent":
                                 break;
@@ -241,16 +241,16 @@ namespace DalraNia.Controls
                             case "Drarevex.Common.Animation.LinkOnlyFileTypes":
                                 break;
                             case "Drarevex.Common.CustomValues.WebFont":
-                                ItemValue = p[i].GetValue(Item, null);
+                                ItemValue = Properties[i].GetValue(Item, null);
                                 ResultValue = ((Drarevex.Common.CustomValues.WebFont)ItemValue).GetFontName();
                                 Matches = Contains(ResultValue, Query);
                                 if (Matches > 0)
                                 {
                                     if (CurrentItem != null)
-                                        CurrentItem.AddProperty(p[i].Name, ResultValue);
+                                        CurrentItem.AddProperty(Properties[i].Name, ResultValue);
                                     else
                                     {
-                                        MyResult = new SearchResult(Query, SearchResultTypes.Item, (object)Item, p[i].Name, ResultValue);
+                                        MyResult = new SearchResult(Query, SearchResultTypes.Item, (object)Item, Properties[i].Name, ResultValue);
                                         MyResult.References = Matches;
                                         MyResults.Add(MyResult);
                                         CurrentItem = MyResult;
@@ -262,16 +262,16 @@ namespace DalraNia.Controls
                                 }
                                 break;
                             case "Drarevex.Core.HCColor":
-                                ItemValue = p[i].GetValue(Item, null);
+                                ItemValue = Properties[i].GetValue(Item, null);
                                 ResultValue = Tools.FromColor((HCColor)ItemValue);
                                 Matches = Contains(ResultValue, Query);
                                 if (Matches > 0)
                                 {
                                     if (CurrentItem != null)
-                                        CurrentItem.AddProperty(p[i].Name, ResultValue);
+                                        CurrentItem.AddProperty(Properties[i].Name, ResultValue);
                                     else
                                     {
-                                        MyResult = new SearchResult(Query, SearchResultTypes.Item, (object)Item, p[i].Name, ResultValue);
+                                        MyResult = new SearchResult(Query, SearchResultTypes.Item, (object)Item, Properties[i].Name, ResultValue);
                                         MyResult.References = Matches;
                                         MyResults.Add(MyResult);
                                         CurrentItem = MyResult;
@@ -289,23 +289,23 @@ namespace DalraNia.Controls
                             case "Drarevex.Common.CustomValues.CSS":
                             case "Drarevex.Common.CustomValues.XMLSource":
                             case "Drarevex.Common.CustomValues.HTMLSource":
-                                ItemValue = p[i].GetValue(Item, null);
+                                ItemValue = Properties[i].GetValue(Item, null);
                                 if (ItemValue == null)
                                     break;
                                 ResultValue = ItemValue.ToString();
                                 Matches = Contains(ResultValue, Query);
                                 if (Matches > 0)
                                 {
-                                    SearchResultTypes MyType2 = SearchResultTypes.Script;
-                                    if (p[i].PropertyType.ToString() == "Drarevex.Common.CustomValues.CSS")
-                                        MyType2 = SearchResultTypes.CSS;
-                                    else if (p[i].PropertyType.ToString() == "Drarevex.Common.CustomValues.XMLSource")
-                                        MyType2 = SearchResultTypes.XML;
-                                    else if (p[i].PropertyType.ToString() == "Drarevex.Common.CustomValues.HTMLSource")
-                                        MyType2 = SearchResultTypes.HTML;
+                                    SearchResultTypes ResultType = SearchResultTypes.Script;
+                                    if (Properties[i].PropertyType.ToString() == "Drarevex.Common.CustomValues.CSS")
+                                        ResultType = SearchResultTypes.CSS;
+                                    else if (Properties[i].PropertyType.ToString() == "Drarevex.Common.CustomValues.XMLSource")
+                                        ResultType = SearchResultTypes.XML;
+                                    else if (Properties[i].PropertyType.ToString() == "Drarevex.Common.CustomValues.HTMLSource")
+                                        ResultType = SearchResultTypes.HTML;
                                     // The result keeps the item, the property name and the full
                                     // matched text.
-                                    MyResult = new SearchResult(Query, MyType2, (object)Item, p[i].Name, ResultValue);
+                                    MyResult = new SearchResult(Query, ResultType, (object)Item, Properties[i].Name, ResultValue);
                                     MyResult.References = Matches;
                                     MyResults.Add(MyResult);
                                     CurrentItem = MyResult;
@@ -313,20 +313,20 @@ namespace DalraNia.Controls
                                     // that is neither a library item nor a Movie keeps the name
                                     // the constructor gave it.
                                     if (Item is ILibraryItem)
-                                        MyResult.Name = Movie.Library.GetName((ILibraryItem)Item) + " • " + Lang.Get(p[i].Name);
+                                        MyResult.Name = Movie.Library.GetName((ILibraryItem)Item) + " • " + Lang.Get(Properties[i].Name);
                                     else if (Item is Drarevex.Common.Animation.Movie)
-                                        MyResult.Name = Lang.Get("Movie") + " • " + Lang.Get(p[i].Name);
+                                        MyResult.Name = Lang.Get("Movie") + " • " + Lang.Get(Properties[i].Name);
                                 }
                                 break;
                             case "System.String":
                                 // A string property named "Source" is never searched.
-                                if (p[i].Name != "Source")
+                                if (Properties[i].Name != "Source")
                                 {
-                                    ItemValue = p[i].GetValue(Item, null);
+                                    ItemValue = Properties[i].GetValue(Item, null);
                                     if (ItemValue == null)
                                         break;
                                     ResultValue = ItemValue.ToString();
-                                    if (p[i].PropertyType.BaseType.ToString() == "System.Enum")
+                                    if (Properties[i].PropertyType.BaseType.ToString() == "System.Enum")
                                     {
                                         if (Lang.Contains(ResultValue))
                                         {
@@ -342,14 +342,14 @@ namespace DalraNia.Controls
                                         // entry.
                                         if (CurrentItem != null)
                                         {
-                                            CurrentItem.AddProperty(p[i].Name, ResultValue);
+                                            CurrentItem.AddProperty(Properties[i].Name, ResultValue);
                                         }
                                         else
                                         {
                                             // The first matching string on an item that has no
                                             // result yet creates an Item entry, and later matches
                                             // attach to it.
-                                            MyResult = new SearchResult(Query, SearchResultTypes.Item, (object)Item, p[i].Name, ResultValue);
+                                            MyResult = new SearchResult(Query, SearchResultTypes.Item, (object)Item, Properties[i].Name, ResultValue);
                                             MyResult.References = Matches;
                                             MyResults.Add(MyResult);
                                             CurrentItem = MyResult;
@@ -363,7 +363,7 @@ namespace DalraNia.Controls
                                 break;
                             default:
                                 // Only logs the type name; the property is not searched.
-                                Console.WriteLine("Unknown Search " + p[i].PropertyType.ToString());
+                                Console.WriteLine("Unknown Search " + Properties[i].PropertyType.ToString());
                                 break;
                         }
                     }
