@@ -145,11 +145,11 @@ namespace DalraNia.Controls
         /// <summary>
         /// The rows are rebuilt once, after all names have been appended.
         /// </summary>
-        public void Add(List<string> NewImage)
+        public void Add(List<string> NewImages)
         {
-            for (int i = 0; i < NewImage.Count; i++)
+            for (int i = 0; i < NewImages.Count; i++)
             {
-                MyImageList.Value.Add(new ImageListItem(NewImage[i]));
+                MyImageList.Value.Add(new ImageListItem(NewImages[i]));
             }
             Reload();
             Refresh();
@@ -173,26 +173,26 @@ namespace DalraNia.Controls
             // Without a library the list is cleared and stays empty.
             if (MyLibrary != null)
             {
-                NestItem NI;
+                NestItem Row;
                 string Id = null;
-                ILibraryItem LI;
+                ILibraryItem LibraryObject;
                 for (int i = 0; i < MyImageList.Count; i++)
                 {
                     Id = MyImageList[i].Name;
                     // Each entry's name is looked up in the library, and the result becomes the
                     // row's object, which the drag handlers check for ILibraryItem.
-                    LI = MyLibrary[Id];
-                    NI = new NestItem(null, new LangText(Id));
-                    NI.Id = Id;
-                    NI.Object = LI;
-                    NI.AllowDrag = true;
-                    NI.AllowDrop = true;
-                    NI.DragEnter += new VObjectDrag(NI_DragEnter);
-                    NI.DragDrop += new VObjectDrag(NI_DragDrop);
-                    NI.DragLeave += new VObject(NI_DragLeave);
-                    NI.Menu = true;
-                    Add(NI);
-                    DragItems.Add(NI);
+                    LibraryObject = MyLibrary[Id];
+                    Row = new NestItem(null, new LangText(Id));
+                    Row.Id = Id;
+                    Row.Object = LibraryObject;
+                    Row.AllowDrag = true;
+                    Row.AllowDrop = true;
+                    Row.DragEnter += new VObjectDrag(NI_DragEnter);
+                    Row.DragDrop += new VObjectDrag(NI_DragDrop);
+                    Row.DragLeave += new VObject(NI_DragLeave);
+                    Row.Menu = true;
+                    Add(Row);
+                    DragItems.Add(Row);
                 }
             }
         }
@@ -228,26 +228,26 @@ namespace DalraNia.Controls
         void NI_DragDrop(object sender, HCDragEvent drgevent)
         {
             ((NestItem)sender).ShowDrop = false;
-            string[] drgs;
-            drgs = drgevent.GetFormats();
+            string[] Formats;
+            Formats = drgevent.GetFormats();
 
-            object o = drgevent.GetData(drgs[0]);
-            object obj = null;
-            if (o is NamedObject)
+            object Data = drgevent.GetData(Formats[0]);
+            object DragObject = null;
+            if (Data is NamedObject)
             {
-                obj = ((NamedObject)o).Object;
+                DragObject = ((NamedObject)Data).Object;
             }
-            if (obj is ILibraryItem)
+            if (DragObject is ILibraryItem)
             {
                 int To = FindIndex((NestItem)sender);
-                int From = FindIndex((NestItem)((NamedObject)o).Spare);
+                int From = FindIndex((NestItem)((NamedObject)Data).Spare);
                 if (From < 0)
                     return;
                 ImageList.Move(From, To);
                 GlobalChange.ChangeValue(ImageList, "Move");
                 Reload();
                 Refresh();
-                Select(obj);
+                Select(DragObject);
                 OnResize();
             }
         }
@@ -257,16 +257,16 @@ namespace DalraNia.Controls
         /// </summary>
         void NI_DragEnter(object sender, HCDragEvent drgevent)
         {
-            string[] drgs;
-            drgs = drgevent.GetFormats();
+            string[] Formats;
+            Formats = drgevent.GetFormats();
 
-            object o = drgevent.GetData(drgs[0]);
-            object obj = null;
-            if (o is NamedObject)
+            object Data = drgevent.GetData(Formats[0]);
+            object DragObject = null;
+            if (Data is NamedObject)
             {
-                obj = ((NamedObject)o).Object;
+                DragObject = ((NamedObject)Data).Object;
             }
-            if (obj is ILibraryItem)
+            if (DragObject is ILibraryItem)
             {
                 drgevent.Effect = DragDropEffects.Move;
                 ((NestItem)sender).ShowDrop = true;
