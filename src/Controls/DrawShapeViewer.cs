@@ -256,9 +256,9 @@ namespace DalraNia.Controls
             {
                 // The page origin sits half a border inside the control, so that point is
                 // converted to screen coordinates for the rulers.
-                HCPoint NewS = new HCPoint(this.MyBorder / 2, this.MyBorder / 2);
-                NewS = this.PointToScreen(NewS);
-                this.OnMoveScroll(NewS.X, NewS.Y, this.Zoom);
+                HCPoint Origin = new HCPoint(this.MyBorder / 2, this.MyBorder / 2);
+                Origin = this.PointToScreen(Origin);
+                this.OnMoveScroll(Origin.X, Origin.Y, this.Zoom);
             }
         }
 
@@ -335,25 +335,25 @@ namespace DalraNia.Controls
         /// </summary>
         private void Clean(bool AddToHistory)
         {
-            DrawingData Prev = null;
+            DrawingData Snapshot = null;
             int PrevCount = 0;
 
             if (AddToHistory)
             {
-                Prev = this.MyDrawing.DrawingData.Duplicate();
-                PrevCount = Prev.CountLines;
+                Snapshot = this.MyDrawing.DrawingData.Duplicate();
+                PrevCount = Snapshot.CountLines;
             }
             this.MyDrawing.DrawingData.Clean();
             if (AddToHistory && PrevCount != this.MyDrawing.DrawingData.CountLines)
             {
                 //Add a single event!
-                DrawingData ND = this.MyDrawing.DrawingData;
+                DrawingData LiveData = this.MyDrawing.DrawingData;
                 // ChangeProperty is called while the pre-clean snapshot is in place, so the value
                 // it sees for DrawingData is the old state. The live, cleaned data is put back
                 // right after.
-                this.MyDrawing.DrawingData = Prev;
+                this.MyDrawing.DrawingData = Snapshot;
                 this.UndoHistory.ChangeProperty(this.MyDrawing, "DrawingData");
-                this.MyDrawing.DrawingData = ND;
+                this.MyDrawing.DrawingData = LiveData;
             }
             // Cleaning can remove lines, so any stored line index may no longer be valid.
             this.GrabIndex = -1;
@@ -367,10 +367,10 @@ namespace DalraNia.Controls
         /// </summary>
         private void Optimize(IDrawingShape NewShape, int Quality)
         {
-            DrawingData Prev = null;
+            DrawingData Snapshot = null;
             int PrevCount = 0;
 
-            Prev = this.MyDrawing.DrawingData.Duplicate();
+            Snapshot = this.MyDrawing.DrawingData.Duplicate();
             PrevCount = NewShape.Count;
 
             NewShape.LightClean(Quality);
@@ -379,23 +379,23 @@ namespace DalraNia.Controls
             if (PrevCount != NewShape.Count)
             {
                 //Add a single event!
-                DrawingData ND = this.MyDrawing.DrawingData;
-                this.MyDrawing.DrawingData = Prev;
+                DrawingData LiveData = this.MyDrawing.DrawingData;
+                this.MyDrawing.DrawingData = Snapshot;
                 this.UndoHistory.ChangeProperty(this.MyDrawing, "DrawingData");
-                this.MyDrawing.DrawingData = ND;
+                this.MyDrawing.DrawingData = LiveData;
             }
             this.GrabIndex = -1;
         }
 
         /// <summary>
-        /// Marks exactly the layer L as chosen, by reference. If L is not in the list, every layer
+        /// Marks exactly the layer ChosenLayer as chosen, by reference. If ChosenLayer is not in the list, every layer
         /// ends up not chosen.
         /// </summary>
-        private void ChooseLayer(DrawingLayer L)
+        private void ChooseLayer(DrawingLayer ChosenLayer)
         {
             for (int i = 0; i < this.MyDrawing.DrawingData.Count; i++)
             {
-                this.MyDrawing.DrawingData[i].Chosen = (this.MyDrawing.DrawingData[i] == L);
+                this.MyDrawing.DrawingData[i].Chosen = (this.MyDrawing.DrawingData[i] == ChosenLayer);
             }
         }
 
@@ -411,21 +411,21 @@ namespace DalraNia.Controls
             {
                 if (this.MyCurrentLayer == null)
                 {
-                    DrawingLayer NewL = new DrawingLayer();
+                    DrawingLayer NewLayer = new DrawingLayer();
                     // Runs after the Add, so it clears Chosen on the existing layers and marks
                     // the new layer.
-                    NewL.Refresh();
-                    this.MyDrawing.DrawingData.Add(NewL);
-                    this.ChooseLayer(NewL);
-                    this.MyCurrentLayer = NewL;
-                    NewL.Name = Lang.Get("Shape") + "1";
+                    NewLayer.Refresh();
+                    this.MyDrawing.DrawingData.Add(NewLayer);
+                    this.ChooseLayer(NewLayer);
+                    this.MyCurrentLayer = NewLayer;
+                    NewLayer.Name = Lang.Get("Shape") + "1";
                     // Recorded at the position Add gave the layer, the end of the list.
-                    this.UndoHistory.AddItem(this.MyDrawing.DrawingData, this.MyDrawing.DrawingData.Count - 1, NewL);
+                    this.UndoHistory.AddItem(this.MyDrawing.DrawingData, this.MyDrawing.DrawingData.Count - 1, NewLayer);
                     if (this.OnRefreshLayers != null)
                     {
-                        this.OnRefreshLayers(NewL);
+                        this.OnRefreshLayers(NewLayer);
                     }
-                    return NewL;
+                    return NewLayer;
                 }
                 else
                 {
@@ -441,12 +441,12 @@ namespace DalraNia.Controls
         /// <param name="ScaleY">Vertical scale.</param>
         public void Scale(double ScaleX, double ScaleY)
         {
-            DrawingData Dup1 = this.MyDrawing.DrawingData.Duplicate();
-            DrawingData ND = this.MyDrawing.DrawingData;
-            this.MyDrawing.DrawingData = Dup1;
+            DrawingData Snapshot = this.MyDrawing.DrawingData.Duplicate();
+            DrawingData LiveData = this.MyDrawing.DrawingData;
+            this.MyDrawing.DrawingData = Snapshot;
             this.UndoHistory.ChangeProperty(this.MyDrawing, "DrawingData");
-            this.MyDrawing.DrawingData = ND;
-            ND.Scale(ScaleX, ScaleY);
+            this.MyDrawing.DrawingData = LiveData;
+            LiveData.Scale(ScaleX, ScaleY);
             this.Invalidate();
         }
 
@@ -459,10 +459,10 @@ namespace DalraNia.Controls
 
             // Converts to drawing units and snaps if enabled. The rectangle, freehand and polyline
             // tools all start from the snapped point.
-            HCPoint NewP = this.FromZoom(new HCPoint(e.X, e.Y));
+            HCPoint MousePoint = this.FromZoom(new HCPoint(e.X, e.Y));
             if (this.MyDrawing.DrawingData.SnapToGrid)
             {
-                this.ToSnap(ref NewP);
+                this.ToSnap(ref MousePoint);
             }
 
             switch (this.MyTool)
@@ -471,8 +471,8 @@ namespace DalraNia.Controls
                 // with zero size and grows as OnMouseMove updates EndGrab.
                 case DrawTools.DrawRectangleSelect:
                 case DrawTools.DrawEllipseSelect:
-                    this.EndGrab = NewP;
-                    this.StartGrab = NewP;
+                    this.EndGrab = MousePoint;
+                    this.StartGrab = MousePoint;
                     this.Grabbed = true;
                     break;
                 case DrawTools.Draw:
@@ -482,8 +482,8 @@ namespace DalraNia.Controls
                     if (e.Button != HCMouseButtons.Right)
                     {
                         this.DrawingLine = true;
-                        this.CurrentPoint = NewP;
-                        this.GrabPoint = NewP;
+                        this.CurrentPoint = MousePoint;
+                        this.GrabPoint = MousePoint;
                     }
                     break;
                 case DrawTools.DrawLine:
@@ -512,21 +512,21 @@ namespace DalraNia.Controls
                             if (this.OverS == null)
                             {
                                 this.OverS = this.GetNewShape();
-                                DrawingLayer L = this.GetLayer;
-                                L.Add(this.OverS);
-                                this.UndoHistory.AddItem(L, L.Count - 1, this.OverS);
+                                DrawingLayer ActiveLayer = this.GetLayer;
+                                ActiveLayer.Add(this.OverS);
+                                this.UndoHistory.AddItem(ActiveLayer, ActiveLayer.Count - 1, this.OverS);
                             }
                             // With the Add key held, the segment is forced to horizontal, vertical
                             // or 45 degrees, and the forced point becomes the next anchor.
-                            NewP = this.EqualLine(this.GrabPoint, NewP);
-                            this.OverS.Add(this.GrabPoint, NewP);
-                            this.GrabPoint = NewP;
+                            MousePoint = this.EqualLine(this.GrabPoint, MousePoint);
+                            this.OverS.Add(this.GrabPoint, MousePoint);
+                            this.GrabPoint = MousePoint;
                         }
                         else
                         {
                             this.DrawingLine = true;
-                            this.GrabPoint = NewP;
-                            this.CurrentPoint = NewP;
+                            this.GrabPoint = MousePoint;
+                            this.CurrentPoint = MousePoint;
                         }
                         this.Invalidate();
                     }
@@ -541,7 +541,7 @@ namespace DalraNia.Controls
                         if (this.Over != LineGrabs.Nothing)
                         {
                             this.Grab = this.Over;
-                            this.GrabPoint = NewP;
+                            this.GrabPoint = MousePoint;
                             this.Invalidate();
                         }
                     }
@@ -563,11 +563,11 @@ namespace DalraNia.Controls
                     if (this.OverL != null && this.OverS != null && this.GrabIndex > -1)
                     {
                         //We have to save chagnes!!
-                        DrawingData Prev = this.MyDrawing.DrawingData.Duplicate();
-                        DrawingData ND = this.MyDrawing.DrawingData;
-                        this.MyDrawing.DrawingData = Prev;
+                        DrawingData Snapshot = this.MyDrawing.DrawingData.Duplicate();
+                        DrawingData LiveData = this.MyDrawing.DrawingData;
+                        this.MyDrawing.DrawingData = Snapshot;
                         this.UndoHistory.ChangeProperty(this.MyDrawing, "DrawingData");
-                        this.MyDrawing.DrawingData = ND;
+                        this.MyDrawing.DrawingData = LiveData;
 
                         this.OverS.AddPointToLine(this.GrabIndex);
                         this.Invalidate();
@@ -576,11 +576,11 @@ namespace DalraNia.Controls
                 case DrawTools.LineProperties:
                     if (this.OverL != null)
                     {
-                        this.GrabPoint = NewP;
+                        this.GrabPoint = MousePoint;
                         // Records the starting distance from the line. Later drags bend the line
                         // only by how much this distance changes, so pressing does not make the
                         // curve jump.
-                        this.LastDist = Tools.GetDistToLine(NewP.X, NewP.Y, this.OverL.A, this.OverL.B);
+                        this.LastDist = Tools.GetDistToLine(MousePoint.X, MousePoint.Y, this.OverL.A, this.OverL.B);
 
                         // Over may be Line, A or B. That choice decides whether dragging bends the
                         // curve or moves an end.
@@ -595,29 +595,29 @@ namespace DalraNia.Controls
         {
             // The right-click hit test below uses the unsnapped point, so the menu opens for the
             // shape actually under the cursor.
-            HCPoint NewP = this.FromZoom(new HCPoint(e.X, e.Y));
+            HCPoint MousePoint = this.FromZoom(new HCPoint(e.X, e.Y));
 
             // A right release over any shape of the current layer opens the context menu for the
             // first shape hit in list order. Whatever the tool, it then returns without doing the
             // tool's release step. Any rectangle or ellipse drag in progress is cancelled.
             if (!this.SkipRightClick && e.Button == HCMouseButtons.Right)
             {
-                DrawingLayer L = this.GetLayer;
-                LineGrabs g = new LineGrabs();
+                DrawingLayer ActiveLayer = this.GetLayer;
+                LineGrabs HitPart = new LineGrabs();
 
-                for (int i = 0; i < L.Count; i++)
+                for (int i = 0; i < ActiveLayer.Count; i++)
                 {
-                    if (L[i].Contains(NewP.X, NewP.Y, true, ref g) > -1)
+                    if (ActiveLayer[i].Contains(MousePoint.X, MousePoint.Y, true, ref HitPart) > -1)
                     {
                         this.Grabbed = false;
-                        this.ShowMenu(L[i], new HCPoint(e.X, e.Y));
+                        this.ShowMenu(ActiveLayer[i], new HCPoint(e.X, e.Y));
                         return;
                     }
                 }
             }
             if (this.MyDrawing.DrawingData.SnapToGrid)
             {
-                this.ToSnap(ref NewP);
+                this.ToSnap(ref MousePoint);
             }
 
             switch (this.MyTool)
@@ -630,23 +630,23 @@ namespace DalraNia.Controls
                     {
                         // The Add key forces a circle, using the same square correction as the
                         // preview.
-                        NewP = this.EqualPoint(this.StartGrab, NewP);
-                        this.EndGrab = NewP;
+                        MousePoint = this.EqualPoint(this.StartGrab, MousePoint);
+                        this.EndGrab = MousePoint;
                         this.Grabbed = false;
                         if (this.StartGrab.X != this.EndGrab.X && this.StartGrab.Y != this.EndGrab.Y)
                         {
-                            int T;
+                            int Swap;
                             if (EndGrab.X < StartGrab.X)
                             {
-                                T = this.StartGrab.X;
+                                Swap = this.StartGrab.X;
                                 this.StartGrab.X = this.EndGrab.X;
-                                this.EndGrab.X = T;
+                                this.EndGrab.X = Swap;
                             }
                             if (EndGrab.Y < StartGrab.Y)
                             {
-                                T = this.StartGrab.Y;
+                                Swap = this.StartGrab.Y;
                                 this.StartGrab.Y = this.EndGrab.Y;
-                                this.EndGrab.Y = T;
+                                this.EndGrab.Y = Swap;
                             }
 
                             IDrawingShape NewShape = this.GetNewShape();
@@ -687,13 +687,13 @@ namespace DalraNia.Controls
                             NewShape.Add(new DrawingLine(new HCPoint(Right, Bottom), new HCPoint(Left, Bottom), W >= H ? SideCurve : EndCurve));
                             NewShape.Add(new DrawingLine(new HCPoint(Left, Bottom), new HCPoint(Left, Top), W >= H ? EndCurve : SideCurve));
 
-                            DrawingLayer L = this.GetLayer;
-                            L.Add(NewShape);
-                            L.Refresh();
+                            DrawingLayer ActiveLayer = this.GetLayer;
+                            ActiveLayer.Add(NewShape);
+                            ActiveLayer.Refresh();
 
                             // Adds one undo item for the whole shape, at its position at the end
                             // of the layer.
-                            this.UndoHistory.AddItem(L, L.Count - 1, NewShape);
+                            this.UndoHistory.AddItem(ActiveLayer, ActiveLayer.Count - 1, NewShape);
                         }
                         this.Invalidate();
                     }
@@ -704,8 +704,8 @@ namespace DalraNia.Controls
                         // Finishes a rectangle as four straight lines (curve 0), starting at the
                         // first corner and returning to it. Unlike the ellipse, the corners are
                         // not sorted, so the order of the lines follows the direction of the drag.
-                        NewP = this.EqualPoint(this.StartGrab, NewP);
-                        this.EndGrab = NewP;
+                        MousePoint = this.EqualPoint(this.StartGrab, MousePoint);
+                        this.EndGrab = MousePoint;
                         this.Grabbed = false;
                         
                         if (this.StartGrab.X != this.EndGrab.X && this.StartGrab.Y != this.EndGrab.Y)
@@ -717,11 +717,11 @@ namespace DalraNia.Controls
                             NewShape.Add(new DrawingLine(new HCPoint(EndGrab.X, EndGrab.Y), new HCPoint(StartGrab.X, EndGrab.Y), 0));
                             NewShape.Add(new DrawingLine(new HCPoint(StartGrab.X, EndGrab.Y), new HCPoint(StartGrab.X, StartGrab.Y), 0));
 
-                            DrawingLayer L = this.GetLayer;
-                            L.Add(NewShape);
-                            L.Refresh();
+                            DrawingLayer ActiveLayer = this.GetLayer;
+                            ActiveLayer.Add(NewShape);
+                            ActiveLayer.Refresh();
 
-                            this.UndoHistory.AddItem(L, L.Count - 1, NewShape);
+                            this.UndoHistory.AddItem(ActiveLayer, ActiveLayer.Count - 1, NewShape);
                         }
                         this.Invalidate();
                     }
@@ -892,15 +892,15 @@ namespace DalraNia.Controls
             base.Rendering = false;
             try
             {
-                HCPoint NewP = this.FromZoom(new HCPoint(e.X, e.Y));
-                this.LastPoint = NewP;
-                // GetP is the snapped copy used for adding or moving points. NewP stays unsnapped
+                HCPoint MousePoint = this.FromZoom(new HCPoint(e.X, e.Y));
+                this.LastPoint = MousePoint;
+                // SnapPoint is the snapped copy used for adding or moving points. MousePoint stays unsnapped
                 // for hit tests and freehand distance checks, so hovering responds at full
                 // precision.
-                HCPoint GetP = new HCPoint(NewP.X, NewP.Y);
+                HCPoint SnapPoint = new HCPoint(MousePoint.X, MousePoint.Y);
                 if (this.MyDrawing.DrawingData.SnapToGrid)
                 {
-                    this.ToSnap(ref GetP);
+                    this.ToSnap(ref SnapPoint);
                 }
                 switch (this.MyTool)
                 {
@@ -908,8 +908,8 @@ namespace DalraNia.Controls
                     case DrawTools.DrawEllipseSelect:
                         if (this.Grabbed)
                         {
-                            GetP = this.EqualPoint(this.StartGrab, GetP);
-                            this.EndGrab = GetP;
+                            SnapPoint = this.EqualPoint(this.StartGrab, SnapPoint);
+                            this.EndGrab = SnapPoint;
                             this.Invalidate();
                         }
                         break;
@@ -919,40 +919,40 @@ namespace DalraNia.Controls
                             // Straight-line distance from the last recorded point. A new segment
                             // is added only past a threshold, which keeps strokes from collecting
                             // tiny segments.
-                            double D = Math.Sqrt((NewP.X - this.CurrentPoint.X) * (NewP.X - this.CurrentPoint.X) + (NewP.Y - this.CurrentPoint.Y) * (NewP.Y - this.CurrentPoint.Y));
+                            double Distance = Math.Sqrt((MousePoint.X - this.CurrentPoint.X) * (MousePoint.X - this.CurrentPoint.X) + (MousePoint.Y - this.CurrentPoint.Y) * (MousePoint.Y - this.CurrentPoint.Y));
                             if (this.MyDrawing.DrawingData.SnapToGrid)
                             {
                                 // With snapping on, the pointer must travel three quarters of a
                                 // grid cell: for a GridSize of 10, 7.5 units. Without snapping the
                                 // threshold is 3 units.
-                                if (D >= this.MyDrawing.DrawingData.GridSize * 0.75)
+                                if (Distance >= this.MyDrawing.DrawingData.GridSize * 0.75)
                                 {
                                     // The stroke's shape is created and recorded in the undo
                                     // history on its first segment, and later segments extend it.
                                     if (this.OverS == null)
                                     {
                                         this.OverS = this.GetNewShape();
-                                        DrawingLayer L = this.GetLayer;
-                                        L.Add(this.OverS);
-                                        this.UndoHistory.AddItem(L, L.Count - 1, this.OverS);
+                                        DrawingLayer ActiveLayer = this.GetLayer;
+                                        ActiveLayer.Add(this.OverS);
+                                        this.UndoHistory.AddItem(ActiveLayer, ActiveLayer.Count - 1, this.OverS);
                                     }
-                                    this.OverS.Add(this.GrabPoint, GetP);
-                                    this.CurrentPoint = GetP;
+                                    this.OverS.Add(this.GrabPoint, SnapPoint);
+                                    this.CurrentPoint = SnapPoint;
                                     this.GrabPoint = this.CurrentPoint;
                                     this.Invalidate();
                                 }
                             }
-                            else if (D >= 3)
+                            else if (Distance >= 3)
                             {
                                 if (this.OverS == null)
                                 {
                                     this.OverS = this.GetNewShape();
-                                    DrawingLayer L = this.GetLayer;
-                                    L.Add(this.OverS);
-                                    this.UndoHistory.AddItem(L, L.Count - 1, this.OverS);
+                                    DrawingLayer ActiveLayer = this.GetLayer;
+                                    ActiveLayer.Add(this.OverS);
+                                    this.UndoHistory.AddItem(ActiveLayer, ActiveLayer.Count - 1, this.OverS);
                                 }
-                                this.OverS.Add(this.GrabPoint, GetP);
-                                this.CurrentPoint = GetP;
+                                this.OverS.Add(this.GrabPoint, SnapPoint);
+                                this.CurrentPoint = SnapPoint;
                                 this.GrabPoint = this.CurrentPoint;
                                 this.Invalidate();
                             }
@@ -963,8 +963,8 @@ namespace DalraNia.Controls
                         {
                             // Only the rubber-band end follows the pointer. The segment is
                             // committed on the next click.
-                            GetP = this.EqualLine(this.GrabPoint, GetP);
-                            this.CurrentPoint = GetP;
+                            SnapPoint = this.EqualLine(this.GrabPoint, SnapPoint);
+                            this.CurrentPoint = SnapPoint;
                             this.Invalidate();
                         }
                         break;
@@ -975,38 +975,38 @@ namespace DalraNia.Controls
                         // per mouse move.
                         if (this.Erasing)
                         {
-                            LineGrabs Grab = LineGrabs.Nothing;
-                            IDrawingShape NewS;
+                            LineGrabs HitPart = LineGrabs.Nothing;
+                            IDrawingShape LayerShape;
                             bool Found = false;
                             this.GrabIndex = -1;
                             for (int i = 0; i < this.GetLayer.Count; i++)
                             {
-                                NewS = this.GetLayer[i];
-                                this.GrabIndex = NewS.Contains(NewP.X, NewP.Y, false, ref Grab);
+                                LayerShape = this.GetLayer[i];
+                                this.GrabIndex = LayerShape.Contains(MousePoint.X, MousePoint.Y, false, ref HitPart);
                                 if (this.GrabIndex != -1)
                                 {
                                     Found = true;
 
                                     //We have to save chagnes!!
-                                    DrawingData Prev = this.MyDrawing.DrawingData.Duplicate();
-                                    DrawingData ND = this.MyDrawing.DrawingData;
-                                    this.MyDrawing.DrawingData = Prev;
+                                    DrawingData Snapshot = this.MyDrawing.DrawingData.Duplicate();
+                                    DrawingData LiveData = this.MyDrawing.DrawingData;
+                                    this.MyDrawing.DrawingData = Snapshot;
                                     this.UndoHistory.ChangeProperty(this.MyDrawing, "DrawingData");
-                                    this.MyDrawing.DrawingData = ND;
+                                    this.MyDrawing.DrawingData = LiveData;
 
                                     // In an open layer the lines after the erased one become a
                                     // stroke of their own, so a gap is left where it was.
                                     if (!this.GetLayer.IsClosed)
                                     {
-                                        IDrawingShape After = NewS.Duplicate();
+                                        IDrawingShape After = LayerShape.Duplicate();
                                         for (int j = 0; j <= this.GrabIndex; j++)
                                             After.Remove(0);
-                                        while (NewS.Count > this.GrabIndex + 1)
-                                            NewS.Remove(this.GrabIndex + 1);
+                                        while (LayerShape.Count > this.GrabIndex + 1)
+                                            LayerShape.Remove(this.GrabIndex + 1);
                                         if (After.Count > 0)
                                             this.GetLayer.Add(After);
                                     }
-                                    NewS.Remove(this.GrabIndex);
+                                    LayerShape.Remove(this.GrabIndex);
                                     break;
                                 }
                             }
@@ -1020,19 +1020,19 @@ namespace DalraNia.Controls
                             // While hovering with the eraser, the line under the pointer is stored
                             // for highlighting and the cursor becomes a hand. The repaint happens
                             // only when the highlighted line changes.
-                            LineGrabs G = LineGrabs.Nothing;
-                            DrawingLine L = this.OverL;
+                            LineGrabs HitPart = LineGrabs.Nothing;
+                            DrawingLine OldLine = this.OverL;
                             this.OverS = null;
-                            IDrawingShape NewS;
+                            IDrawingShape LayerShape;
                             bool Found = false;
                             for (int i = 0; i < this.GetLayer.Count; i++)
                             {
-                                NewS = this.GetLayer[i];
-                                this.GrabIndex = NewS.Contains(NewP.X, NewP.Y, false, ref G);
+                                LayerShape = this.GetLayer[i];
+                                this.GrabIndex = LayerShape.Contains(MousePoint.X, MousePoint.Y, false, ref HitPart);
                                 if (this.GrabIndex != -1)
                                 {
-                                    this.OverS = NewS;
-                                    this.OverL = NewS[this.GrabIndex];
+                                    this.OverS = LayerShape;
+                                    this.OverL = LayerShape[this.GrabIndex];
                                     this.Over = LineGrabs.Line;
                                     Found = true;
                                     break;
@@ -1048,7 +1048,7 @@ namespace DalraNia.Controls
                             {
                                 this.Cursor = HCCursor.Hand;
                             }
-                            if (L != this.OverL)
+                            if (OldLine != this.OverL)
                             {
                                 this.Invalidate();
                             }
@@ -1065,17 +1065,17 @@ namespace DalraNia.Controls
                             // are combined into one is up to UndoHistory.
                             this.UndoHistory.ChangeProperty(this.OverS, "Move");
 
-                            this.OverS.Move = new HCPoint(this.OverS.Move.X + (GetP.X - this.GrabPoint.X), this.OverS.Move.Y + (GetP.Y - this.GrabPoint.Y));
+                            this.OverS.Move = new HCPoint(this.OverS.Move.X + (SnapPoint.X - this.GrabPoint.X), this.OverS.Move.Y + (SnapPoint.Y - this.GrabPoint.Y));
                             this.MyDrawing.DrawingData.Refresh();
-                            this.GrabPoint = GetP;
+                            this.GrabPoint = SnapPoint;
                             this.Invalidate();
                         }
                         else
                         {
-                            LineGrabs G = LineGrabs.Nothing;
-                            LineGrabs P = this.Over;
-                            IDrawingShape S = this.OverS;
-                            IDrawingShape NewS;
+                            LineGrabs HitPart = LineGrabs.Nothing;
+                            LineGrabs OldOver = this.Over;
+                            IDrawingShape OldShape = this.OverS;
+                            IDrawingShape LayerShape;
                             bool Found = false;
 
                             // Hover hit test with ends included. The first shape in the layer's
@@ -1083,14 +1083,14 @@ namespace DalraNia.Controls
                             // it.
                             for (int i = 0; i < this.GetLayer.Count; i++)
                             {
-                                NewS = this.GetLayer[i];
-                                this.GrabIndex = NewS.Contains(NewP.X, NewP.Y, true, ref G);
+                                LayerShape = this.GetLayer[i];
+                                this.GrabIndex = LayerShape.Contains(MousePoint.X, MousePoint.Y, true, ref HitPart);
                                 if (this.GrabIndex != -1)
                                 {
                                     this.Cursor = HCCursor.Move;
-                                    this.Over = G;
+                                    this.Over = HitPart;
                                     Found = true;
-                                    this.OverS = NewS;
+                                    this.OverS = LayerShape;
                                     break;
                                 }
                             }
@@ -1103,7 +1103,7 @@ namespace DalraNia.Controls
                             }
                             // Repaints only when the hovered shape or part changed, which avoids a
                             // redraw on every pointer move.
-                            if (P != this.Over || S != this.OverS)
+                            if (OldOver != this.Over || OldShape != this.OverS)
                             {
                                 this.Invalidate();
                             }
@@ -1117,29 +1117,29 @@ namespace DalraNia.Controls
                         {
                             this.UndoHistory.ChangeProperty(this.OverS, "ScalePoints");
 
-                            this.OverS.ScalePoints = new HCSize(this.OverS.ScalePoints.Width + (GetP.X - this.GrabPoint.X), this.OverS.ScalePoints.Height + (GetP.Y - this.GrabPoint.Y));
+                            this.OverS.ScalePoints = new HCSize(this.OverS.ScalePoints.Width + (SnapPoint.X - this.GrabPoint.X), this.OverS.ScalePoints.Height + (SnapPoint.Y - this.GrabPoint.Y));
                             this.MyDrawing.DrawingData.Refresh();
-                            this.GrabPoint = GetP;
+                            this.GrabPoint = SnapPoint;
                             this.Invalidate();
                         }
                         else
                         {
-                            LineGrabs G = LineGrabs.Nothing;
-                            LineGrabs P = this.Over;
-                            IDrawingShape S = this.OverS;
-                            IDrawingShape NewS;
+                            LineGrabs HitPart = LineGrabs.Nothing;
+                            LineGrabs OldOver = this.Over;
+                            IDrawingShape OldShape = this.OverS;
+                            IDrawingShape LayerShape;
                             bool Found = false;
 
                             for (int i = 0; i < this.GetLayer.Count; i++)
                             {
-                                NewS = this.GetLayer[i];
-                                this.GrabIndex = NewS.Contains(NewP.X, NewP.Y, true, ref G);
+                                LayerShape = this.GetLayer[i];
+                                this.GrabIndex = LayerShape.Contains(MousePoint.X, MousePoint.Y, true, ref HitPart);
                                 if (this.GrabIndex != -1)
                                 {
                                     this.Cursor = HCCursor.SizeNWSE;
-                                    this.Over = G;
+                                    this.Over = HitPart;
                                     Found = true;
-                                    this.OverS = NewS;
+                                    this.OverS = LayerShape;
                                     break;
                                 }
                             }
@@ -1150,7 +1150,7 @@ namespace DalraNia.Controls
                                 this.Over = LineGrabs.Nothing;
                                 this.OverS = null;
                             }
-                            if (P != this.Over || S != this.OverS)
+                            if (OldOver != this.Over || OldShape != this.OverS)
                             {
                                 this.Invalidate();
                             }
@@ -1165,46 +1165,46 @@ namespace DalraNia.Controls
                             if (this.OverS != null)
                             {
                                 this.UndoHistory.ChangeProperty(this.OverS, "Rotate");
-                                HCRectangleD R = this.OverS.GetBounds();
-                                HCPointD Center = new HCPointD(R.Left + R.Width / 2, R.Top + R.Height / 2);
-                                double Prev = Tools.GetAngle(Center.X, Center.Y, this.GrabPoint.X, this.GrabPoint.Y);
-                                double Next = Tools.GetAngle(Center.X, Center.Y, NewP.X, NewP.Y);
+                                HCRectangleD ShapeBounds = this.OverS.GetBounds();
+                                HCPointD Center = new HCPointD(ShapeBounds.Left + ShapeBounds.Width / 2, ShapeBounds.Top + ShapeBounds.Height / 2);
+                                double OldAngle = Tools.GetAngle(Center.X, Center.Y, this.GrabPoint.X, this.GrabPoint.Y);
+                                double NewAngle = Tools.GetAngle(Center.X, Center.Y, MousePoint.X, MousePoint.Y);
                                 // The cursor follows the angle, offset by 90, so its arrows point
                                 // along the direction of rotation.
-                                this.Cursor = Tools.GetAngleCursor(Next + 90);
-                                this.OverS.Rotate += (float)(Next - Prev);
+                                this.Cursor = Tools.GetAngleCursor(NewAngle + 90);
+                                this.OverS.Rotate += (float)(NewAngle - OldAngle);
                                 this.MyDrawing.DrawingData.Refresh();
 
                                 // Uses the unsnapped point, so snapping does not make the rotation
                                 // jump.
-                                this.GrabPoint = NewP;
+                                this.GrabPoint = MousePoint;
                                 this.Invalidate();
                             }
                         }
                         else
                         {
-                            LineGrabs G = LineGrabs.Nothing;
-                            LineGrabs P = this.Over;
-                            IDrawingShape S = this.OverS;
-                            IDrawingShape NewS;
+                            LineGrabs HitPart = LineGrabs.Nothing;
+                            LineGrabs OldOver = this.Over;
+                            IDrawingShape OldShape = this.OverS;
+                            IDrawingShape LayerShape;
                             bool Found = false;
 
                             for (int i = 0; i < this.GetLayer.Count; i++)
                             {
-                                NewS = this.GetLayer[i];
-                                this.GrabIndex = NewS.Contains(NewP.X, NewP.Y, true, ref G);
+                                LayerShape = this.GetLayer[i];
+                                this.GrabIndex = LayerShape.Contains(MousePoint.X, MousePoint.Y, true, ref HitPart);
                                 if (this.GrabIndex != -1)
                                 {
                                     // While hovering, the rotation cursor is set from the
                                     // pointer's angle about the shape's centre before any press
                                     // happens.
-                                    HCRectangleD R = NewS.GetBounds();
-                                    HCPointD Center = new HCPointD(R.Left + R.Width / 2, R.Top + R.Height / 2);
-                                    double Next = Tools.GetAngle(Center.X, Center.Y, NewP.X, NewP.Y);
-                                    this.Cursor = Tools.GetAngleCursor(Next + 90);
-                                    this.Over = G;
+                                    HCRectangleD ShapeBounds = LayerShape.GetBounds();
+                                    HCPointD Center = new HCPointD(ShapeBounds.Left + ShapeBounds.Width / 2, ShapeBounds.Top + ShapeBounds.Height / 2);
+                                    double NewAngle = Tools.GetAngle(Center.X, Center.Y, MousePoint.X, MousePoint.Y);
+                                    this.Cursor = Tools.GetAngleCursor(NewAngle + 90);
+                                    this.Over = HitPart;
                                     Found = true;
-                                    this.OverS = NewS;
+                                    this.OverS = LayerShape;
                                     break;
                                 }
                             }
@@ -1215,7 +1215,7 @@ namespace DalraNia.Controls
                                 this.Over = LineGrabs.Nothing;
                                 this.OverS = null;
                             }
-                            if (P != this.Over || S != this.OverS)
+                            if (OldOver != this.Over || OldShape != this.OverS)
                             {
                                 this.Invalidate();
                             }
@@ -1231,7 +1231,7 @@ namespace DalraNia.Controls
                         {
                             if (this.GrabIndex != -1)
                             {
-                                double Dist = Tools.GetDistToLine(NewP.X, NewP.Y, this.OverL.A, this.OverL.B);
+                                double Dist = Tools.GetDistToLine(MousePoint.X, MousePoint.Y, this.OverL.A, this.OverL.B);
                                 int Adjust = Tools.RoundDouble(Dist - this.LastDist);
 
                                 if (Adjust != 0)
@@ -1251,11 +1251,11 @@ namespace DalraNia.Controls
                             {
                                 this.UndoHistory.ChangeIndexProperty(this.OverS, this.GrabIndex, "A");
 
-                                int MoveX = GetP.X - this.GrabPoint.X;
-                                int MoveY = GetP.Y - this.GrabPoint.Y;
+                                int MoveX = SnapPoint.X - this.GrabPoint.X;
+                                int MoveY = SnapPoint.Y - this.GrabPoint.Y;
 
                                 this.OverS.SetA(this.GrabIndex, new HCPointD(this.OverL.A.X + MoveX, this.OverL.A.Y + MoveY));
-                                this.GrabPoint = GetP;
+                                this.GrabPoint = SnapPoint;
                                 this.Invalidate();
                             }
                         }
@@ -1265,11 +1265,11 @@ namespace DalraNia.Controls
                             {
                                 this.UndoHistory.ChangeIndexProperty(this.OverS, this.GrabIndex, "B");
 
-                                int MoveX = GetP.X - this.GrabPoint.X;
-                                int MoveY = GetP.Y - this.GrabPoint.Y;
+                                int MoveX = SnapPoint.X - this.GrabPoint.X;
+                                int MoveY = SnapPoint.Y - this.GrabPoint.Y;
 
                                 this.OverS.SetB(this.GrabIndex, new HCPointD(this.OverL.B.X + MoveX, this.OverL.B.Y + MoveY));
-                                this.GrabPoint = GetP;
+                                this.GrabPoint = SnapPoint;
                                 this.Invalidate();
                             }
                         }
@@ -1278,24 +1278,24 @@ namespace DalraNia.Controls
                             // Hover test over lines only, not ends (false flag). It stores the
                             // line, the part and the shape, and repaints when any of the three
                             // changed.
-                            LineGrabs G = LineGrabs.Nothing;
-                            LineGrabs P = this.Over;
-                            DrawingLine L = this.OverL;
-                            IDrawingShape S = this.OverS;
-                            IDrawingShape NewS;
+                            LineGrabs HitPart = LineGrabs.Nothing;
+                            LineGrabs OldOver = this.Over;
+                            DrawingLine OldLine = this.OverL;
+                            IDrawingShape OldShape = this.OverS;
+                            IDrawingShape LayerShape;
                             bool Found = false;
 
                             for (int i = 0; i < this.GetLayer.Count; i++)
                             {
-                                NewS = this.GetLayer[i];
-                                this.GrabIndex = NewS.Contains(NewP.X, NewP.Y, false, ref G);
+                                LayerShape = this.GetLayer[i];
+                                this.GrabIndex = LayerShape.Contains(MousePoint.X, MousePoint.Y, false, ref HitPart);
                                 if (this.GrabIndex != -1)
                                 {
                                     this.Cursor = HCCursor.Hand;
-                                    this.OverL = NewS[this.GrabIndex];
-                                    this.Over = G;
+                                    this.OverL = LayerShape[this.GrabIndex];
+                                    this.Over = HitPart;
                                     Found = true;
-                                    this.OverS = NewS;
+                                    this.OverS = LayerShape;
                                     break;
                                 }
                             }
@@ -1307,7 +1307,7 @@ namespace DalraNia.Controls
                                 this.OverS = null;
                             }
 
-                            if (P != this.Over || L != this.OverL || S != this.OverS)
+                            if (OldOver != this.Over || OldLine != this.OverL || OldShape != this.OverS)
                             {
                                 this.Invalidate();
                             }
@@ -1316,26 +1316,26 @@ namespace DalraNia.Controls
                     // The add-point tool only reacts to a line's body. Hitting an end stops the
                     // search without selecting anything, so no point can be added there.
                     case DrawTools.AddPointLine:
-                        LineGrabs P2 = this.Over;
-                        LineGrabs G2 = LineGrabs.Nothing;
-                        DrawingLine L2 = this.OverL;
-                        IDrawingShape S2 = this.OverS;
-                        IDrawingShape NewS2;
+                        LineGrabs OldOver2 = this.Over;
+                        LineGrabs HitPart2 = LineGrabs.Nothing;
+                        DrawingLine OldLine2 = this.OverL;
+                        IDrawingShape OldShape2 = this.OverS;
+                        IDrawingShape LayerShape2;
                         bool Found2 = false;
 
                         for (int i = 0; i < this.GetLayer.Count; i++)
                         {
-                            NewS2 = this.GetLayer[i];
-                            this.GrabIndex = NewS2.Contains(NewP.X, NewP.Y, false, ref G2);
+                            LayerShape2 = this.GetLayer[i];
+                            this.GrabIndex = LayerShape2.Contains(MousePoint.X, MousePoint.Y, false, ref HitPart2);
                             if (this.GrabIndex != -1)
                             {
-                                if (G2 == LineGrabs.Line)
+                                if (HitPart2 == LineGrabs.Line)
                                 {
                                     this.Cursor = HCCursor.Hand;
-                                    this.OverL = NewS2[this.GrabIndex];
-                                    this.Over = G2;
+                                    this.OverL = LayerShape2[this.GrabIndex];
+                                    this.Over = HitPart2;
                                     Found2 = true;
-                                    this.OverS = NewS2;
+                                    this.OverS = LayerShape2;
                                 }
                                 break;
                             }
@@ -1347,7 +1347,7 @@ namespace DalraNia.Controls
                             this.Over = LineGrabs.Nothing;
                             this.OverS = null;
                         }
-                        if (P2 != this.Over || L2 != this.OverL || S2 != this.OverS)
+                        if (OldOver2 != this.Over || OldLine2 != this.OverL || OldShape2 != this.OverS)
                         {
                             this.Invalidate();
                         }
@@ -1371,8 +1371,8 @@ namespace DalraNia.Controls
                         MoveX = Adjust + (RealSize * Tools.RoundDouble((double)MoveX / RealSize));
                         MoveY = Adjust + (RealSize * Tools.RoundDouble((double)MoveY / RealSize));
                     }
-                    HCPoint NewS = this.PointToScreen(new HCPoint(MoveX, MoveY));
-                    this.OnMove(NewS.X, NewS.Y);
+                    HCPoint ScreenPoint = this.PointToScreen(new HCPoint(MoveX, MoveY));
+                    this.OnMove(ScreenPoint.X, ScreenPoint.Y);
                 }
             }
             catch (Exception ex)
@@ -1410,10 +1410,10 @@ namespace DalraNia.Controls
         /// Replaces the whole DrawingData as one undoable step. The old data is recorded before the
         /// assignment, and the last layer becomes current, or none if the new data is empty.
         /// </summary>
-        public void OpenData(DrawingData NewD)
+        public void OpenData(DrawingData NewData)
         {
             this.UndoHistory.ChangeProperty(this.MyDrawing, "DrawingData");
-            this.MyDrawing.DrawingData = NewD;
+            this.MyDrawing.DrawingData = NewData;
             if (this.MyDrawing.DrawingData.Count == 0)
             {
                 this.MyCurrentLayer = null;
@@ -1431,11 +1431,11 @@ namespace DalraNia.Controls
         /// by the zoom fraction, truncating toward zero. For example, with zoom 200, (600,500)
         /// becomes (100,50); with zoom 50, (450,400) becomes (100,0).
         /// </summary>
-        private HCPoint FromZoom(HCPoint P)
+        private HCPoint FromZoom(HCPoint ControlPoint)
         {
             int Middle = this.MyBorder / 2;
             double TempZoom = (this.Zoom / 100.0);
-            return new HCPoint((int)((P.X - Middle) / TempZoom), (int)((P.Y - Middle) / TempZoom));
+            return new HCPoint((int)((ControlPoint.X - Middle) / TempZoom), (int)((ControlPoint.Y - Middle) / TempZoom));
         }
 
         /// <summary>
@@ -1469,10 +1469,10 @@ namespace DalraNia.Controls
                 }
 
                 //Find layer and make it current?
-                DrawingLayer L = this.MyDrawing.DrawingData.FindNewLayer(this.LastPoint.X, this.LastPoint.Y, this.CurrentLayer);
-                if (L != null && this.CurrentLayer != L)
+                DrawingLayer FoundLayer = this.MyDrawing.DrawingData.FindNewLayer(this.LastPoint.X, this.LastPoint.Y, this.CurrentLayer);
+                if (FoundLayer != null && this.CurrentLayer != FoundLayer)
                 {
-                    this.CurrentLayer = L;
+                    this.CurrentLayer = FoundLayer;
                     if (this.OnSelectLayer != null)
                     {
                         this.OnSelectLayer(this.CurrentLayer);
@@ -1488,14 +1488,14 @@ namespace DalraNia.Controls
         /// <returns></returns>
         public DrawingLayer AddShapeLayer()
         {
-            DrawingLayer L = new DrawingLayer();
-            L.IsClosed = true;
-            L.Name = this.MyDrawing.DrawingData.FindName(true);
-            this.MyDrawing.DrawingData.Add(L);
-            L.Refresh();
+            DrawingLayer NewLayer = new DrawingLayer();
+            NewLayer.IsClosed = true;
+            NewLayer.Name = this.MyDrawing.DrawingData.FindName(true);
+            this.MyDrawing.DrawingData.Add(NewLayer);
+            NewLayer.Refresh();
 
-            this.UndoHistory.AddItem(this.MyDrawing.DrawingData, this.MyDrawing.DrawingData.Count - 1, L);
-            return L;
+            this.UndoHistory.AddItem(this.MyDrawing.DrawingData, this.MyDrawing.DrawingData.Count - 1, NewLayer);
+            return NewLayer;
         }
 
         /// <summary>
@@ -1504,16 +1504,16 @@ namespace DalraNia.Controls
         /// <returns></returns>
         public DrawingLayer AddLinesLayer()
         {
-            DrawingLayer L = new DrawingLayer();
-            L.IsClosed = false;
-            L.Name = this.MyDrawing.DrawingData.FindName(false);
-            L.BorderType = BorderTypes.Solid;
+            DrawingLayer NewLayer = new DrawingLayer();
+            NewLayer.IsClosed = false;
+            NewLayer.Name = this.MyDrawing.DrawingData.FindName(false);
+            NewLayer.BorderType = BorderTypes.Solid;
 
-            this.MyDrawing.DrawingData.Add(L);
-            L.Refresh();
+            this.MyDrawing.DrawingData.Add(NewLayer);
+            NewLayer.Refresh();
 
-            this.UndoHistory.AddItem(this.MyDrawing.DrawingData, this.MyDrawing.DrawingData.Count - 1, L);
-            return L;
+            this.UndoHistory.AddItem(this.MyDrawing.DrawingData, this.MyDrawing.DrawingData.Count - 1, NewLayer);
+            return NewLayer;
         }
 
         /// <summary>
@@ -1554,15 +1554,15 @@ namespace DalraNia.Controls
             // later step draws on top of the earlier ones.
             e.Graphics.FillRectangle(ArtColors.AppWorkspaceBrush, new HCRectangle(0, 0, this.Width, this.Height));
             int Middle = this.MyBorder / 2;
-            HCRectangle NewR = new HCRectangle(Middle, Middle, this.Width - this.MyBorder, this.Height - this.MyBorder);
-            e.Graphics.FillRectangle(HCBrush.White, NewR);
+            HCRectangle PageBounds = new HCRectangle(Middle, Middle, this.Width - this.MyBorder, this.Height - this.MyBorder);
+            e.Graphics.FillRectangle(HCBrush.White, PageBounds);
 
             //Paint tracing layer...
             if (this.MyTrace != null && this.ShowTracing)
             {
                 // The tracing image is stretched over the whole page and drawn with the factor
                 // 0.25.
-                Art.DrawImageDisabled(e.Graphics, this.MyTrace, NewR, 0.25f);
+                Art.DrawImageDisabled(e.Graphics, this.MyTrace, PageBounds, 0.25f);
             }
             
             // Paint background grid, the size of one frame.
@@ -1574,142 +1574,142 @@ namespace DalraNia.Controls
                 // the lines apart. Every tenth line, counted from 0, uses a colour 80 darker. For
                 // example, with a grid of 10 the lines at 0, 100 and 200 are dark.
                 int Grid = Math.Max(10, this.MyDrawing.DrawingData.GridSize);
-                HCPen P1 = new HCPen(this.MyDrawing.DrawingData.GridColor);
-                HCPen P2 = new HCPen(Art.Adjust(this.MyDrawing.DrawingData.GridColor, -80));
+                HCPen GridPen = new HCPen(this.MyDrawing.DrawingData.GridColor);
+                HCPen DarkGridPen = new HCPen(Art.Adjust(this.MyDrawing.DrawingData.GridColor, -80));
                 for (int i = 0; i <= this.MyMovie.Width; i += Grid)
                 {
                     if ((i / Grid) % 10 == 0)
                     {
-                        e.Graphics.DrawLine(P2, Middle + (int)(i * ScaleZ), Middle, Middle + (int)(i * ScaleZ), NewR.Bottom);
+                        e.Graphics.DrawLine(DarkGridPen, Middle + (int)(i * ScaleZ), Middle, Middle + (int)(i * ScaleZ), PageBounds.Bottom);
                     }
                     else
                     {
-                        e.Graphics.DrawLine(P1, Middle + (int)(i * ScaleZ), Middle, Middle + (int)(i * ScaleZ), NewR.Bottom);
+                        e.Graphics.DrawLine(GridPen, Middle + (int)(i * ScaleZ), Middle, Middle + (int)(i * ScaleZ), PageBounds.Bottom);
                     }
                 }
                 for (int i = 0; i <= this.MyMovie.Height; i += Grid)
                 {
                     if ((i / Grid) % 10 == 0)
                     {
-                        e.Graphics.DrawLine(P2, Middle, Middle + (int)(i * ScaleZ), NewR.Right, Middle + (int)(i * ScaleZ));
+                        e.Graphics.DrawLine(DarkGridPen, Middle, Middle + (int)(i * ScaleZ), PageBounds.Right, Middle + (int)(i * ScaleZ));
                     }
                     else
                     {
-                        e.Graphics.DrawLine(P1, Middle, Middle + (int)(i * ScaleZ), NewR.Right, Middle + (int)(i * ScaleZ));
+                        e.Graphics.DrawLine(GridPen, Middle, Middle + (int)(i * ScaleZ), PageBounds.Right, Middle + (int)(i * ScaleZ));
                     }
                 }
 
-                P1.Dispose();
-                P2.Dispose();
+                GridPen.Dispose();
+                DarkGridPen.Dispose();
             }
 
             HCPath Shadow = new HCPath();
             // A 2-pixel shadow along the bottom and right edges of the page.
-            Shadow.AddRectangle(new HCRectangle(NewR.Left + 2, NewR.Bottom, NewR.Width - 2, 2));
-            Shadow.AddRectangle(new HCRectangle(NewR.Right, NewR.Top + 2, 2, NewR.Height));
+            Shadow.AddRectangle(new HCRectangle(PageBounds.Left + 2, PageBounds.Bottom, PageBounds.Width - 2, 2));
+            Shadow.AddRectangle(new HCRectangle(PageBounds.Right, PageBounds.Top + 2, 2, PageBounds.Height));
             e.Graphics.FillPath(ArtColors.ShadowBrush, Shadow);
 
-            HCPen P = null;
-            DrawingLine L;
-            IDrawingShape S;
-            DrawingLayer T;
+            HCPen HighlightPen = null;
+            DrawingLine ShapeLine;
+            IDrawingShape LayerShape;
+            DrawingLayer DrawLayer;
             HCPen BorderPen;
-            HCPointD DA;
-            HCPointD DB;
-            HCPath DrawP = null;
+            HCPointD PointA;
+            HCPointD PointB;
+            HCPath LayerPath = null;
             // Layers are painted in list order, so a later layer covers an earlier one. This is
             // why the "move to front" menu action puts a layer at the end of the list. Each
             // layer's shapes go into a single path, which is filled and outlined once.
             for (int t = 0; t < this.MyDrawing.DrawingData.Count; t++)
             {
-                T = this.MyDrawing.DrawingData[t];
-                DrawP = new HCPath();
-                for (int i = 0; i < T.Count; i++)
+                DrawLayer = this.MyDrawing.DrawingData[t];
+                LayerPath = new HCPath();
+                for (int i = 0; i < DrawLayer.Count; i++)
                 {
-                    S = T[i];
+                    LayerShape = DrawLayer[i];
                     // The shape being drawn is left out here and drawn only in the highlight pass.
                     // This keeps a half-built shape from being filled or joined into its layer's
                     // path.
-                    if (!this.DrawingLine || S != this.OverS)
+                    if (!this.DrawingLine || LayerShape != this.OverS)
                     {
-                        if (!T.IsClosed)
+                        if (!DrawLayer.IsClosed)
                         {
                             // In open layers, each shape after the first starts a new figure, so
                             // separate strokes are not joined by a connecting line.
                             if (i > 0)
                             {
-                                DrawP.StartFigure();
+                                LayerPath.StartFigure();
                             }
                         }
-                        for (int j = 0; j < S.Count; j++)
+                        for (int j = 0; j < LayerShape.Count; j++)
                         {
-                            L = S[j];
+                            ShapeLine = LayerShape[j];
                             // Adjust 0 means a straight line; any other value is drawn as an arc
                             // using the line's arc bounds and angles. An arc whose bounds have no
                             // width and no height is skipped.
-                            if (L.Adjust == 0)
+                            if (ShapeLine.Adjust == 0)
                             {
-                                DA = new HCPointD(Middle + (float)(ScaleZ * L.A.X), Middle + (float)(ScaleZ * L.A.Y));
-                                DB = new HCPointD(Middle + (float)(ScaleZ * L.B.X), Middle + (float)(ScaleZ * L.B.Y));
-                                DrawP.AddLine(DA.X, DA.Y, DB.X, DB.Y);
+                                PointA = new HCPointD(Middle + (float)(ScaleZ * ShapeLine.A.X), Middle + (float)(ScaleZ * ShapeLine.A.Y));
+                                PointB = new HCPointD(Middle + (float)(ScaleZ * ShapeLine.B.X), Middle + (float)(ScaleZ * ShapeLine.B.Y));
+                                LayerPath.AddLine(PointA.X, PointA.Y, PointB.X, PointB.Y);
                             }
                             else
                             {
-                                HCRectangleD R = L.GetArcBounds();
-                                if (R.Width > 0 || R.Height > 0)
+                                HCRectangleD ArcBounds = ShapeLine.GetArcBounds();
+                                if (ArcBounds.Width > 0 || ArcBounds.Height > 0)
                                 {
-                                    HCRectangleD R2 = new HCRectangleD(Middle + (float)(ScaleZ * R.X), Middle + (float)(ScaleZ * R.Y), (float)((ScaleZ) * R.Width), (float)((ScaleZ) * R.Height));
-                                    DrawP.AddArc(R2, L.GetStartAngle(), L.GetSweepAngle());
+                                    HCRectangleD ScaledArc = new HCRectangleD(Middle + (float)(ScaleZ * ArcBounds.X), Middle + (float)(ScaleZ * ArcBounds.Y), (float)((ScaleZ) * ArcBounds.Width), (float)((ScaleZ) * ArcBounds.Height));
+                                    LayerPath.AddArc(ScaledArc, ShapeLine.GetStartAngle(), ShapeLine.GetSweepAngle());
                                 }
                             }
                         }
                         // In closed layers every shape is closed as its own figure, so the fill
                         // covers each shape separately.
-                        if (T.IsClosed)
+                        if (DrawLayer.IsClosed)
                         {
-                            DrawP.CloseFigure();
+                            LayerPath.CloseFigure();
                         }
                     }
                 }
                 // Only closed layers are filled. A radial or linear gradient is sized to the
                 // bounds of the layer's whole path, plus one pixel, so all shapes share one
                 // gradient.
-                if (T.IsClosed && T.FillType != FillTypes.None)
+                if (DrawLayer.IsClosed && DrawLayer.FillType != FillTypes.None)
                 {
                     HCBrush FillBrush = null;
-                    if (T.FillType == FillTypes.SingleColor)
+                    if (DrawLayer.FillType == FillTypes.SingleColor)
                     {
-                        FillBrush = new HCBrush(T.Color);
+                        FillBrush = new HCBrush(DrawLayer.Color);
                     }
-                    else if (T.FillType == FillTypes.RadialGradient)
+                    else if (DrawLayer.FillType == FillTypes.RadialGradient)
                     {
-                        HCRectangleD R = DrawP.GetBounds();
-                        FillBrush = Art.CreateRadialGradient(new HCRectangle((int)R.Left, (int)R.Top, (int)R.Width + 1, (int)R.Height + 1), T.Color, T.GradientColor, T.GradientCenterX.Value, T.GradientCenterY.Value);
+                        HCRectangleD PathBounds = LayerPath.GetBounds();
+                        FillBrush = Art.CreateRadialGradient(new HCRectangle((int)PathBounds.Left, (int)PathBounds.Top, (int)PathBounds.Width + 1, (int)PathBounds.Height + 1), DrawLayer.Color, DrawLayer.GradientColor, DrawLayer.GradientCenterX.Value, DrawLayer.GradientCenterY.Value);
                     }
                     else
                     {
-                        HCRectangleD R = DrawP.GetBounds();
+                        HCRectangleD PathBounds = LayerPath.GetBounds();
                         // For the linear gradient, the stored angle is offset by 90 before it is
                         // passed to the brush.
-                        FillBrush = new HCBrush(new HCRectangle((int)R.Left, (int)R.Top, (int)R.Width + 1, (int)R.Height + 1), T.Color, T.GradientColor, 90 + (float)(double)T.GradientAngle);
+                        FillBrush = new HCBrush(new HCRectangle((int)PathBounds.Left, (int)PathBounds.Top, (int)PathBounds.Width + 1, (int)PathBounds.Height + 1), DrawLayer.Color, DrawLayer.GradientColor, 90 + (float)(double)DrawLayer.GradientAngle);
                     }
 
                     if (FillBrush != null)
                     {
-                        e.Graphics.FillPath(FillBrush, DrawP);
+                        e.Graphics.FillPath(FillBrush, LayerPath);
                         FillBrush.Dispose();
                     }
                 }
 
-                if (T.BorderType != BorderTypes.None && T.BorderWidth > 0)
+                if (DrawLayer.BorderType != BorderTypes.None && DrawLayer.BorderWidth > 0)
                 {
                     // Border width scales with zoom. For example, a width of 3 at zoom 200 draws a
                     // 6-pixel pen.
-                    BorderPen = new HCPen(T.BorderColor, (float)(this.Zoom * 0.01f * T.BorderWidth));
+                    BorderPen = new HCPen(DrawLayer.BorderColor, (float)(this.Zoom * 0.01f * DrawLayer.BorderWidth));
                     BorderPen.LineJoin = LineJoin.Round;
                     BorderPen.MiterLimit = 1;
-                    BorderPen.DashStyle = T.BorderType;
-                    e.Graphics.DrawPath(BorderPen, DrawP);
+                    BorderPen.DashStyle = DrawLayer.BorderType;
+                    e.Graphics.DrawPath(BorderPen, LayerPath);
                     BorderPen.Dispose();
                 }
             }
@@ -1718,43 +1718,43 @@ namespace DalraNia.Controls
             // so the user sees which layer is being edited.
             if (this.CurrentLayer != null)
             {
-                T = this.CurrentLayer;
-                for (int i = 0; i < T.Count; i++)
+                DrawLayer = this.CurrentLayer;
+                for (int i = 0; i < DrawLayer.Count; i++)
                 {
-                    S = T[i];
-                    for (int j = 0; j < S.Count; j++)
+                    LayerShape = DrawLayer[i];
+                    for (int j = 0; j < LayerShape.Count; j++)
                     {
-                        L = S[j];
-                        P = null;
-                        DA = new HCPointD(Middle + ScaleZ * L.A.X, Middle + ScaleZ * L.A.Y);
-                        DB = new HCPointD(Middle + ScaleZ * L.B.X, Middle + ScaleZ * L.B.Y);
+                        ShapeLine = LayerShape[j];
+                        HighlightPen = null;
+                        PointA = new HCPointD(Middle + ScaleZ * ShapeLine.A.X, Middle + ScaleZ * ShapeLine.A.Y);
+                        PointB = new HCPointD(Middle + ScaleZ * ShapeLine.B.X, Middle + ScaleZ * ShapeLine.B.Y);
 
                         // The whole hovered or grabbed shape is highlighted under the select and
                         // rotate tools and while it is being drawn. Under the other tools only the
                         // hovered line, or a dot on its hovered end, is highlighted.
-                        if ((this.MyTool == DrawTools.SelectShape || this.MyTool == DrawTools.StretchShape) && S == this.OverS)
+                        if ((this.MyTool == DrawTools.SelectShape || this.MyTool == DrawTools.StretchShape) && LayerShape == this.OverS)
                         {
-                            P = this.SelectPen;
+                            HighlightPen = this.SelectPen;
                         }
-                        else if (this.DrawingLine && S == this.OverS)
+                        else if (this.DrawingLine && LayerShape == this.OverS)
                         {
-                            P = this.SelectPen;
+                            HighlightPen = this.SelectPen;
                         }
                         else
                         {
-                            if (L == this.OverL)
+                            if (ShapeLine == this.OverL)
                             {
                                 if (this.Over == LineGrabs.Line)
                                 {
-                                    P = this.SelectPen;
+                                    HighlightPen = this.SelectPen;
                                 }
                                 else if (this.Over == LineGrabs.A)
                                 {
-                                    e.Graphics.FillEllipseD(ArtColors.HighlightBrush, new HCRectangleD(DA.X - 4, DA.Y - 4, 8, 8));
+                                    e.Graphics.FillEllipseD(ArtColors.HighlightBrush, new HCRectangleD(PointA.X - 4, PointA.Y - 4, 8, 8));
                                 }
                                 else if (this.Over == LineGrabs.B)
                                 {
-                                    e.Graphics.FillEllipseD(ArtColors.HighlightBrush, new HCRectangleD(DB.X - 4, DB.Y - 4, 8, 8));
+                                    e.Graphics.FillEllipseD(ArtColors.HighlightBrush, new HCRectangleD(PointB.X - 4, PointB.Y - 4, 8, 8));
                                 }
                             }
                         }
@@ -1762,30 +1762,30 @@ namespace DalraNia.Controls
                         // A handle dot is drawn at the start of every line. Only open layers also
                         // get one at the end of each shape's last line. The shape being drawn has
                         // no handles.
-                        if (!this.DrawingLine || this.OverS != S)
+                        if (!this.DrawingLine || this.OverS != LayerShape)
                         {
-                            e.Graphics.FillEllipseD(HCBrush.Black, new HCRectangleD(DA.X - 2, DA.Y - 2, 4, 4));
-                            e.Graphics.FillEllipseD(HCBrush.White, new HCRectangleD(DA.X - 1, DA.Y - 1, 2, 2));
+                            e.Graphics.FillEllipseD(HCBrush.Black, new HCRectangleD(PointA.X - 2, PointA.Y - 2, 4, 4));
+                            e.Graphics.FillEllipseD(HCBrush.White, new HCRectangleD(PointA.X - 1, PointA.Y - 1, 2, 2));
                 
-                            if (j == S.Count - 1 && !T.IsClosed)
+                            if (j == LayerShape.Count - 1 && !DrawLayer.IsClosed)
                             {
-                                e.Graphics.FillEllipseD(HCBrush.Black, new HCRectangleD(DB.X - 2, DB.Y - 2, 4, 4));
-                                e.Graphics.FillEllipseD(HCBrush.White, new HCRectangleD(DB.X - 1, DB.Y - 1, 2, 2));
+                                e.Graphics.FillEllipseD(HCBrush.Black, new HCRectangleD(PointB.X - 2, PointB.Y - 2, 4, 4));
+                                e.Graphics.FillEllipseD(HCBrush.White, new HCRectangleD(PointB.X - 1, PointB.Y - 1, 2, 2));
                             }
                         }
-                        if (P != null)
+                        if (HighlightPen != null)
                         {
-                            if (L.Adjust == 0)
+                            if (ShapeLine.Adjust == 0)
                             {
-                                e.Graphics.DrawLineD(P, DA, DB);
+                                e.Graphics.DrawLineD(HighlightPen, PointA, PointB);
                             }
                             else
                             {
-                                HCRectangleD R = L.GetArcBounds();
-                                if (R.Width > 0 || R.Height > 0)
+                                HCRectangleD ArcBounds = ShapeLine.GetArcBounds();
+                                if (ArcBounds.Width > 0 || ArcBounds.Height > 0)
                                 {
-                                    HCRectangle R2 = new HCRectangle(Middle + (int)(ScaleZ * R.X), Middle + (int)(ScaleZ * R.Y), (int)((ScaleZ) * R.Width), (int)((ScaleZ) * R.Height));
-                                    e.Graphics.DrawArc(P, R2, L.GetStartAngle(), L.GetSweepAngle());
+                                    HCRectangle ScaledArc = new HCRectangle(Middle + (int)(ScaleZ * ArcBounds.X), Middle + (int)(ScaleZ * ArcBounds.Y), (int)((ScaleZ) * ArcBounds.Width), (int)((ScaleZ) * ArcBounds.Height));
+                                    e.Graphics.DrawArc(HighlightPen, ScaledArc, ShapeLine.GetStartAngle(), ShapeLine.GetSweepAngle());
                                 }
                             }
                         }
@@ -1795,27 +1795,27 @@ namespace DalraNia.Controls
             // The dashed rubber-band segment from the last committed point to the pointer.
             if (this.DrawingLine)
             {
-                DA = new HCPointD(Middle + ScaleZ * this.GrabPoint.X, Middle + ScaleZ * this.GrabPoint.Y);
-                DB = new HCPointD(Middle + ScaleZ * this.CurrentPoint.X, Middle + ScaleZ * this.CurrentPoint.Y);
-                e.Graphics.DrawLineD(this.DrawPen, DA, DB);
+                PointA = new HCPointD(Middle + ScaleZ * this.GrabPoint.X, Middle + ScaleZ * this.GrabPoint.Y);
+                PointB = new HCPointD(Middle + ScaleZ * this.CurrentPoint.X, Middle + ScaleZ * this.CurrentPoint.Y);
+                e.Graphics.DrawLineD(this.DrawPen, PointA, PointB);
             }
 
             // Preview of the rectangle or ellipse being dragged. The ellipse preview uses the
             // unsorted corners, so its width or height can be negative while dragging up or left.
             if (this.Grabbed)
             {
-                DA = new HCPointD(Middle + ScaleZ * this.StartGrab.X, Middle + ScaleZ * this.StartGrab.Y);
-                DB = new HCPointD(Middle + ScaleZ * this.EndGrab.X, Middle + ScaleZ * this.EndGrab.Y);
+                PointA = new HCPointD(Middle + ScaleZ * this.StartGrab.X, Middle + ScaleZ * this.StartGrab.Y);
+                PointB = new HCPointD(Middle + ScaleZ * this.EndGrab.X, Middle + ScaleZ * this.EndGrab.Y);
                 switch (this.MyTool)
                 {
                     case DrawTools.DrawRectangleSelect:
-                        e.Graphics.DrawLineD(this.DrawPen, DA.X, DA.Y, DB.X, DA.Y);
-                        e.Graphics.DrawLineD(this.DrawPen, DA.X, DA.Y, DA.X, DB.Y);
-                        e.Graphics.DrawLineD(this.DrawPen, DB.X, DA.Y, DB.X, DB.Y);
-                        e.Graphics.DrawLineD(this.DrawPen, DA.X, DB.Y, DB.X, DB.Y);
+                        e.Graphics.DrawLineD(this.DrawPen, PointA.X, PointA.Y, PointB.X, PointA.Y);
+                        e.Graphics.DrawLineD(this.DrawPen, PointA.X, PointA.Y, PointA.X, PointB.Y);
+                        e.Graphics.DrawLineD(this.DrawPen, PointB.X, PointA.Y, PointB.X, PointB.Y);
+                        e.Graphics.DrawLineD(this.DrawPen, PointA.X, PointB.Y, PointB.X, PointB.Y);
                         break;
                     case DrawTools.DrawEllipseSelect:
-                        e.Graphics.DrawEllipse(this.DrawPen, DA.X, DA.Y, DB.X - DA.X, DB.Y - DA.Y);
+                        e.Graphics.DrawEllipse(this.DrawPen, PointA.X, PointA.Y, PointB.X - PointA.X, PointB.Y - PointA.Y);
                         break;
                 }
             }
@@ -1827,15 +1827,15 @@ namespace DalraNia.Controls
         /// and forward items are hidden at the last index. If the layer is not found in the list,
         /// Index stays 0.
         /// </summary>
-        private void ShowMenu(IDrawingShape Shape, HCPoint P)
+        private void ShowMenu(IDrawingShape Shape, HCPoint MenuPoint)
         {
             this.MyMenuShape = Shape;
-            DrawingLayer F = this.GetLayer;
-            this.MyMenuLayer = F;
+            DrawingLayer ActiveLayer = this.GetLayer;
+            this.MyMenuLayer = ActiveLayer;
             int Index = 0;
             for (int i = 0; i < this.MyDrawing.DrawingData.Count; i++)
             {
-                if (this.MyDrawing.DrawingData[i] == F)
+                if (this.MyDrawing.DrawingData[i] == ActiveLayer)
                 {
                     Index = i;
                     break;
@@ -1846,7 +1846,7 @@ namespace DalraNia.Controls
             this.MyMenu[3].Visible = Index > 0;
             this.MyMenu[0].Visible = Index < this.MyDrawing.DrawingData.Count - 1;
             this.MyMenu[1].Visible = Index < this.MyDrawing.DrawingData.Count - 1;
-            this.Controls.HostForm.ShowPopup(this.MyMenu, this, P);
+            this.Controls.HostForm.ShowPopup(this.MyMenu, this, MenuPoint);
         }
 
         /// <summary>
@@ -1935,10 +1935,10 @@ namespace DalraNia.Controls
                 case "Optimize":
                     // Asks for a quality level and simplifies only the shape the menu was opened
                     // on.
-                    ImportQualityForm NewF = ImportQualityForm.Create(this.MyMovie);
-                    if (NewF.ShowDialog(this.FindForm()) == DialogResult.OK)
+                    ImportQualityForm QualityForm = ImportQualityForm.Create(this.MyMovie);
+                    if (QualityForm.ShowDialog(this.FindForm()) == DialogResult.OK)
                     {
-                        this.Optimize(this.MyMenuShape, NewF.NewQuality);
+                        this.Optimize(this.MyMenuShape, QualityForm.NewQuality);
                         this.MyDrawing.DrawingData.Refresh();
                         this.Invalidate();
                     }
@@ -1958,12 +1958,12 @@ namespace DalraNia.Controls
                     this.Invalidate();
                     break;
                 case "Duplicate":
-                    IDrawingShape NewS = this.MyMenuShape.Duplicate();
+                    IDrawingShape NewShape = this.MyMenuShape.Duplicate();
                     // The copy's Move is set to (10,10), replacing the value copied from the
                     // original, and the copy is added at the end of the menu layer.
-                    NewS.Move = new HCPoint(10, 10);
-                    this.MyMenuLayer.Add(NewS);
-                    this.UndoHistory.AddItem(this.MyMenuLayer, this.MyMenuLayer.Count - 1, NewS);
+                    NewShape.Move = new HCPoint(10, 10);
+                    this.MyMenuLayer.Add(NewShape);
+                    this.UndoHistory.AddItem(this.MyMenuLayer, this.MyMenuLayer.Count - 1, NewShape);
 
                     this.MyDrawing.DrawingData.Refresh();
                     this.Invalidate();
@@ -1972,19 +1972,19 @@ namespace DalraNia.Controls
                     // Finds the shape by reference. If it is no longer in the layer, nothing is
                     // removed. The removal is recorded with its index before it happens so it can
                     // be undone.
-                    int TempD = -1;
+                    int ShapeIndex = -1;
                     for (int i = 0; i < this.MyMenuLayer.Count; i++)
                     {
                         if (this.MyMenuLayer[i] == this.MyMenuShape)
                         {
-                            TempD = i;
+                            ShapeIndex = i;
                             break;
                         }
                     }
-                    if (TempD > -1)
+                    if (ShapeIndex > -1)
                     {
-                        this.UndoHistory.RemoveItem(this.MyMenuLayer, TempD, this.MyMenuShape);
-                        this.MyMenuLayer.Remove(TempD);
+                        this.UndoHistory.RemoveItem(this.MyMenuLayer, ShapeIndex, this.MyMenuShape);
+                        this.MyMenuLayer.Remove(ShapeIndex);
 
                         this.MyDrawing.DrawingData.Refresh();
                         this.Invalidate();
