@@ -89,8 +89,8 @@ namespace DalraNia.Controls
 			Pressed = false;
 			Invalidate();
 
-            HCRectangle r = new HCRectangle(0, 0, Width, Height);
-            if (r.Contains(e.Location) && Click != null) {
+            HCRectangle Area = new HCRectangle(0, 0, Width, Height);
+            if (Area.Contains(e.Location) && Click != null) {
                 Click(this);
             }
         }
@@ -125,11 +125,11 @@ namespace DalraNia.Controls
 		/// with NestItemHeight 24 gives 18, which is raised to 24.
 		/// </summary>
 		public int GetHeight(HCGraphics Canvas, int NewWidth) {
-			int H = (int) Art.MeasureRenderText(Canvas, (string)Title, Art.GetFont(Art.TextHeight), NewWidth - Art.NestItemHeight - 4).Height + 4;
-			if (H < Art.NestItemHeight) {
-				H = Art.NestItemHeight;
+			int NeededHeight = (int) Art.MeasureRenderText(Canvas, (string)Title, Art.GetFont(Art.TextHeight), NewWidth - Art.NestItemHeight - 4).Height + 4;
+			if (NeededHeight < Art.NestItemHeight) {
+				NeededHeight = Art.NestItemHeight;
 			}
-			return H;
+			return NeededHeight;
 		}
 
         public override void OnRender(HCEvent e) {
@@ -163,9 +163,9 @@ namespace DalraNia.Controls
             if (!string.IsNullOrEmpty(MyImage)) {
                 // The second argument is true only when the button is idle (not hovered, focused
                 // or pressed) and the light interface is active.
-                HCImage img = ImageManager.Get(Image, !MyOver && !Focused && !Pressed && ArtColors.Interface == Interfaces.Light);
-                if (img != null) {
-                    Art.DrawImageInCentre(e.Graphics, img, ButtonRect);
+                HCImage IconImage = ImageManager.Get(Image, !MyOver && !Focused && !Pressed && ArtColors.Interface == Interfaces.Light);
+                if (IconImage != null) {
+                    Art.DrawImageInCentre(e.Graphics, IconImage, ButtonRect);
                 }
             }
             Art.RenderText(e.Graphics, (string)Title, Art.GetFont(Art.TextHeight), ArtColors.GetTextBrush(MyOver || Focused, Pressed, false), TextRect.Left, TextRect.Top, TextRect.Width, Aligns, true, RTL);
