@@ -260,8 +260,8 @@ namespace DalraNia.Controls
         {
             // Only the first format offered by the drag is inspected. Data carried in any other
             // format is ignored.
-            string[] Objects = drgevent.GetFormats();
-            object Data = drgevent.GetData(Objects[0]);
+            string[] Formats = drgevent.GetFormats();
+            object Data = drgevent.GetData(Formats[0]);
             object Item = null;
             if (Data is NamedObject)
             {
@@ -326,45 +326,45 @@ namespace DalraNia.Controls
         /// </summary>
         public override void OnDragOver(HCDragEvent drgevent)
         {
-            HCPoint Temp = new HCPoint(drgevent.X, drgevent.Y);
-            Temp = base.ScreenToPoint(Temp);
+            HCPoint Pointer = new HCPoint(drgevent.X, drgevent.Y);
+            Pointer = base.ScreenToPoint(Pointer);
             if (MyMovie.SnapToGrid)
             {
-                ToSnap(ref Temp);
+                ToSnap(ref Pointer);
                 //Otherwise windows were not snapping correctly
                 if (MyMovie.SnapToGrid)
                 {
                     // Half the item size, modulo the grid step, is added back so that the item's
                     // edges rather than its centre fall on grid lines. Example: width 50, GridSize
                     // 20 gives 25 % 20 = 5; at zoom 200 that moves the point 10 pixels right.
-                    int Eye = MyDropSize.Width / 2 % MyMovie.GridSize;
-                    int Jay = MyDropSize.Height / 2 % MyMovie.GridSize;
-                    Temp.X += (int)Math.Round(Eye * (Zoom * .01));
-                    Temp.Y += (int)Math.Round(Jay * (Zoom * .01));
+                    int OffsetX = MyDropSize.Width / 2 % MyMovie.GridSize;
+                    int OffsetY = MyDropSize.Height / 2 % MyMovie.GridSize;
+                    Pointer.X += (int)Math.Round(OffsetX * (Zoom * .01));
+                    Pointer.Y += (int)Math.Round(OffsetY * (Zoom * .01));
                 }
             }
             if (MyMovie.SnapToGuide)
             {
-                ToGuide(ref Temp);
+                ToGuide(ref Pointer);
             }
             if (ShowDrop || ShowDropGuide)
             {
-                MyDropPoint = Temp;
+                MyDropPoint = Pointer;
                 this.Invalidate();
             }
             if (OnMove != null)
             {
                 // OnMove expects screen coordinates, so the snapped control point is converted
                 // back.
-                Temp = base.PointToScreen(Temp);
+                Pointer = base.PointToScreen(Pointer);
                 
                 // For a guide drag the listener gets the guide's position in movie units, not a
                 // pointer position. The raw, unsnapped drag point is used. Example: X 500 at zoom
                 // 200 gives (500 - 400) * 0.5 = 50. This runs only when OnMove has a handler.
                 if (ShowDropGuide)
                 {
-                    string[] Objects = drgevent.GetFormats();
-                    object Data = drgevent.GetData(Objects[0]);
+                    string[] Formats = drgevent.GetFormats();
+                    object Data = drgevent.GetData(Formats[0]);
                     if (Data is GuideDrag)
                     {
                         GuideDrag Drop = (GuideDrag)Data;
@@ -386,7 +386,7 @@ namespace DalraNia.Controls
                 }
                 else
                 {
-                    OnMove(Temp.X, Temp.Y);
+                    OnMove(Pointer.X, Pointer.Y);
                 }
             }
         }
@@ -400,8 +400,8 @@ namespace DalraNia.Controls
             this.ShowDrop = false;
             this.ShowDropGuide = false;
             Focus();
-            string[] Objects = drgevent.GetFormats();
-            object Data = drgevent.GetData(Objects[0]);
+            string[] Formats = drgevent.GetFormats();
+            object Data = drgevent.GetData(Formats[0]);
             object Item = null;
             if (Data is NamedObject)
             {
@@ -950,22 +950,22 @@ namespace DalraNia.Controls
             {
                 AX = AX + .1f;
             }
-            double Ang = (double)Math.Atan(Math.Abs(AY - BY) / Math.Abs(AX - BX));
-            Ang = Math.Abs(Ang);
-            Ang *= 180 / Math.PI;
+            double Angle = (double)Math.Atan(Math.Abs(AY - BY) / Math.Abs(AX - BX));
+            Angle = Math.Abs(Angle);
+            Angle *= 180 / Math.PI;
             if (BY >= AY && BX < AX)
             {
-                Ang = 180 - Ang;
+                Angle = 180 - Angle;
             }
             else if (BY < AY && BX < AX)
             {
-                Ang = 180 + Ang;
+                Angle = 180 + Angle;
             }
             else if (BY < AY && BX >= AX)
             {
-                Ang = 360 - Ang;
+                Angle = 360 - Angle;
             }
-            return Ang;
+            return Angle;
         }
 
         /// <summary>
@@ -973,12 +973,12 @@ namespace DalraNia.Controls
         /// </summary>
         private void ToSnap(ref int NewX, ref int NewY)
         {
-            int Bord = MyBorder / 2;
-            NewX = NewX - Bord;
-            NewY = NewY - Bord;
+            int HalfBorder = MyBorder / 2;
+            NewX = NewX - HalfBorder;
+            NewY = NewY - HalfBorder;
             int GridSize = Tools.RoundDouble(MyMovie.GridSize * Zoom * .01);
-            NewX = Bord + (GridSize * Tools.RoundDouble((double)NewX / (double)GridSize));
-            NewY = Bord + (GridSize * Tools.RoundDouble((double)NewY / (double)GridSize));
+            NewX = HalfBorder + (GridSize * Tools.RoundDouble((double)NewX / (double)GridSize));
+            NewY = HalfBorder + (GridSize * Tools.RoundDouble((double)NewY / (double)GridSize));
         }
 
         /// <summary>
@@ -1006,9 +1006,9 @@ namespace DalraNia.Controls
         /// <summary>
         /// Moves a point checking for sprite over guide
         /// </summary>
-        private void ToGuideSnap(ref int NewMouseX, ref int NewMouseY, Frame F)
+        private void ToGuideSnap(ref int NewMouseX, ref int NewMouseY, Frame SpriteFrame)
         {
-            ToGuideSnap(ref NewMouseX, ref NewMouseY, F.X, F.Y, F.ZoomX, F.ZoomY, (double)F.Angle);
+            ToGuideSnap(ref NewMouseX, ref NewMouseY, SpriteFrame.X, SpriteFrame.Y, SpriteFrame.ZoomX, SpriteFrame.ZoomY, (double)SpriteFrame.Angle);
         }
 
         /// <summary>
@@ -1017,23 +1017,23 @@ namespace DalraNia.Controls
         private void ToGuideSnap(ref int NewMouseX, ref int NewMouseY, double FX, double FY, double FW, double FH, double FA)
         {
             int GuideSnapCheck = 8;
-            Guide Tmp;
+            Guide SceneGuide;
             double Value = 0;
-            double ZoomF = Zoom / 100f;
+            double ZoomFactor = Zoom / 100f;
             double Check = 0D;
-            int ZoomX = Tools.RoundDouble(LastOffset.X * ZoomF);
-            int ZoomY = Tools.RoundDouble(LastOffset.Y * ZoomF);
+            int ZoomX = Tools.RoundDouble(LastOffset.X * ZoomFactor);
+            int ZoomY = Tools.RoundDouble(LastOffset.Y * ZoomFactor);
             int AngleInt = 0;
             NewMouseX -= ZoomX;
             NewMouseY -= ZoomY;
             for (int Loop = 0; Loop < MyMovie.CurrentScene.GuideCount; Loop++)
             {
-                Tmp = MyMovie.CurrentScene.GetGuide(Loop);
-                if (Tmp.Vertical)
+                SceneGuide = MyMovie.CurrentScene.GetGuide(Loop);
+                if (SceneGuide.Vertical)
                 {
                     // Guide Value is in movie units; this converts it to a control pixel. Example:
                     // Value 50 at zoom 100 is pixel 450, so a point at 455 snaps to 450.
-                    Value = MyBorder / 2 + Zoom / 100f * Tmp.Value;
+                    Value = MyBorder / 2 + Zoom / 100f * SceneGuide.Value;
                     if (NewMouseX > Value - GuideSnapCheck && NewMouseX < Value + GuideSnapCheck)
                     {
                         NewMouseX = Tools.RoundDouble(Value);
@@ -1071,7 +1071,7 @@ namespace DalraNia.Controls
                 }
                 else
                 {
-                    Value = MyBorder / 2 + Zoom / 100f * Tmp.Value;
+                    Value = MyBorder / 2 + Zoom / 100f * SceneGuide.Value;
                     if (NewMouseY > Value - GuideSnapCheck && NewMouseY < Value + GuideSnapCheck)
                     {
                         NewMouseY = Tools.RoundDouble(Value);
@@ -1219,9 +1219,9 @@ namespace DalraNia.Controls
                         // Splits the motion into the frame's local axes: X2 along its width, Y2
                         // along its height. Example: a frame at 90 degrees dragged straight down
                         // by 10 gives A = 90 - 90 = 0, so X2 = 10 and Y2 = 0.
-                        double Dis = Math.Sqrt((DiffX * DiffX) + (DiffY * DiffY));
-                        double X2 = Dis * Math.Cos(A);
-                        double Y2 = Dis * Math.Sin(A);
+                        double Distance = Math.Sqrt((DiffX * DiffX) + (DiffY * DiffY));
+                        double X2 = Distance * Math.Cos(A);
+                        double Y2 = Distance * Math.Sin(A);
 
                         double Scale = 0;
 
@@ -1229,7 +1229,7 @@ namespace DalraNia.Controls
                         // Point, rotation and None grabs.
                         HideMove = !(CurrentOver.Type == GrabType.Point || CurrentOver.Type == GrabType.RotateCheck || CurrentOver.Type == GrabType.None);
 
-                        ITimelineFrame[] Selected2 = LocalChange.Get(MyMovie).GetSelectedFrames(true);
+                        ITimelineFrame[] SelectedFrames = LocalChange.Get(MyMovie).GetSelectedFrames(true);
                         double ScaleValue = 1.0 / 100.0;
 
                         double CenterX = 0;
@@ -1244,21 +1244,21 @@ namespace DalraNia.Controls
                             case GrabType.Move:
                                 // All selected frames move by the same movie-unit delta. Undo
                                 // stores X and Y first, so the whole step undoes as one.
-                                LocalChange.Get(MyMovie).Undo.ChangeTwoProperties(Selected2, "X", "Y");
-                                for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                LocalChange.Get(MyMovie).Undo.ChangeTwoProperties(SelectedFrames, "X", "Y");
+                                for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                 {
-                                    Selected2[Loop].X = Selected2[Loop].X + DiffX;
-                                    Selected2[Loop].Y = Selected2[Loop].Y + DiffY;
+                                    SelectedFrames[Loop].X = SelectedFrames[Loop].X + DiffX;
+                                    SelectedFrames[Loop].Y = SelectedFrames[Loop].Y + DiffY;
                                 }
                                 break;
                             case GrabType.RotateCheck:
-                                LocalChange.Get(MyMovie).Undo.ChangeProperty(Selected2, "Angle");
-                                for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                LocalChange.Get(MyMovie).Undo.ChangeProperty(SelectedFrames, "Angle");
+                                for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                 {
                                     // The angle grows by twice the part of the motion that is
                                     // perpendicular to the line from the centre. The cursor is
                                     // then turned to match the primary selected frame.
-                                    Selected2[Loop].Angle = Selected2[Loop].Angle + (Y2 * 2);
+                                    SelectedFrames[Loop].Angle = SelectedFrames[Loop].Angle + (Y2 * 2);
                                 }
                                 base.Cursor = Tools.GetAngleCursor(((double)(Selected.ActualAngle + 90)));
                                 break;
@@ -1268,40 +1268,40 @@ namespace DalraNia.Controls
                             // 10: width 100 becomes 90 and the centre moves +5, so the right edge
                             // stays put.
                             case GrabType.Size1:
-                                LocalChange.Get(MyMovie).Undo.ChangeProperty(Selected2, "CenterBounds");
+                                LocalChange.Get(MyMovie).Undo.ChangeProperty(SelectedFrames, "CenterBounds");
                                 // With the add modifier held, the size changes proportionally.
                                 // Scale = 1 + mean(X2, Y2) / 100 / mean zoom. Example: X2 = Y2 =
                                 // 10 with zooms of 1 gives 1.1, so width 100 becomes 100 / 1.1 ≈
                                 // 90.9. The centre moves so that the opposite corner stays fixed.
                                 if (KeyboardInfo.IsAddPressed)
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        Scale = 1 + (X2 + Y2) / 2 * ScaleValue / ((Selected2[Loop].ZoomX + Selected2[Loop].ZoomY) / 2);
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
+                                        Scale = 1 + (X2 + Y2) / 2 * ScaleValue / ((SelectedFrames[Loop].ZoomX + SelectedFrames[Loop].ZoomY) / 2);
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
                                         CenterX = Bound.Width / Scale - Bound.Width;
                                         CenterY = Bound.Height / Scale - Bound.Height;
-                                        double Direction = Math.PI * (((double)Selected2[Loop].ActualAngle / 180));
+                                        double Direction = Math.PI * (((double)SelectedFrames[Loop].ActualAngle / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
                                         Direction += Math.PI / 2;
                                         double DX2 = Math.Cos(Direction);
                                         double DY2 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX - CenterX * DX1 * .5 - CenterY * DX2 * .5, Bound.CenterY - CenterX * DY1 * .5 - CenterY * DY2 * .5, Bound.Width + CenterX, Bound.Height + CenterY);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX - CenterX * DX1 * .5 - CenterY * DX2 * .5, Bound.CenterY - CenterX * DY1 * .5 - CenterY * DY2 * .5, Bound.Width + CenterX, Bound.Height + CenterY);
                                     }
                                 }
                                 else
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
-                                        double Direction = Math.PI * (((double)Selected2[Loop].ActualAngle / 180));
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
+                                        double Direction = Math.PI * (((double)SelectedFrames[Loop].ActualAngle / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
                                         Direction += Math.PI / 2;
                                         double DX2 = Math.Cos(Direction);
                                         double DY2 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX + X2 * DX1 * .5 + Y2 * DX2 * .5, Bound.CenterY + X2 * DY1 * .5 + Y2 * DY2 * .5, Bound.Width - X2, Bound.Height - Y2);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX + X2 * DX1 * .5 + Y2 * DX2 * .5, Bound.CenterY + X2 * DY1 * .5 + Y2 * DY2 * .5, Bound.Width - X2, Bound.Height - Y2);
                                     }
                                 }
                                 break;
@@ -1309,29 +1309,29 @@ namespace DalraNia.Controls
                             // moves half that along the axis at angle + 270. Held with the add
                             // modifier, the width also changes by the Scale that Y2 produces.
                             case GrabType.Size2:
-                                LocalChange.Get(MyMovie).Undo.ChangeProperty(Selected2, "CenterBounds");
+                                LocalChange.Get(MyMovie).Undo.ChangeProperty(SelectedFrames, "CenterBounds");
                                 if (KeyboardInfo.IsAddPressed)
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        Scale = 1 + -Y2 * ScaleValue / Selected2[Loop].ZoomY;
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
+                                        Scale = 1 + -Y2 * ScaleValue / SelectedFrames[Loop].ZoomY;
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
                                         CenterX = Bound.Width / Scale - Bound.Width;
-                                        double Direction = Math.PI * (((double)(Selected2[Loop].ActualAngle + 270) / 180));
+                                        double Direction = Math.PI * (((double)(SelectedFrames[Loop].ActualAngle + 270) / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX - Y2 * DX1 * .5, Bound.CenterY - Y2 * DY1 * .5, Bound.Width - CenterX, Bound.Height - Y2);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX - Y2 * DX1 * .5, Bound.CenterY - Y2 * DY1 * .5, Bound.Width - CenterX, Bound.Height - Y2);
                                     }
                                 }
                                 else
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
-                                        double Direction = Math.PI * (((double)(Selected2[Loop].ActualAngle + 270) / 180));
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
+                                        double Direction = Math.PI * (((double)(SelectedFrames[Loop].ActualAngle + 270) / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX - Y2 * DX1 * .5, Bound.CenterY - Y2 * DY1 * .5, Bound.Width, Bound.Height - Y2);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX - Y2 * DX1 * .5, Bound.CenterY - Y2 * DY1 * .5, Bound.Width, Bound.Height - Y2);
                                     }
                                 }
                                 break;
@@ -1339,36 +1339,36 @@ namespace DalraNia.Controls
                             // shrinks by Y2, with the centre shifted half of each along the
                             // rotated axes.
                             case GrabType.Size3:
-                                LocalChange.Get(MyMovie).Undo.ChangeProperty(Selected2, "CenterBounds");
+                                LocalChange.Get(MyMovie).Undo.ChangeProperty(SelectedFrames, "CenterBounds");
                                 if (KeyboardInfo.IsAddPressed)
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        Scale = 1 + (-X2 + Y2) / 2 * ScaleValue / ((Selected2[Loop].ZoomX + Selected2[Loop].ZoomY) / 2);
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
+                                        Scale = 1 + (-X2 + Y2) / 2 * ScaleValue / ((SelectedFrames[Loop].ZoomX + SelectedFrames[Loop].ZoomY) / 2);
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
                                         CenterX = Bound.Width / Scale - Bound.Width;
                                         CenterY = Bound.Height / Scale - Bound.Height;
-                                        double Direction = Math.PI * (((double)Selected2[Loop].ActualAngle / 180));
+                                        double Direction = Math.PI * (((double)SelectedFrames[Loop].ActualAngle / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
                                         Direction += Math.PI / 2;
                                         double DX2 = Math.Cos(Direction);
                                         double DY2 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX + CenterX * DX1 * .5 - CenterY * DX2 * .5, Bound.CenterY + CenterX * DY1 * .5 - CenterY * DY2 * .5, Bound.Width + CenterX, Bound.Height + CenterY);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX + CenterX * DX1 * .5 - CenterY * DX2 * .5, Bound.CenterY + CenterX * DY1 * .5 - CenterY * DY2 * .5, Bound.Width + CenterX, Bound.Height + CenterY);
                                     }
                                 }
                                 else
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
-                                        double Direction = Math.PI * (((double)Selected2[Loop].ActualAngle / 180));
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
+                                        double Direction = Math.PI * (((double)SelectedFrames[Loop].ActualAngle / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
                                         Direction += Math.PI / 2;
                                         double DX2 = Math.Cos(Direction);
                                         double DY2 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX + X2 * DX1 * .5 + Y2 * DX2 * .5, Bound.CenterY + X2 * DY1 * .5 + Y2 * DY2 * .5, Bound.Width + X2, Bound.Height - Y2);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX + X2 * DX1 * .5 + Y2 * DX2 * .5, Bound.CenterY + X2 * DY1 * .5 + Y2 * DY2 * .5, Bound.Width + X2, Bound.Height - Y2);
                                     }
                                 }
                                 break;
@@ -1376,65 +1376,65 @@ namespace DalraNia.Controls
                             // moves half that along the frame's angle. Held with the add modifier,
                             // the height also changes by the Scale that X2 produces.
                             case GrabType.Size4:
-                                LocalChange.Get(MyMovie).Undo.ChangeProperty(Selected2, "CenterBounds");
+                                LocalChange.Get(MyMovie).Undo.ChangeProperty(SelectedFrames, "CenterBounds");
                                 if (KeyboardInfo.IsAddPressed)
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        Scale = 1 + -X2 * ScaleValue / Selected2[Loop].ZoomX;
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
+                                        Scale = 1 + -X2 * ScaleValue / SelectedFrames[Loop].ZoomX;
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
                                         CenterY = Bound.Height / Scale - Bound.Height;
-                                        double Direction = Math.PI * (((double)Selected2[Loop].ActualAngle / 180));
+                                        double Direction = Math.PI * (((double)SelectedFrames[Loop].ActualAngle / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX + X2 * DX1 * .5, Bound.CenterY + X2 * DY1 * .5, Bound.Width + X2, Bound.Height + CenterY);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX + X2 * DX1 * .5, Bound.CenterY + X2 * DY1 * .5, Bound.Width + X2, Bound.Height + CenterY);
                                     }
                                 }
                                 else
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
-                                        double Direction = Math.PI * (((double)Selected2[Loop].ActualAngle / 180));
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
+                                        double Direction = Math.PI * (((double)SelectedFrames[Loop].ActualAngle / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX + X2 * DX1 * .5, Bound.CenterY + X2 * DY1 * .5, Bound.Width + X2, Bound.Height);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX + X2 * DX1 * .5, Bound.CenterY + X2 * DY1 * .5, Bound.Width + X2, Bound.Height);
                                     }
                                 }
                                 break;
                             // Size5 moves the right and bottom edges: width and height grow by X2
                             // and Y2, so the top-left corner stays fixed.
                             case GrabType.Size5:
-                                LocalChange.Get(MyMovie).Undo.ChangeProperty(Selected2, "CenterBounds");
+                                LocalChange.Get(MyMovie).Undo.ChangeProperty(SelectedFrames, "CenterBounds");
                                 if (KeyboardInfo.IsAddPressed)
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        Scale = 1 + (-X2 - Y2) / 2 * ScaleValue / ((Selected2[Loop].ZoomX + Selected2[Loop].ZoomY) / 2);
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
+                                        Scale = 1 + (-X2 - Y2) / 2 * ScaleValue / ((SelectedFrames[Loop].ZoomX + SelectedFrames[Loop].ZoomY) / 2);
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
                                         CenterX = Bound.Width / Scale - Bound.Width;
                                         CenterY = Bound.Height / Scale - Bound.Height;
-                                        double Direction = Math.PI * (((double)Selected2[Loop].ActualAngle / 180));
+                                        double Direction = Math.PI * (((double)SelectedFrames[Loop].ActualAngle / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
                                         Direction += Math.PI / 2;
                                         double DX2 = Math.Cos(Direction);
                                         double DY2 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX + CenterX * DX1 * .5 + CenterY * DX2 * .5, Bound.CenterY + CenterX * DY1 * .5 + CenterY * DY2 * .5, Bound.Width + CenterX, Bound.Height + CenterY);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX + CenterX * DX1 * .5 + CenterY * DX2 * .5, Bound.CenterY + CenterX * DY1 * .5 + CenterY * DY2 * .5, Bound.Width + CenterX, Bound.Height + CenterY);
                                     }
                                 }
                                 else
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
-                                        double Direction = Math.PI * (((double)Selected2[Loop].ActualAngle / 180));
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
+                                        double Direction = Math.PI * (((double)SelectedFrames[Loop].ActualAngle / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
                                         Direction += Math.PI / 2;
                                         double DX2 = Math.Cos(Direction);
                                         double DY2 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX + X2 * DX1 * .5 + Y2 * DX2 * .5, Bound.CenterY + X2 * DY1 * .5 + Y2 * DY2 * .5, Bound.Width + X2, Bound.Height + Y2);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX + X2 * DX1 * .5 + Y2 * DX2 * .5, Bound.CenterY + X2 * DY1 * .5 + Y2 * DY2 * .5, Bound.Width + X2, Bound.Height + Y2);
                                     }
                                 }
                                 break;
@@ -1442,65 +1442,65 @@ namespace DalraNia.Controls
                             // with the add modifier, the width also changes by the Scale that Y2
                             // produces.
                             case GrabType.Size6:
-                                LocalChange.Get(MyMovie).Undo.ChangeProperty(Selected2, "CenterBounds");
+                                LocalChange.Get(MyMovie).Undo.ChangeProperty(SelectedFrames, "CenterBounds");
                                 if (KeyboardInfo.IsAddPressed)
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        Scale = 1 + -Y2 * ScaleValue / Selected2[Loop].ZoomY;
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
+                                        Scale = 1 + -Y2 * ScaleValue / SelectedFrames[Loop].ZoomY;
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
                                         CenterX = Bound.Width / Scale - Bound.Width;
-                                        double Direction = Math.PI * (((double)(Selected2[Loop].ActualAngle + 90) / 180));
+                                        double Direction = Math.PI * (((double)(SelectedFrames[Loop].ActualAngle + 90) / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX + Y2 * DX1 * .5, Bound.CenterY + Y2 * DY1 * .5, Bound.Width + CenterX, Bound.Height + Y2);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX + Y2 * DX1 * .5, Bound.CenterY + Y2 * DY1 * .5, Bound.Width + CenterX, Bound.Height + Y2);
                                     }
                                 }
                                 else
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
-                                        double Direction = Math.PI * (((double)(Selected2[Loop].ActualAngle + 90) / 180));
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
+                                        double Direction = Math.PI * (((double)(SelectedFrames[Loop].ActualAngle + 90) / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX + Y2 * DX1 * .5, Bound.CenterY + Y2 * DY1 * .5, Bound.Width, Bound.Height + Y2);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX + Y2 * DX1 * .5, Bound.CenterY + Y2 * DY1 * .5, Bound.Width, Bound.Height + Y2);
                                     }
                                 }
                                 break;
                             // Size7 moves the left and bottom edges: width shrinks by X2 and
                             // height grows by Y2, so the top-right corner stays fixed.
                             case GrabType.Size7:
-                                LocalChange.Get(MyMovie).Undo.ChangeProperty(Selected2, "CenterBounds");
+                                LocalChange.Get(MyMovie).Undo.ChangeProperty(SelectedFrames, "CenterBounds");
                                 if (KeyboardInfo.IsAddPressed)
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        Scale = 1 + (X2 - Y2) / 2 * ScaleValue / ((Selected2[Loop].ZoomX + Selected2[Loop].ZoomY) / 2);
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
+                                        Scale = 1 + (X2 - Y2) / 2 * ScaleValue / ((SelectedFrames[Loop].ZoomX + SelectedFrames[Loop].ZoomY) / 2);
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
                                         CenterX = Bound.Width / Scale - Bound.Width;
                                         CenterY = Bound.Height / Scale - Bound.Height;
-                                        double Direction = Math.PI * (((double)Selected2[Loop].ActualAngle / 180));
+                                        double Direction = Math.PI * (((double)SelectedFrames[Loop].ActualAngle / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
                                         Direction += Math.PI / 2;
                                         double DX2 = Math.Cos(Direction);
                                         double DY2 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX - CenterX * DX1 * .5 + CenterY * DX2 * .5, Bound.CenterY - CenterX * DY1 * .5 + CenterY * DY2 * .5, Bound.Width + CenterX, Bound.Height + CenterY);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX - CenterX * DX1 * .5 + CenterY * DX2 * .5, Bound.CenterY - CenterX * DY1 * .5 + CenterY * DY2 * .5, Bound.Width + CenterX, Bound.Height + CenterY);
                                     }
                                 }
                                 else
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
-                                        double Direction = Math.PI * (((double)Selected2[Loop].ActualAngle / 180));
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
+                                        double Direction = Math.PI * (((double)SelectedFrames[Loop].ActualAngle / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
                                         Direction += Math.PI / 2;
                                         double DX2 = Math.Cos(Direction);
                                         double DY2 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX + X2 * DX1 * .5 + Y2 * DX2 * .5, Bound.CenterY + X2 * DY1 * .5 + Y2 * DY2 * .5, Bound.Width - X2, Bound.Height + Y2);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX + X2 * DX1 * .5 + Y2 * DX2 * .5, Bound.CenterY + X2 * DY1 * .5 + Y2 * DY2 * .5, Bound.Width - X2, Bound.Height + Y2);
                                     }
                                 }
                                 break;
@@ -1508,29 +1508,29 @@ namespace DalraNia.Controls
                             // with the add modifier, the height also changes by the Scale that X2
                             // produces.
                             case GrabType.Size8:
-                                LocalChange.Get(MyMovie).Undo.ChangeProperty(Selected2, "CenterBounds");
+                                LocalChange.Get(MyMovie).Undo.ChangeProperty(SelectedFrames, "CenterBounds");
                                 if (KeyboardInfo.IsAddPressed)
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        Scale = 1 + -X2 * ScaleValue / Selected2[Loop].ZoomX;
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
+                                        Scale = 1 + -X2 * ScaleValue / SelectedFrames[Loop].ZoomX;
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
                                         CenterY = Bound.Height / Scale - Bound.Height;
-                                        double Direction = Math.PI * (((double)(Selected2[Loop].ActualAngle + 180) / 180));
+                                        double Direction = Math.PI * (((double)(SelectedFrames[Loop].ActualAngle + 180) / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX - X2 * DX1 * .5, Bound.CenterY - X2 * DY1 * .5, Bound.Width - X2, Bound.Height - CenterY);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX - X2 * DX1 * .5, Bound.CenterY - X2 * DY1 * .5, Bound.Width - X2, Bound.Height - CenterY);
                                     }
                                 }
                                 else
                                 {
-                                    for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                    for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                     {
-                                        CenterBound Bound = Selected2[Loop].CenterBounds;
-                                        double Direction = Math.PI * (((double)(Selected2[Loop].ActualAngle + 180) / 180));
+                                        CenterBound Bound = SelectedFrames[Loop].CenterBounds;
+                                        double Direction = Math.PI * (((double)(SelectedFrames[Loop].ActualAngle + 180) / 180));
                                         double DX1 = Math.Cos(Direction);
                                         double DY1 = Math.Sin(Direction);
-                                        Selected2[Loop].CenterBounds = new CenterBound(Bound.CenterX - X2 * DX1 * .5, Bound.CenterY - X2 * DY1 * .5, Bound.Width - X2, Bound.Height);
+                                        SelectedFrames[Loop].CenterBounds = new CenterBound(Bound.CenterX - X2 * DX1 * .5, Bound.CenterY - X2 * DY1 * .5, Bound.Width - X2, Bound.Height);
                                     }
                                 }
                                 break;
@@ -1539,67 +1539,67 @@ namespace DalraNia.Controls
                             // fixed; the new centre is their midpoint, the width their distance,
                             // and the angle is recomputed from them. The height is kept.
                             case GrabType.Radius:
-                                LocalChange.Get(MyMovie).Undo.ChangeTwoProperties(Selected2, "CenterBounds", "Angle");
+                                LocalChange.Get(MyMovie).Undo.ChangeTwoProperties(SelectedFrames, "CenterBounds", "Angle");
                                 double L1 = 0;
                                 double L2 = 0;
                                 double X1 = 0;
                                 double Y1 = 0;
                                 double Radius = 0;
-                                for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                 {
-                                    double Angle = (double)Selected2[Loop].Angle * (Math.PI / 180);
-                                    CenterBound Bound = Selected2[Loop].CenterBounds;
+                                    double Angle = (double)SelectedFrames[Loop].Angle * (Math.PI / 180);
+                                    CenterBound Bound = SelectedFrames[Loop].CenterBounds;
                                     L1 = Bound.CenterX - (Bound.Width * .5 * Math.Cos(Angle)) + DiffX;
                                     L2 = Bound.CenterY - (Bound.Width * .5 * Math.Sin(Angle)) + DiffY;
                                     X1 = Bound.CenterX + (Bound.Width * .5 * Math.Cos(Angle));
                                     Y1 = Bound.CenterY + (Bound.Width * .5 * Math.Sin(Angle));
                                     Radius = Math.Sqrt((L1 - X1) * (L1 - X1) + (L2 - Y1) * (L2 - Y1));
-                                    Selected2[Loop].CenterBounds = new CenterBound((L1 + X1) * .5, (L2 + Y1) * .5, Radius, Bound.Height);
-                                    Selected2[Loop].Angle = new Degrees(Tools.GetAngle(L1, L2, X1, Y1));
+                                    SelectedFrames[Loop].CenterBounds = new CenterBound((L1 + X1) * .5, (L2 + Y1) * .5, Radius, Bound.Height);
+                                    SelectedFrames[Loop].Angle = new Degrees(Tools.GetAngle(L1, L2, X1, Y1));
                                 }
                                 break;
                             // Same line model as Radius, but the end point follows the mouse while
                             // the start point stays fixed.
                             case GrabType.Size9:
-                                LocalChange.Get(MyMovie).Undo.ChangeTwoProperties(Selected2, "CenterBounds", "Angle");
-                                for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                LocalChange.Get(MyMovie).Undo.ChangeTwoProperties(SelectedFrames, "CenterBounds", "Angle");
+                                for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                 {
-                                    double Angle = (double)Selected2[Loop].Angle * (Math.PI / 180);
-                                    CenterBound Bound = Selected2[Loop].CenterBounds;
+                                    double Angle = (double)SelectedFrames[Loop].Angle * (Math.PI / 180);
+                                    CenterBound Bound = SelectedFrames[Loop].CenterBounds;
                                     double StartX = Bound.CenterX - (Bound.Width * .5 * Math.Cos(Angle));
                                     double StartY = Bound.CenterY - (Bound.Width * .5 * Math.Sin(Angle));
                                     double EndX = Bound.CenterX + (Bound.Width * .5 * Math.Cos(Angle)) + DiffX;
                                     double EndY = Bound.CenterY + (Bound.Width * .5 * Math.Sin(Angle)) + DiffY;
                                     double Length = Math.Sqrt((StartX - EndX) * (StartX - EndX) + (StartY - EndY) * (StartY - EndY));
-                                    Selected2[Loop].CenterBounds = new CenterBound((StartX + EndX) * .5, (StartY + EndY) * .5, Length, Bound.Height);
-                                    Selected2[Loop].Angle = new Degrees(Tools.GetAngle(StartX, StartY, EndX, EndY));
+                                    SelectedFrames[Loop].CenterBounds = new CenterBound((StartX + EndX) * .5, (StartY + EndY) * .5, Length, Bound.Height);
+                                    SelectedFrames[Loop].Angle = new Degrees(Tools.GetAngle(StartX, StartY, EndX, EndY));
                                 }
                                 break;
                             // CAngle and CRadius are a polar offset in the frame's local axes. The
                             // offset is converted to X,Y, moved by (X2, Y2) and converted back.
                             // When the new X is exactly 0 the angle stays at 0.
                             case GrabType.Point:
-                                LocalChange.Get(MyMovie).Undo.ChangeTwoProperties(Selected2, "CAngle", "CRadius");
-                                for (int Loop = 0; Loop < Selected2.Length; Loop++)
+                                LocalChange.Get(MyMovie).Undo.ChangeTwoProperties(SelectedFrames, "CAngle", "CRadius");
+                                for (int Loop = 0; Loop < SelectedFrames.Length; Loop++)
                                 {
-                                    double Anglee = (Math.PI / 180) * Selected2[Loop].CAngle;
-                                    double X11 = Selected2[Loop].CRadius * Math.Cos(Anglee);
-                                    double Y11 = Selected2[Loop].CRadius * Math.Sin(Anglee);
-                                    double X11a = X11 + X2;
-                                    double Y11a = Y11 + Y2;
-                                    double Dis11 = Math.Sqrt((X11a * X11a) + (Y11a * Y11a));
-                                    double AngleX11aY11a = 0;
-                                    if (X11a > 0)
+                                    double OffsetAngle = (Math.PI / 180) * SelectedFrames[Loop].CAngle;
+                                    double OffsetX = SelectedFrames[Loop].CRadius * Math.Cos(OffsetAngle);
+                                    double OffsetY = SelectedFrames[Loop].CRadius * Math.Sin(OffsetAngle);
+                                    double MovedX = OffsetX + X2;
+                                    double MovedY = OffsetY + Y2;
+                                    double MovedRadius = Math.Sqrt((MovedX * MovedX) + (MovedY * MovedY));
+                                    double MovedAngle = 0;
+                                    if (MovedX > 0)
                                     {
-                                        AngleX11aY11a = Math.Atan(Y11a / X11a);
+                                        MovedAngle = Math.Atan(MovedY / MovedX);
                                     }
-                                    else if (X11a < 0)
+                                    else if (MovedX < 0)
                                     {
-                                        AngleX11aY11a = Math.PI - Math.Atan(Y11a / -X11a);
+                                        MovedAngle = Math.PI - Math.Atan(MovedY / -MovedX);
                                     }
 
-                                    Selected2[Loop].CRadius = (Dis11);
-                                    Selected2[Loop].CAngle = (AngleX11aY11a * 180 / Math.PI);
+                                    SelectedFrames[Loop].CRadius = (MovedRadius);
+                                    SelectedFrames[Loop].CAngle = (MovedAngle * 180 / Math.PI);
                                 }
                                 break;
                         }
@@ -1627,15 +1627,15 @@ namespace DalraNia.Controls
                     }
                     else
                     {
-                        HCPoint Temp = new HCPoint(e.X, e.Y);
+                        HCPoint Pointer = new HCPoint(e.X, e.Y);
                         // The reported position is grid-snapped when the grid is on, so rulers
                         // show where a drop or move would land.
                         if (MyMovie.SnapToGrid)
                         {
-                            ToSnap(ref Temp);
+                            ToSnap(ref Pointer);
                         }
-                        Temp = base.PointToScreen(Temp);
-                        OnMove(Temp.X, Temp.Y);
+                        Pointer = base.PointToScreen(Pointer);
+                        OnMove(Pointer.X, Pointer.Y);
                     }
                 }
             }
@@ -1701,22 +1701,22 @@ namespace DalraNia.Controls
                 }
             }
             ITimelineFrame Selected = LocalChange.Get(MyMovie).SelectedFrame;
-            GrabDetails Temp = MyMovie.OnMouseMove(true, Selected, MyMovie.Library, X, Y);
-            if (Temp != CurrentOver)
+            GrabDetails HitGrab = MyMovie.OnMouseMove(true, Selected, MyMovie.Library, X, Y);
+            if (HitGrab != CurrentOver)
             {
-                CurrentOver = Temp;
-                if (Temp != null)
+                CurrentOver = HitGrab;
+                if (HitGrab != null)
                 {
-                    if (Selected == null || Selected.Parent != Temp.Sprite)
+                    if (Selected == null || Selected.Parent != HitGrab.Sprite)
                     {
                         // Because the type is forced to Move whenever Selected is null, the cases
                         // below that read Selected.ActualAngle are only reached with a selection.
-                        Temp.Type = GrabType.Move;
+                        HitGrab.Type = GrabType.Move;
                     }
-                    switch (Temp.Type)
+                    switch (HitGrab.Type)
                     {
                         case GrabType.Move:
-                            if (Selected != null && Selected.Parent == Temp.Sprite)
+                            if (Selected != null && Selected.Parent == HitGrab.Sprite)
                             {
                                 base.Cursor = HCCursor.SizeAll;
                             }
@@ -1920,11 +1920,11 @@ namespace DalraNia.Controls
                     // The parent's visible area in this control's pixels. Example: with Left =
                     // -300 and a parent width of 600, x runs from 300 to 900, so a vertical guide
                     // at Value -150 (pixel 250 at zoom 100) is removed.
-                    HCRectangle Bound = new HCRectangle(-Left, -Top, Parent.Bounds.Width, Parent.Bounds.Height);
+                    HCRectangle VisibleArea = new HCRectangle(-Left, -Top, Parent.Bounds.Width, Parent.Bounds.Height);
                     double SpotX = MyBorder / 2 + (CurrentGuideOver.Value * (Zoom / 100.0));
                     if (CurrentGuideOver.Vertical)
                     {
-                        if (SpotX < Bound.Left || SpotX > Bound.Right)
+                        if (SpotX < VisibleArea.Left || SpotX > VisibleArea.Right)
                         {
                             MyMovie.CurrentScene.RemoveGuide(CurrentGuideOver);
                             CurrentGuideOver = null;
@@ -1932,7 +1932,7 @@ namespace DalraNia.Controls
                     }
                     else
                     {
-                        if (SpotX < Bound.Top || SpotX > Bound.Bottom)
+                        if (SpotX < VisibleArea.Top || SpotX > VisibleArea.Bottom)
                         {
                             MyMovie.CurrentScene.RemoveGuide(CurrentGuideOver);
                             CurrentGuideOver = null;
@@ -1957,15 +1957,15 @@ namespace DalraNia.Controls
                 case MouseKeys.Right:
                     if (LocalChange.Get(MyMovie).SelectedFrame != null && !LocalChange.Get(MyMovie).SelectedFrame.IsScript)
                     {
-                        ILibraryItem lib = MyMovie.Library[LocalChange.Get(MyMovie).SelectedFrame.Parent.ItemName];
-                        if (lib != null)
+                        ILibraryItem SpriteItem = MyMovie.Library[LocalChange.Get(MyMovie).SelectedFrame.Parent.ItemName];
+                        if (SpriteItem != null)
                         {
-                            Sprite CSprite = LocalChange.Get(MyMovie).SelectedFrame.Parent;
-                            Layer LayerSprite = CSprite.Parent;
+                            Sprite SelectedSprite = LocalChange.Get(MyMovie).SelectedFrame.Parent;
+                            Layer SpriteLayer = SelectedSprite.Parent;
                             int SpriteIndex = -1;
-                            for (int Loop = 0; Loop < LayerSprite.Count; Loop++)
+                            for (int Loop = 0; Loop < SpriteLayer.Count; Loop++)
                             {
-                                if (CSprite == LayerSprite[Loop])
+                                if (SelectedSprite == SpriteLayer[Loop])
                                 {
                                     SpriteIndex = Loop;
                                     break;
@@ -1977,8 +1977,8 @@ namespace DalraNia.Controls
                             // 1 is false).
                             MyMenu[2].Visible = (SpriteIndex != 0);
                             MyMenu[3].Visible = (SpriteIndex > 1);
-                            MyMenu[4].Visible = (SpriteIndex < LayerSprite.Count - 2);
-                            MyMenu[5].Visible = (SpriteIndex != LayerSprite.Count - 1);
+                            MyMenu[4].Visible = (SpriteIndex < SpriteLayer.Count - 2);
+                            MyMenu[5].Visible = (SpriteIndex != SpriteLayer.Count - 1);
                             // The Visible and Transition items show the primary frame's current
                             // flags as check marks.
                             MyMenu[9].Checked = LocalChange.Get(MyMovie).SelectedFrame.Visible;
@@ -2008,28 +2008,28 @@ namespace DalraNia.Controls
             bool RemovePressed = !KeyPressed && KeyboardInfo.IsRemovePressed;
             if (this.StartGrab.X != this.EndGrab.X && this.StartGrab.Y != this.EndGrab.Y)
             {
-                int Data1;
+                int Swap;
                 if (this.StartGrab.X > this.EndGrab.X)
                 {
-                    Data1 = this.StartGrab.X;
+                    Swap = this.StartGrab.X;
                     this.StartGrab.X = this.EndGrab.X;
-                    this.EndGrab.X = Data1;
+                    this.EndGrab.X = Swap;
                 }
                 if (this.StartGrab.Y > this.EndGrab.Y)
                 {
-                    Data1 = this.StartGrab.Y;
+                    Swap = this.StartGrab.Y;
                     this.StartGrab.Y = this.EndGrab.Y;
-                    this.EndGrab.Y = Data1;
+                    this.EndGrab.Y = Swap;
                 }
                 HCRectangle Selection = new HCRectangle(this.StartGrab.X, this.StartGrab.Y, this.EndGrab.X - this.StartGrab.X, this.EndGrab.Y - this.StartGrab.Y);
                 for (int Loop = 0; Loop < MyMovie.CurrentScene.LayerCount; Loop++)
                 {
-                    Layer ItemL = MyMovie.CurrentScene[Loop];
-                    if (!ItemL.Lock)
+                    Layer SceneLayer = MyMovie.CurrentScene[Loop];
+                    if (!SceneLayer.Lock)
                     {
-                        for (int Loop2 = 0; Loop2 < ItemL.Count; Loop2++)
+                        for (int Loop2 = 0; Loop2 < SceneLayer.Count; Loop2++)
                         {
-                            Sprite ActiveSprite = ItemL[Loop2];
+                            Sprite ActiveSprite = SceneLayer[Loop2];
                             if (!ActiveSprite.Lock && !ActiveSprite.Hidden)
                             {
                                 Frame ActiveFrame = ActiveSprite.IsFrameInSelection(Selection);
@@ -2059,17 +2059,17 @@ namespace DalraNia.Controls
         public override bool OnDoubleClick()
         {
             CheckMove(null, LastMove.X, LastMove.Y);
-            ITimelineFrame Temp = LocalChange.Get(MyMovie).SelectedFrame;
+            ITimelineFrame OldSelected = LocalChange.Get(MyMovie).SelectedFrame;
             if (CurrentOver != null && CurrentOver.Type != GrabType.None && CurrentOver.Sprite != null)
             {
-                if (Temp != CurrentOver.Sprite.CurrentFrame)
+                if (OldSelected != CurrentOver.Sprite.CurrentFrame)
                 {
                     LocalChange.Get(MyMovie).SelectedFrame = CurrentOver.Sprite.CurrentFrame;
                 }
-                ITimelineFrame SFrame = LocalChange.Get(MyMovie).SelectedFrame;
-                if (Temp == SFrame && SFrame != null && SFrame.Parent != null)
+                ITimelineFrame NewSelected = LocalChange.Get(MyMovie).SelectedFrame;
+                if (OldSelected == NewSelected && NewSelected != null && NewSelected.Parent != null)
                 {
-                    ILibraryItem Item = MyMovie.Library[SFrame.Parent.ItemName];
+                    ILibraryItem Item = MyMovie.Library[NewSelected.Parent.ItemName];
                     if (Item != null && OnEdit != null)
                     {
                         OnEdit();
@@ -2101,11 +2101,11 @@ namespace DalraNia.Controls
                         // Every selected frame is set to the inverse of the primary frame's flag,
                         // so a mixed selection becomes uniform. Example: with the primary visible
                         // and another frame hidden, both become hidden.
-                        bool Vis = LocalChange.Get(MyMovie).SelectedFrame.Visible;
+                        bool WasVisible = LocalChange.Get(MyMovie).SelectedFrame.Visible;
                         LocalChange.Get(MyMovie).Undo.ChangeProperty(Selected, "Visible");
                         for (int Loop = 0; Loop < Selected.Length; Loop++)
                         {
-                            Selected[Loop].Visible = !Vis;
+                            Selected[Loop].Visible = !WasVisible;
                         }
                         Refresh();
                     }
@@ -2114,11 +2114,11 @@ namespace DalraNia.Controls
                     if (LocalChange.Get(MyMovie).SelectedFrame != null)
                     {
                         ITimelineFrame[] Selected = LocalChange.Get(MyMovie).GetSelectedFrames(true);
-                        bool Vis = LocalChange.Get(MyMovie).SelectedFrame.Transition;
+                        bool HadTransition = LocalChange.Get(MyMovie).SelectedFrame.Transition;
                         LocalChange.Get(MyMovie).Undo.ChangeProperty(Selected, "Transition");
                         for (int Loop = 0; Loop < Selected.Length; Loop++)
                         {
-                            Selected[Loop].Transition = !Vis;
+                            Selected[Loop].Transition = !HadTransition;
                         }
                         Refresh();
                     }
@@ -2187,10 +2187,10 @@ namespace DalraNia.Controls
             MyMovie.Render(e.Graphics, Board, LocalChange.Get(MyMovie).Time, null, Grabbed, false, true, true, null);
             if (ShowDrop)
             {
-                float ZoomF = Zoom / 100f;
+                float ZoomFactor = Zoom / 100f;
                 // The preview box is the item's default size at the current zoom, centred on
                 // MyDropPoint. Example: 100 x 50 at zoom 200 draws 200 x 100.
-                e.Graphics.DrawRectangle(Art.DropPen, new HCRectangle(MyDropPoint.X - (int)(ZoomF * MyDropSize.Width * .5f), MyDropPoint.Y - (int)(ZoomF * MyDropSize.Height * .5f), (int)(ZoomF * MyDropSize.Width), (int)(ZoomF * MyDropSize.Height)));
+                e.Graphics.DrawRectangle(Art.DropPen, new HCRectangle(MyDropPoint.X - (int)(ZoomFactor * MyDropSize.Width * .5f), MyDropPoint.Y - (int)(ZoomFactor * MyDropSize.Height * .5f), (int)(ZoomFactor * MyDropSize.Width), (int)(ZoomFactor * MyDropSize.Height)));
             }
             else if (ShowDropGuide)
             {
