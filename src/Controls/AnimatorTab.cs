@@ -299,31 +299,31 @@ namespace DalraNia.Controls
 						// Undo: RunUndo returns what it touched, possibly wrapped in an object
 						// array, and that value decides what gets selected and shown afterwards.
 						Rendering = false;
-						object Data = LocalChange.Get(MyMovie.Movie).Undo.RunUndo();
+						object Undone = LocalChange.Get(MyMovie.Movie).Undo.RunUndo();
 
 						// Only the first element of an array result is used; an empty array stays
 						// as it is and matches none of the branches below.
-						if (Data is object[] && ((object[])Data).Length > 0)
+						if (Undone is object[] && ((object[])Undone).Length > 0)
 						{
-							Data = ((object[])Data)[0];
+							Undone = ((object[])Undone)[0];
 						}
 
 						// A movie or frame result goes to the property panel, and the scene
 						// caption, zoom label and scene menu are rebuilt.
-						if (Data is Drarevex.Common.Animation.Movie || Data is ITimelineFrame)
+						if (Undone is Drarevex.Common.Animation.Movie || Undone is ITimelineFrame)
 						{
 							SetSceneName();
-							SetPropertyObject(Data, null);
+							SetPropertyObject(Undone, null);
 
 
 							// A restored frame becomes the selection only if it is neither locked
 							// nor hidden; otherwise, and for a movie result, the selection is
 							// cleared.
-							if (Data is ITimelineFrame)
+							if (Undone is ITimelineFrame)
 							{
-								if(!((ITimelineFrame)Data).Locked && !((ITimelineFrame)Data).Hidden)
+								if(!((ITimelineFrame)Undone).Locked && !((ITimelineFrame)Undone).Hidden)
 								{
-									LocalChange.Get(MyMovie.Movie).SelectedFrame = (ITimelineFrame) Data;
+									LocalChange.Get(MyMovie.Movie).SelectedFrame = (ITimelineFrame) Undone;
 								}
 								else
 								{
@@ -336,19 +336,19 @@ namespace DalraNia.Controls
 							}
 
 						}
-						else if (Data is Layer)
+						else if (Undone is Layer)
 						{
 							// For a layer, sprite or script result, MyMovie.SelectNextFrame
 							// chooses the frame to select from it.
-							LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((Layer)Data);
+							LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((Layer)Undone);
 						}
-						else if (Data is Sprite)
+						else if (Undone is Sprite)
 						{
-							LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((Sprite)Data);
+							LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((Sprite)Undone);
 						}
-                        else if (Data is FrameScripts)
+                        else if (Undone is FrameScripts)
                         {
-                            LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((FrameScripts)Data);
+                            LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((FrameScripts)Undone);
                         }
 
 						// Repaints the stage and the tab once all selection changes are made, then
@@ -366,24 +366,24 @@ namespace DalraNia.Controls
 						// Redo replays forward with the same handling as Undo for Movie,
 						// ITimelineFrame, Layer, Sprite and FrameScripts results.
 						Rendering = false;
-						object Data2 = LocalChange.Get(MyMovie.Movie).Undo.RunRedo();
+						object Redone = LocalChange.Get(MyMovie.Movie).Undo.RunRedo();
 
-						if (Data2 is object[] && ((object[])Data2).Length > 0)
+						if (Redone is object[] && ((object[])Redone).Length > 0)
 						{
-							Data2 = ((object[])Data2)[0];
+							Redone = ((object[])Redone)[0];
 						}
 
-						if (Data2 is Drarevex.Common.Animation.Movie || Data2 is ITimelineFrame)
+						if (Redone is Drarevex.Common.Animation.Movie || Redone is ITimelineFrame)
 						{
 							SetSceneName();
 
-							SetPropertyObject(Data2, null);
+							SetPropertyObject(Redone, null);
 
-							if (Data2 is ITimelineFrame)
+							if (Redone is ITimelineFrame)
 							{
-								if(!((ITimelineFrame)Data2).Locked && !((ITimelineFrame)Data2).Hidden)
+								if(!((ITimelineFrame)Redone).Locked && !((ITimelineFrame)Redone).Hidden)
 								{
-									LocalChange.Get(MyMovie.Movie).SelectedFrame =(ITimelineFrame) Data2;
+									LocalChange.Get(MyMovie.Movie).SelectedFrame =(ITimelineFrame) Redone;
 								}
 								else
 								{
@@ -396,17 +396,17 @@ namespace DalraNia.Controls
 							}
 
 						}
-						else if (Data2 is Layer)
+						else if (Redone is Layer)
 						{
-							LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((Layer)Data2);
+							LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((Layer)Redone);
 						}
-						else if (Data2 is Sprite)
+						else if (Redone is Sprite)
 						{
-							LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((Sprite)Data2);
+							LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((Sprite)Redone);
 						}
-                        else if (Data2 is FrameScripts)
+                        else if (Redone is FrameScripts)
                         {
-                            LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((FrameScripts)Data2);
+                            LocalChange.Get(MyMovie.Movie).SelectedFrame = MyMovie.SelectNextFrame((FrameScripts)Redone);
                         }
 
 						MyMovie.Refresh();
@@ -756,9 +756,9 @@ namespace DalraNia.Controls
 					// Adds a layer on the stage, makes it the selected layer and selects it in the
 					// timeline.
 					case "AddLayer":
-						Layer NewLayerX = MyMovie.AddLayer();
-						LocalChange.Get(MyMovie.Movie).SelectedLayer = NewLayerX;
-						MyScrollTimeLine.SelectLayer(NewLayerX, true);
+						Layer AddedLayer = MyMovie.AddLayer();
+						LocalChange.Get(MyMovie.Movie).SelectedLayer = AddedLayer;
+						MyScrollTimeLine.SelectLayer(AddedLayer, true);
 						break;
 
 					case "Grid":
@@ -1211,8 +1211,8 @@ namespace DalraNia.Controls
 		{
 			// Asks for size and color. Help from the dialog means import instead; OK creates a
 			// blank bitmap of that size filled with the color and adds it to the library.
-			DalraNia.Forms.NewImageForm NewsForm = DalraNia.Forms.NewImageForm.Create(MyMovie.Movie);
-			DialogResult Result = NewsForm.ShowDialog(FindForm());
+			DalraNia.Forms.NewImageForm ImageForm = DalraNia.Forms.NewImageForm.Create(MyMovie.Movie);
+			DialogResult Result = ImageForm.ShowDialog(FindForm());
 
 			if (Result == DialogResult.Help)
 			{
@@ -1220,12 +1220,12 @@ namespace DalraNia.Controls
 			}
 			else if (Result == DialogResult.OK)
 			{
-				HCImage NewImage = new HCImage(NewsForm.NewWidth, NewsForm.NewHeight);
-				HCGraphics Grx = HCGraphics.FromImage(NewImage);
-				Grx.Rough();
-				Grx.Clear(NewsForm.NewColor);
+				HCImage NewImage = new HCImage(ImageForm.NewWidth, ImageForm.NewHeight);
+				HCGraphics Canvas = HCGraphics.FromImage(NewImage);
+				Canvas.Rough();
+				Canvas.Clear(ImageForm.NewColor);
 				// The graphics object is disposed before the image is handed to the library.
-				Grx.Dispose();
+				Canvas.Dispose();
 
 				BitmapItem Item =  MyMovie.Movie.Library.AddImage(NewImage,null);
 				Item.Folder = MyLibrary.CurrentFolderName;
@@ -1377,7 +1377,7 @@ namespace DalraNia.Controls
 				}
 
 				bool FileSuccess = false;
-				CursorItem LastImage = null;
+				CursorItem LastCursor = null;
 				string Name = null;
 
 				for (int i = 0; i < FileOpen.FileNames.Length; i++)
@@ -1399,8 +1399,8 @@ namespace DalraNia.Controls
 
 						if (FileSuccess)
 						{
-							LastImage = MyMovie.Movie.Library.AddCursor((string) Name, Drarevex.Core.HCIO.LoadBytes(FileOpen.FileNames[i]), FileOpen.FileNames[i]);
-							LastImage.Folder = MyLibrary.CurrentFolderName;
+							LastCursor = MyMovie.Movie.Library.AddCursor((string) Name, Drarevex.Core.HCIO.LoadBytes(FileOpen.FileNames[i]), FileOpen.FileNames[i]);
+							LastCursor.Folder = MyLibrary.CurrentFolderName;
 						}
 
 					}
@@ -1415,11 +1415,11 @@ namespace DalraNia.Controls
 
 				Rendering = false;
 				Drarevex.Core.GlobalChange.ChangeItem("Library");
-				if (LastImage != null)
+				if (LastCursor != null)
 				{
-					MyLibrary.Select(LastImage, true);
+					MyLibrary.Select(LastCursor, true);
 				}
-				SetPropertyObject(LastImage, Name);
+				SetPropertyObject(LastCursor, Name);
 				LocalChange.Saved = false;
 				Rendering = true;
 			}
@@ -1460,7 +1460,7 @@ namespace DalraNia.Controls
 				}
 
 				bool FileSuccess = false;
-				SoundItem LastImage = null;
+				SoundItem LastSound = null;
 				string Name = null;
 
 				for (int i = 0; i < FileOpen.FileNames.Length; i++)
@@ -1496,8 +1496,8 @@ namespace DalraNia.Controls
 								Lame.WavToMp3(FileOpen.FileNames[i], Filename);
 							}
 
-							LastImage = MyMovie.Movie.Library.AddSound((string) Name, Drarevex.Core.HCIO.LoadBytes(Filename), FileOpen.FileNames[i]);
-							LastImage.Folder = MyLibrary.CurrentFolderName;
+							LastSound = MyMovie.Movie.Library.AddSound((string) Name, Drarevex.Core.HCIO.LoadBytes(Filename), FileOpen.FileNames[i]);
+							LastSound.Folder = MyLibrary.CurrentFolderName;
 						}
 
 					}
@@ -1512,11 +1512,11 @@ namespace DalraNia.Controls
 
 				Rendering = false;
 				Drarevex.Core.GlobalChange.ChangeItem("Library");
-				if (LastImage != null)
+				if (LastSound != null)
 				{
-					MyLibrary.Select(LastImage, true);
+					MyLibrary.Select(LastSound, true);
 				}
-				SetPropertyObject(LastImage, Name);
+				SetPropertyObject(LastSound, Name);
 				LocalChange.Saved = false;
 				Rendering = true;
 			}
@@ -1557,7 +1557,7 @@ namespace DalraNia.Controls
                 }
 
                 bool FileSuccess = false;
-                OggItem LastImage = null;
+                OggItem LastSound = null;
                 string Name = null;
 
                 for (int i = 0; i < FileOpen.FileNames.Length; i++)
@@ -1579,8 +1579,8 @@ namespace DalraNia.Controls
 
                         if (FileSuccess)
                         {
-                            LastImage = MyMovie.Movie.Library.AddOgg((string)Name, Drarevex.Core.HCIO.LoadBytes(FileOpen.FileNames[i]), FileOpen.FileNames[i]);
-                            LastImage.Folder = MyLibrary.CurrentFolderName;
+                            LastSound = MyMovie.Movie.Library.AddOgg((string)Name, Drarevex.Core.HCIO.LoadBytes(FileOpen.FileNames[i]), FileOpen.FileNames[i]);
+                            LastSound.Folder = MyLibrary.CurrentFolderName;
                         }
 
                     }
@@ -1595,11 +1595,11 @@ namespace DalraNia.Controls
 
                 Rendering = false;
                 Drarevex.Core.GlobalChange.ChangeItem("Library");
-                if (LastImage != null)
+                if (LastSound != null)
                 {
-                    MyLibrary.Select(LastImage, true);
+                    MyLibrary.Select(LastSound, true);
                 }
-                SetPropertyObject(LastImage, Name);
+                SetPropertyObject(LastSound, Name);
                 LocalChange.Saved = false;
                 Rendering = true;
             }
@@ -1611,19 +1611,19 @@ namespace DalraNia.Controls
 		private void AddSoundLink()
 		{
 			string Name = null;
-			SoundItem LastImage = null;
+			SoundItem NewSound = null;
 			
-			LastImage = MyMovie.Movie.Library.AddSoundLink(out Name);
-			LastImage.Folder = MyLibrary.CurrentFolderName;
+			NewSound = MyMovie.Movie.Library.AddSoundLink(out Name);
+			NewSound.Folder = MyLibrary.CurrentFolderName;
 
 
 			Rendering = false;
 			Drarevex.Core.GlobalChange.ChangeItem("Library");
-			if (LastImage != null)
+			if (NewSound != null)
 			{
-				MyLibrary.Select(LastImage, true);
+				MyLibrary.Select(NewSound, true);
 			}
-			SetPropertyObject(LastImage, Name);
+			SetPropertyObject(NewSound, Name);
 			LocalChange.Saved = false;
 			Rendering = true;
 		}
@@ -2206,8 +2206,8 @@ namespace DalraNia.Controls
 				Size = MyMovie.Movie.GridSize * Drarevex.Core.Tools.RoundDouble(Size / MyMovie.Movie.GridSize);
 			}
 
-			int xoff = 0;
-			int yoff = 0;
+			int OffsetX = 0;
+			int OffsetY = 0;
 
 			// Zoom factors scale the item's default size against Size: a 200 wide item with Size
 			// 100 gets ZoomX 2. The offsets are half the size modulo the grid: 200 / 2 = 100 and
@@ -2216,15 +2216,15 @@ namespace DalraNia.Controls
 			{
 				NewFrame.ZoomX = Item.DefaultSize.Width / Size;
 				NewFrame.ZoomY = Item.DefaultSize.Height / Size;
-				xoff = Item.DefaultSize.Width / 2 % MyMovie.Movie.GridSize;
-				yoff = Item.DefaultSize.Height / 2 % MyMovie.Movie.GridSize;
+				OffsetX = Item.DefaultSize.Width / 2 % MyMovie.Movie.GridSize;
+				OffsetY = Item.DefaultSize.Height / 2 % MyMovie.Movie.GridSize;
 			}
 			else
 			{
 				NewFrame.ZoomX = 100 / Size;
 				NewFrame.ZoomY = 100 / Size;
-				xoff = 50 % MyMovie.Movie.GridSize;
-				yoff = 50 % MyMovie.Movie.GridSize;
+				OffsetX = 50 % MyMovie.Movie.GridSize;
+				OffsetY = 50 % MyMovie.Movie.GridSize;
 				
 			}
 
@@ -2235,8 +2235,8 @@ namespace DalraNia.Controls
 				NewFrame.X = MyMovie.Movie.GridSize * Drarevex.Core.Tools.RoundDouble(NewFrame.X / (float)MyMovie.Movie.GridSize);
 				NewFrame.Y = MyMovie.Movie.GridSize * Drarevex.Core.Tools.RoundDouble(NewFrame.Y / (float)MyMovie.Movie.GridSize);
 
-				NewFrame.X += xoff;
-				NewFrame.Y += yoff;
+				NewFrame.X += OffsetX;
+				NewFrame.Y += OffsetY;
 			}
 
 
@@ -2376,28 +2376,28 @@ namespace DalraNia.Controls
 			Rendering = true;
 		}
 		/// <summary>
-		/// Opens a project file. Debug records the last step reached, A through E, so the logged
+		/// Opens a project file. Step records the last step reached, A through E, so the logged
 		/// error shows how far loading got; errors are logged, not rethrown, and nothing is shown
 		/// to the user. On success the project counts as saved, time and selection are reset, the
 		/// file becomes the last and a recent file, and undo history is cleared.
 		/// </summary>
 		public void Load(string FileName)
 		{
-			string Debug = "A";
+			string Step = "A";
 
 			try
 			{
 
 				MyMovie.Clear();
 
-				Debug = "B";
+				Step = "B";
 				MyMovie.Load(FileName);
 
 				ClearSelected();
 				LocalChange.Saved = true;
 				LocalChange.Get(MyMovie.Movie).Time = 0;
 
-				Debug = "C";
+				Step = "C";
 				MyScrollTimeLine.GoToBeginning();
 				MyScrollTimeLine.TimeLine.Refresh();
 
@@ -2408,7 +2408,7 @@ namespace DalraNia.Controls
 					LocalChange.Get(MyMovie.Movie).SelectedLayer = MyMovie.Movie.CurrentScene[0];
 				}
 
-				Debug = "D";
+				Step = "D";
 				LocalChange.Get(MyMovie.Movie).SelectedFrame = null;
 
 				SetPropertyObject(null, null);
@@ -2418,7 +2418,7 @@ namespace DalraNia.Controls
 				MyLibrary.Library = MyMovie.Movie.Library;
 				GlobalChange.ChangeItem("Library");
 
-				Debug = "E";
+				Step = "E";
 				Drarevex.Core.SoftwareSettings.SetString("LastFile", FileName);
 				Drarevex.Core.SoftwareSettings.AddRecent(FileName);
 				Drarevex.Core.SoftwareSettings.Save();
@@ -2428,7 +2428,7 @@ namespace DalraNia.Controls
 			}
 			catch (Exception E)
 			{
-				Tools.TrackError("Temp Animator Load " + Debug + " " + E.Message);
+				Tools.TrackError("Temp Animator Load " + Step + " " + E.Message);
 			}
 
 		}
