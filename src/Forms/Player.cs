@@ -130,10 +130,10 @@ namespace DalraNia.Forms {
         /// then is the URL and form data pushed, the target frame name stored, and the address
         /// shown in the bar.
         /// </summary>
-        private void MyMovie_OnOpenWebPage(String Value1, String Value2, Dictionary<string, string> Dic) {
+        private void MyMovie_OnOpenWebPage(String Value1, String Value2, Dictionary<string, string> FormData) {
             this.Rendering = false;
             this.SetState(PlayerState.Page);
-            this.MyPage.ForceUrl(Value1, Dic);
+            this.MyPage.ForceUrl(Value1, FormData);
             this.MyPage.FrameName = Value2;
             this.MyControls.Address = Value1;
             this.Rendering = true;
