@@ -240,30 +240,15 @@ namespace DalraNia.Controls
                                 break;
                             case "Drarevex.Common.Animation.LinkOnlyFileTypes":
                                 break;
+                            // A font is matched by its name and a color by its #RRGGBB text, as
+                            // strings are.
                             case "Drarevex.Common.CustomValues.WebFont":
-                                ItemValue = Properties[i].GetValue(Item, null);
-                                ResultValue = ((Drarevex.Common.CustomValues.WebFont)ItemValue).GetFontName();
-                                Matches = Contains(ResultValue, Query);
-                                if (Matches > 0)
-                                {
-                                    if (CurrentItem != null)
-                                        CurrentItem.AddProperty(Properties[i].Name, ResultValue);
-                                    else
-                                    {
-                                        MyResult = new SearchResult(Query, SearchResultTypes.Item, (object)Item, Properties[i].Name, ResultValue);
-                                        MyResult.References = Matches;
-                                        MyResults.Add(MyResult);
-                                        CurrentItem = MyResult;
-                                        if (Item is ILibraryItem)
-                                            MyResult.Name = Movie.Library.GetName((ILibraryItem)Item);
-                                        else if (Item is Drarevex.Common.Animation.Movie)
-                                            MyResult.Name = Lang.Get("Movie");
-                                    }
-                                }
-                                break;
                             case "Drarevex.Core.HCColor":
                                 ItemValue = Properties[i].GetValue(Item, null);
-                                ResultValue = Tools.FromColor((HCColor)ItemValue);
+                                if (ItemValue is HCColor)
+                                    ResultValue = Tools.FromColor((HCColor)ItemValue);
+                                else
+                                    ResultValue = ((Drarevex.Common.CustomValues.WebFont)ItemValue).GetFontName();
                                 Matches = Contains(ResultValue, Query);
                                 if (Matches > 0)
                                 {

@@ -1228,9 +1228,8 @@ namespace DalraNia.Controls
         }
 
         /// <summary>
-        /// The first click on an unfocused row selects its layer, focuses it and shows it pressed.
-        /// On a focused row, a non-right press shows it pressed, and a right press only records
-        /// GrabPoint.
+        /// Every press records GrabPoint. The first click on an unfocused row selects its layer,
+        /// focuses it and shows it pressed; on a focused row, a non-right press shows it pressed.
         /// </summary>
         public override void OnMouseDown(HCMouseEvent e)
         {
@@ -1251,10 +1250,6 @@ namespace DalraNia.Controls
                 {
                     Pressed = true;
                     Invalidate();
-                }
-                else
-                {
-                    GrabPoint = new HCPoint(e.X, e.Y);
                 }
             }
         }

@@ -1048,8 +1048,8 @@ namespace DalraNia.Controls
 
 			Focus();
 			Invalidate();
-			// A left or other non-right press marks the row as pressed for drawing and dragging; a
-			// right press opens the menu at the cursor.
+			// A left or other non-right press marks the row as pressed for drawing and dragging and
+			// records where the drag starts; a right press opens the menu at the cursor.
 			if (e == null || e.Button != System.Windows.Forms.MouseButtons.Right)
 			{
 				Pressed = true;
@@ -1058,13 +1058,9 @@ namespace DalraNia.Controls
 					GrabPoint = new HCPoint(e.X, e.Y);
 				}
 			}
-			else if (e.Button == System.Windows.Forms.MouseButtons.Right)
-			{
-				ShowSpriteMenu(e.X, e.Y);
-			}
 			else
 			{
-				GrabPoint = new HCPoint(e.X, e.Y);
+				ShowSpriteMenu(e.X, e.Y);
 			}
 		}
 		#endregion

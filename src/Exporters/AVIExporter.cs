@@ -146,9 +146,8 @@ namespace DalraNia.Exporters
                 // the render time inside the scene.
                 SceneFrame = 0;
                 double SceneSmallFrame = 0;
-                // Clears the static sound state so an earlier export cannot stop sounds from being
-                // queued in this one.
-                LastSoundFrame = -1;
+                // Clears the static timeline sound state so an earlier export cannot stop sounds
+                // from being queued in this one; LastSoundFrame starts again with each scene.
                 LastTimelineTimes.Clear();
 
                 for (int scene = 0; scene < MyMovie.SceneCount; scene++)

@@ -79,8 +79,8 @@ namespace DalraNia.Exporters
                 String ItemName = TimelineEntry.Key;
                 TimelineData Data = TimelineEntry.Value;
 
-                // MultiX scales ZoomX into the width argument and stays at 100. MultiY
-                // scales ZoomY and is reset for every sprite below.
+                // MultiX and MultiY scale ZoomX and ZoomY into the width and height arguments,
+                // 100 for every item, buttons included.
                 int MultiX = 100;
                 int MultiY = 100;
                 
@@ -145,14 +145,6 @@ namespace DalraNia.Exporters
                                         // appended to ParentId, so the ids of nested timelines
                                         // build up by concatenation.
                                         SpriteId = 'C' + SceneId.ToString() + 'L' + LayerId.ToString() + 'S' + SpriteCount.ToString();
-
-                                        // Buttons use the same vertical scale of 100 as every
-                                        // other item.
-                                        if (MyItem.Type == LibraryItemTypes.Button) {
-                                            MultiY = 100;
-                                        } else {
-                                            MultiY = 100;
-                                        }
 
                                         //Hide At Beginning or If Missing First Key
                                         if (MySprite[0].Time > 0) {
