@@ -1981,8 +1981,8 @@ namespace DalraNia {
 		/// The starting folder is the movie's path with the file name and one separator removed.
 		/// For example, C:\Movies\a.hani is 16 characters and a.hani is 6, so the first 16 minus 6
 		/// minus 1, which is 9, characters give C:\Movies. The new filename is set on the movie and
-		/// stored as last and recent file before Save runs. The method returns true on OK whatever
-		/// Save then does.
+		/// stored as last and recent file before Save runs. On OK the method returns what Save
+		/// returns.
 		/// </summary>
 		private bool SaveAs() {
 			try {

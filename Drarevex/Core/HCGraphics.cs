@@ -121,6 +121,10 @@ namespace Drarevex.Core {
 					Graphics.SetClip(Path.Path, CombineMode.Intersect);
 					break;
 				case GraphicsClipTypes.Exclude:
+					// Mono leaves an unclipped canvas whole when a path is excluded from it, so
+					// the canvas's bounds are set first.
+					if (Graphics.Clip.IsInfinite(Graphics))
+						Graphics.SetClip(Graphics.VisibleClipBounds);
 					Graphics.SetClip(Path.Path, CombineMode.Exclude);
 					break;
 				case GraphicsClipTypes.Render:

@@ -2377,8 +2377,8 @@ namespace DalraNia.Controls
 		}
 		/// <summary>
 		/// Opens a project file. Step records the last step reached, A through E, so the logged
-		/// error shows how far loading got; errors are logged, not rethrown, and nothing is shown
-		/// to the user. On success the project counts as saved, time and selection are reset, the
+		/// error shows how far loading got; errors are logged and shown to the user, not rethrown.
+		/// On success the project counts as saved, time and selection are reset, the
 		/// file becomes the last and a recent file, and undo history is cleared.
 		/// </summary>
 		public void Load(string FileName)
@@ -2429,6 +2429,7 @@ namespace DalraNia.Controls
 			catch (Exception E)
 			{
 				Tools.TrackError("Temp Animator Load " + Step + " " + E.Message);
+				MessageForm.Show(this, Lang.Get("ErrorFile") + "\r\n\r\n" + FileName + "\r\n\r\n" + E.Message, Lang.Get("Open"), "Open", MessageBoxButtons.OK);
 			}
 
 		}

@@ -214,7 +214,7 @@ namespace DalraNia.Controls {
     /// the control size change.
     /// </summary>
     private void Crop(HCRectangle Box) {
-      if (Box.Width == 0 || Box.Height == 0) return;
+      if ((Box.Width == 0 || Box.Height == 0) && ToolProperties.Shape != ImageCuts.Free && ToolProperties.Shape != ImageCuts.Line) return;
       try {
         this.Rendering = false;
 
@@ -285,12 +285,12 @@ namespace DalraNia.Controls {
     /// shapes instead build their path from MyDrawPoints divided by the zoom factor.
     /// </summary>
     private void Cutout(HCRectangle Box) {
-      if (Box.Width == 0 || Box.Height == 0) return;
+      if ((Box.Width == 0 || Box.Height == 0) && ToolProperties.Shape != ImageCuts.Free && ToolProperties.Shape != ImageCuts.Line) return;
       try {
         float Multiplier = Zoom / 100f;
         HCRectangle NewBox = new HCRectangle((int)Tools.RoundDouble(Box.X / Multiplier), (int)Tools.RoundDouble(Box.Y / Multiplier), (int)Tools.RoundDouble(Box.Width / Multiplier), (int)Tools.RoundDouble(Box.Height / Multiplier));
 
-        if (NewBox.Width == 0 || NewBox.Height == 0) return;
+        if ((NewBox.Width == 0 || NewBox.Height == 0) && ToolProperties.Shape != ImageCuts.Free && ToolProperties.Shape != ImageCuts.Line) return;
 
         HCImage NewImage = new HCImage(MyImage.Bitmap.Width, MyImage.Bitmap.Height);
         HCGraphics NewCanvas = HCGraphics.FromImage(NewImage);
@@ -766,25 +766,28 @@ namespace DalraNia.Controls {
     }
 
     /// <summary>
-    /// Steps back one entry and shows it. No bitmap is freed, so Redo can return to it. Refresh is
-    /// needed because entries can differ in size after crops, resizes and rotations.
+    /// Steps back one entry and shows it. No bitmap is freed, so Redo can return to it. With Paint
+    /// chosen, a new working copy is taken of the entry. Refresh is needed because entries can
+    /// differ in size after crops, resizes and rotations.
     /// </summary>
     public void Undo() {
       if (MyHistoryPos > 0) {
         MyHistoryPos--;
         MyImage.Bitmap = MyHistoryImages[MyHistoryPos];
+        if (MyPaintImage != null) this.SavePaintImage();
         this.Refresh();
         this.Invalidate();
       }
     }
 
     /// <summary>
-    /// Moves forward only while a later entry exists.
+    /// Moves forward only while a later entry exists, and takes a working copy as Undo does.
     /// </summary>
     public void Redo() {
       if (MyHistoryPos < MyHistoryImages.Count - 1) {
         MyHistoryPos++;
         MyImage.Bitmap = MyHistoryImages[MyHistoryPos];
+        if (MyPaintImage != null) this.SavePaintImage();
         this.Refresh();
         this.Invalidate();
       }
@@ -1226,9 +1229,9 @@ namespace DalraNia.Controls {
       float Multiplier = Zoom / 100f;
       bool ShowGrid = MyMovie.ShowGrid;
       // The grid spacing is the scene's grid size in bitmap pixels times the zoom factor,
-      // truncated. For example, 8 at zoom 250 gives 20, and every tenth line (at 0, 200, 400) uses
-      // a pen darkened by 80.
-      int GridSize = (int)(MyMovie.GridSize * Multiplier);
+      // truncated and at least 1. For example, 8 at zoom 250 gives 20, and every tenth line (at 0,
+      // 200, 400) uses a pen darkened by 80.
+      int GridSize = Math.Max(1, (int)(MyMovie.GridSize * Multiplier));
       HCPen GridPen = new HCPen(MyMovie.GridColor);
       HCPen GridPen2 = new HCPen(Art.Adjust(MyMovie.GridColor, -80));
 

@@ -178,10 +178,9 @@ namespace DalraNia.Exporters
 
                             FrameBytes = FrameStream.ToArray();
 
-                            // Only the frame whose position equals StartFrame exactly contributes
-                            // the lead-in: the first 781 bytes of its encoding, which every later
-                            // frame skips.
-                            if (SceneFrame == StartFrame)
+                            // Only the first frame in range contributes the lead-in: the first 781
+                            // bytes of its encoding, which every later frame skips.
+                            if (stream.Position == 0)
                             {
                                 OutputStream.Write(FrameBytes, 0, 781);
                                 OutputStream.Write(MiddleHeaders, 0, 19);

@@ -144,6 +144,11 @@ namespace Animator.Tests {
 			Assert.True(GIFExporter.ToGIF(null, MyMovie, "Range", Folder, 8, 12, ref Page, false));
 			using (Bitmap Gif = new Bitmap(Path.Combine(Folder, "Range.gif")))
 				Assert.Equal(5, Gif.GetFrameCount(FrameDimension.Time));
+			// At speed 2 the positions run 0, 2, 4, so a range from 9 starts at 10.
+			MyMovie.Speed = 2;
+			Assert.True(GIFExporter.ToGIF(null, MyMovie, "Fast", Folder, 9, 12, ref Page, false));
+			using (Bitmap Gif = new Bitmap(Path.Combine(Folder, "Fast.gif")))
+				Assert.Equal(2, Gif.GetFrameCount(FrameDimension.Time));
 		}
 
 		[Fact]

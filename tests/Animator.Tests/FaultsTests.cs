@@ -1,8 +1,8 @@
 /*
  * Faults where a rule can break: a movie saved with Save As is listed as a usable
  * recent movie; a save that fails at the unsaved-changes prompt keeps the movie; the library
- * panel shows the items of a movie that is opened; an error that a handler of the window's
- * thread lets escape is shown and saving is offered.
+ * panel shows the items of a movie that is opened, and a file that cannot be read is reported;
+ * an error that a handler of the window's thread lets escape is shown and saving is offered.
  */
 using System;
 using System.IO;
@@ -120,6 +120,12 @@ namespace Animator.Tests {
 
 			LibraryViewer Viewer = TheProgram.Field<LibraryViewer>(Tab, "MyLibrary");
 			Assert.NotNull(Viewer.FindObject(Tab.Movie.Library[Tab.Movie.Library[0]]));
+
+			// A file that cannot be read is reported.
+			File.WriteAllText(Filename, "Not a movie");
+			string[] Dialogs = Answering(() => TheProgram.Form.OpenFiles(new[] { Filename }), Dialog => Press(Dialog, DialogResult.OK));
+			Assert.Single(Dialogs);
+			Assert.StartsWith(Lang.Get("ErrorFile"), Dialogs[0]);
 		}
 
 		[Fact]

@@ -1,7 +1,8 @@
 /*
  * A library image opens in its tab from the Edit button of the property panel; a filter and
- * a paint stroke change the library's bitmap, and undo takes them back one at a time. Also the
- * rule flood fill rests on: the fill stops where the colour changes.
+ * a paint stroke change the library's bitmap, and undo takes them back one at a time. A crop
+ * and a cutout along clicked lines end with a double click. Also the rule flood fill rests on:
+ * the fill stops where the colour changes.
  */
 using System.Linq;
 using DalraNia.Controls;
@@ -73,6 +74,47 @@ namespace Animator.Tests {
 			Assert.Equal("255 0 0", Rgb(Item.Bitmap.GetColor(20, 15)));
 			Tab.OnToolBarSelect(null, "Redo");
 			Assert.Equal("0 0 255", Rgb(Item.Bitmap.GetColor(20, 15)));
+
+			// A stroke painted after an undo is itself undone, and the image before it is kept.
+			Tab.OnToolBarSelect(null, "Undo");
+			Editor.ToolProperties.Color = new HCColor(0, 255, 0);
+			Drag(Editor, 5, 5, 35, 5);
+			Assert.Equal("0 255 0", Rgb(Item.Bitmap.GetColor(20, 5)));
+			Tab.OnToolBarSelect(null, "Undo");
+			Assert.Equal("255 0 0", Rgb(Item.Bitmap.GetColor(20, 5)));
+
+			// Zoomed so far out that the grid's lines fall on one pixel, the editor still paints.
+			TheProgram.Field<AnimatorTab>(TheProgram.Form, "MyAnimatorTab").Movie.GridSize = 5;
+			Editor.Zoom = 10;
+			HCImage Canvas = new HCImage(Editor.Width + 1, Editor.Height + 1);
+			Editor.OnRender(new HCEvent { Graphics = HCGraphics.FromImage(Canvas) });
+		}
+
+		[Fact]
+		public void CropAndCutoutAlongClickedLinesEndWithADoubleClick() {
+			ImageTab Tab;
+			BitmapItem Item = OpenImage(40, 30, 20, out Tab);
+			ImageEditor Editor = Tab.Editor;
+			Editor.Zoom = 100;
+
+			Tab.OnToolBarSelect(null, "Crop");
+			Editor.ToolProperties.Shape = Drarevex.Common.CustomValues.ImageCuts.Line;
+			Drag(Editor, 2, 2, 2, 2);
+			Drag(Editor, 30, 2, 30, 2);
+			Drag(Editor, 30, 20, 30, 20);
+			Editor.OnDoubleClick();
+			Assert.Equal(28, Item.Bitmap.Width);
+			Assert.Equal(18, Item.Bitmap.Height);
+
+			Tab.OnToolBarSelect(null, "Cutout");
+			Editor.ToolProperties.Shape = Drarevex.Common.CustomValues.ImageCuts.Line;
+			Drag(Editor, 0, 0, 0, 0);
+			Drag(Editor, 12, 0, 12, 0);
+			Drag(Editor, 12, 8, 12, 8);
+			Drag(Editor, 0, 8, 0, 8);
+			Editor.OnDoubleClick();
+			Assert.Equal(0, Item.Bitmap.GetColor(9, 3).A);
+			Assert.Equal("255 0 0", Rgb(Item.Bitmap.GetColor(16, 3)));
 		}
 
 		[Fact]
