@@ -122,9 +122,8 @@ namespace Drarevex.Core {
 					break;
 				case GraphicsClipTypes.Exclude:
 					// Mono leaves an unclipped canvas whole when a path is excluded from it, so
-					// the canvas's bounds are set first.
-					if (Graphics.Clip.IsInfinite(Graphics))
-						Graphics.SetClip(Graphics.VisibleClipBounds);
+					// the clip is first bounded by what is visible.
+					Graphics.SetClip(Graphics.VisibleClipBounds, CombineMode.Intersect);
 					Graphics.SetClip(Path.Path, CombineMode.Exclude);
 					break;
 				case GraphicsClipTypes.Render:
